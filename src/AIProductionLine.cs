@@ -1,0 +1,744 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A candidate or built production line for a computer company. It tallies belts, space, machines
+/// and the resulting drug, and ranks itself by expected return (roi).
+/// </summary>
+public class AIProductionLine : IComparable<AIProductionLine>
+{
+    public class ProductionLineDrug
+    {
+        public string[] effectIds;
+        public int conc;
+        public string type;
+
+        public ProductionLineDrug() {}
+
+        /// <summary>
+        /// Snapshot of a DrugData as effect ids and a type name; Init turns it back into a
+        /// DrugData. It expects four effect slots, and empty slots stay null.
+        /// </summary>
+        public ProductionLineDrug(DrugData d)
+        {
+            effectIds = new string[4];
+            for (int i = 0; i < 4; i++)
+            {
+                if (d.effects[i] != null)
+                {
+                    effectIds[i] = d.effects[i].id;
+                }
+            }
+            conc = d.concentration;
+            type = Drug.NAME_FROM_TYPE[d.type];
+        }
+
+        /// <summary>
+        /// Copies the id array so that the clone's effects can change on their own.
+        /// </summary>
+        public ProductionLineDrug Clone()
+        {
+            return new ProductionLineDrug
+            {
+                effectIds = (effectIds.Clone() as string[]),
+                conc = conc,
+                type = type
+            };
+        }
+    }
+
+    private const int INGREDIENT_LENGTH = 1;
+
+    private const float SPACE_MULTIPLE = 1.4f;
+
+    private const float MACHINE_BUILD_TIME = 1.66f;
+
+    private const float BELT_BUILD_TIME = 0.33f;
+
+    private const float INGREDIENT_BUILD_TIME = 5f;
+
+    private const float SAME_MACHINE_BONUS = 0.5f;
+
+    private const float BUILD_MULTIPLE = 0.8f;
+
+    private const int ROI_MULTIPLIER = 2000;
+
+    /// <summary>
+    /// Every machine adds three belt tiles. A machine id missing from this table throws in
+    /// AddMachine and AddMultimixer.
+    /// </summary>
+    private static Dictionary<string, int> LENGTH_FROM_MACHINE = new Dictionary<string, int>
+    {
+        { "evaporator", 3 },
+        { "dissolver", 3 },
+        { "agglomerator", 3 },
+        { "ioniser", 3 },
+        { "autoclave", 3 },
+        { "cooler", 3 },
+        { "chromatograph", 3 },
+        { "uv_curer", 3 },
+        { "sequencer", 3 },
+        { "hadron", 3 },
+        { "multimixer", 3 },
+        { "shaker", 3 },
+        { "centrifuge", 3 },
+        { "incinerator", 3 },
+        { "pill_maker", 3 },
+        { "cream_maker", 3 },
+        { "sachet_maker", 3 },
+        { "syringe_maker", 3 }
+    };
+
+    /// <summary>
+    /// Ticks per unit produced, taken from the slowest non-parallel machine. Profit is divided by
+    /// it, so it must be at least 1 before CalculateReturn.
+    /// </summary>
+    public int speed;
+
+    /// <summary>
+    /// Shared by BuyIngredientsForInertia and IncrementSupplyCounter. Each returns true or pays
+    /// once every speed calls.
+    /// </summary>
+    public int supplyCounter;
+
+    public int belts;
+
+    public List<int> ingredients = new List<int>();
+
+    public List<string> machines = new List<string>();
+
+    public List<string> parallels = new List<string>();
+
+    public int space;
+
+    public int finishedOnTick;
+
+    public ProductionLineDrug savedDrug;
+
+    private ProductData productDataCache;
+
+    private string uniqueProductId;
+
+    private int cost;
+
+    private AI.PlotInfo theoreticalPlotInfo;
+
+    private AI.PlotInfo realPlotInfo;
+
+    private int realSpace;
+
+    private int profitPerTurn;
+
+    private float roi;
+
+    private int patentValue;
+
+    private DrugData drug;
+
+    private DrugData inputDrug;
+
+    public float GetReturn()
+    {
+        return roi;
+    }
+
+    public AI.PlotInfo GetRealPlotInfo()
+    {
+        return realPlotInfo;
+    }
+
+    /// <summary>
+    /// Line length in tiles: one each per belt, ingredient, machine and parallel. It sets how long
+    /// the line takes to fill before its first output.
+    /// </summary>
+    private int length
+    {
+        get
+        {
+            return belts + ingredients.Count + machines.Count + parallels.Count;
+        }
+    }
+
+    private int GetProcessCost(CompanyData company)
+    {
+        int num = 0;
+        EquipmentSpec equipmentSpec;
+        foreach (string machine in machines)
+        {
+            equipmentSpec = Backbone.instance.store.equipmentSpecsById[machine];
+            num += company.research.GetMachineProcessCost(equipmentSpec);
+        }
+        return num;
+    }
+
+    private int rawCost
+    {
+        get
+        {
+            int num = 0;
+            foreach (int ingredient in ingredients)
+            {
+                num += Backbone.instance.marketSimulator.GetCurrentValue(Backbone.instance.currentGame.ingredientsByNumber[ingredient]);
+            }
+            return num;
+        }
+    }
+
+    /// <summary>
+    /// Cost of filling the line: every tile holds one unit's ingredients plus half the process
+    /// cost. For example, raw 100, process 40 and length 12 give (100 + 20) * 12 = 1440.
+    /// </summary>
+    private int GetInertia(CompanyData company)
+    {
+        return (rawCost + GetProcessCost(company) / 2) * length;
+    }
+
+    /// <summary>
+    /// Build time: each belt 0.33, each ingredient 5, each machine 1.66 (0.83 when it repeats the
+    /// previous machine), each parallel 1.66. The total is then scaled by 0.8 and a random 0.8 to
+    /// 1.2, so every read differs. For example, 6 belts, 1 ingredient and two shakers give 9.47,
+    /// then 7.6, then 6 to 9.
+    /// </summary>
+    private int buildTime
+    {
+        get
+        {
+            float a = (float)belts * BELT_BUILD_TIME + (float)ingredients.Count * 5f;
+            string b = null;
+            foreach (string machine in machines)
+            {
+                if (b == null || !b.Equals(machine))
+                {
+                    a += MACHINE_BUILD_TIME;
+                }
+                else
+                {
+                    a += 0.83f;
+                }
+                b = machine;
+            }
+            foreach (string parallel in parallels)
+            {
+                a += MACHINE_BUILD_TIME;
+            }
+            return (int)(a * 0.8f * UnityEngine.Random.Range(0.8f, 1.2f));
+        }
+    }
+
+    public int GetNumberOfSockets()
+    {
+        return ingredients.Count + 1;
+    }
+
+    public int GetProfitPerTurn()
+    {
+        return profitPerTurn;
+    }
+
+    public int GetPatentValue()
+    {
+        return patentValue;
+    }
+
+    /// <summary>
+    /// Rebuilds drug from savedDrug. savedDrug must be set, and every effect id in it must exist in
+    /// the store.
+    /// </summary>
+    public void Init()
+    {
+        drug = new DrugData();
+        for (int i = 0; i < 4; i++)
+        {
+            if (savedDrug.effectIds[i] != null)
+            {
+                drug.effects[i] = Backbone.instance.store.allEffects[savedDrug.effectIds[i]];
+            }
+        }
+        drug.concentration = savedDrug.conc;
+        drug.type = Drug.TYPE_FROM_NAME[savedDrug.type];
+    }
+
+    public void SetWipDrug(DrugData d)
+    {
+        drug = d;
+    }
+
+    /// <summary>
+    /// Each ingredient takes one belt tile and one unit of space. With isInput, a copy with its own
+    /// effect array becomes the pending second input for the next mix or input-processing machine.
+    /// </summary>
+    public void ImportIngredient(DrugSpec ing, bool isInput = false)
+    {
+        ingredients.Add(ing.ingredientNumber);
+        belts++;
+        space++;
+        if (isInput)
+        {
+            inputDrug = new DrugData(ing.effects.Clone() as Effect[], ing.type, ing.concentration);
+        }
+    }
+
+    /// <summary>
+    /// Mixes the pending input into drug and then clears it, so every further mix needs a new input
+    /// import. Unlike AddMachine, it never splits into parallels.
+    /// </summary>
+    public void AddMultimixer(bool inputsSwapped, AI ai)
+    {
+        EquipmentSpec equipmentSpec = Backbone.instance.store.equipmentSpecsById["multimixer"];
+        machines.Add(equipmentSpec.id);
+        int num = LENGTH_FROM_MACHINE[equipmentSpec.id];
+        belts += num;
+        space += num + equipmentSpec.size.x * equipmentSpec.size.z;
+        equipmentSpec.Mix(drug, inputDrug, inputsSwapped, ai.aiName);
+        speed = Mathf.Max(speed, ai.GetCompanyData().research.GetMachineProcessTicks(equipmentSpec));
+        inputDrug = null;
+    }
+
+    public void AddShaker(bool rotateInput, AI ai)
+    {
+        AddMachine(Backbone.instance.store.equipmentSpecsById["shaker"], ai, rotateInput);
+    }
+
+    public void AddMachines(List<EquipmentSpec> machines, AI ai)
+    {
+        foreach (EquipmentSpec machine in machines)
+        {
+            AddMachine(machine, ai);
+        }
+    }
+
+    /// <summary>
+    /// processInput applies the machine to the pending input instead of the main drug.
+    /// </summary>
+    public void AddMachine(EquipmentSpec spec, AI ai, bool processInput = false)
+    {
+        machines.Add(spec.id);
+        int num = LENGTH_FROM_MACHINE[spec.id];
+        belts += num;
+        space += num + spec.size.x * spec.size.z;
+        if (processInput)
+        {
+            spec.Process(inputDrug, ai.aiName);
+        }
+        else
+        {
+            spec.Process(drug, ai.aiName);
+        }
+        int machineProcessTicks = ai.GetCompanyData().research.GetMachineProcessTicks(spec);
+        // A competent company keeps a speed-1 line at one tick per unit by adding copies of a slow
+        // machine: a 3-tick machine adds two parallels. Otherwise the whole line slows to that
+        // machine's ticks.
+        if (ai.GetModifiedAICompetence() >= AI.GetParallelMachinesCompetence() && machineProcessTicks > 1 && speed == 1)
+        {
+            while (machineProcessTicks > 1)
+            {
+                parallels.Add(spec.id);
+                machineProcessTicks--;
+            }
+        }
+        else
+        {
+            speed = Mathf.Max(speed, machineProcessTicks);
+        }
+    }
+
+    /// <summary>
+    /// Cached on first call, so later calls ignore a different competence or added space.
+    /// Competence 10 gives space * 1.4, and competence 0 gives space * 2.8. For example, space 20
+    /// at competence 5 gives 20 * 1.4 * 1.5 = 42.
+    /// </summary>
+    public int GetRealSpace(int aiCompetence)
+    {
+        if (realSpace == 0)
+        {
+            realSpace = (int)((float)space * SPACE_MULTIPLE * (2f - (float)aiCompetence / 10f));
+        }
+        return realSpace;
+    }
+
+    /// <summary>
+    /// Belts are priced as belt corners, and machines and parallels at the company's researched
+    /// machine cost.
+    /// </summary>
+    public void CalculateFixedCost(int aiCompetence, CompanyData companyData)
+    {
+        int num = belts * companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById["belt_corner"]);
+        int num2 = 0;
+        foreach (string machine in machines)
+        {
+            num2 += companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById[machine]);
+        }
+        foreach (string parallel in parallels)
+        {
+            num2 += companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById[parallel]);
+        }
+        cost = num + num2;
+    }
+
+    /// <summary>
+    /// Call this once the drug is final, so that Init can later rebuild it from the snapshot.
+    /// </summary>
+    public void FinishCreating()
+    {
+        savedDrug = new ProductionLineDrug(drug);
+    }
+
+    public void SetPlotCost(AI.PlotInfo theoreticalPlotCost, AI.PlotInfo realPlotCost)
+    {
+        theoreticalPlotInfo = theoreticalPlotCost;
+        realPlotInfo = realPlotCost;
+    }
+
+    /// <summary>
+    /// Sets roi, profitPerTurn and patentValue. SetPlotCost must run first.
+    /// </summary>
+    public void CalculateReturn(CompanyData companyData, int diversificationLeaning, int aiCompetence, AISpec spec, bool newLine)
+    {
+        // num sums this company's monthly sales of matching products and num2 sums everyone's.
+        // flag marks a human player's product, and flag2 stays true only when nothing matches.
+        List<ProductData> productsByPlayerWithEffect = Backbone.instance.currentGame.GetProductsByPlayerWithEffect(null, drug.effects, true);
+        int num = 0;
+        int num2 = 0;
+        bool flag = false;
+        bool flag2 = true;
+        foreach (ProductData item in productsByPlayerWithEffect)
+        {
+            if (item.player == companyData.player)
+            {
+                num += item.GetMonthSales();
+            }
+            if (item.player == "player")
+            {
+                flag = true;
+            }
+            flag2 = false;
+            num2 += item.GetMonthSales();
+        }
+        int num3;
+        if (!newLine)
+        {
+            num3 = drug.GetCombinedValue(companyData.player);
+        }
+        else
+        {
+            num3 = drug.GetCombinedValue(companyData.player);
+            // A new line is worth nothing while another company holds an unexpired patent on this
+            // drug.
+            Patent completedPatentWithId = Backbone.instance.currentGame.GetCompletedPatentWithId(Patent.GetPatentId(drug.effects, drug.concentration, drug.type));
+            if (completedPatentWithId != null && completedPatentWithId.GetPlayer() != companyData.player && !completedPatentWithId.IsExpired())
+            {
+                roi = 0f;
+                return;
+            }
+            Effect[] effects = drug.effects;
+            foreach (Effect effect in effects)
+            {
+                // For each active cure, value drops by how much this line's extra monthly supply
+                // (30 / speed) raises saturation. Supply is rounded up to a multiple of 30, so 45
+                // becomes 60. Own sales of 61 give a factor of 1 + 3 = 4, so a demand value of 200
+                // with a 0.2 rise loses 200 * 0.2 * 0.15 * 4 = 24.
+                if (effect != null && effect.IsInRegion(drug.concentration) && effect.level >= 0)
+                {
+                    MarketSimulator.History history = Backbone.instance.marketSimulator.demandById[effect];
+                    int num4 = Mathf.RoundToInt(history.GetBasicDemand() * (float)effect.baseValue);
+                    int num5 = Mathf.CeilToInt((float)history.GetMonthSupply() / 30f) * 30;
+                    float num6 = Mathf.Ceil((float)num / 30f);
+                    // Current saturation counts as at least 1, so only the rise above 1 is
+                    // charged.
+                    float num7 = Mathf.Max(1f, history.GetSaturationForSales(num5));
+                    float saturationForSales = history.GetSaturationForSales(num5 + 30 / speed);
+                    if (saturationForSales > num7)
+                    {
+                        num3 -= Mathf.RoundToInt((float)num4 * (saturationForSales - num7) * 0.15f * (1f + num6));
+                    }
+                }
+            }
+        }
+        // Each side-effect level takes sideEffectDevalue off the value. A devalue of 0.1 with 2
+        // levels keeps 80%.
+        num3 = Mathf.RoundToInt((float)num3 * (float)(1.0 - spec.sideEffectDevalue * (double)CountNumberOfSideEffects()));
+        int num8 = num3 - GetProcessCost(companyData) - rawCost;
+        profitPerTurn = num8 / speed;
+        // Competent companies rank by profit per tick, others by profit per unit; both are scaled
+        // by 2000 per unit of plot cost. For example, 50 * 2000 / 400 = 250.
+        if (aiCompetence >= AI.GetParallelMachinesCompetence())
+        {
+            roi = (float)(profitPerTurn * ROI_MULTIPLIER / theoreticalPlotInfo.GetNonZeroCost());
+        }
+        else
+        {
+            roi = (float)(num8 * ROI_MULTIPLIER / theoreticalPlotInfo.GetNonZeroCost());
+        }
+        if (flag)
+        {
+            roi *= 1f + AI.GetChasePlayerFactor() * (float)spec.chasePlayer / AI.GetMiddleAiValueFactor();
+        }
+        if (flag2)
+        {
+            roi *= 1f + AI.GetChaseUniqueFactor() * (float)spec.chaseUnique / AI.GetMiddleAiValueFactor();
+        }
+        // Random boost of up to 4% per competence point below 10: competence 5 gives up to 20%,
+        // competence 10 gives none.
+        roi *= 1f + UnityEngine.Random.Range(0f, 0.04f) * (float)(10 - aiCompetence);
+        // Found once and then cached. While no product exists, it is looked up again on every
+        // call.
+        if (productDataCache == null)
+        {
+            if (uniqueProductId == null)
+            {
+                uniqueProductId = BrimeTec.GenerateUniqueProductId(drug.effects, drug.concentration, drug.type, companyData.player);
+            }
+            productDataCache = Backbone.instance.currentGame.GetProduct(uniqueProductId);
+        }
+        if (productDataCache != null)
+        {
+            // Lowers the return of drugs the company already sells, weighted by
+            // diversificationLeaning.
+            roi *= 1f - (float)productDataCache.GetMonthSales() * AI.GetDiversificationRoiFactor() * (float)diversificationLeaning / AI.GetMiddleAiValueFactor();
+        }
+        patentValue = (int)((float)(profitPerTurn * num2) * (float)(1.0 - spec.sideEffectDevalue * (double)CountNumberOfSideEffects())) / 30;
+    }
+
+    /// <summary>
+    /// Needs both SetPlotCost and CalculateFixedCost to have run.
+    /// </summary>
+    public int GetTotalCost(CompanyData companyData)
+    {
+        return GetInertia(companyData) + cost + realPlotInfo.cost;
+    }
+
+    public int GetBuildCost()
+    {
+        return cost;
+    }
+
+    /// <summary>
+    /// Build time is multiplied by 5 at competence 0, falling to 1 at competence 10, plus one tick
+    /// per tile. For example, build time 7, competence 5 and length 12 give 7 * 3 + 12 = 33 ticks
+    /// from now.
+    /// </summary>
+    public void StartBuild(int aiCompetence)
+    {
+        finishedOnTick = (int)((float)Backbone.instance.tickManager.tickNumber + (float)buildTime * (5f - (float)aiCompetence / 2.5f) + (float)length);
+    }
+
+    /// <summary>
+    /// Resetting to 0 marks the line as built, so Print stops showing a finish tick.
+    /// </summary>
+    public bool IsFinishedBuilding(int aiCompetence)
+    {
+        if (Backbone.instance.tickManager.tickNumber >= finishedOnTick)
+        {
+            finishedOnTick = 0;
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// During the last length ticks before completion, buys ingredients every speed ticks to fill
+    /// the line. Returns {ingredient cost, half process cost}, or zeros.
+    /// </summary>
+    public int[] BuyIngredientsForInertia(CompanyData companyData, string aiName)
+    {
+        if (Backbone.instance.tickManager.tickNumber >= finishedOnTick - length && Backbone.instance.tickManager.tickNumber <= finishedOnTick)
+        {
+            supplyCounter++;
+            if (supplyCounter == speed)
+            {
+                supplyCounter = 0;
+                return new int[2]
+                {
+                    BuyIngredients(aiName),
+                    GetProcessCost(companyData) / 2
+                };
+            }
+        }
+        return new int[2];
+    }
+
+    /// <summary>
+    /// Each ingredient bought is also recorded with the market simulator under this AI's name.
+    /// </summary>
+    private int BuyIngredients(string aiName)
+    {
+        int num = 0;
+        foreach (int ingredient in ingredients)
+        {
+            DrugSpec drugSpec = Backbone.instance.currentGame.ingredientsByNumber[ingredient];
+            num += Backbone.instance.marketSimulator.GetCurrentValue(drugSpec);
+            Backbone.instance.marketSimulator.AddBoughtIngredient(drugSpec, aiName);
+        }
+        return num;
+    }
+
+    public bool IncrementSupplyCounter()
+    {
+        supplyCounter++;
+        if (supplyCounter == speed)
+        {
+            supplyCounter = 0;
+            return true;
+        }
+        return false;
+    }
+
+    public DrugData GetFinishedDrug()
+    {
+        return drug;
+    }
+
+    /// <summary>
+    /// Buys a fresh set of ingredients for every sale. nPacked of 0 still counts as one unit.
+    /// Returns {sale value, ingredient cost, process cost}.
+    /// </summary>
+    public int[] SellDrug(CompanyData companyData, string aiName)
+    {
+        ProductData product = Backbone.instance.currentGame.GetProduct(drug, aiName);
+        int combinedValue = drug.GetCombinedValue(aiName);
+        int num = BuyIngredients(aiName);
+        product.Sale(combinedValue, num + GetProcessCost(companyData), Mathf.Max(1, drug.nPacked));
+        return new int[3]
+        {
+            combinedValue,
+            num,
+            GetProcessCost(companyData)
+        };
+    }
+
+    public bool ContainsActiveSideEffects()
+    {
+        Effect[] effects = drug.effects;
+        foreach (Effect effect in effects)
+        {
+            if (effect != null && effect.level < 0 && effect.IsInRegion(drug.concentration))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Sums the size of active negative levels, so -1 and -2 give 3. Creams count half.
+    /// </summary>
+    public float CountNumberOfSideEffects()
+    {
+        float num = 0f;
+        Effect[] effects = drug.effects;
+        foreach (Effect effect in effects)
+        {
+            if (effect != null && effect.level < 0 && effect.IsInRegion(drug.concentration))
+            {
+                num -= effect.level;
+            }
+        }
+        if (drug.type == Drug.Type.CREAM)
+        {
+            return num * 0.5f;
+        }
+        return num;
+    }
+
+    public bool ContainsMultipleCures()
+    {
+        int num = 0;
+        Effect[] effects = drug.effects;
+        foreach (Effect effect in effects)
+        {
+            if (effect != null && effect.level >= 0.0 && effect.IsInRegion(drug.concentration))
+            {
+                num++;
+            }
+        }
+        return num > 1;
+    }
+
+    public bool HasCombinedValueOfAtLeast(int v, string aiName)
+    {
+        return drug.GetCombinedValue(aiName) >= v;
+    }
+
+    /// <summary>
+    /// Higher roi sorts first.
+    /// </summary>
+    public int CompareTo(AIProductionLine other)
+    {
+        if (roi > other.GetReturn())
+        {
+            return -1;
+        }
+        if (roi < other.GetReturn())
+        {
+            return 1;
+        }
+        return 0;
+    }
+
+    public string Print(int aiCompetence, string aiName, bool built)
+    {
+        string empty = string.Empty;
+        if (productDataCache != null)
+        {
+            empty = empty + productDataCache.name + ", ";
+        }
+        Patent patentWithId = Backbone.instance.currentGame.GetPatentWithId(Patent.GetPatentId(drug), aiName);
+        empty = empty + BrimeTec.PrintEffects(drug.effects) + " conc: " + drug.concentration + ", Build Cost: " + cost + ", Plot Cost: " + theoreticalPlotInfo.cost + ", Speed: " + speed;
+        if (built)
+        {
+            empty = empty + ", profit per turn: $" + profitPerTurn + "; ";
+        }
+        empty = empty + ", ROI: " + roi + "; ";
+        if (finishedOnTick > 0)
+        {
+            empty = empty + "Finishes on tick: " + finishedOnTick + "; ";
+        }
+        empty = empty + ", PV: " + patentValue + "; ";
+        if (patentWithId != null)
+        {
+            empty = empty + "Patent: " + patentWithId.GetPercentage() + "; ";
+        }
+        foreach (int ingredient in ingredients)
+        {
+            empty = empty + "Ingredient " + ingredient + ", ";
+        }
+        foreach (string machine in machines)
+        {
+            empty = empty + machine + ", ";
+        }
+        foreach (string parallel in parallels)
+        {
+            empty = empty + parallel + "(p), ";
+        }
+        empty = empty + "Belts " + belts + ", ";
+        return empty + "Space " + GetRealSpace(aiCompetence);
+    }
+
+    /// <summary>
+    /// Plot info, caches, profit, patent value and the finish tick are not copied, so SetPlotCost
+    /// and CalculateReturn must run again on the clone.
+    /// </summary>
+    public AIProductionLine Clone()
+    {
+        AIProductionLine aIProductionLine = new AIProductionLine();
+        aIProductionLine.speed = speed;
+        aIProductionLine.belts = belts;
+        aIProductionLine.space = space;
+        aIProductionLine.ingredients = new List<int>(ingredients);
+        aIProductionLine.machines = new List<string>(machines);
+        aIProductionLine.parallels = new List<string>(parallels);
+        if (savedDrug != null)
+        {
+            aIProductionLine.savedDrug = savedDrug.Clone();
+        }
+        if (drug != null)
+        {
+            aIProductionLine.drug = drug;
+        }
+        aIProductionLine.cost = cost;
+        aIProductionLine.roi = roi;
+        aIProductionLine.drug = (drug.Clone() as DrugData);
+        return aIProductionLine;
+    }
+}

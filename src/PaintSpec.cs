@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Plain data holder carrying nothing but a cost.
+/// </summary>
+public class PaintSpec {
+  public int cost;
+
+  public PaintSpec() {
+  }
+
+}

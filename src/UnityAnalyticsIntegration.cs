@@ -1,0 +1,6 @@
+/// <summary>
+/// Declares no members of its own; all behaviour comes from BigPharmaBase.
+/// </summary>
+public class UnityAnalyticsIntegration : BigPharmaBase
+{
+}
