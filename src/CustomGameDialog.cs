@@ -296,7 +296,7 @@ public class CustomGameDialog : BigPharmaBase
 
 	void Start()
 	{
-		dismissButton.OnClick += Dismiss;
+		dismissButton.OnClick += () => Dismiss();
 		importButton.OnClick += BringUpImportMapDialog;
 		exportButton.OnClick += BringUpExportMapDialog;
 		startGameButton.OnClick += StartGame;
@@ -1013,7 +1013,7 @@ public class CustomGameDialog : BigPharmaBase
 
 		StartCoroutine(TWMath.DoWithDelay(0.2f, () =>
 		{
-			backbone.StartNewGame(newGame);
+			backbone.StartNewGame(newGame, true);
 		}));
 
 	}

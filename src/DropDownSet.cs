@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BigPharmaAssets;
 
 /// <summary>
 /// ids and texts are parallel arrays. startingIndex must be valid in both.

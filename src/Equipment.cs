@@ -322,7 +322,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
     public bool IsInView()
     {
         // if in a shop or the basement we don't want anything to be playing :D
-        if (backbone.gameGUI != null && (backbone.gameGUI.currentTab != GameGUI.Tabs.GRID))
+        if (backbone.gameGUI != null && (backbone.gameGUI.currentTab != GameGUI.Tab.PRODUCTION_TAB))
         {
             return false;
         }
@@ -1158,6 +1158,14 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// True when this piece is of the given class or a class derived from it (a TBelt is a Belt).
+    /// </summary>
+    public bool IsOfTypeOrSubtype(Type type)
+    {
+        return type.IsAssignableFrom(GetType());
     }
 
     public int CompareTo(Relayered other)

@@ -517,6 +517,10 @@ public class GameGUI : BigPharmaBase {
     /// True from the start of an animated transition until the new view has finished sliding in.
     /// </summary>
     private bool switching;
+    /// <summary>
+    /// The tab views; each value is the view's index in the toggle group, and NONE is no tab.
+    /// </summary>
+    public enum Tab { NONE = -1, PRODUCTION_TAB, INGREDIENTS_TAB, CURES_TAB, RESEARCH_TAB, COMPANY_TAB }
     public Tab currentTab;
     /// <summary>
     /// Holds at most one pending tab. Newer requests overwrite older ones.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Assets.Scripts.Story;
 
 /**
  * Represents the current state of the game. If needed

@@ -305,98 +305,67 @@ public class GlobalSave {
 	/// </summary>
 	private void GenerateDefaultKeyCombinations() {
 		defaultKeyById = new Dictionary<Control.Key, Dictionary<bool, KeyCombination>>();
-		defaultKeyById[Control.Key.WASD_UP] = new Dictionary<bool, KeyCombination>{
+		defaultKeyById[Control.Key.UP] = new Dictionary<bool, KeyCombination>{
 			{ false, new KeyCombination(KeyCode.W) }};
-		defaultKeyById[Control.Key.WASD_DOWN] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.DOWN] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.S) }};
-		defaultKeyById[Control.Key.WASD_LEFT] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.LEFT] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.A) }};
-		defaultKeyById[Control.Key.WASD_RIGHT] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.RIGHT] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.D) }};
-		defaultKeyById[Control.Key.ARROWS_UP] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.ZOOM_IN] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.PageUp) }};
-		defaultKeyById[Control.Key.ARROWS_DOWN] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.ZOOM_OUT] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.PageDown) }};
-		defaultKeyById[Control.Key.PanForward] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.Q) },
-			{ true, new KeyCombination(KeyCode.LeftArrow) }};
-		defaultKeyById[Control.Key.PanBackwards] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.E) },
-			{ true, new KeyCombination(KeyCode.RightArrow) }};
-		defaultKeyById[Control.Key.PanCounterClockwise] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.LeftControl) },
-			{ true, new KeyCombination(KeyCode.RightControl) }};
-		defaultKeyById[Control.Key.CycleBuildMenus] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.Tab) }};
-		defaultKeyById[Control.Key.CyclePaintingColors] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.Alpha1) }};
-		defaultKeyById[Control.Key.CyclePaintingTypes] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.Alpha2) }};
-		defaultKeyById[Control.Key.CyclePaintingBlendings] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.Alpha3) }};
-		defaultKeyById[Control.Key.ApplyPainting] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.Alpha4) }};
-		defaultKeyById[Control.Key.PaintButton] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.PAINT_TOOL] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha5) }};
-		defaultKeyById[Control.Key.ProgSlot1] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS1] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha1) }};
-		defaultKeyById[Control.Key.ProgSlot2] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS2] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha2) }};
-		defaultKeyById[Control.Key.ProgSlot3] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS3] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha3) }};
-		defaultKeyById[Control.Key.ProgSlot4] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS4] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha4) }};
-		defaultKeyById[Control.Key.ProgSlot5] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS5] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha5) }};
-		defaultKeyById[Control.Key.ProgSlot6] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS6] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha6) }};
-		defaultKeyById[Control.Key.ProgSlot7] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS7] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha7) }};
-		defaultKeyById[Control.Key.ProgSlot8] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS8] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha8) }};
-		defaultKeyById[Control.Key.ProgSlot9] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS9] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha9) }};
-		defaultKeyById[Control.Key.ProgSlot10] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS10] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha0) }};
-		defaultKeyById[Control.Key.ProgSlot11] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS11] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha1, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot12] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS12] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha2, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot13] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS13] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha3, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot14] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS14] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha4, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot15] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS15] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha5, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot16] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS16] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha6, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot17] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS17] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha7, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot18] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS18] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha8, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot19] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS19] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha9, "shift") }};
-		defaultKeyById[Control.Key.ProgSlot20] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.POS20] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.Alpha0, "shift") }};
-		defaultKeyById[Control.Key.Undo] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.Z) }};
-		defaultKeyById[Control.Key.Redo] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.X) }};
-		defaultKeyById[Control.Key.Copy] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.C) }};
-		defaultKeyById[Control.Key.Paste] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.Space) }};
-		defaultKeyById[Control.Key.RetractTool] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.F1) }};
-		defaultKeyById[Control.Key.PushTool] = new Dictionary<bool, KeyCombination> {
-			{ false, new KeyCombination(KeyCode.F2) }};
-		defaultKeyById[Control.Key.RotateToolCounterClockwise] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.ROTATE_ANTICLOCKWISE] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.F3) }};
-		defaultKeyById[Control.Key.RotateToolClockwise] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.ROTATE_CLOCKWISE] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.F4) }};
-		defaultKeyById[Control.Key.Delete] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.DELETE_TOOL] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.F5) }};
-		defaultKeyById[Control.Key.Screenshot] = new Dictionary<bool, KeyCombination> {
+		defaultKeyById[Control.Key.PRINT_SCREEN] = new Dictionary<bool, KeyCombination> {
 			{ false, new KeyCombination(KeyCode.F12) }};
 		
 	}

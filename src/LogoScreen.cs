@@ -1,5 +1,4 @@
 using UnityEngine;
-using BigPharmaAssets;
 
 /// <summary>
 /// Shows two logos in turn, then fades to the splash screen. Any click or key shortens the current

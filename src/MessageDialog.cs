@@ -278,13 +278,13 @@ public class MessageDialog : BigPharmaBase
 
         buttons[0].OnClick += () =>
         {
-            backbone.gameGUI.SwitchToTab(GameGUI.TabType.RESEARCH);
+            backbone.gameGUI.SwitchToTab((int)GameGUI.Tab.RESEARCH_TAB);
 			this.Dismiss();
         };
 
         DoOnEnter += () =>
         {
-            backbone.gameGUI.SwitchToTab(GameGUI.TabType.RESEARCH);
+            backbone.gameGUI.SwitchToTab((int)GameGUI.Tab.RESEARCH_TAB);
 			this.Dismiss();
         };
 
@@ -310,13 +310,13 @@ public class MessageDialog : BigPharmaBase
 
         buttons[0].OnClick += () =>
         {
-            backbone.gameGUI.SwitchToTab(GameGUI.TabType.LAB);
+            backbone.gameGUI.SwitchToTab((int)GameGUI.Tab.INGREDIENTS_TAB);
 			this.Dismiss();
         };
 
         DoOnEnter += () =>
         {
-            backbone.gameGUI.SwitchToTab(GameGUI.TabType.LAB);
+            backbone.gameGUI.SwitchToTab((int)GameGUI.Tab.INGREDIENTS_TAB);
 			this.Dismiss();
         };
 
@@ -461,7 +461,7 @@ public class MessageDialog : BigPharmaBase
         
         buttons[0].OnClick += () =>
         {
-            backbone.gameGUI.SwitchToTab(GameGUI.TabType.COMPS);
+            backbone.gameGUI.SwitchToTab((int)GameGUI.Tab.COMPANY_TAB);
 			this.Dismiss();
         };
         
@@ -469,7 +469,7 @@ public class MessageDialog : BigPharmaBase
 
         DoOnEnter += () =>
         {
-            backbone.gameGUI.SwitchToTab(GameGUI.TabType.COMPS);
+            backbone.gameGUI.SwitchToTab((int)GameGUI.Tab.COMPANY_TAB);
 			this.Dismiss();
         };
         

@@ -162,7 +162,7 @@ public class SaveGame {
 		} catch (Exception e){
 			Debug.LogWarning("Error moving temp screenshot: " + e);
 		}
-		if (SingletonPrefab<Backbone>.instance.gameGUI.currentTab == GameGUI.Tab.Main){
+		if (SingletonPrefab<Backbone>.instance.gameGUI.currentTab == GameGUI.Tab.PRODUCTION_TAB){
 			SingletonPrefab<Backbone>.instance.mainCamera.drawInOrderCamera.captureSaveScreen = path;
 		} else {
 			SingletonPrefab<Backbone>.instance.guiCamera.GetComponent<TakeScreenshotCamera>().captureSaveScreen = path;

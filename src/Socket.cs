@@ -389,6 +389,14 @@ public class Socket : Equipment, IDisconnectable, IStateIO
         return (int)state;
     }
 
+    /// <summary>
+    /// GetState values, for comparing with the int it returns.
+    /// </summary>
+    public static class SpawnState
+    {
+        public const int Neither = (int)State.NONE;
+    }
+
     public override void AddDrug(Drug drug, IOTile inputTile)
     {
         // A drug still waiting to be sold is recycled before the new one replaces it.

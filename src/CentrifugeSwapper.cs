@@ -1,0 +1,46 @@
+using UnityEngine;
+
+/// <summary>
+/// Inspector control of a centrifuge: one switch per effect slot. A slot that is switched on swaps
+/// its effect between the two drugs (the machine's swapPositions).
+/// </summary>
+public class CentrifugeSwapper : BigPharmaBase {
+
+	private const int N_SLOTS = 4;
+
+	private Machine machine;
+	private tk2dUIItem[] switches;
+
+	private static Color ON_COLOR = new Color(0.6f, 1f, 0.6f, 1f);
+
+	private void Awake() {
+		switches = new tk2dUIItem[N_SLOTS];
+		for (int i = 0; i < N_SLOTS; i++) {
+			int slot = i;
+			switches[i] = transform.Find("Slot" + i).GetComponent<tk2dUIItem>();
+			switches[i].OnClick += () => Flip(slot);
+		}
+	}
+
+	/// <summary>
+	/// Called every frame by the inspector: keeps the switches showing the machine's slots.
+	/// </summary>
+	public void Init(Machine machine) {
+		this.machine = machine;
+		if (machine.swapPositions == null || machine.swapPositions.Length < N_SLOTS) {
+			machine.swapPositions = new bool[N_SLOTS];
+		}
+		for (int i = 0; i < N_SLOTS; i++) {
+			Color color = machine.swapPositions[i] ? ON_COLOR : Color.white;
+			switches[i].transform.Find("Background").GetComponent<tk2dSlicedSprite>().color = color;
+		}
+	}
+
+	private void Flip(int slot) {
+		if (machine == null) {
+			return;
+		}
+		machine.swapPositions[slot] = !machine.swapPositions[slot];
+		backbone.soundBox.PlaySound("dropdown_select");
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// A staff member shown on the game screen.
+/// </summary>
+public class Dude : BigPharmaBase {
+}

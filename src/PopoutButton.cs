@@ -1,0 +1,67 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// One entry of the popout sidebar: an ingredient with its picture and name.
+/// </summary>
+public class PopoutButton : BigPharmaBase {
+
+	private Action onClick;
+
+	private tk2dUIItem _uiItem = null;
+	public tk2dUIItem uiItem {
+		get {
+			if (_uiItem == null) {
+				_uiItem = GetComponent<tk2dUIItem>();
+				_uiItem.OnClick += () => {
+					if (onClick != null) {
+						onClick();
+					}
+				};
+			}
+			return _uiItem;
+		}
+	}
+
+	private tk2dTextMesh _text = null;
+	public tk2dTextMesh text {
+		get {
+			if (_text == null) {
+				_text = transform.Find("Text").GetComponent<tk2dTextMesh>();
+			}
+			return _text;
+		}
+	}
+
+	private tk2dSprite _drugBase = null;
+	public tk2dSprite drugBase {
+		get {
+			if (_drugBase == null) {
+				_drugBase = transform.Find("DrugBase").GetComponent<tk2dSprite>();
+			}
+			return _drugBase;
+		}
+	}
+
+	private tk2dSprite _drugColor = null;
+	public tk2dSprite drugColor {
+		get {
+			if (_drugColor == null) {
+				_drugColor = transform.Find("DrugColor").GetComponent<tk2dSprite>();
+			}
+			return _drugColor;
+		}
+	}
+
+	public void SetIngredient(DrugSpec spec, Action onClick) {
+		// Touching uiItem hooks the click the first time.
+		if (uiItem != null) {
+			this.onClick = onClick;
+		}
+		text.text = spec.name;
+		string drugPrefix = Drug.NAME_FROM_TYPE[spec.type];
+		drugBase.SetSprite(drugPrefix + "_base_highres_0000");
+		drugColor.SetSprite(drugPrefix + "_colour_highres_0000");
+		drugColor.color = TWMath.CalculateColorFromEffects(spec.effects, spec.concentration);
+	}
+}

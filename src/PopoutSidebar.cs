@@ -1,0 +1,106 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The panel that slides out beside the tool buttons, listing the discovered ingredients. Picking
+/// one hands it to the tool picker, which gives it to the socket waiting to import.
+/// </summary>
+public class PopoutSidebar : BigPharmaBase {
+
+	private const float SLIDE_DISTANCE = 3f;
+	private const float SLIDE_TIME = 0.2f;
+	private const float BUTTON_HEIGHT = 0.6f;
+
+	public bool isOut = false;
+
+	private List<PopoutButton> buttons = new List<PopoutButton>();
+
+	/// <summary>
+	/// Where the sidebar rests when in: its place in the prefab, taken before it first moves.
+	/// </summary>
+	private bool positionKnown = false;
+	private Vector3 _inPosition;
+	private Vector3 inPosition {
+		get {
+			if (!positionKnown) {
+				_inPosition = transform.localPosition;
+				positionKnown = true;
+			}
+			return _inPosition;
+		}
+	}
+
+	private tk2dUIScrollableArea _scroller = null;
+	public tk2dUIScrollableArea scroller {
+		get {
+			if (_scroller == null) {
+				_scroller = transform.Find("Scroller").GetComponent<tk2dUIScrollableArea>();
+			}
+			return _scroller;
+		}
+	}
+
+	private tk2dTextMesh _title = null;
+	public tk2dTextMesh title {
+		get {
+			if (_title == null) {
+				_title = transform.Find("Title").GetComponent<tk2dTextMesh>();
+			}
+			return _title;
+		}
+	}
+
+	public void Popout() {
+		if (isOut) {
+			return;
+		}
+		isOut = true;
+		Fill();
+		Slide(inPosition + new Vector3(SLIDE_DISTANCE, 0, 0));
+	}
+
+	public void Popin() {
+		if (!isOut) {
+			return;
+		}
+		isOut = false;
+		Slide(inPosition);
+	}
+
+	private void Slide(Vector3 to) {
+		RemoveTweens();
+		Go.to(transform, SLIDE_TIME, new GoTweenConfig().localPosition(to, false).setEaseType(GoEaseType.QuadOut));
+	}
+
+	/// <summary>
+	/// One button per discovered ingredient, in ingredient number order. Buttons are reused.
+	/// </summary>
+	private void Fill() {
+		title.text = SS("&chooseingredient>");
+
+		List<DrugSpec> ingredients = new List<DrugSpec>();
+		foreach (DrugSpec spec in backbone.currentGame.ingredientsByNumber.Values) {
+			if (spec.IsDiscovered()) {
+				ingredients.Add(spec);
+			}
+		}
+		ingredients.Sort((a, b) => a.ingredientNumber.CompareTo(b.ingredientNumber));
+
+		while (buttons.Count < ingredients.Count) {
+			PopoutButton button = backbone.CreatePopoutButton();
+			button.transform.parent = scroller.contentContainer.transform;
+			buttons.Add(button);
+		}
+		for (int i = 0; i < buttons.Count; i++) {
+			if (i < ingredients.Count) {
+				DrugSpec spec = ingredients[i];
+				buttons[i].gameObject.SetActive(true);
+				buttons[i].transform.localPosition = new Vector3(0, -i * BUTTON_HEIGHT, 0);
+				buttons[i].SetIngredient(spec, () => backbone.toolPicker.Import(spec));
+			} else {
+				buttons[i].gameObject.SetActive(false);
+			}
+		}
+		scroller.ContentLength = ingredients.Count * BUTTON_HEIGHT;
+	}
+}

@@ -1,0 +1,131 @@
+// Stand-in for the engine (UnityEngine): Camera. Orthographic views: screen, viewport and world
+// points and rays are worked out from the camera transform's position and rotation.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public enum CameraClearFlags {
+		Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4
+	}
+
+	public class Camera : Behaviour {
+		public bool orthographic { get; set; } = true;
+		public float orthographicSize { get; set; } = 5f;
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public RenderTexture targetTexture { get; set; }
+		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public bool useOcclusionCulling { get; set; } = true;
+		float? _aspect;
+
+		public static Camera current { get { return main; } }
+
+		/// <summary>The first enabled camera tagged "MainCamera".</summary>
+		public static Camera main {
+			get {
+				foreach (Object o in Engine.FindLive(typeof(Camera))) {
+					Camera c = (Camera)o;
+					if (c.enabled && c.gameObject.tag == "MainCamera") {
+						return c;
+					}
+				}
+				return null;
+			}
+		}
+
+		public static Camera[] allCameras {
+			get {
+				List<Camera> list = new List<Camera>();
+				foreach (Object o in Engine.FindLive(typeof(Camera))) {
+					if (((Camera)o).enabled) {
+						list.Add((Camera)o);
+					}
+				}
+				return list.ToArray();
+			}
+		}
+
+		public static int allCamerasCount {
+			get { return allCameras.Length; }
+		}
+
+		int targetWidth {
+			get { return targetTexture != null ? targetTexture.width : Screen.width; }
+		}
+
+		int targetHeight {
+			get { return targetTexture != null ? targetTexture.height : Screen.height; }
+		}
+
+		public int pixelWidth {
+			get { return (int)(rect.width * targetWidth); }
+		}
+
+		public int pixelHeight {
+			get { return (int)(rect.height * targetHeight); }
+		}
+
+		public Rect pixelRect {
+			get { return new Rect(rect.x * targetWidth, rect.y * targetHeight, pixelWidth, pixelHeight); }
+			set { rect = new Rect(value.x / targetWidth, value.y / targetHeight, value.width / targetWidth, value.height / targetHeight); }
+		}
+
+		public float aspect {
+			get { return _aspect.HasValue ? _aspect.Value : (pixelHeight == 0 ? 1f : pixelWidth / (float)pixelHeight); }
+			set { _aspect = value; }
+		}
+
+		public void ResetAspect() {
+			_aspect = null;
+		}
+
+		public void Render() {
+		}
+
+		// ---- points and rays ----
+
+		public Vector3 ScreenToViewportPoint(Vector3 p) {
+			Rect r = pixelRect;
+			return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z);
+		}
+
+		public Vector3 ViewportToScreenPoint(Vector3 p) {
+			Rect r = pixelRect;
+			return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z);
+		}
+
+		public Vector3 ViewportToWorldPoint(Vector3 p) {
+			float h = orthographicSize;
+			Vector3 local = new Vector3((p.x - 0.5f) * 2f * h * aspect, (p.y - 0.5f) * 2f * h, p.z);
+			return transform.position + transform.rotation * local;
+		}
+
+		public Vector3 WorldToViewportPoint(Vector3 p) {
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			float h = orthographicSize;
+			return new Vector3(local.x / (2f * h * aspect) + 0.5f, local.y / (2f * h) + 0.5f, local.z);
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 p) {
+			return ViewportToWorldPoint(ScreenToViewportPoint(p));
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 p) {
+			return ViewportToScreenPoint(WorldToViewportPoint(p));
+		}
+
+		public Ray ViewportPointToRay(Vector3 p) {
+			Vector3 origin = ViewportToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
+			return new Ray(origin, transform.forward);
+		}
+
+		public Ray ScreenPointToRay(Vector3 p) {
+			return ViewportPointToRay(ScreenToViewportPoint(p));
+		}
+	}
+}

@@ -1,0 +1,166 @@
+// Stand-in for the engine (UnityEngine): Color and Color32.
+using System;
+using System.Globalization;
+
+namespace UnityEngine {
+	public struct Color : IEquatable<Color> {
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a) {
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public Color(float r, float g, float b) : this(r, g, b, 1f) {
+		}
+
+		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
+		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
+		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
+		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+
+		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
+
+		public float this[int index] {
+			get {
+				switch (index) {
+					case 0: return r;
+					case 1: return g;
+					case 2: return b;
+					case 3: return a;
+					default: throw new IndexOutOfRangeException("Invalid Color index!");
+				}
+			}
+			set {
+				switch (index) {
+					case 0: r = value; break;
+					case 1: g = value; break;
+					case 2: b = value; break;
+					case 3: a = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Color index!");
+				}
+			}
+		}
+
+		public static Color Lerp(Color a, Color b, float t) {
+			t = Mathf.Clamp01(t);
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+
+		public static void RGBToHSV(Color rgb, out float H, out float S, out float V) {
+			float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b));
+			float min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b));
+			float d = max - min;
+			V = max;
+			S = max > 0f ? d / max : 0f;
+			if (d <= 0f) {
+				H = 0f;
+				return;
+			}
+			float h;
+			if (max == rgb.r) {
+				h = (rgb.g - rgb.b) / d;
+			} else if (max == rgb.g) {
+				h = 2f + (rgb.b - rgb.r) / d;
+			} else {
+				h = 4f + (rgb.r - rgb.g) / d;
+			}
+			h /= 6f;
+			if (h < 0f) {
+				h += 1f;
+			}
+			H = h;
+		}
+
+		public static Color HSVToRGB(float H, float S, float V) {
+			if (S <= 0f) {
+				return new Color(V, V, V, 1f);
+			}
+			float h = (H - (float)Math.Floor(H)) * 6f;
+			int i = (int)Math.Floor(h);
+			float f = h - i;
+			float p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
+			switch (i % 6) {
+				case 0: return new Color(V, t, p, 1f);
+				case 1: return new Color(q, V, p, 1f);
+				case 2: return new Color(p, V, t, 1f);
+				case 3: return new Color(p, q, V, 1f);
+				case 4: return new Color(t, p, V, 1f);
+				default: return new Color(V, p, q, 1f);
+			}
+		}
+
+		/// <summary>Not part of the engine: the game calls it on colours (CompanyInfo). The colour
+		/// with its hue, saturation and value replaced by those given; a negative one keeps the
+		/// colour's own. Alpha is kept.</summary>
+		public Color GetModifiedColor(float hue, float saturation, float value) {
+			float h, s, v;
+			RGBToHSV(this, out h, out s, out v);
+			Color c = HSVToRGB(hue >= 0f ? hue : h, saturation >= 0f ? saturation : s, value >= 0f ? value : v);
+			c.a = a;
+			return c;
+		}
+
+		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
+		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
+		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
+		public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+		public static Color operator *(float d, Color x) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+		public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
+		public static bool operator ==(Color x, Color y) { return (Vector4)x == (Vector4)y; }
+		public static bool operator !=(Color x, Color y) { return !(x == y); }
+
+		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
+		public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
+
+		public bool Equals(Color o) { return r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a); }
+		public override bool Equals(object o) { return o is Color && Equals((Color)o); }
+		public override int GetHashCode() { return ((Vector4)this).GetHashCode(); }
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+		}
+	}
+
+	public struct Color32 {
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a) {
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public static implicit operator Color32(Color c) {
+			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+		}
+
+		static byte ToByte(float f) {
+			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
+		}
+
+		public static implicit operator Color(Color32 c) {
+			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		}
+
+		public override string ToString() {
+			return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
+		}
+	}
+}

@@ -1,0 +1,175 @@
+// Stand-in for the engine (UnityEngine): Component and Behaviour.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public class Component : Object {
+		GameObject _gameObject;
+
+		public Component() {
+			_gameObject = GameObject.constructing;
+		}
+
+		internal void AttachTo(GameObject go) {
+			_gameObject = go;
+			go.components.Add(this);
+			Engine.RegisterComponent(this);
+		}
+
+		internal override void ResetClone() {
+			base.ResetClone();
+			_gameObject = null;
+		}
+
+		// Awake/OnEnable when the object becomes active (MonoBehaviour overrides).
+		internal virtual void Activate() {
+		}
+
+		// OnDisable when the object becomes inactive.
+		internal virtual void Deactivate() {
+		}
+
+		// OnDestroy when removed.
+		internal virtual void CallOnDestroy() {
+		}
+
+		public GameObject gameObject {
+			get { return _gameObject; }
+		}
+
+		public Transform transform {
+			get { return _gameObject == null ? null : _gameObject.transform; }
+		}
+
+		public override string name {
+			get { return _gameObject == null ? base.name : _gameObject.name; }
+			set {
+				if (_gameObject == null) {
+					base.name = value;
+				} else {
+					_gameObject.name = value;
+				}
+			}
+		}
+
+		public string tag {
+			get { return _gameObject.tag; }
+			set { _gameObject.tag = value; }
+		}
+
+		public bool CompareTag(string tag) {
+			return _gameObject.tag == tag;
+		}
+
+		// The old engine's shortcuts for GetComponent (so a placeholder answers them too).
+		public Collider collider {
+			get { return _gameObject.GetComponent(typeof(Collider)) as Collider; }
+		}
+
+		public Renderer renderer {
+			get { return _gameObject.GetComponent(typeof(Renderer)) as Renderer; }
+		}
+
+		public Camera camera {
+			get { return _gameObject.GetComponent(typeof(Camera)) as Camera; }
+		}
+
+		public AudioSource audio {
+			get { return _gameObject.GetComponent(typeof(AudioSource)) as AudioSource; }
+		}
+
+		public T GetComponent<T>() {
+			return _gameObject.GetComponent<T>();
+		}
+
+		public Component GetComponent(Type type) {
+			return _gameObject.GetComponent(type);
+		}
+
+		public Component GetComponent(string type) {
+			return _gameObject.GetComponent(type);
+		}
+
+		public T[] GetComponents<T>() {
+			return _gameObject.GetComponents<T>();
+		}
+
+		public Component[] GetComponents(Type type) {
+			return _gameObject.GetComponents(type);
+		}
+
+		public T GetComponentInChildren<T>() {
+			return _gameObject.GetComponentInChildren<T>();
+		}
+
+		public T GetComponentInChildren<T>(bool includeInactive) {
+			return _gameObject.GetComponentInChildren<T>(includeInactive);
+		}
+
+		public Component GetComponentInChildren(Type type) {
+			return _gameObject.GetComponentInChildren(type);
+		}
+
+		public T[] GetComponentsInChildren<T>() {
+			return _gameObject.GetComponentsInChildren<T>(false);
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive) {
+			return _gameObject.GetComponentsInChildren<T>(includeInactive);
+		}
+
+		public Component[] GetComponentsInChildren(Type type) {
+			return _gameObject.GetComponentsInChildren(type, false);
+		}
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
+			return _gameObject.GetComponentsInChildren(type, includeInactive);
+		}
+
+		public T GetComponentInParent<T>() {
+			return _gameObject.GetComponentInParent<T>();
+		}
+
+		public void SendMessage(string methodName) {
+			_gameObject.SendMessage(methodName);
+		}
+
+		public void SendMessage(string methodName, object value) {
+			_gameObject.SendMessage(methodName, value);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options) {
+			_gameObject.SendMessage(methodName, options);
+		}
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options) {
+			_gameObject.SendMessage(methodName, value, options);
+		}
+
+		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
+			_gameObject.BroadcastMessage(methodName, parameter, options);
+		}
+	}
+
+	public class Behaviour : Component {
+		bool _enabled = true;
+
+		public bool enabled {
+			get { return _enabled; }
+			set {
+				if (_enabled == value) {
+					return;
+				}
+				_enabled = value;
+				OnEnabledChanged();
+			}
+		}
+
+		public bool isActiveAndEnabled {
+			get { return _enabled && gameObject != null && gameObject.activeInHierarchy; }
+		}
+
+		internal virtual void OnEnabledChanged() {
+		}
+	}
+}

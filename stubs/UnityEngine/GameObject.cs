@@ -1,0 +1,449 @@
+// Stand-in for the engine (UnityEngine): GameObject, with components, activation, Find, and the
+// blank placeholders that stand for the engine's prefabs (see DESIGN.md).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine {
+	public enum SendMessageOptions {
+		RequireReceiver = 0, DontRequireReceiver = 1
+	}
+
+	public sealed class GameObject : Object {
+		// The object a component being constructed belongs to (read by Component's constructor).
+		[ThreadStatic] internal static GameObject constructing;
+
+		internal List<Component> components = new List<Component>();
+		bool _activeSelf = true;
+		Transform _transform;
+
+		public int layer;
+		public string tag = "Untagged";
+		// A blank placeholder for a prefab or scene object that isn't written (see DESIGN.md).
+		public bool isPlaceholder;
+		// A prefab (an asset, not in the scene): never active, not found; its clones are scene objects.
+		internal bool isAsset;
+
+		public GameObject() : this("New Game Object") {
+		}
+
+		public GameObject(string name) {
+			this.name = name;
+			GameObject prev = constructing;
+			constructing = this;
+			try {
+				_transform = new Transform();
+			} finally {
+				constructing = prev;
+			}
+			_transform.AttachTo(this);
+			Engine.Register(this);
+		}
+
+		public GameObject(string name, params Type[] components) : this(name) {
+			foreach (Type t in components) {
+				AddComponent(t);
+			}
+		}
+
+		/// <summary>Makes a blank placeholder object (the stand-in for a prefab that isn't written).</summary>
+		public static GameObject Placeholder(string name) {
+			GameObject go = new GameObject(name);
+			go.isPlaceholder = true;
+			return go;
+		}
+
+		internal static GameObject CreateBare(string name) {
+			return new GameObject(name);
+		}
+
+		internal void CopySettingsFrom(GameObject source) {
+			_activeSelf = source._activeSelf;
+			layer = source.layer;
+			tag = source.tag;
+			isPlaceholder = source.isPlaceholder;
+			hideFlags = source.hideFlags;
+		}
+
+		public Transform transform {
+			get { return _transform; }
+		}
+
+		public GameObject gameObject {
+			get { return this; }
+		}
+
+		// ---- activation ----
+
+		public bool activeSelf {
+			get { return _activeSelf; }
+		}
+
+		public bool activeInHierarchy {
+			get {
+				if (!_activeSelf || destroyed || isAsset) {
+					return false;
+				}
+				Transform p = _transform.parent;
+				return p == null || p.gameObject.activeInHierarchy;
+			}
+		}
+
+		public bool active {
+			get { return activeInHierarchy; }
+			set { SetActive(value); }
+		}
+
+		public void SetActive(bool value) {
+			if (value == _activeSelf) {
+				return;
+			}
+			bool was = activeInHierarchy;
+			_activeSelf = value;
+			bool now = activeInHierarchy;
+			if (now && !was) {
+				ActivateTree(this);
+			} else if (was && !now) {
+				DeactivateTree(this);
+			}
+		}
+
+		// Runs Awake/OnEnable on this object and its active children, if it is active in the hierarchy.
+		internal void RunActivation() {
+			if (activeInHierarchy) {
+				ActivateTree(this);
+			}
+		}
+
+		internal static void ActivateTree(GameObject g) {
+			if (!g._activeSelf || g.destroyed) {
+				return;
+			}
+			foreach (Component c in g.components.ToArray()) {
+				if (!g.activeInHierarchy) {
+					return;
+				}
+				if (!c.destroyed) {
+					c.Activate();
+				}
+			}
+			foreach (Transform child in g._transform.children.ToArray()) {
+				if (child.parent == g._transform) {
+					ActivateTree(child.gameObject);
+				}
+			}
+		}
+
+		// OnDisable on the object (whose own flag may just have been cleared) and its active children.
+		internal static void DeactivateTree(GameObject g) {
+			if (g.destroyed) {
+				return;
+			}
+			foreach (Component c in g.components.ToArray()) {
+				if (!c.destroyed) {
+					c.Deactivate();
+				}
+			}
+			foreach (Transform child in g._transform.children.ToArray()) {
+				if (child.gameObject._activeSelf) {
+					DeactivateTree(child.gameObject);
+				}
+			}
+		}
+
+		// ---- components ----
+
+		public T AddComponent<T>() where T : Component {
+			return (T)AddComponent(typeof(T));
+		}
+
+		public Component AddComponent(Type type) {
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true)) {
+				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 }) {
+					if (t != null && GetComponent(t, false) == null) {
+						AddComponent(t);
+					}
+				}
+			}
+			Component c;
+			GameObject prev = constructing;
+			constructing = this;
+			try {
+				c = (Component)Activator.CreateInstance(type, true);
+			} catch (TargetInvocationException e) {
+				throw e.InnerException;
+			} finally {
+				constructing = prev;
+			}
+			c.AttachTo(this);
+			if (isPlaceholder) {
+				FillPrefabFields(c);
+			}
+			if (activeInHierarchy) {
+				c.Activate();
+			}
+			return c;
+		}
+
+		// A component on a placeholder stands for one set up in the editor: each GameObject field the
+		// editor would have set (public or [SerializeField]) that is still null gets a blank placeholder
+		// named after the field without "Prefab" (mainMenuPrefab -> MainMenu): a prefab (not in the
+		// scene) for a field ending in "Prefab", else a child of the component's object.
+		static void FillPrefabFields(Component c) {
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (f.FieldType != typeof(GameObject) || f.IsInitOnly || f.IsNotSerialized
+							|| (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(c) != null) {
+						continue;
+					}
+					bool isPrefab = f.Name.EndsWith("Prefab") && f.Name.Length > 6;
+					string n = isPrefab ? f.Name.Substring(0, f.Name.Length - 6) : f.Name;
+					GameObject placeholder = Placeholder(char.ToUpperInvariant(n[0]) + n.Substring(1));
+					if (isPrefab) {
+						placeholder.isAsset = true;
+					} else {
+						placeholder.transform.AttachParent(c.transform);
+					}
+					f.SetValue(c, placeholder);
+				}
+			}
+		}
+
+		public T GetComponent<T>() {
+			return (T)(object)GetComponent(typeof(T));
+		}
+
+		public Component GetComponent(Type type) {
+			return GetComponent(type, true);
+		}
+
+		internal Component GetComponent(Type type, bool placeholderAdds) {
+			foreach (Component c in components) {
+				if (type.IsInstanceOfType(c) && !c.destroyed) {
+					return c;
+				}
+			}
+			if (placeholderAdds && isPlaceholder && !destroyed && !type.IsAbstract && !type.IsInterface
+					&& typeof(Component).IsAssignableFrom(type)) {
+				return AddComponent(type);
+			}
+			return null;
+		}
+
+		public Component GetComponent(string type) {
+			foreach (Component c in components) {
+				if (!c.destroyed && c.GetType().Name == type) {
+					return c;
+				}
+			}
+			return null;
+		}
+
+		public T[] GetComponents<T>() {
+			List<T> list = new List<T>();
+			foreach (Component c in components) {
+				if (c is T && !c.destroyed) {
+					list.Add((T)(object)c);
+				}
+			}
+			return list.ToArray();
+		}
+
+		public Component[] GetComponents(Type type) {
+			List<Component> list = new List<Component>();
+			foreach (Component c in components) {
+				if (type.IsInstanceOfType(c) && !c.destroyed) {
+					list.Add(c);
+				}
+			}
+			return list.ToArray();
+		}
+
+		public T GetComponentInChildren<T>() {
+			return (T)(object)GetComponentInChildren(typeof(T));
+		}
+
+		public T GetComponentInChildren<T>(bool includeInactive) {
+			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+		}
+
+		public Component GetComponentInChildren(Type type) {
+			return GetComponentInChildren(type, false);
+		}
+
+		public Component GetComponentInChildren(Type type, bool includeInactive) {
+			List<Component> list = new List<Component>();
+			CollectInChildren(this, type, includeInactive, list, true);
+			return list.Count > 0 ? list[0] : null;
+		}
+
+		public T[] GetComponentsInChildren<T>() {
+			return GetComponentsInChildren<T>(false);
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive) {
+			List<Component> list = new List<Component>();
+			CollectInChildren(this, typeof(T), includeInactive, list, false);
+			T[] result = new T[list.Count];
+			for (int i = 0; i < result.Length; i++) {
+				result[i] = (T)(object)list[i];
+			}
+			return result;
+		}
+
+		public Component[] GetComponentsInChildren(Type type) {
+			return GetComponentsInChildren(type, false);
+		}
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
+			List<Component> list = new List<Component>();
+			CollectInChildren(this, type, includeInactive, list, false);
+			return list.ToArray();
+		}
+
+		static bool CollectInChildren(GameObject g, Type type, bool includeInactive, List<Component> list, bool firstOnly) {
+			if (!includeInactive && !g.activeInHierarchy) {
+				return false;
+			}
+			foreach (Component c in g.components) {
+				if (type.IsInstanceOfType(c) && !c.destroyed) {
+					list.Add(c);
+					if (firstOnly) {
+						return true;
+					}
+				}
+			}
+			foreach (Transform child in g._transform.children) {
+				if (CollectInChildren(child.gameObject, type, includeInactive, list, firstOnly)) {
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public T GetComponentInParent<T>() {
+			for (Transform t = _transform; t != null; t = t.parent) {
+				if (t.gameObject.activeInHierarchy) {
+					T c = (T)(object)t.gameObject.GetComponent(typeof(T), false);
+					if (c != null) {
+						return c;
+					}
+				}
+			}
+			return default(T);
+		}
+
+		// ---- messages, tags ----
+
+		public void SendMessage(string methodName) {
+			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+		}
+
+		public void SendMessage(string methodName, object value) {
+			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options) {
+			SendMessage(methodName, null, options);
+		}
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options) {
+			bool received = false;
+			foreach (Component c in components.ToArray()) {
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null && !mb.destroyed && mb.CallMessage(methodName, value)) {
+					received = true;
+				}
+			}
+			if (!received && options == SendMessageOptions.RequireReceiver) {
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			}
+		}
+
+		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
+			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+			foreach (Transform child in _transform.children.ToArray()) {
+				if (child.gameObject.activeInHierarchy) {
+					child.gameObject.BroadcastMessage(methodName, parameter, options);
+				}
+			}
+		}
+
+		public bool CompareTag(string tag) {
+			return this.tag == tag;
+		}
+
+		// ---- find ----
+
+		/// <summary>Finds an active object by name, or by path ("A/B/C", a leading "/" means from a root).</summary>
+		public static GameObject Find(string name) {
+			if (name.Contains("/")) {
+				bool fromRoot = name.StartsWith("/");
+				string path = name.TrimStart('/');
+				int slash = path.IndexOf('/');
+				string first = slash < 0 ? path : path.Substring(0, slash);
+				string rest = slash < 0 ? null : path.Substring(slash + 1);
+				foreach (GameObject g in Engine.LiveGameObjects()) {
+					if (g.name != first || !g.activeInHierarchy || (fromRoot && g._transform.parent != null)) {
+						continue;
+					}
+					if (rest == null) {
+						return g;
+					}
+					Transform t = g._transform.FindExisting(rest);
+					if (t != null && t.gameObject.activeInHierarchy) {
+						return t.gameObject;
+					}
+				}
+				return null;
+			}
+			foreach (GameObject g in Engine.LiveGameObjects()) {
+				if (g.name == name && g.activeInHierarchy) {
+					return g;
+				}
+			}
+			return null;
+		}
+
+		public static GameObject FindWithTag(string tag) {
+			foreach (GameObject g in Engine.LiveGameObjects()) {
+				if (g.tag == tag && g.activeInHierarchy) {
+					return g;
+				}
+			}
+			return null;
+		}
+
+		public static GameObject FindGameObjectWithTag(string tag) {
+			return FindWithTag(tag);
+		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag) {
+			List<GameObject> list = new List<GameObject>();
+			foreach (GameObject g in Engine.LiveGameObjects()) {
+				if (g.tag == tag && g.activeInHierarchy) {
+					list.Add(g);
+				}
+			}
+			return list.ToArray();
+		}
+
+		/// <summary>Not part of the engine (the game calls it): puts this object in the placeholder
+		/// object's place (its parent, local position, rotation and scale) and destroys the placeholder.</summary>
+		public void SwapForPlaceholder(GameObject placeholder) {
+			Transform p = placeholder.transform;
+			_transform.SetParent(p.parent, false);
+			_transform.localPosition = p.localPosition;
+			_transform.localRotation = p.localRotation;
+			_transform.localScale = p.localScale;
+			Destroy(placeholder);
+		}
+
+		internal override void DestroyInternal() {
+			base.DestroyInternal();
+			foreach (Component c in components) {
+				c.DestroyInternal();
+			}
+		}
+	}
+}

@@ -1,0 +1,580 @@
+// Stand-in for the engine (UnityEngine): Quaternion, Mathf, Random, Rect, Plane, Ray, Bounds
+// with real maths.
+using System;
+using System.Globalization;
+
+namespace UnityEngine {
+	public struct Quaternion : IEquatable<Quaternion> {
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float x, float y, float z, float w) {
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis) {
+			Vector3 n = axis.normalized;
+			double half = angle * Math.PI / 360.0;
+			float s = (float)Math.Sin(half);
+			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+		}
+
+		// The engine's order: around z, then x, then y.
+		public static Quaternion Euler(float x, float y, float z) {
+			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+		}
+
+		public static Quaternion Euler(Vector3 euler) {
+			return Euler(euler.x, euler.y, euler.z);
+		}
+
+		public Vector3 eulerAngles {
+			get {
+				float m12 = 2f * (y * z - w * x);
+				float sx = Mathf.Clamp(-m12, -1f, 1f);
+				double ex = Math.Asin(sx);
+				double ey, ez;
+				if (Math.Abs(sx) < 0.9999f) {
+					float m02 = 2f * (x * z + w * y);
+					float m22 = 1f - 2f * (x * x + y * y);
+					float m10 = 2f * (x * y + w * z);
+					float m11 = 1f - 2f * (x * x + z * z);
+					ey = Math.Atan2(m02, m22);
+					ez = Math.Atan2(m10, m11);
+				} else {
+					float m00 = 1f - 2f * (y * y + z * z);
+					float m20 = 2f * (x * z - w * y);
+					ey = Math.Atan2(-m20, m00);
+					ez = 0;
+				}
+				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
+			}
+			set { this = Euler(value); }
+		}
+
+		static float Wrap(double radians) {
+			float d = (float)(radians * 180.0 / Math.PI);
+			d %= 360f;
+			if (d < 0f) {
+				d += 360f;
+			}
+			return d >= 360f ? 0f : d;
+		}
+
+		public static Quaternion Inverse(Quaternion q) {
+			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
+			if (n <= 0f) {
+				return identity;
+			}
+			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+		}
+
+		public static float Dot(Quaternion a, Quaternion b) {
+			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+		}
+
+		public static float Angle(Quaternion a, Quaternion b) {
+			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
+			return d > 0.999999f ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
+		}
+
+		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
+			t = Mathf.Clamp01(t);
+			if (Dot(a, b) < 0f) {
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+			}
+			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+		}
+
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
+			t = Mathf.Clamp01(t);
+			float d = Dot(a, b);
+			if (d < 0f) {
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+				d = -d;
+			}
+			if (d > 0.9995f) {
+				return Lerp(a, b, t);
+			}
+			double th = Math.Acos(d);
+			double s = Math.Sin(th);
+			float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
+			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+		}
+
+		static Quaternion Normalize(Quaternion q) {
+			float m = (float)Math.Sqrt(Dot(q, q));
+			return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward) {
+			return LookRotation(forward, Vector3.up);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
+			Vector3 f = forward.normalized;
+			Vector3 r = Vector3.Cross(upwards, f).normalized;
+			if (r.sqrMagnitude < 1e-10f) {
+				r = Vector3.Cross(Vector3.right, f).sqrMagnitude > 1e-10f ? Vector3.right : Vector3.forward;
+			}
+			Vector3 u = Vector3.Cross(f, r);
+			// Matrix columns r, u, f -> quaternion.
+			float m00 = r.x, m01 = u.x, m02 = f.x;
+			float m10 = r.y, m11 = u.y, m12 = f.y;
+			float m20 = r.z, m21 = u.z, m22 = f.z;
+			float trace = m00 + m11 + m22;
+			Quaternion q;
+			if (trace > 0f) {
+				float s = (float)Math.Sqrt(trace + 1f) * 2f;
+				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+			} else if (m00 > m11 && m00 > m22) {
+				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
+				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+			} else if (m11 > m22) {
+				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
+				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+			} else {
+				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
+				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+			}
+			return Normalize(q);
+		}
+
+		public static Quaternion operator *(Quaternion a, Quaternion b) {
+			return new Quaternion(
+				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
+				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+		}
+
+		public static Vector3 operator *(Quaternion q, Vector3 v) {
+			float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
+			float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2;
+			float xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
+			float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
+			return new Vector3(
+				(1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
+				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
+				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
+		}
+
+		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
+		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
+
+		public bool Equals(Quaternion o) { return x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w); }
+		public override bool Equals(object o) { return o is Quaternion && Equals((Quaternion)o); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+		}
+	}
+
+	public static class Mathf {
+		public const float PI = (float)Math.PI;
+		public const float Infinity = float.PositiveInfinity;
+		public const float NegativeInfinity = float.NegativeInfinity;
+		public const float Deg2Rad = PI * 2f / 360f;
+		public const float Rad2Deg = 360f / (PI * 2f);
+		public static readonly float Epsilon = float.Epsilon;
+
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Tan(float f) { return (float)Math.Tan(f); }
+		public static float Asin(float f) { return (float)Math.Asin(f); }
+		public static float Acos(float f) { return (float)Math.Acos(f); }
+		public static float Atan(float f) { return (float)Math.Atan(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int v) { return Math.Abs(v); }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+
+		public static float Min(params float[] values) {
+			if (values.Length == 0) {
+				return 0f;
+			}
+			float m = values[0];
+			foreach (float v in values) {
+				if (v < m) {
+					m = v;
+				}
+			}
+			return m;
+		}
+
+		public static int Min(params int[] values) {
+			if (values.Length == 0) {
+				return 0;
+			}
+			int m = values[0];
+			foreach (int v in values) {
+				if (v < m) {
+					m = v;
+				}
+			}
+			return m;
+		}
+
+		public static float Max(params float[] values) {
+			if (values.Length == 0) {
+				return 0f;
+			}
+			float m = values[0];
+			foreach (float v in values) {
+				if (v > m) {
+					m = v;
+				}
+			}
+			return m;
+		}
+
+		public static int Max(params int[] values) {
+			if (values.Length == 0) {
+				return 0;
+			}
+			int m = values[0];
+			foreach (int v in values) {
+				if (v > m) {
+					m = v;
+				}
+			}
+			return m;
+		}
+
+		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+		public static float Exp(float power) { return (float)Math.Exp(power); }
+		public static float Log(float f, float p) { return (float)Math.Log(f, p); }
+		public static float Log(float f) { return (float)Math.Log(f); }
+		public static float Log10(float f) { return (float)Math.Log10(f); }
+		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+		public static float Clamp(float value, float min, float max) {
+			return value < min ? min : (value > max ? max : value);
+		}
+
+		public static int Clamp(int value, int min, int max) {
+			return value < min ? min : (value > max ? max : value);
+		}
+
+		public static float Clamp01(float value) {
+			return value < 0f ? 0f : (value > 1f ? 1f : value);
+		}
+
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
+
+		public static float InverseLerp(float a, float b, float value) {
+			return a != b ? Clamp01((value - a) / (b - a)) : 0f;
+		}
+
+		public static float LerpAngle(float a, float b, float t) {
+			float d = Repeat(b - a, 360f);
+			if (d > 180f) {
+				d -= 360f;
+			}
+			return a + d * Clamp01(t);
+		}
+
+		public static float MoveTowards(float current, float target, float maxDelta) {
+			if (Math.Abs(target - current) <= maxDelta) {
+				return target;
+			}
+			return current + Sign(target - current) * maxDelta;
+		}
+
+		public static float SmoothStep(float from, float to, float t) {
+			t = Clamp01(t);
+			t = -2f * t * t * t + 3f * t * t;
+			return to * t + from * (1f - t);
+		}
+
+		public static bool Approximately(float a, float b) {
+			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+		}
+
+		public static float Repeat(float t, float length) {
+			return Clamp(t - Floor(t / length) * length, 0f, length);
+		}
+
+		public static float PingPong(float t, float length) {
+			t = Repeat(t, length * 2f);
+			return length - Math.Abs(t - length);
+		}
+
+		public static float DeltaAngle(float current, float target) {
+			float d = Repeat(target - current, 360f);
+			if (d > 180f) {
+				d -= 360f;
+			}
+			return d;
+		}
+
+		public static bool IsPowerOfTwo(int value) {
+			return value > 0 && (value & (value - 1)) == 0;
+		}
+
+		public static int NextPowerOfTwo(int value) {
+			int p = 1;
+			while (p < value) {
+				p <<= 1;
+			}
+			return p;
+		}
+
+		public static int ClosestPowerOfTwo(int value) {
+			int next = NextPowerOfTwo(value);
+			int prev = next >> 1;
+			return prev > 0 && value - prev < next - value ? prev : next;
+		}
+	}
+
+	/// <summary>The engine's random numbers: deterministic for a seed (xorshift; seed reads the state).</summary>
+	public static class Random {
+		const uint DefaultSeed = 0x9E3779B9u;
+		static uint state = DefaultSeed;
+
+		public static int seed {
+			get { return (int)state; }
+			set { state = value == 0 ? DefaultSeed : (uint)value; }
+		}
+
+		public static void InitState(int s) {
+			seed = s;
+		}
+
+		static uint Next() {
+			uint x = state;
+			x ^= x << 13;
+			x ^= x >> 17;
+			x ^= x << 5;
+			state = x;
+			return x;
+		}
+
+		// In [0, 1], both ends included.
+		public static float value {
+			get { return (float)(Next() / (double)uint.MaxValue); }
+		}
+
+		public static float Range(float min, float max) {
+			return min + (max - min) * value;
+		}
+
+		// min included, max excluded.
+		public static int Range(int min, int max) {
+			if (max > min) {
+				return (int)(min + (long)(Next() % (ulong)((long)max - min)));
+			}
+			if (max < min) {
+				return (int)(min - (long)(Next() % (ulong)((long)min - max)));
+			}
+			return min;
+		}
+
+		public static Vector2 insideUnitCircle {
+			get {
+				double a = value * Math.PI * 2.0;
+				float r = (float)Math.Sqrt(value);
+				return new Vector2((float)Math.Cos(a) * r, (float)Math.Sin(a) * r);
+			}
+		}
+
+		public static Vector3 onUnitSphere {
+			get {
+				float z = Range(-1f, 1f);
+				double a = value * Math.PI * 2.0;
+				float r = (float)Math.Sqrt(1f - z * z);
+				return new Vector3((float)Math.Cos(a) * r, (float)Math.Sin(a) * r, z);
+			}
+		}
+
+		public static Vector3 insideUnitSphere {
+			get { return onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0); }
+		}
+
+		public static Quaternion rotation {
+			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
+		}
+	}
+
+	public struct Rect : IEquatable<Rect> {
+		public float x;
+		public float y;
+		public float width;
+		public float height;
+
+		public Rect(float x, float y, float width, float height) {
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+
+		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) {
+		}
+
+		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) {
+			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
+		}
+
+		public float xMin { get { return x; } set { width += x - value; x = value; } }
+		public float yMin { get { return y; } set { height += y - value; y = value; } }
+		public float xMax { get { return x + width; } set { width = value - x; } }
+		public float yMax { get { return y + height; } set { height = value - y; } }
+		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
+		public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
+		public Vector2 center {
+			get { return new Vector2(x + width / 2f, y + height / 2f); }
+			set { x = value.x - width / 2f; y = value.y - height / 2f; }
+		}
+		public Vector2 min { get { return new Vector2(xMin, yMin); } }
+		public Vector2 max { get { return new Vector2(xMax, yMax); } }
+
+		public bool Contains(Vector2 p) {
+			return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
+		}
+
+		public bool Contains(Vector3 p) {
+			return Contains(new Vector2(p.x, p.y));
+		}
+
+		public bool Overlaps(Rect o) {
+			return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
+		}
+
+		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
+		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
+		public bool Equals(Rect o) { return this == o; }
+		public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+		}
+	}
+
+	public struct Ray {
+		Vector3 _origin;
+		Vector3 _direction;
+
+		public Ray(Vector3 origin, Vector3 direction) {
+			_origin = origin;
+			_direction = direction.normalized;
+		}
+
+		public Vector3 origin { get { return _origin; } set { _origin = value; } }
+		public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
+
+		public Vector3 GetPoint(float distance) {
+			return _origin + _direction * distance;
+		}
+
+		public override string ToString() {
+			return "Origin: " + _origin + ", Dir: " + _direction;
+		}
+	}
+
+	public struct Plane {
+		Vector3 _normal;
+		float _distance;
+
+		public Plane(Vector3 inNormal, Vector3 inPoint) {
+			_normal = inNormal.normalized;
+			_distance = -Vector3.Dot(_normal, inPoint);
+		}
+
+		public Plane(Vector3 inNormal, float d) {
+			_normal = inNormal.normalized;
+			_distance = d;
+		}
+
+		public Plane(Vector3 a, Vector3 b, Vector3 c) {
+			_normal = Vector3.Cross(b - a, c - a).normalized;
+			_distance = -Vector3.Dot(_normal, a);
+		}
+
+		public Vector3 normal { get { return _normal; } set { _normal = value; } }
+		public float distance { get { return _distance; } set { _distance = value; } }
+
+		public float GetDistanceToPoint(Vector3 p) {
+			return Vector3.Dot(_normal, p) + _distance;
+		}
+
+		public bool GetSide(Vector3 p) {
+			return GetDistanceToPoint(p) > 0f;
+		}
+
+		public bool Raycast(Ray ray, out float enter) {
+			float vdot = Vector3.Dot(ray.direction, _normal);
+			float ndot = -Vector3.Dot(ray.origin, _normal) - _distance;
+			if (Mathf.Approximately(vdot, 0f)) {
+				enter = 0f;
+				return false;
+			}
+			enter = ndot / vdot;
+			return enter > 0f;
+		}
+	}
+
+	public struct Bounds {
+		Vector3 _center;
+		Vector3 _extents;
+
+		public Bounds(Vector3 center, Vector3 size) {
+			_center = center;
+			_extents = size * 0.5f;
+		}
+
+		public Vector3 center { get { return _center; } set { _center = value; } }
+		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
+		public Vector3 extents { get { return _extents; } set { _extents = value; } }
+		public Vector3 min { get { return _center - _extents; } set { SetMinMax(value, max); } }
+		public Vector3 max { get { return _center + _extents; } set { SetMinMax(min, value); } }
+
+		public void SetMinMax(Vector3 min, Vector3 max) {
+			_extents = (max - min) * 0.5f;
+			_center = min + _extents;
+		}
+
+		public void Encapsulate(Vector3 p) {
+			SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
+		}
+
+		public void Encapsulate(Bounds b) {
+			Encapsulate(b.min);
+			Encapsulate(b.max);
+		}
+
+		public bool Contains(Vector3 p) {
+			Vector3 a = min, b = max;
+			return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z;
+		}
+
+		public bool Intersects(Bounds o) {
+			Vector3 a = min, b = max, oa = o.min, ob = o.max;
+			return a.x <= ob.x && b.x >= oa.x && a.y <= ob.y && b.y >= oa.y && a.z <= ob.z && b.z >= oa.z;
+		}
+
+		public override string ToString() {
+			return "Center: " + _center + ", Extents: " + _extents;
+		}
+	}
+}

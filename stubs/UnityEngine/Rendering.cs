@@ -1,0 +1,510 @@
+// Stand-in for the engine (UnityEngine): renderers, meshes, materials, shaders, textures and
+// render textures as plain holders of the values set on them; Graphics and Gizmos draw nothing.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine {
+	public enum TextureFormat {
+		Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14
+	}
+
+	public enum RenderTextureFormat {
+		ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9
+	}
+
+	public enum FilterMode {
+		Point = 0, Bilinear = 1, Trilinear = 2
+	}
+
+	public enum TextureWrapMode {
+		Repeat = 0, Clamp = 1
+	}
+
+	public class Shader : Object {
+		public static Shader Find(string name) {
+			Shader s = new Shader();
+			s.name = name;
+			return s;
+		}
+	}
+
+	public class Material : Object {
+		Dictionary<string, object> properties = new Dictionary<string, object>();
+
+		public Shader shader { get; set; }
+		public int renderQueue { get; set; } = 2000;
+
+		public Material(Shader shader) {
+			this.shader = shader;
+			name = shader == null ? "" : shader.name;
+		}
+
+		public Material(Material source) {
+			shader = source.shader;
+			name = source.name;
+			renderQueue = source.renderQueue;
+			properties = new Dictionary<string, object>(source.properties);
+		}
+
+		public Material(string contents) {
+			name = "";
+		}
+
+		public Color color {
+			get { return GetColor("_Color"); }
+			set { SetColor("_Color", value); }
+		}
+
+		public Texture mainTexture {
+			get { return GetTexture("_MainTex"); }
+			set { SetTexture("_MainTex", value); }
+		}
+
+		public bool HasProperty(string propertyName) {
+			return properties.ContainsKey(propertyName);
+		}
+
+		public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
+		public void SetInt(string propertyName, int value) { properties[propertyName] = (float)value; }
+		public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
+		public void SetVector(string propertyName, Vector4 value) { properties[propertyName] = value; }
+		public void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
+
+		public float GetFloat(string propertyName) {
+			object v;
+			return properties.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f;
+		}
+
+		public int GetInt(string propertyName) {
+			return (int)GetFloat(propertyName);
+		}
+
+		public Color GetColor(string propertyName) {
+			object v;
+			return properties.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white;
+		}
+
+		public Vector4 GetVector(string propertyName) {
+			object v;
+			return properties.TryGetValue(propertyName, out v) && v is Vector4 ? (Vector4)v : Vector4.zero;
+		}
+
+		public Texture GetTexture(string propertyName) {
+			object v;
+			return properties.TryGetValue(propertyName, out v) ? v as Texture : null;
+		}
+	}
+
+	public class Renderer : Component {
+		Material _material;
+		Material[] _sharedMaterials = new Material[0];
+
+		public bool enabled { get; set; } = true;
+		public int sortingOrder { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public int sortingLayerID { get; set; }
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public bool castShadows { get; set; }
+		public bool receiveShadows { get; set; }
+
+		public Material sharedMaterial {
+			get { return _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; }
+			set {
+				_sharedMaterials = new Material[] { value };
+				_material = null;
+			}
+		}
+
+		public Material[] sharedMaterials {
+			get { return (Material[])_sharedMaterials.Clone(); }
+			set {
+				_sharedMaterials = (Material[])value.Clone();
+				_material = null;
+			}
+		}
+
+		// The renderer's own copy of its material, as in the engine.
+		public Material material {
+			get {
+				if (_material == null) {
+					Material shared = sharedMaterial;
+					_material = shared != null ? new Material(shared) : new Material(Shader.Find("Diffuse"));
+					if (shared != null) {
+						_material.name = shared.name + " (Instance)";
+					}
+					if (_sharedMaterials.Length == 0) {
+						_sharedMaterials = new Material[1];
+					}
+					_sharedMaterials[0] = _material;
+				}
+				return _material;
+			}
+			set { sharedMaterial = value; _material = value; }
+		}
+
+		public Material[] materials {
+			get {
+				if (_sharedMaterials.Length == 0) {
+					return new Material[] { material };
+				}
+				for (int i = 0; i < _sharedMaterials.Length; i++) {
+					if (i == 0) {
+						_sharedMaterials[0] = material;
+					} else if (_sharedMaterials[i] != null) {
+						_sharedMaterials[i] = new Material(_sharedMaterials[i]);
+					}
+				}
+				return (Material[])_sharedMaterials.Clone();
+			}
+			set { sharedMaterials = value; }
+		}
+
+		public Bounds bounds {
+			get {
+				MeshFilter f = GetComponent(typeof(MeshFilter)) as MeshFilter;
+				Vector3 size = Vector3.zero;
+				Vector3 center = Vector3.zero;
+				if (f != null && f.sharedMesh != null) {
+					center = f.sharedMesh.bounds.center;
+					size = f.sharedMesh.bounds.size;
+				}
+				return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size));
+			}
+		}
+	}
+
+	public class MeshRenderer : Renderer {
+	}
+
+	public class MeshFilter : Component {
+		Mesh _mesh;
+
+		public Mesh sharedMesh {
+			get { return _mesh; }
+			set { _mesh = value; }
+		}
+
+		public Mesh mesh {
+			get {
+				if (_mesh == null) {
+					_mesh = new Mesh();
+				}
+				return _mesh;
+			}
+			set { _mesh = value; }
+		}
+	}
+
+	public class Mesh : Object {
+		Vector3[] _vertices = new Vector3[0];
+
+		public Vector3[] vertices {
+			get { return (Vector3[])_vertices.Clone(); }
+			set { _vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
+		}
+
+		public int[] triangles { get; set; } = new int[0];
+		public Vector2[] uv { get; set; } = new Vector2[0];
+		public Vector2[] uv2 { get; set; } = new Vector2[0];
+		public Vector3[] normals { get; set; } = new Vector3[0];
+		public Color[] colors { get; set; } = new Color[0];
+		public Color32[] colors32 { get; set; } = new Color32[0];
+		public Bounds bounds { get; set; }
+		public int vertexCount { get { return _vertices.Length; } }
+
+		public void RecalculateBounds() {
+			if (_vertices.Length == 0) {
+				bounds = new Bounds();
+				return;
+			}
+			Bounds b = new Bounds(_vertices[0], Vector3.zero);
+			foreach (Vector3 v in _vertices) {
+				b.Encapsulate(v);
+			}
+			bounds = b;
+		}
+
+		public void RecalculateNormals() {
+			Vector3[] n = new Vector3[_vertices.Length];
+			for (int i = 0; i < n.Length; i++) {
+				n[i] = Vector3.back;
+			}
+			normals = n;
+		}
+
+		public void Clear() {
+			_vertices = new Vector3[0];
+			triangles = new int[0];
+			uv = new Vector2[0];
+			uv2 = new Vector2[0];
+			normals = new Vector3[0];
+			colors = new Color[0];
+			colors32 = new Color32[0];
+		}
+
+		public void MarkDynamic() {
+		}
+	}
+
+	public class Texture : Object {
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode { get; set; }
+		public int anisoLevel { get; set; } = 1;
+	}
+
+	public class Texture2D : Texture {
+		Color[] pixels;
+		public TextureFormat format { get; private set; }
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) {
+		}
+
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
+			this.width = width;
+			this.height = height;
+			this.format = format;
+			pixels = new Color[width * height];
+		}
+
+		public Color GetPixel(int x, int y) {
+			if (x < 0 || y < 0 || x >= width || y >= height) {
+				return Color.clear;
+			}
+			return pixels[y * width + x];
+		}
+
+		public void SetPixel(int x, int y, Color color) {
+			if (x >= 0 && y >= 0 && x < width && y < height) {
+				pixels[y * width + x] = color;
+			}
+		}
+
+		// Bilinear sample at normalised coordinates (clamped at the edges).
+		public Color GetPixelBilinear(float u, float v) {
+			if (width == 0 || height == 0) {
+				return Color.clear;
+			}
+			float fx = Mathf.Clamp(u * width - 0.5f, 0f, width - 1), fy = Mathf.Clamp(v * height - 0.5f, 0f, height - 1);
+			int x0 = (int)fx, y0 = (int)fy;
+			int x1 = Math.Min(x0 + 1, width - 1), y1 = Math.Min(y0 + 1, height - 1);
+			float tx = fx - x0, ty = fy - y0;
+			Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x1, y0), tx);
+			Color b = Color.Lerp(GetPixel(x0, y1), GetPixel(x1, y1), tx);
+			return Color.Lerp(a, b, ty);
+		}
+
+		public Color[] GetPixels() {
+			return (Color[])pixels.Clone();
+		}
+
+		public void SetPixels(Color[] colors) {
+			Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
+		}
+
+		// Nothing is rendered: the read area comes back as the render texture's blank contents.
+		public void ReadPixels(Rect source, int destX, int destY) {
+			ReadPixels(source, destX, destY, true);
+		}
+
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) {
+			for (int y = 0; y < (int)source.height; y++) {
+				for (int x = 0; x < (int)source.width; x++) {
+					SetPixel(destX + x, destY + y, Color.black);
+				}
+			}
+		}
+
+		public void Apply() {
+		}
+
+		public void Apply(bool updateMipmaps) {
+		}
+
+		public bool Resize(int width, int height) {
+			this.width = width;
+			this.height = height;
+			pixels = new Color[width * height];
+			return true;
+		}
+
+		/// <summary>A real PNG (8-bit RGBA) of the pixels.</summary>
+		public byte[] EncodeToPNG() {
+			MemoryStream raw = new MemoryStream();
+			for (int y = height - 1; y >= 0; y--) {
+				raw.WriteByte(0);
+				for (int x = 0; x < width; x++) {
+					Color32 c = pixels[y * width + x];
+					raw.WriteByte(c.r);
+					raw.WriteByte(c.g);
+					raw.WriteByte(c.b);
+					raw.WriteByte(c.a);
+				}
+			}
+			MemoryStream z = new MemoryStream();
+			using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) {
+				raw.Position = 0;
+				raw.CopyTo(zs);
+			}
+			MemoryStream png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+			byte[] ihdr = new byte[13];
+			WriteBE(ihdr, 0, width);
+			WriteBE(ihdr, 4, height);
+			ihdr[8] = 8;
+			ihdr[9] = 6;
+			WriteChunk(png, "IHDR", ihdr);
+			WriteChunk(png, "IDAT", z.ToArray());
+			WriteChunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		/// <summary>Takes the size from a PNG's header (the pixels stay blank).</summary>
+		public bool LoadImage(byte[] data) {
+			if (data == null || data.Length < 24 || data[0] != 137 || data[1] != 80) {
+				return false;
+			}
+			Resize(ReadBE(data, 16), ReadBE(data, 20));
+			return true;
+		}
+
+		static void WriteBE(byte[] b, int at, int v) {
+			b[at] = (byte)(v >> 24);
+			b[at + 1] = (byte)(v >> 16);
+			b[at + 2] = (byte)(v >> 8);
+			b[at + 3] = (byte)v;
+		}
+
+		static int ReadBE(byte[] b, int at) {
+			return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
+		}
+
+		static void WriteChunk(Stream s, string type, byte[] data) {
+			byte[] len = new byte[4];
+			WriteBE(len, 0, data.Length);
+			s.Write(len, 0, 4);
+			byte[] body = new byte[4 + data.Length];
+			for (int i = 0; i < 4; i++) {
+				body[i] = (byte)type[i];
+			}
+			Array.Copy(data, 0, body, 4, data.Length);
+			s.Write(body, 0, body.Length);
+			byte[] crc = new byte[4];
+			WriteBE(crc, 0, (int)Crc32(body));
+			s.Write(crc, 0, 4);
+		}
+
+		static uint Crc32(byte[] data) {
+			uint c = 0xFFFFFFFFu;
+			foreach (byte b in data) {
+				c ^= b;
+				for (int k = 0; k < 8; k++) {
+					c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+				}
+			}
+			return c ^ 0xFFFFFFFFu;
+		}
+	}
+
+	public class RenderTexture : Texture {
+		static List<RenderTexture> pool = new List<RenderTexture>();
+
+		/// <summary>The render texture drawn into and read from (nothing is drawn).</summary>
+		public static RenderTexture active { get; set; }
+
+		public int depth { get; set; }
+		public RenderTextureFormat format { get; set; }
+		public bool isCreated { get; private set; }
+
+		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) {
+		}
+
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) {
+			this.width = width;
+			this.height = height;
+			this.depth = depth;
+			this.format = format;
+		}
+
+		public static RenderTexture GetTemporary(int width, int height) {
+			return GetTemporary(width, height, 0, RenderTextureFormat.Default);
+		}
+
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) {
+			return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default);
+		}
+
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) {
+			foreach (RenderTexture rt in pool) {
+				if (rt.width == width && rt.height == height && rt.depth == depthBuffer && rt.format == format) {
+					pool.Remove(rt);
+					return rt;
+				}
+			}
+			return new RenderTexture(width, height, depthBuffer, format);
+		}
+
+		public static void ReleaseTemporary(RenderTexture temp) {
+			if (temp != null && !pool.Contains(temp)) {
+				pool.Add(temp);
+			}
+		}
+
+		public bool Create() {
+			isCreated = true;
+			return true;
+		}
+
+		public bool IsCreated() {
+			return isCreated;
+		}
+
+		public void Release() {
+			isCreated = false;
+		}
+
+		public void DiscardContents() {
+		}
+	}
+
+	/// <summary>Draws nothing.</summary>
+	public static class Graphics {
+		public static void Blit(Texture source, RenderTexture dest) {
+		}
+
+		public static void Blit(Texture source, RenderTexture dest, Material mat) {
+		}
+
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) {
+		}
+
+		public static void Blit(Texture source, Material mat) {
+		}
+
+		public static void Blit(Texture source, Material mat, int pass) {
+		}
+	}
+
+	/// <summary>Draws nothing.</summary>
+	public static class Gizmos {
+		public static Color color { get; set; } = Color.white;
+
+		public static void DrawLine(Vector3 from, Vector3 to) {
+		}
+
+		public static void DrawSphere(Vector3 center, float radius) {
+		}
+
+		public static void DrawWireSphere(Vector3 center, float radius) {
+		}
+
+		public static void DrawCube(Vector3 center, Vector3 size) {
+		}
+
+		public static void DrawWireCube(Vector3 center, Vector3 size) {
+		}
+	}
+}

@@ -1,0 +1,325 @@
+// Stand-in for the engine (UnityEngine): Transform, the parent/child tree with local and world
+// position, rotation and scale (real maths), and Find by path (placeholders answer every path).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public enum Space {
+		World = 0, Self = 1
+	}
+
+	public class Transform : Component, IEnumerable {
+		internal List<Transform> children = new List<Transform>();
+		Transform _parent;
+		Vector3 _localPosition = Vector3.zero;
+		Quaternion _localRotation = Quaternion.identity;
+		Vector3 _localScale = Vector3.one;
+
+		public Vector3 localPosition {
+			get { return _localPosition; }
+			set { _localPosition = value; }
+		}
+
+		public Quaternion localRotation {
+			get { return _localRotation; }
+			set { _localRotation = value; }
+		}
+
+		public Vector3 localScale {
+			get { return _localScale; }
+			set { _localScale = value; }
+		}
+
+		internal override void ResetClone() {
+			base.ResetClone();
+			children = new List<Transform>();
+			_parent = null;
+		}
+
+		// ---- hierarchy ----
+
+		public Transform parent {
+			get { return _parent; }
+			set { SetParent(value, true); }
+		}
+
+		public void SetParent(Transform p) {
+			SetParent(p, true);
+		}
+
+		public void SetParent(Transform p, bool worldPositionStays) {
+			if (ReferenceEquals(p, _parent)) {
+				return;
+			}
+			bool wasActive = gameObject.activeInHierarchy;
+			Vector3 pos = position;
+			Quaternion rot = rotation;
+			Vector3 scale = lossyScale;
+			AttachParent(p);
+			if (worldPositionStays) {
+				position = pos;
+				rotation = rot;
+				Vector3 ps = _parent == null ? Vector3.one : _parent.lossyScale;
+				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			}
+			bool nowActive = gameObject.activeInHierarchy;
+			if (nowActive && !wasActive) {
+				GameObject.ActivateTree(gameObject);
+			} else if (wasActive && !nowActive) {
+				GameObject.DeactivateTree(gameObject);
+			}
+		}
+
+		static float Div(float a, float b) {
+			return b == 0f ? a : a / b;
+		}
+
+		// Re-links without touching local values or activation.
+		internal void AttachParent(Transform p) {
+			if (_parent != null) {
+				_parent.children.Remove(this);
+			}
+			_parent = p;
+			if (p != null) {
+				p.children.Add(this);
+			}
+		}
+
+		public Transform root {
+			get {
+				Transform t = this;
+				while (t._parent != null) {
+					t = t._parent;
+				}
+				return t;
+			}
+		}
+
+		public int childCount {
+			get { return children.Count; }
+		}
+
+		public Transform GetChild(int index) {
+			return children[index];
+		}
+
+		public IEnumerator GetEnumerator() {
+			return children.ToArray().GetEnumerator();
+		}
+
+		public void DetachChildren() {
+			foreach (Transform child in children.ToArray()) {
+				child.SetParent(null, true);
+			}
+		}
+
+		public int GetSiblingIndex() {
+			return _parent == null ? 0 : _parent.children.IndexOf(this);
+		}
+
+		public void SetSiblingIndex(int index) {
+			if (_parent == null) {
+				return;
+			}
+			_parent.children.Remove(this);
+			_parent.children.Insert(Math.Max(0, Math.Min(index, _parent.children.Count)), this);
+		}
+
+		public void SetAsFirstSibling() {
+			SetSiblingIndex(0);
+		}
+
+		public void SetAsLastSibling() {
+			SetSiblingIndex(int.MaxValue);
+		}
+
+		public bool IsChildOf(Transform p) {
+			for (Transform t = this; t != null; t = t._parent) {
+				if (ReferenceEquals(t, p)) {
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>Finds a child by name or path ("A/B"). On a placeholder a missing child is made as a
+		/// blank placeholder (with the parts of the path before it).</summary>
+		public Transform Find(string name) {
+			Transform found = FindExisting(name);
+			if (found != null || !gameObject.isPlaceholder || destroyed) {
+				return found;
+			}
+			Transform t = this;
+			foreach (string part in name.Split('/')) {
+				if (part.Length == 0) {
+					continue;
+				}
+				Transform next = part == ".." ? t._parent : t.FindChildNamed(part);
+				if (next == null) {
+					GameObject child = GameObject.Placeholder(part);
+					child.layer = gameObject.layer;
+					child.transform.AttachParent(t);
+					if (child.activeInHierarchy) {
+						GameObject.ActivateTree(child);
+					}
+					next = child.transform;
+				}
+				t = next;
+			}
+			return t;
+		}
+
+		public Transform FindChild(string name) {
+			return Find(name);
+		}
+
+		internal Transform FindExisting(string name) {
+			Transform t = this;
+			foreach (string part in name.Split('/')) {
+				if (part.Length == 0) {
+					continue;
+				}
+				t = part == ".." ? t._parent : t.FindChildNamed(part);
+				if (t == null) {
+					return null;
+				}
+			}
+			return t;
+		}
+
+		Transform FindChildNamed(string name) {
+			foreach (Transform c in children) {
+				if (c.gameObject.name == name && !c.destroyed) {
+					return c;
+				}
+			}
+			return null;
+		}
+
+		// ---- world space ----
+
+		public Vector3 position {
+			get { return _parent == null ? localPosition : _parent.TransformPoint(localPosition); }
+			set { localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
+		}
+
+		public Quaternion rotation {
+			get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
+			set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+		}
+
+		public Vector3 eulerAngles {
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 localEulerAngles {
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 lossyScale {
+			get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
+		}
+
+		public Vector3 right {
+			get { return rotation * Vector3.right; }
+		}
+
+		public Vector3 up {
+			get { return rotation * Vector3.up; }
+		}
+
+		public Vector3 forward {
+			get { return rotation * Vector3.forward; }
+		}
+
+		public Vector3 TransformPoint(Vector3 p) {
+			Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
+			return _parent == null ? local : _parent.TransformPoint(local);
+		}
+
+		public Vector3 TransformPoint(float x, float y, float z) {
+			return TransformPoint(new Vector3(x, y, z));
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 p) {
+			Vector3 local = _parent == null ? p : _parent.InverseTransformPoint(p);
+			Vector3 v = Quaternion.Inverse(localRotation) * (local - localPosition);
+			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
+		}
+
+		public Vector3 InverseTransformPoint(float x, float y, float z) {
+			return InverseTransformPoint(new Vector3(x, y, z));
+		}
+
+		public Vector3 TransformDirection(Vector3 d) {
+			return rotation * d;
+		}
+
+		public Vector3 InverseTransformDirection(Vector3 d) {
+			return Quaternion.Inverse(rotation) * d;
+		}
+
+		public Vector3 TransformVector(Vector3 v) {
+			return TransformPoint(v) - TransformPoint(Vector3.zero);
+		}
+
+		public void Translate(Vector3 translation) {
+			Translate(translation, Space.Self);
+		}
+
+		public void Translate(Vector3 translation, Space relativeTo) {
+			if (relativeTo == Space.World) {
+				position += translation;
+			} else {
+				position += TransformDirection(translation);
+			}
+		}
+
+		public void Translate(float x, float y, float z) {
+			Translate(new Vector3(x, y, z), Space.Self);
+		}
+
+		public void Translate(float x, float y, float z, Space relativeTo) {
+			Translate(new Vector3(x, y, z), relativeTo);
+		}
+
+		public void Rotate(Vector3 eulers) {
+			Rotate(eulers, Space.Self);
+		}
+
+		public void Rotate(Vector3 eulers, Space relativeTo) {
+			Quaternion q = Quaternion.Euler(eulers);
+			if (relativeTo == Space.Self) {
+				localRotation = localRotation * q;
+			} else {
+				rotation = q * rotation;
+			}
+		}
+
+		public void Rotate(float x, float y, float z) {
+			Rotate(new Vector3(x, y, z), Space.Self);
+		}
+
+		public void Rotate(float x, float y, float z, Space relativeTo) {
+			Rotate(new Vector3(x, y, z), relativeTo);
+		}
+
+		public void Rotate(Vector3 axis, float angle) {
+			localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+		}
+
+		public void LookAt(Vector3 worldPosition) {
+			Vector3 d = worldPosition - position;
+			if (d.sqrMagnitude > 0f) {
+				rotation = Quaternion.LookRotation(d, Vector3.up);
+			}
+		}
+
+		public void LookAt(Transform target) {
+			LookAt(target.position);
+		}
+	}
+}

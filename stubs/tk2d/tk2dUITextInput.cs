@@ -1,0 +1,48 @@
+// Stand-in for 2D Toolkit (tk2d): tk2dUITextInput, a text field. Setting Text (as typing does)
+// shows it on the input label and raises OnTextChange.
+using System;
+using UnityEngine;
+
+public class tk2dUITextInput : MonoBehaviour {
+	tk2dTextMesh _inputLabel;
+	string text = "";
+	bool isSelected;
+
+	public event Action<tk2dUITextInput> OnTextChange;
+
+	// The text mesh that shows the text (child "InputLabel").
+	public tk2dTextMesh inputLabel {
+		get {
+			if (_inputLabel == null) {
+				Transform t = transform.Find("InputLabel");
+				if (t == null) {
+					t = new GameObject("InputLabel").transform;
+					t.SetParent(transform, false);
+				}
+				_inputLabel = t.GetComponent<tk2dTextMesh>();
+				if (_inputLabel == null) {
+					_inputLabel = t.gameObject.AddComponent<tk2dTextMesh>();
+				}
+			}
+			return _inputLabel;
+		}
+	}
+
+	public string Text {
+		get { return text; }
+		set {
+			if (text != value) {
+				text = value;
+				inputLabel.text = text;
+				if (OnTextChange != null) {
+					OnTextChange(this);
+				}
+			}
+		}
+	}
+
+	// Takes the keyboard focus.
+	public void SetFocus() {
+		isSelected = true;
+	}
+}
