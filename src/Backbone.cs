@@ -605,7 +605,7 @@ public class Backbone : SingletonPrefab<Backbone> {
 		Application.targetFrameRate = 60;
 		QualitySettings.SetQualityLevel(0, true);
 		store.LoadResolutionFromIni();
-		Application.runInBackground = store.GetBoolSetting("OTHER", "RUN_IN_BACKGROUND");
+		Application.runInBackground = store.GetBoolSetting("OTHER", "RUN_IN_BACKGROUND", false);
 		transitionScreen.gameObject.SetActive(true);
 		StartCoroutine(TWMath.DoInOneFrame(CreateZalsaRixLogoScreen));
 	}

@@ -315,7 +315,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
 
         if (this.equipmentSpec.steamInfo != null)
         {
-            this.backbone.gameScene.steamManager.PlayEquipmentSteams(equipmentSpec.steamInfo, this);
+            backbone.gameScene.steamManager.PlayEquipmentSteams(equipmentSpec.steamInfo, this);
         }
     }
 
@@ -1115,7 +1115,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
         foreach (EquipmentLayer layer in this.equipmentLayers)
         {
             if(layer.layerInfo.cha)
-                this.backbone.gameScene.characterManager.UnregisterCharacter(layer);
+                backbone.gameScene.characterManager.UnregisterCharacter(layer);
         }
     }
 

@@ -250,8 +250,8 @@ public class GameState
                 GenerateMaxStrengthConcentrations();
 
                 /// Values in gameSettings are based on an price of 200 each.
-                gameSettings.nextPlotCost = Mathf.RoundToInt(1.0f * gameSettings.plotCost * 4000 / 200) * 200;
-                gameSettings.plotCostIncrease = Mathf.RoundToInt(1.0f * gameSettings.plotCost * 2000 / 100) * 100;
+                gameSettings.nextPlotCost = Mathf.RoundToInt(1.0f * (float)gameSettings.plotCost * 4000 / 200) * 200;
+                gameSettings.plotCostIncrease = Mathf.RoundToInt(1.0f * (float)gameSettings.plotCost * 2000 / 100) * 100;
 
                 Coord startingPos;
                 saveGame.map = saveGame.generator.GenerateMap(out startingPos);

@@ -70,7 +70,7 @@ public class Inspector : MonoBehaviour
 			}
 			else if(selected.IsOfTypeOrSubtype(typeof(Belt)) && onClick)
 			{
-				Drug drug = selected.GetOutputDrug();
+				Drug drug = selected.GetOutputDrug(null);
 				if(drug == null)
 				{
 					drug = ((Belt)selected).GetInputDrug();

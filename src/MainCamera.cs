@@ -193,13 +193,13 @@ public class MainCamera : BigPharmaBase {
 		bool doPin = false;
 		if (isScrollEnabled) {
 			//Camera Scrolling
-			if (scrollOnEdge && backbone.gameGUI != null && backbone.gameGUI.currentTab == BackboneGUI.MainGUITab.Playing) {
+			if (scrollOnEdge && backbone.gameGUI != null && backbone.gameGUI.currentTab == GameGUI.Tab.PRODUCTION_TAB) {
 				doPin = EdgeScroll() || doPin;
 			}
-			if ( ( backbone.gameGUI != null && backbone.gameGUI.currentTab == BackboneGUI.MainGUITab.Playing ) || backbone.mapEditor != null ) {
+			if ( ( backbone.gameGUI != null && backbone.gameGUI.currentTab == GameGUI.Tab.PRODUCTION_TAB ) || backbone.mapEditor != null ) {
 				doPin = KeyScroll() || doPin;
 			}
-			if (backbone.gameGUI != null && backbone.gameGUI.currentTab == BackboneGUI.MainGUITab.Playing) {
+			if (backbone.gameGUI != null && backbone.gameGUI.currentTab == GameGUI.Tab.PRODUCTION_TAB) {
 				doPin = KeyZoom() || doPin;
 			}
 		}

@@ -93,6 +93,9 @@ public class Socket : Equipment, IDisconnectable, IStateIO
 
     public DrugSpec drugSpec => _drugSpec;
 
+    private float x { get { return transform.position.x; } }
+    private float y { get { return transform.position.z; } }
+
     private void Start()
     {
         // Import and export sockets keep their state and skip the port_b/c/d layers. Any other
@@ -101,7 +104,7 @@ public class Socket : Equipment, IDisconnectable, IStateIO
         {
             base.Start();
             SetAnimation(null, "port_floor_<a>");
-            SetAnimation(null, "port_a_<a>", loop: false);
+            SetAnimation(null, "port_a_<a>", false);
             SetAnimation(null, "port_e_<a>");
             SetAnimation("off", "port_f_<a>_<anim>");
             SetAnimation("off", "port_g_<a>_<anim>");
@@ -111,8 +114,8 @@ public class Socket : Equipment, IDisconnectable, IStateIO
             state = State.NONE;
             base.Start();
             SetAnimation(null, "port_floor_<a>");
-            SetAnimation(null, "port_a_<a>", loop: false);
-            SetAnimation("open", "port_b_<a>_<anim>", loop: false);
+            SetAnimation(null, "port_a_<a>", false);
+            SetAnimation("open", "port_b_<a>_<anim>", false);
             SetAnimation("on", "port_c_<a>_<anim>");
             SetAnimation("off", "port_d_<a>_<anim>");
             SetAnimation(null, "port_e_<a>");

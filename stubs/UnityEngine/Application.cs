@@ -1,5 +1,5 @@
 // Stand-in for the engine (UnityEngine): Time, Screen, Application, QualitySettings, Resources,
-// Debug, PlayerPrefs, SystemInfo.
+// Debug.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,24 +7,17 @@ using System.IO;
 namespace UnityEngine {
 	public static class Time {
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float fixedTime { get; private set; }
 		static float frameDeltaTime;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 
 		internal static void Advance(float frameTime) {
-			unscaledDeltaTime = frameTime;
 			deltaTime = frameTime * timeScale;
 			time += deltaTime;
-			timeSinceLevelLoad += deltaTime;
-			unscaledTime += frameTime;
 			realtimeSinceStartup += frameTime;
 			frameCount++;
 		}
@@ -43,7 +36,7 @@ namespace UnityEngine {
 		internal static void Reset() {
 			fixedTime = 0f;
 			fixedDeltaTime = 0.02f;
-			deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
+			deltaTime = time = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}
@@ -59,16 +52,10 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum ScreenOrientation {
-		Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5
-	}
-
 	public static class Screen {
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
 		public static bool fullScreen { get; set; } = true;
-		public static float dpi { get { return 96f; } }
-		public static bool showCursor { get; set; } = true;
 
 		public static Resolution currentResolution {
 			get {
@@ -97,10 +84,6 @@ namespace UnityEngine {
 			Screen.width = width;
 			Screen.height = height;
 			Screen.fullScreen = fullscreen;
-		}
-
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) {
-			SetResolution(width, height, fullscreen);
 		}
 
 		internal static void Reset() {
@@ -148,31 +131,14 @@ namespace UnityEngine {
 				if (string.IsNullOrEmpty(home)) {
 					home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 				}
-				return Path.Combine(home, ".config", "unity3d", companyName, productName);
+				return Path.Combine(home, ".config", "unity3d", "DefaultCompany", "Game");
 			}
 		}
 
-		public static string temporaryCachePath {
-			get { return Path.GetTempPath(); }
-		}
-
-		public static string streamingAssetsPath {
-			get { return Path.Combine(dataPath, "StreamingAssets"); }
-		}
-
-		public static string companyName { get { return "DefaultCompany"; } }
-		public static string productName { get { return "Game"; } }
 		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "5.3.0f1"; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static bool isFocused { get { return true; } }
-		public static string loadedLevelName { get { return "Main"; } }
-		public static int loadedLevel { get { return 0; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		public static RuntimePlatform platform {
 			get {
@@ -195,28 +161,13 @@ namespace UnityEngine {
 			Debug.Log("Application.CaptureScreenshot " + filename + " (nothing drawn)");
 		}
 
-		public static void CaptureScreenshot(string filename, int superSize) {
-			CaptureScreenshot(filename);
-		}
-
 		public static void OpenURL(string url) {
 			Debug.Log("Application.OpenURL " + url);
 		}
-
-		public static void LoadLevel(int index) {
-		}
-
-		public static void LoadLevel(string name) {
-		}
-	}
-
-	public enum SystemLanguage {
-		English = 10, French = 14, German = 15, Spanish = 34, Unknown = 42
 	}
 
 	public static class QualitySettings {
 		public static int vSyncCount { get; set; } = 1;
-		public static int antiAliasing { get; set; }
 		static int level = 3;
 
 		public static void SetQualityLevel(int index) {
@@ -226,19 +177,9 @@ namespace UnityEngine {
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) {
 			level = index;
 		}
-
-		public static int GetQualityLevel() {
-			return level;
-		}
-
-		public static string[] names {
-			get { return new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; }
-		}
 	}
 
 	public class AsyncOperation : YieldInstruction {
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 
 	/// <summary>The engine's bundled assets: none are here, so LoadAll finds nothing and Load answers null.</summary>
@@ -270,61 +211,24 @@ namespace UnityEngine {
 		public static AsyncOperation UnloadUnusedAssets() {
 			return new AsyncOperation();
 		}
-
-		public static void UnloadAsset(Object assetToUnload) {
-		}
-	}
-
-	public enum LogType {
-		Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4
 	}
 
 	/// <summary>Prints to standard output.</summary>
 	public static class Debug {
-		public static bool isDebugBuild { get { return false; } }
-
 		public static void Log(object message) {
 			Console.WriteLine(message);
-		}
-
-		public static void Log(object message, Object context) {
-			Console.WriteLine(message);
-		}
-
-		public static void LogFormat(string format, params object[] args) {
-			Console.WriteLine(string.Format(format, args));
 		}
 
 		public static void LogWarning(object message) {
 			Console.WriteLine("Warning: " + message);
 		}
 
-		public static void LogWarning(object message, Object context) {
-			LogWarning(message);
-		}
-
-		public static void LogWarningFormat(string format, params object[] args) {
-			LogWarning(string.Format(format, args));
-		}
-
 		public static void LogError(object message) {
 			Console.WriteLine("Error: " + message);
 		}
 
-		public static void LogError(object message, Object context) {
-			LogError(message);
-		}
-
-		public static void LogErrorFormat(string format, params object[] args) {
-			LogError(string.Format(format, args));
-		}
-
 		public static void LogException(Exception exception) {
 			Console.WriteLine("Exception: " + exception);
-		}
-
-		public static void LogException(Exception exception, Object context) {
-			LogException(exception);
 		}
 
 		public static void Assert(bool condition) {
@@ -347,56 +251,5 @@ namespace UnityEngine {
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) {
 		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir) {
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) {
-		}
-
-		public static void Break() {
-		}
-	}
-
-	/// <summary>Kept in memory.</summary>
-	public static class PlayerPrefs {
-		static Dictionary<string, object> values = new Dictionary<string, object>();
-
-		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static void SetString(string key, string value) { values[key] = value; }
-
-		public static int GetInt(string key, int defaultValue = 0) {
-			object v;
-			return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f) {
-			object v;
-			return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
-		public static string GetString(string key, string defaultValue = "") {
-			object v;
-			return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-		}
-
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
-	}
-
-	public static class SystemInfo {
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return "0000000000000000"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceModel { get { return "PC"; } }
-		public static int systemMemorySize { get { return 8192; } }
-		public static int graphicsMemorySize { get { return 1024; } }
-		public static string graphicsDeviceName { get { return "None"; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static string processorType { get { return "CPU"; } }
-		public static bool supportsRenderTextures { get { return true; } }
 	}
 }

@@ -6,15 +6,17 @@ namespace UnityEngine {
 	public sealed class HideInInspector : Attribute {
 	}
 
+	// A private field the editor sets (placeholders fill such GameObject fields, see GameObject).
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute {
 	}
 
+	// AddComponent adds the required components first, as in the engine.
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute {
-		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
+		internal Type m_Type0;
+		internal Type m_Type1;
+		internal Type m_Type2;
 
 		public RequireComponent(Type requiredComponent) {
 			m_Type0 = requiredComponent;
@@ -33,74 +35,5 @@ namespace UnityEngine {
 	}
 
 	public sealed class ExecuteInEditMode : Attribute {
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class DisallowMultipleComponent : Attribute {
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute {
-		public AddComponentMenu(string menuName) {
-		}
-
-		public AddComponentMenu(string menuName, int order) {
-		}
-	}
-
-	public class PropertyAttribute : Attribute {
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class RangeAttribute : PropertyAttribute {
-		public readonly float min;
-		public readonly float max;
-
-		public RangeAttribute(float min, float max) {
-			this.min = min;
-			this.max = max;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class HeaderAttribute : PropertyAttribute {
-		public readonly string header;
-
-		public HeaderAttribute(string header) {
-			this.header = header;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TooltipAttribute : PropertyAttribute {
-		public readonly string tooltip;
-
-		public TooltipAttribute(string tooltip) {
-			this.tooltip = tooltip;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class SpaceAttribute : PropertyAttribute {
-		public SpaceAttribute() {
-		}
-
-		public SpaceAttribute(float height) {
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class MultilineAttribute : PropertyAttribute {
-		public MultilineAttribute() {
-		}
-
-		public MultilineAttribute(int lines) {
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-	public sealed class ContextMenu : Attribute {
-		public ContextMenu(string name) {
-		}
 	}
 }

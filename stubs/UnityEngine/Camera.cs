@@ -1,29 +1,18 @@
 // Stand-in for the engine (UnityEngine): Camera. Orthographic views: screen, viewport and world
 // points and rays are worked out from the camera transform's position and rotation.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum CameraClearFlags {
-		Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4
-	}
-
 	public class Camera : Behaviour {
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-		public bool useOcclusionCulling { get; set; } = true;
 		float? _aspect;
-
-		public static Camera current { get { return main; } }
 
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
 		public static Camera main {
@@ -36,22 +25,6 @@ namespace UnityEngine {
 				}
 				return null;
 			}
-		}
-
-		public static Camera[] allCameras {
-			get {
-				List<Camera> list = new List<Camera>();
-				foreach (Object o in Engine.FindLive(typeof(Camera))) {
-					if (((Camera)o).enabled) {
-						list.Add((Camera)o);
-					}
-				}
-				return list.ToArray();
-			}
-		}
-
-		public static int allCamerasCount {
-			get { return allCameras.Length; }
 		}
 
 		int targetWidth {
@@ -72,16 +45,11 @@ namespace UnityEngine {
 
 		public Rect pixelRect {
 			get { return new Rect(rect.x * targetWidth, rect.y * targetHeight, pixelWidth, pixelHeight); }
-			set { rect = new Rect(value.x / targetWidth, value.y / targetHeight, value.width / targetWidth, value.height / targetHeight); }
 		}
 
 		public float aspect {
 			get { return _aspect.HasValue ? _aspect.Value : (pixelHeight == 0 ? 1f : pixelWidth / (float)pixelHeight); }
 			set { _aspect = value; }
-		}
-
-		public void ResetAspect() {
-			_aspect = null;
 		}
 
 		public void Render() {

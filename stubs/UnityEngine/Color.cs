@@ -1,4 +1,4 @@
-// Stand-in for the engine (UnityEngine): Color and Color32.
+// Stand-in for the engine (UnityEngine): Color.
 using System;
 using System.Globalization;
 
@@ -25,13 +25,7 @@ namespace UnityEngine {
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
 
 		public float this[int index] {
 			get {
@@ -59,7 +53,7 @@ namespace UnityEngine {
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
-		public static void RGBToHSV(Color rgb, out float H, out float S, out float V) {
+		static void RGBToHSV(Color rgb, out float H, out float S, out float V) {
 			float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b));
 			float min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b));
 			float d = max - min;
@@ -84,7 +78,7 @@ namespace UnityEngine {
 			H = h;
 		}
 
-		public static Color HSVToRGB(float H, float S, float V) {
+		static Color HSVToRGB(float H, float S, float V) {
 			if (S <= 0f) {
 				return new Color(V, V, V, 1f);
 			}
@@ -131,36 +125,6 @@ namespace UnityEngine {
 
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
-	}
-
-	public struct Color32 {
-		public byte r;
-		public byte g;
-		public byte b;
-		public byte a;
-
-		public Color32(byte r, byte g, byte b, byte a) {
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			this.a = a;
-		}
-
-		public static implicit operator Color32(Color c) {
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
-		static byte ToByte(float f) {
-			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-		}
-
-		public static implicit operator Color(Color32 c) {
-			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		}
-
-		public override string ToString() {
-			return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
 		}
 	}
 }

@@ -57,25 +57,13 @@ namespace UnityEngine {
 			set { _gameObject.tag = value; }
 		}
 
-		public bool CompareTag(string tag) {
-			return _gameObject.tag == tag;
-		}
-
 		// The old engine's shortcuts for GetComponent (so a placeholder answers them too).
 		public Collider collider {
 			get { return _gameObject.GetComponent(typeof(Collider)) as Collider; }
 		}
 
-		public Renderer renderer {
-			get { return _gameObject.GetComponent(typeof(Renderer)) as Renderer; }
-		}
-
 		public Camera camera {
 			get { return _gameObject.GetComponent(typeof(Camera)) as Camera; }
-		}
-
-		public AudioSource audio {
-			get { return _gameObject.GetComponent(typeof(AudioSource)) as AudioSource; }
 		}
 
 		public T GetComponent<T>() {
@@ -128,26 +116,6 @@ namespace UnityEngine {
 
 		public T GetComponentInParent<T>() {
 			return _gameObject.GetComponentInParent<T>();
-		}
-
-		public void SendMessage(string methodName) {
-			_gameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value) {
-			_gameObject.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) {
-			_gameObject.SendMessage(methodName, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			_gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			_gameObject.BroadcastMessage(methodName, parameter, options);
 		}
 	}
 

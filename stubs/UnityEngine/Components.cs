@@ -4,7 +4,6 @@ using System;
 namespace UnityEngine {
 	public class Collider : Component {
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 
 		public virtual Bounds bounds {
 			get { return new Bounds(transform.position, Vector3.zero); }
@@ -24,10 +23,6 @@ namespace UnityEngine {
 	}
 
 	public class AudioClip : Object {
-		public float length { get; set; }
-		public int samples { get; set; }
-		public int channels { get; set; } = 1;
-		public int frequency { get; set; } = 44100;
 	}
 
 	/// <summary>Plays nothing: a holder of its settings and of whether it is "playing".</summary>
@@ -36,51 +31,23 @@ namespace UnityEngine {
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
-		public float time { get; set; }
-		public bool ignoreListenerVolume { get; set; }
 
 		public bool isPlaying {
 			get { return playing && enabled && gameObject.activeInHierarchy; }
 		}
 
+		// Without a clip nothing plays, as in the engine.
 		public void Play() {
-			playing = true;
-			time = 0f;
-		}
-
-		public void Play(ulong delay) {
-			Play();
+			playing = clip != null;
 		}
 
 		public void PlayDelayed(float delay) {
 			Play();
 		}
 
-		public void PlayOneShot(AudioClip clip) {
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale) {
-		}
-
 		public void Stop() {
 			playing = false;
 		}
-
-		public void Pause() {
-			playing = false;
-		}
-
-		public void UnPause() {
-			playing = true;
-		}
-	}
-
-	public class AudioListener : Behaviour {
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

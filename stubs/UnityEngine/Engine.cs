@@ -372,13 +372,5 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static bool HasCoroutine(MonoBehaviour owner, string methodName) {
-			foreach (Coroutine c in coroutines) {
-				if (ReferenceEquals(c.owner, owner) && !c.done && c.methodName == methodName) {
-					return true;
-				}
-			}
-			return false;
-		}
 	}
 }

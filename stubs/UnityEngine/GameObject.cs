@@ -5,10 +5,6 @@ using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine {
-	public enum SendMessageOptions {
-		RequireReceiver = 0, DontRequireReceiver = 1
-	}
-
 	public sealed class GameObject : Object {
 		// The object a component being constructed belongs to (read by Component's constructor).
 		[ThreadStatic] internal static GameObject constructing;
@@ -17,8 +13,8 @@ namespace UnityEngine {
 		bool _activeSelf = true;
 		Transform _transform;
 
-		public int layer;
-		public string tag = "Untagged";
+		public int layer { get; set; }
+		public string tag { get; set; } = "Untagged";
 		// A blank placeholder for a prefab or scene object that isn't written (see DESIGN.md).
 		public bool isPlaceholder;
 		// A prefab (an asset, not in the scene): never active, not found; its clones are scene objects.
@@ -40,21 +36,11 @@ namespace UnityEngine {
 			Engine.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name) {
-			foreach (Type t in components) {
-				AddComponent(t);
-			}
-		}
-
 		/// <summary>Makes a blank placeholder object (the stand-in for a prefab that isn't written).</summary>
 		public static GameObject Placeholder(string name) {
 			GameObject go = new GameObject(name);
 			go.isPlaceholder = true;
 			return go;
-		}
-
-		internal static GameObject CreateBare(string name) {
-			return new GameObject(name);
 		}
 
 		internal void CopySettingsFrom(GameObject source) {
@@ -87,11 +73,6 @@ namespace UnityEngine {
 				Transform p = _transform.parent;
 				return p == null || p.gameObject.activeInHierarchy;
 			}
-		}
-
-		public bool active {
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		public void SetActive(bool value) {
@@ -189,23 +170,36 @@ namespace UnityEngine {
 		// editor would have set (public or [SerializeField]) that is still null gets a blank placeholder
 		// named after the field without "Prefab" (mainMenuPrefab -> MainMenu): a prefab (not in the
 		// scene) for a field ending in "Prefab", else a child of the component's object.
+		static readonly Dictionary<Type, FieldInfo[]> editorFields = new Dictionary<Type, FieldInfo[]>();
+
 		static void FillPrefabFields(Component c) {
-			for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.FieldType != typeof(GameObject) || f.IsInitOnly || f.IsNotSerialized
-							|| (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(c) != null) {
-						continue;
+			FieldInfo[] fields;
+			if (!editorFields.TryGetValue(c.GetType(), out fields)) {
+				List<FieldInfo> list = new List<FieldInfo>();
+				for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+						if (f.FieldType == typeof(GameObject) && !f.IsInitOnly && !f.IsNotSerialized
+								&& (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) {
+							list.Add(f);
+						}
 					}
-					bool isPrefab = f.Name.EndsWith("Prefab") && f.Name.Length > 6;
-					string n = isPrefab ? f.Name.Substring(0, f.Name.Length - 6) : f.Name;
-					GameObject placeholder = Placeholder(char.ToUpperInvariant(n[0]) + n.Substring(1));
-					if (isPrefab) {
-						placeholder.isAsset = true;
-					} else {
-						placeholder.transform.AttachParent(c.transform);
-					}
-					f.SetValue(c, placeholder);
 				}
+				fields = list.ToArray();
+				editorFields[c.GetType()] = fields;
+			}
+			foreach (FieldInfo f in fields) {
+				if (f.GetValue(c) != null) {
+					continue;
+				}
+				bool isPrefab = f.Name.EndsWith("Prefab") && f.Name.Length > 6;
+				string n = isPrefab ? f.Name.Substring(0, f.Name.Length - 6) : f.Name;
+				GameObject placeholder = Placeholder(char.ToUpperInvariant(n[0]) + n.Substring(1));
+				if (isPrefab) {
+					placeholder.isAsset = true;
+				} else {
+					placeholder.transform.AttachParent(c.transform);
+				}
+				f.SetValue(c, placeholder);
 			}
 		}
 
@@ -333,46 +327,6 @@ namespace UnityEngine {
 			return default(T);
 		}
 
-		// ---- messages, tags ----
-
-		public void SendMessage(string methodName) {
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value) {
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) {
-			SendMessage(methodName, null, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			bool received = false;
-			foreach (Component c in components.ToArray()) {
-				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null && !mb.destroyed && mb.CallMessage(methodName, value)) {
-					received = true;
-				}
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) {
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in _transform.children.ToArray()) {
-				if (child.gameObject.activeInHierarchy) {
-					child.gameObject.BroadcastMessage(methodName, parameter, options);
-				}
-			}
-		}
-
-		public bool CompareTag(string tag) {
-			return this.tag == tag;
-		}
-
 		// ---- find ----
 
 		/// <summary>Finds an active object by name, or by path ("A/B/C", a leading "/" means from a root).</summary>
@@ -403,29 +357,6 @@ namespace UnityEngine {
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) {
-			foreach (GameObject g in Engine.LiveGameObjects()) {
-				if (g.tag == tag && g.activeInHierarchy) {
-					return g;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) {
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag) {
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject g in Engine.LiveGameObjects()) {
-				if (g.tag == tag && g.activeInHierarchy) {
-					list.Add(g);
-				}
-			}
-			return list.ToArray();
 		}
 
 		/// <summary>Not part of the engine (the game calls it): puts this object in the placeholder

@@ -12,11 +12,8 @@ namespace UnityEngine {
 
 		/// <summary>The mouse position in pixels (fed by the Player).</summary>
 		public static Vector3 mousePosition { get; set; }
-		/// <summary>The wheel this frame (fed by the Player; cleared after each frame).</summary>
-		public static Vector2 mouseScrollDelta { get; set; }
 		/// <summary>The characters typed this frame (fed by the Player; cleared after each frame).</summary>
 		public static string inputString { get; set; } = "";
-		public static bool mousePresent { get { return true; } }
 
 		/// <summary>Presses (true) or releases (false) a key; GetKeyDown/GetKeyUp answer true for the next frame.</summary>
 		public static void SetKey(KeyCode key, bool isDown) {
@@ -42,7 +39,6 @@ namespace UnityEngine {
 		internal static void EndFrame() {
 			down.Clear();
 			up.Clear();
-			mouseScrollDelta = Vector2.zero;
 			inputString = "";
 		}
 
@@ -68,24 +64,6 @@ namespace UnityEngine {
 		public static float GetAxis(string axisName) {
 			float v;
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
-		}
-
-		public static float GetAxisRaw(string axisName) {
-			return GetAxis(axisName);
-		}
-
-		public static bool GetButton(string buttonName) {
-			return false;
-		}
-
-		public static bool GetButtonDown(string buttonName) {
-			return false;
-		}
-
-		public static void ResetInputAxes() {
-			held.Clear();
-			EndFrame();
-			axes.Clear();
 		}
 
 		// The engine's key names ("a", "left shift", "f4", "escape", "1", "[1]", "up").

@@ -80,73 +80,6 @@ namespace UnityEngine {
 			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		}
 
-		public static float Angle(Quaternion a, Quaternion b) {
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01(t);
-			if (Dot(a, b) < 0f) {
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			}
-			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0f) {
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				d = -d;
-			}
-			if (d > 0.9995f) {
-				return Lerp(a, b, t);
-			}
-			double th = Math.Acos(d);
-			double s = Math.Sin(th);
-			float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
-
-		static Quaternion Normalize(Quaternion q) {
-			float m = (float)Math.Sqrt(Dot(q, q));
-			return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
-
-		public static Quaternion LookRotation(Vector3 forward) {
-			return LookRotation(forward, Vector3.up);
-		}
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
-			Vector3 f = forward.normalized;
-			Vector3 r = Vector3.Cross(upwards, f).normalized;
-			if (r.sqrMagnitude < 1e-10f) {
-				r = Vector3.Cross(Vector3.right, f).sqrMagnitude > 1e-10f ? Vector3.right : Vector3.forward;
-			}
-			Vector3 u = Vector3.Cross(f, r);
-			// Matrix columns r, u, f -> quaternion.
-			float m00 = r.x, m01 = u.x, m02 = f.x;
-			float m10 = r.y, m11 = u.y, m12 = f.y;
-			float m20 = r.z, m21 = u.z, m22 = f.z;
-			float trace = m00 + m11 + m22;
-			Quaternion q;
-			if (trace > 0f) {
-				float s = (float)Math.Sqrt(trace + 1f) * 2f;
-				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-			} else if (m00 > m11 && m00 > m22) {
-				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-			} else if (m11 > m22) {
-				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-			} else {
-				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-			}
-			return Normalize(q);
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b) {
 			return new Quaternion(
 				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -188,9 +121,6 @@ namespace UnityEngine {
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Asin(float f) { return (float)Math.Asin(f); }
-		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
@@ -254,10 +184,8 @@ namespace UnityEngine {
 		}
 
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Exp(float power) { return (float)Math.Exp(power); }
 		public static float Log(float f, float p) { return (float)Math.Log(f, p); }
 		public static float Log(float f) { return (float)Math.Log(f); }
-		public static float Log10(float f) { return (float)Math.Log10(f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
@@ -279,31 +207,12 @@ namespace UnityEngine {
 		}
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-
-		public static float InverseLerp(float a, float b, float value) {
-			return a != b ? Clamp01((value - a) / (b - a)) : 0f;
-		}
-
-		public static float LerpAngle(float a, float b, float t) {
-			float d = Repeat(b - a, 360f);
-			if (d > 180f) {
-				d -= 360f;
-			}
-			return a + d * Clamp01(t);
-		}
 
 		public static float MoveTowards(float current, float target, float maxDelta) {
 			if (Math.Abs(target - current) <= maxDelta) {
 				return target;
 			}
 			return current + Sign(target - current) * maxDelta;
-		}
-
-		public static float SmoothStep(float from, float to, float t) {
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
 		}
 
 		public static bool Approximately(float a, float b) {
@@ -319,31 +228,6 @@ namespace UnityEngine {
 			return length - Math.Abs(t - length);
 		}
 
-		public static float DeltaAngle(float current, float target) {
-			float d = Repeat(target - current, 360f);
-			if (d > 180f) {
-				d -= 360f;
-			}
-			return d;
-		}
-
-		public static bool IsPowerOfTwo(int value) {
-			return value > 0 && (value & (value - 1)) == 0;
-		}
-
-		public static int NextPowerOfTwo(int value) {
-			int p = 1;
-			while (p < value) {
-				p <<= 1;
-			}
-			return p;
-		}
-
-		public static int ClosestPowerOfTwo(int value) {
-			int next = NextPowerOfTwo(value);
-			int prev = next >> 1;
-			return prev > 0 && value - prev < next - value ? prev : next;
-		}
 	}
 
 	/// <summary>The engine's random numbers: deterministic for a seed (xorshift; seed reads the state).</summary>
@@ -354,10 +238,6 @@ namespace UnityEngine {
 		public static int seed {
 			get { return (int)state; }
 			set { state = value == 0 ? DefaultSeed : (uint)value; }
-		}
-
-		public static void InitState(int s) {
-			seed = s;
 		}
 
 		static uint Next() {
@@ -397,22 +277,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public static Vector3 onUnitSphere {
-			get {
-				float z = Range(-1f, 1f);
-				double a = value * Math.PI * 2.0;
-				float r = (float)Math.Sqrt(1f - z * z);
-				return new Vector3((float)Math.Cos(a) * r, (float)Math.Sin(a) * r, z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere {
-			get { return onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0); }
-		}
-
-		public static Quaternion rotation {
-			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
-		}
 	}
 
 	public struct Rect : IEquatable<Rect> {
@@ -429,10 +293,6 @@ namespace UnityEngine {
 		}
 
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) {
-		}
-
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) {
-			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
 		}
 
 		public float xMin { get { return x; } set { width += x - value; x = value; } }
@@ -454,10 +314,6 @@ namespace UnityEngine {
 
 		public bool Contains(Vector3 p) {
 			return Contains(new Vector2(p.x, p.y));
-		}
-
-		public bool Overlaps(Rect o) {
-			return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 		}
 
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
@@ -506,21 +362,8 @@ namespace UnityEngine {
 			_distance = d;
 		}
 
-		public Plane(Vector3 a, Vector3 b, Vector3 c) {
-			_normal = Vector3.Cross(b - a, c - a).normalized;
-			_distance = -Vector3.Dot(_normal, a);
-		}
-
 		public Vector3 normal { get { return _normal; } set { _normal = value; } }
 		public float distance { get { return _distance; } set { _distance = value; } }
-
-		public float GetDistanceToPoint(Vector3 p) {
-			return Vector3.Dot(_normal, p) + _distance;
-		}
-
-		public bool GetSide(Vector3 p) {
-			return GetDistanceToPoint(p) > 0f;
-		}
 
 		public bool Raycast(Ray ray, out float enter) {
 			float vdot = Vector3.Dot(ray.direction, _normal);
@@ -558,19 +401,9 @@ namespace UnityEngine {
 			SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		}
 
-		public void Encapsulate(Bounds b) {
-			Encapsulate(b.min);
-			Encapsulate(b.max);
-		}
-
 		public bool Contains(Vector3 p) {
 			Vector3 a = min, b = max;
 			return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z;
-		}
-
-		public bool Intersects(Bounds o) {
-			Vector3 a = min, b = max, oa = o.min, ob = o.max;
-			return a.x <= ob.x && b.x >= oa.x && a.y <= ob.y && b.y >= oa.y && a.z <= ob.z && b.z >= oa.z;
 		}
 
 		public override string ToString() {

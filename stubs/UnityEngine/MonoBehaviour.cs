@@ -20,9 +20,6 @@ namespace UnityEngine {
 	public sealed class WaitForEndOfFrame : YieldInstruction {
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction {
-	}
-
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -237,40 +234,6 @@ namespace UnityEngine {
 
 		public void StopAllCoroutines() {
 			Engine.StopCoroutines(this, c => true);
-		}
-
-		// ---- Invoke ----
-
-		public void Invoke(string methodName, float time) {
-			InvokeRepeating(methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) {
-			Coroutine c = StartCoroutine(InvokeRoutine(methodName, time, repeatRate));
-			if (c != null) {
-				c.methodName = "Invoke:" + methodName;
-			}
-		}
-
-		IEnumerator InvokeRoutine(string methodName, float time, float repeatRate) {
-			yield return time > 0f ? new WaitForSeconds(time) : null;
-			CallMessage(methodName);
-			while (repeatRate > 0f) {
-				yield return new WaitForSeconds(repeatRate);
-				CallMessage(methodName);
-			}
-		}
-
-		public void CancelInvoke() {
-			Engine.StopCoroutines(this, c => c.methodName != null && c.methodName.StartsWith("Invoke:"));
-		}
-
-		public void CancelInvoke(string methodName) {
-			Engine.StopCoroutines(this, c => c.methodName == "Invoke:" + methodName);
-		}
-
-		public bool IsInvoking(string methodName) {
-			return Engine.HasCoroutine(this, "Invoke:" + methodName);
 		}
 
 		public static void print(object message) {

@@ -226,7 +226,7 @@ namespace UnityEngine {
 		}
 
 		static GameObject CloneHierarchy(GameObject source, Dictionary<Object, Object> map) {
-			GameObject clone = GameObject.CreateBare(source.name);
+			GameObject clone = new GameObject(source.name);
 			map[source] = clone;
 			clone.CopySettingsFrom(source);
 			Transform st = source.transform;

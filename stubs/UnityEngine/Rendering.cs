@@ -18,10 +18,6 @@ namespace UnityEngine {
 		Point = 0, Bilinear = 1, Trilinear = 2
 	}
 
-	public enum TextureWrapMode {
-		Repeat = 0, Clamp = 1
-	}
-
 	public class Shader : Object {
 		public static Shader Find(string name) {
 			Shader s = new Shader();
@@ -34,7 +30,6 @@ namespace UnityEngine {
 		Dictionary<string, object> properties = new Dictionary<string, object>();
 
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = 2000;
 
 		public Material(Shader shader) {
 			this.shader = shader;
@@ -44,12 +39,7 @@ namespace UnityEngine {
 		public Material(Material source) {
 			shader = source.shader;
 			name = source.name;
-			renderQueue = source.renderQueue;
 			properties = new Dictionary<string, object>(source.properties);
-		}
-
-		public Material(string contents) {
-			name = "";
 		}
 
 		public Color color {
@@ -62,14 +52,8 @@ namespace UnityEngine {
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public bool HasProperty(string propertyName) {
-			return properties.ContainsKey(propertyName);
-		}
-
 		public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
-		public void SetInt(string propertyName, int value) { properties[propertyName] = (float)value; }
 		public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
-		public void SetVector(string propertyName, Vector4 value) { properties[propertyName] = value; }
 		public void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
 
 		public float GetFloat(string propertyName) {
@@ -77,18 +61,9 @@ namespace UnityEngine {
 			return properties.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f;
 		}
 
-		public int GetInt(string propertyName) {
-			return (int)GetFloat(propertyName);
-		}
-
 		public Color GetColor(string propertyName) {
 			object v;
 			return properties.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white;
-		}
-
-		public Vector4 GetVector(string propertyName) {
-			object v;
-			return properties.TryGetValue(propertyName, out v) && v is Vector4 ? (Vector4)v : Vector4.zero;
 		}
 
 		public Texture GetTexture(string propertyName) {
@@ -103,11 +78,6 @@ namespace UnityEngine {
 
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
 
 		public Material sharedMaterial {
 			get { return _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; }
@@ -117,8 +87,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public Material[] sharedMaterials {
-			get { return (Material[])_sharedMaterials.Clone(); }
+		Material[] sharedMaterials {
 			set {
 				_sharedMaterials = (Material[])value.Clone();
 				_material = null;
@@ -207,12 +176,16 @@ namespace UnityEngine {
 
 		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector2[] uv2 { get; set; } = new Vector2[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Color[] colors { get; set; } = new Color[0];
-		public Color32[] colors32 { get; set; } = new Color32[0];
 		public Bounds bounds { get; set; }
-		public int vertexCount { get { return _vertices.Length; } }
+
+		public void RecalculateNormals() {
+			Vector3[] n = new Vector3[_vertices.Length];
+			for (int i = 0; i < n.Length; i++) {
+				n[i] = Vector3.back;
+			}
+			normals = n;
+		}
 
 		public void RecalculateBounds() {
 			if (_vertices.Length == 0) {
@@ -226,42 +199,17 @@ namespace UnityEngine {
 			bounds = b;
 		}
 
-		public void RecalculateNormals() {
-			Vector3[] n = new Vector3[_vertices.Length];
-			for (int i = 0; i < n.Length; i++) {
-				n[i] = Vector3.back;
-			}
-			normals = n;
-		}
-
-		public void Clear() {
-			_vertices = new Vector3[0];
-			triangles = new int[0];
-			uv = new Vector2[0];
-			uv2 = new Vector2[0];
-			normals = new Vector3[0];
-			colors = new Color[0];
-			colors32 = new Color32[0];
-		}
-
-		public void MarkDynamic() {
-		}
 	}
 
 	public class Texture : Object {
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 	}
 
 	public class Texture2D : Texture {
 		Color[] pixels;
 		public TextureFormat format { get; private set; }
-
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) {
-		}
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
 			this.width = width;
@@ -270,7 +218,7 @@ namespace UnityEngine {
 			pixels = new Color[width * height];
 		}
 
-		public Color GetPixel(int x, int y) {
+		Color GetPixel(int x, int y) {
 			if (x < 0 || y < 0 || x >= width || y >= height) {
 				return Color.clear;
 			}
@@ -297,14 +245,6 @@ namespace UnityEngine {
 			return Color.Lerp(a, b, ty);
 		}
 
-		public Color[] GetPixels() {
-			return (Color[])pixels.Clone();
-		}
-
-		public void SetPixels(Color[] colors) {
-			Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-		}
-
 		// Nothing is rendered: the read area comes back as the render texture's blank contents.
 		public void ReadPixels(Rect source, int destX, int destY) {
 			ReadPixels(source, destX, destY, true);
@@ -321,10 +261,7 @@ namespace UnityEngine {
 		public void Apply() {
 		}
 
-		public void Apply(bool updateMipmaps) {
-		}
-
-		public bool Resize(int width, int height) {
+		bool Resize(int width, int height) {
 			this.width = width;
 			this.height = height;
 			pixels = new Color[width * height];
@@ -337,11 +274,11 @@ namespace UnityEngine {
 			for (int y = height - 1; y >= 0; y--) {
 				raw.WriteByte(0);
 				for (int x = 0; x < width; x++) {
-					Color32 c = pixels[y * width + x];
-					raw.WriteByte(c.r);
-					raw.WriteByte(c.g);
-					raw.WriteByte(c.b);
-					raw.WriteByte(c.a);
+					Color c = pixels[y * width + x];
+					raw.WriteByte(ToByte(c.r));
+					raw.WriteByte(ToByte(c.g));
+					raw.WriteByte(ToByte(c.b));
+					raw.WriteByte(ToByte(c.a));
 				}
 			}
 			MemoryStream z = new MemoryStream();
@@ -369,6 +306,10 @@ namespace UnityEngine {
 			}
 			Resize(ReadBE(data, 16), ReadBE(data, 20));
 			return true;
+		}
+
+		static byte ToByte(float f) {
+			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 		}
 
 		static void WriteBE(byte[] b, int at, int v) {
@@ -417,7 +358,6 @@ namespace UnityEngine {
 
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public bool isCreated { get; private set; }
 
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) {
 		}
@@ -453,21 +393,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool Create() {
-			isCreated = true;
-			return true;
-		}
-
-		public bool IsCreated() {
-			return isCreated;
-		}
-
-		public void Release() {
-			isCreated = false;
-		}
-
-		public void DiscardContents() {
-		}
 	}
 
 	/// <summary>Draws nothing.</summary>
@@ -498,13 +423,5 @@ namespace UnityEngine {
 		public static void DrawSphere(Vector3 center, float radius) {
 		}
 
-		public static void DrawWireSphere(Vector3 center, float radius) {
-		}
-
-		public static void DrawCube(Vector3 center, Vector3 size) {
-		}
-
-		public static void DrawWireCube(Vector3 center, Vector3 size) {
-		}
 	}
 }

@@ -114,35 +114,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public int GetSiblingIndex() {
-			return _parent == null ? 0 : _parent.children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index) {
-			if (_parent == null) {
-				return;
-			}
-			_parent.children.Remove(this);
-			_parent.children.Insert(Math.Max(0, Math.Min(index, _parent.children.Count)), this);
-		}
-
-		public void SetAsFirstSibling() {
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling() {
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public bool IsChildOf(Transform p) {
-			for (Transform t = this; t != null; t = t._parent) {
-				if (ReferenceEquals(t, p)) {
-					return true;
-				}
-			}
-			return false;
-		}
-
 		/// <summary>Finds a child by name or path ("A/B"). On a placeholder a missing child is made as a
 		/// blank placeholder (with the parts of the path before it).</summary>
 		public Transform Find(string name) {
@@ -240,30 +211,14 @@ namespace UnityEngine {
 			return _parent == null ? local : _parent.TransformPoint(local);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) {
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			Vector3 local = _parent == null ? p : _parent.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(localRotation) * (local - localPosition);
 			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z) {
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 TransformDirection(Vector3 d) {
 			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d) {
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Vector3 TransformVector(Vector3 v) {
-			return TransformPoint(v) - TransformPoint(Vector3.zero);
 		}
 
 		public void Translate(Vector3 translation) {
@@ -280,10 +235,6 @@ namespace UnityEngine {
 
 		public void Translate(float x, float y, float z) {
 			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo) {
-			Translate(new Vector3(x, y, z), relativeTo);
 		}
 
 		public void Rotate(Vector3 eulers) {
@@ -303,23 +254,5 @@ namespace UnityEngine {
 			Rotate(new Vector3(x, y, z), Space.Self);
 		}
 
-		public void Rotate(float x, float y, float z, Space relativeTo) {
-			Rotate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle) {
-			localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-		}
-
-		public void LookAt(Vector3 worldPosition) {
-			Vector3 d = worldPosition - position;
-			if (d.sqrMagnitude > 0f) {
-				rotation = Quaternion.LookRotation(d, Vector3.up);
-			}
-		}
-
-		public void LookAt(Transform target) {
-			LookAt(target.position);
-		}
 	}
 }

@@ -1,0 +1,133 @@
+// The host program standing in for the engine's player: the first scene, loaded as the engine
+// loads it. The scene itself isn't written, so its objects are blank placeholders (see DESIGN.md):
+// the object holding Backbone, and the scene objects the code looks up by name or type. Game types
+// are found by name in the game's assembly at run time.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+static class PlayerScene {
+	static Assembly game;
+
+	// The game's assembly ("Game", copied beside the Player).
+	public static Assembly Game {
+		get {
+			if (game == null) {
+				try {
+					game = Assembly.Load("Game");
+				} catch (Exception) {
+					game = Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, "Game.dll"));
+				}
+			}
+			return game;
+		}
+	}
+
+	// A type by name: the game's own first, then the stand-ins (tk2d in the global namespace, the
+	// engine in UnityEngine). Null if there's none.
+	public static Type FindType(string name) {
+		Type t = Game.GetType(name, false);
+		if (t == null) {
+			t = typeof(GameObject).Assembly.GetType(name, false);
+		}
+		if (t == null) {
+			t = typeof(GameObject).Assembly.GetType("UnityEngine." + name, false);
+		}
+		return t;
+	}
+
+	// Loads the first scene: its objects are made inactive, given their components (a placeholder
+	// fills the GameObject fields the scene would have set, before anything runs), then activated
+	// one by one (Awake and OnEnable); Start comes with the first frame.
+	public static void Load() {
+		List<GameObject> objects = new List<GameObject>();
+		objects.Add(SceneObject("GUICamera", typeof(Camera), typeof(tk2dCamera), typeof(tk2dUICamera)));
+		objects.Add(SceneObject("SoundBox", GameTypes("SoundBox")));
+		objects.Add(SceneObject("Logger", GameTypes("Logger")));
+		objects.Add(SceneObject("Inspector", GameTypes("Inspector")));
+		objects.Add(SceneObject("Backbone", GameTypes("Backbone")));
+		foreach (GameObject go in objects) {
+			go.SetActive(true);
+		}
+	}
+
+	static Type[] GameTypes(string name) {
+		Type t = Game.GetType(name, false);
+		if (t == null) {
+			Console.WriteLine("Error: the game has no type " + name + "; the scene object is left blank");
+			return new Type[0];
+		}
+		return new Type[] { t };
+	}
+
+	static GameObject SceneObject(string name, params Type[] components) {
+		GameObject go = GameObject.Placeholder(name);
+		go.SetActive(false);
+		foreach (Type t in components) {
+			go.AddComponent(t);
+		}
+		return go;
+	}
+
+	// ---- paths ----
+
+	// The object at a path of names from a root ("MainMenu(Clone)/NewGameButton"; a leading "/" is
+	// allowed): the first whose objects are all active, else the first at all. Null if there's none.
+	public static GameObject Find(string path) {
+		string[] names = path.Trim().Trim('/').Split('/');
+		foreach (bool activeOnly in new bool[] { true, false }) {
+			foreach (GameObject root in Engine.RootObjects()) {
+				GameObject found = Walk(root, names, 0, activeOnly);
+				if (found != null) {
+					return found;
+				}
+			}
+		}
+		return null;
+	}
+
+	static GameObject Walk(GameObject go, string[] names, int i, bool activeOnly) {
+		if (go.name != names[i] || (activeOnly && !go.activeInHierarchy)) {
+			return null;
+		}
+		if (i == names.Length - 1) {
+			return go;
+		}
+		Transform t = go.transform;
+		for (int c = 0; c < t.childCount; c++) {
+			GameObject found = Walk(t.GetChild(c).gameObject, names, i + 1, activeOnly);
+			if (found != null) {
+				return found;
+			}
+		}
+		return null;
+	}
+
+	public static string PathOf(GameObject go) {
+		string path = go.name;
+		for (Transform t = go.transform.parent; t != null; t = t.parent) {
+			path = t.gameObject.name + "/" + path;
+		}
+		return path;
+	}
+
+	// The objects to list: the one at the path, or every active root.
+	public static List<GameObject> Tops(string path) {
+		List<GameObject> tops = new List<GameObject>();
+		if (path.Length > 0) {
+			GameObject go = Find(path);
+			if (go != null) {
+				tops.Add(go);
+			}
+			return tops;
+		}
+		foreach (GameObject root in Engine.RootObjects()) {
+			if (root.activeInHierarchy) {
+				tops.Add(root);
+			}
+		}
+		return tops;
+	}
+}
