@@ -47,7 +47,13 @@ public class InGameMenu : BigPharmaBase {
 
 	private int speedBeforeMenu = -1;
 
+	private static string[] BUTTONS = { "Resume", "Save", "Load", "Options", "MainMenu" };
+
 	void Start() {
+		// Each button's label is the string code of its name, e.g. &ingamemenu.resume>.
+		foreach (string button in BUTTONS) {
+			Button(button).transform.Find("Text").GetComponent<tk2dTextMesh>().text = SS("&ingamemenu." + button.ToLower() + ">");
+		}
 		panel.gameObject.SetActive(false);
 		menuButton.OnClick += delegate {
 			if (state == State.IN) {

@@ -143,7 +143,13 @@ public class MainMenu : BigPharmaBase {
 		return mainPage.transform.Find(name).GetComponent<tk2dUIItem>();
 	}
 
+	private static string[] BUTTONS = { "NewGame", "CustomGame", "Load", "Options", "Mods", "Quit" };
+
 	void Start() {
+		// Each button's label is the string code of its name, e.g. &menu.newgame>.
+		foreach (string button in BUTTONS) {
+			Button(button).transform.Find("Text").GetComponent<tk2dTextMesh>().text = SS("&menu." + button.ToLower() + ">");
+		}
 		Button("NewGame").OnClick += delegate {
 			GotoNewGameMenu(false);
 		};

@@ -59,7 +59,7 @@ public class NameSpec {
       return ore;
     }
     if (type == Drug.Type.PELLETS) {
-      return gases;
+      return pellets;
     }
     if (type == Drug.Type.RBFLASK) {
       return rbflask;

@@ -58,6 +58,7 @@ public class SaveItem : BigPharmaBase {
 
 	public void Setup(string itemName, string shownName, string dateText, tk2dUIItem uiParent) {
 		this.itemName = itemName;
+		name = itemName;
 		title.text = shownName;
 		date.text = dateText != null ? dateText : string.Empty;
 		uiItem.ManuallySetParent(uiParent);

@@ -52,6 +52,8 @@ public class ScenarioItem : BigPharmaBase {
 		this.scenario = scenario;
 		this.dialog = dialog;
 		string id = scenario.scenario != null ? scenario.scenario.id : "freebuild";
+		// Named after the scenario so each can be told apart in the list.
+		name = id;
 		title.text = SS("&" + id + ">");
 		description.text = SS("&" + id + ".desc>");
 

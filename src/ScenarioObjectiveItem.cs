@@ -59,6 +59,7 @@ public class ScenarioObjectiveItem : BigPharmaBase {
 	public void Setup(Challenge challenge, ScenarioItem scenarioItem, tk2dUIItem uiParent) {
 		this.challenge = challenge;
 		this.scenarioItem = scenarioItem;
+		name = challenge.id;
 		title.text = SS("&" + challenge.id + ">");
 
 		// Deadlines are shown as lengths of time, since no game is running to date them.

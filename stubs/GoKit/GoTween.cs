@@ -25,10 +25,10 @@ public abstract class AbstractGoTween {
 
 public class GoTween : AbstractGoTween {
 	public readonly object target;
-	public readonly float duration;
-	public readonly float delay;
-	public readonly GoEaseType easeType;
-	public readonly bool isFrom;
+	readonly float duration;
+	readonly float delay;
+	readonly GoEaseType easeType;
+	readonly bool isFrom;
 
 	readonly List<GoTweenProperty> properties = new List<GoTweenProperty>();
 	float elapsed;

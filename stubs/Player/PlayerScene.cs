@@ -42,6 +42,9 @@ static class PlayerScene {
 	// fills the GameObject fields the scene would have set, before anything runs), then activated
 	// one by one (Awake and OnEnable); Start comes with the first frame.
 	public static void Load() {
+		// The user's Documents folder, which the game's saves live under, is there on the host's
+		// systems; here it is made when missing (the runtime names no folder that doesn't exist).
+		Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
 		List<GameObject> objects = new List<GameObject>();
 		objects.Add(SceneObject("GUICamera", typeof(Camera), typeof(tk2dCamera), typeof(tk2dUICamera)));
 		objects.Add(SceneObject("SoundBox", GameTypes("SoundBox")));

@@ -220,7 +220,7 @@ namespace UnityEngine {
 		}
 
 		public static void LogWarning(object message) {
-			Console.WriteLine("Warning: " + message);
+			Console.WriteLine(message);
 		}
 
 		public static void LogError(object message) {

@@ -11,7 +11,8 @@ namespace UnityEngine {
 		public int cullingMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture { get; set; }
-		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		// The viewport: the whole screen.
+		Rect rect = new Rect(0f, 0f, 1f, 1f);
 		float? _aspect;
 
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
@@ -43,7 +44,7 @@ namespace UnityEngine {
 			get { return (int)(rect.height * targetHeight); }
 		}
 
-		public Rect pixelRect {
+		Rect pixelRect {
 			get { return new Rect(rect.x * targetWidth, rect.y * targetHeight, pixelWidth, pixelHeight); }
 		}
 

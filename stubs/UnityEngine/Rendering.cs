@@ -54,7 +54,7 @@ namespace UnityEngine {
 
 		public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
 		public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
-		public void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
+		void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
 
 		public float GetFloat(string propertyName) {
 			object v;
@@ -66,7 +66,7 @@ namespace UnityEngine {
 			return properties.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white;
 		}
 
-		public Texture GetTexture(string propertyName) {
+		Texture GetTexture(string propertyName) {
 			object v;
 			return properties.TryGetValue(propertyName, out v) ? v as Texture : null;
 		}
@@ -78,6 +78,13 @@ namespace UnityEngine {
 
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
+
+		// A clone shares the materials; its own copy is made when it asks for .material.
+		internal override void ResetClone() {
+			base.ResetClone();
+			_material = null;
+			_sharedMaterials = (Material[])_sharedMaterials.Clone();
+		}
 
 		public Material sharedMaterial {
 			get { return _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; }
@@ -150,9 +157,8 @@ namespace UnityEngine {
 	public class MeshFilter : Component {
 		Mesh _mesh;
 
-		public Mesh sharedMesh {
+		internal Mesh sharedMesh {
 			get { return _mesh; }
-			set { _mesh = value; }
 		}
 
 		public Mesh mesh {
@@ -209,12 +215,10 @@ namespace UnityEngine {
 
 	public class Texture2D : Texture {
 		Color[] pixels;
-		public TextureFormat format { get; private set; }
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
 			this.width = width;
 			this.height = height;
-			this.format = format;
 			pixels = new Color[width * height];
 		}
 
