@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Builds a building for the map generator on an empty floor. Tiles are painted into plots 0 to 9,
-/// sockets placed, one plot made the starting plot and the block connections set; F5 saves the
-/// building to GameData/Buildings under the typed name. Coordinates are in tiles; a block of the
+/// sockets placed, one plot made the starting plot and the block connections set; the save button writes
+/// the building to GameData/Buildings under the typed name. Coordinates are in tiles; a block of the
 /// map generator is TILE_SIZE tiles wide.
 /// </summary>
 public class MapEditor : BigPharmaBase {
@@ -72,14 +72,17 @@ public class MapEditor : BigPharmaBase {
 	public void Setup() {
 		Map map = new Map();
 		building = new Building();
-		for (int m = 0; m < TILE_SIZE; m++) {
-			for (int n = 0; n < TILE_SIZE; n++) {
+		// Block 0,0 spans the tiles that round to it, -TILE_SIZE/2 up to TILE_SIZE/2 - 1; one tile
+		// is left free on each side for the corridors between buildings.
+		int half = TILE_SIZE / 2 - 1;
+		for (int m = -half; m <= half; m++) {
+			for (int n = -half; n <= half; n++) {
 				building.AddPlotTileAt(m, n, 0);
 			}
 		}
 		map.buildings.Add(building);
 		backbone.grid.LoadGrid(map);
-		backbone.mainCamera.SetPosition(new Coord(TILE_SIZE / 2, TILE_SIZE / 2));
+		backbone.mainCamera.SetPosition(new Coord(0, 0));
 		nameInput.Text = "building";
 		UpdateInfo();
 	}
@@ -98,9 +101,6 @@ public class MapEditor : BigPharmaBase {
 			Remove(m, n);
 		}
 
-		if (Input.GetKeyDown(KeyCode.F5)) {
-			Save();
-		}
 	}
 
 	/// <summary>

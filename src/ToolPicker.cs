@@ -111,10 +111,10 @@ public class ToolPicker : BigPharmaBase {
 	/// </summary>
 	public void ChooseImport(Socket socket) {
 		importSocket = socket;
+		popoutSidebar.Popout();
+		// Shows the sidebar's first button as the one pressed.
 		if (toggleGroup.SelectedIndex < 0) {
 			toggleGroup.SelectedIndex = 0;
-		} else {
-			popoutSidebar.Popout();
 		}
 	}
 

@@ -137,6 +137,7 @@ namespace UnityEngine {
 			coroutines.Clear();
 			destroyQueue.Clear();
 			delayedDestroys.Clear();
+			endOfFrameDone = false;
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();

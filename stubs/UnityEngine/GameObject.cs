@@ -166,12 +166,10 @@ namespace UnityEngine {
 			return c;
 		}
 
-		// A component on a placeholder stands for one set up in the editor, so each field the editor
-		// would have set (public or [SerializeField]) that is still null is filled with a blank
-		// placeholder named after the field without "Prefab" (mainMenuPrefab -> MainMenu):
-		// a GameObject field ending in "Prefab" gets a prefab (not in the scene); any other GameObject
-		// field, or a field of an engine/tk2d component type, gets a child of the component's object
-		// (with that component). Fields of the game's own component types are left alone.
+		// A component on a placeholder stands for one set up in the editor, so each GameObject field the
+		// editor would have set (public or [SerializeField]) that is still null is filled with a blank
+		// placeholder named after the field without "Prefab" (mainMenuPrefab -> MainMenu): a prefab
+		// (not in the scene) for a field ending in "Prefab", else a child of the component's object.
 		static readonly Dictionary<Type, FieldInfo[]> editorFields = new Dictionary<Type, FieldInfo[]>();
 
 		static void FillPrefabFields(Component c) {
@@ -180,9 +178,7 @@ namespace UnityEngine {
 				List<FieldInfo> list = new List<FieldInfo>();
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-						bool wired = f.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(f.FieldType)
-							&& f.FieldType.Assembly == typeof(GameObject).Assembly && !f.FieldType.IsAbstract);
-						if (wired && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) {
+						if (f.FieldType == typeof(GameObject) && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) {
 							list.Add(f);
 						}
 					}
@@ -194,17 +190,15 @@ namespace UnityEngine {
 				if (f.GetValue(c) != null) {
 					continue;
 				}
-				bool isPrefab = f.FieldType == typeof(GameObject) && f.Name.EndsWith("Prefab") && f.Name.Length > 6;
+				bool isPrefab = f.Name.EndsWith("Prefab") && f.Name.Length > 6;
 				string n = isPrefab ? f.Name.Substring(0, f.Name.Length - 6) : f.Name;
 				n = char.ToUpperInvariant(n[0]) + n.Substring(1);
 				if (isPrefab) {
 					GameObject prefab = Placeholder(n);
 					prefab.isAsset = true;
 					f.SetValue(c, prefab);
-				} else if (f.FieldType == typeof(GameObject)) {
-					f.SetValue(c, c.transform.Find(n).gameObject);
 				} else {
-					f.SetValue(c, c.transform.Find(n).gameObject.GetComponent(f.FieldType));
+					f.SetValue(c, c.transform.Find(n).gameObject);
 				}
 			}
 		}

@@ -265,15 +265,6 @@ namespace UnityEngine {
 			}
 			return min;
 		}
-
-		public static Vector2 insideUnitCircle {
-			get {
-				double a = value * Math.PI * 2.0;
-				float r = (float)Math.Sqrt(value);
-				return new Vector2((float)Math.Cos(a) * r, (float)Math.Sin(a) * r);
-			}
-		}
-
 	}
 
 	public struct Rect : IEquatable<Rect> {
