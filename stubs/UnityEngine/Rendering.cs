@@ -36,6 +36,11 @@ namespace UnityEngine {
 			name = shader == null ? "" : shader.name;
 		}
 
+		internal override void ResetClone() {
+			base.ResetClone();
+			properties = new Dictionary<string, object>(properties);
+		}
+
 		public Material(Material source) {
 			shader = source.shader;
 			name = source.name;

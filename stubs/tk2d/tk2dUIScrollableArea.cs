@@ -17,13 +17,13 @@ public class tk2dUIScrollableArea : MonoBehaviour {
 	public event Action<tk2dUIScrollableArea> OnScroll;
 	public event Action<tk2dUIScrollableArea> OnContentLengthChange;
 
-	// The object holding the list's content (child "Content").
+	// The object holding the list's content (child "Container").
 	public GameObject contentContainer {
 		get {
 			if (_contentContainer == null) {
-				Transform t = transform.Find("Content");
+				Transform t = transform.Find("Container");
 				if (t == null) {
-					t = new GameObject("Content").transform;
+					t = new GameObject("Container").transform;
 					t.SetParent(transform, false);
 				}
 				_contentContainer = t.gameObject;
