@@ -8,6 +8,10 @@ public class AvailableLoan
 	/// Yearly rate in percent of a custom game's starting loan at interest factor 1.
 	/// </summary>
 	private const double STARTING_LOAN_INTEREST = 10;
+	/// <summary>
+	/// Periods are calendar months (TickManager.GetPeriodNumber).
+	/// </summary>
+	private const int PERIODS_PER_YEAR = 12;
 
 	public string id;
 	public int cash;
@@ -36,6 +40,14 @@ public class AvailableLoan
 		loan.interest = STARTING_LOAN_INTEREST * loanInterestFactor;
 		loan.taken = true;
 		return loan;
+	}
+
+	/// <summary>
+	/// Interest charged each period while the loan is taken: the yearly rate spread over the
+	/// periods of a year. 25000 at 5% a year gives 104 a period.
+	/// </summary>
+	public int GetInterestPerPeriod() {
+		return (int)System.Math.Round(cash * interest / 100 / PERIODS_PER_YEAR);
 	}
 
 	/// <summary>

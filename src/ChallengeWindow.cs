@@ -182,11 +182,17 @@ public class ChallengeWindow : BigPharmaBase {
 
 	/// <summary>
 	/// The game is paused under the question. Yes goes back to the menu the challenge came from;
-	/// no keeps playing.
+	/// no keeps playing at the speed from before.
 	/// </summary>
 	private void AskToLeave(string titleText, string text) {
-		backbone.gameGUI.speedControls.toggleGroup.SelectedIndex = 0;
+		tk2dUIToggleButtonGroup speed = backbone.gameGUI.speedControls.toggleGroup;
+		int speedBefore = speed.SelectedIndex;
+		speed.SelectedIndex = 0;
 		YesNoDialog dialog = backbone.CreateYesNoDialog();
+		dialog.OnNo = delegate {
+			// No speed button picked yet means the game ran at normal speed.
+			speed.SelectedIndex = speedBefore > 0 ? speedBefore : 1;
+		};
 		dialog.OnYes = delegate {
 			if (backbone.currentGame.scenarioId == "customgame") {
 				backbone.ReturnToMainMenu();

@@ -32,7 +32,7 @@ public class CompanyData
 
 	/// <summary>
 	/// Takings and spending of one period, or the sum over several. startingCash is the money the
-	/// company had when the period's first entry was booked, and startTick that entry's tick.
+	/// company had when the period's first entry was booked, and startTick the period's first tick.
 	/// </summary>
 	public class MonthData
 	{
@@ -116,7 +116,7 @@ public class CompanyData
 		if (months.Count == 0 || months[months.Count - 1].period != period) {
 			MonthData month = new MonthData();
 			month.period = period;
-			month.startTick = tickManager.tickNumber;
+			month.startTick = TickManager.GetFirstTickOfPeriod(period);
 			month.startingCash = money;
 			months.Add(month);
 		}
@@ -195,20 +195,21 @@ public class CompanyData
 	}
 
 	/// <summary>
-	/// Operating profit (revenue less ingredient and process costs) per day over the last
-	/// finished period, or over the current one so far when there is no earlier one.
+	/// Operating profit (revenue less ingredient and process costs) per day over the last finished
+	/// period, or over the current one so far while nothing was booked before it.
 	/// </summary>
 	public int GetDailyOperatingProfit() {
 		if (months.Count == 0) {
 			return 0;
 		}
-		int tickNumber = SingletonPrefab<Backbone>.instance.tickManager.tickNumber;
-		MonthData last = months[months.Count - 1];
-		if (months.Count >= 2) {
-			MonthData previous = months[months.Count - 2];
-			return previous.GetOperatingProfit() / Mathf.Max(1, last.startTick - previous.startTick);
+		TickManager tickManager = SingletonPrefab<Backbone>.instance.tickManager;
+		int period = tickManager.GetPeriodNumber();
+		if (months[0].period >= period) {
+			MonthData current = months[months.Count - 1];
+			return current.GetOperatingProfit() / Mathf.Max(1, tickManager.tickNumber - current.startTick);
 		}
-		return last.GetOperatingProfit() / Mathf.Max(1, tickNumber - last.startTick);
+		MonthData previous = GetDataBetween(period - 1, period - 1);
+		return previous.GetOperatingProfit() / (TickManager.GetFirstTickOfPeriod(period) - TickManager.GetFirstTickOfPeriod(period - 1));
 	}
 
 	#endregion
@@ -247,7 +248,8 @@ public class CompanyData
 
 	/// <summary>
 	/// Another company has completed a patent on the same formula: this company's drafts of it are
-	/// cancelled (half the fee comes back). Returns true when at least one was cancelled.
+	/// cancelled (half the fee comes back), and the player is told. Returns true when at least one
+	/// was cancelled.
 	/// </summary>
 	public bool CancelPatentsWithSameFormula(Patent completed) {
 		bool cancelled = false;
@@ -256,6 +258,9 @@ public class CompanyData
 				p.Cancel();
 				cancelled = true;
 			}
+		}
+		if (cancelled && player == GameState.PLAYER && SingletonPrefab<Backbone>.instance.gameGUI != null) {
+			SingletonPrefab<Backbone>.instance.gameGUI.messageQueue.AddPatentCancelledMessage(completed);
 		}
 		return cancelled;
 	}

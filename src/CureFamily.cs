@@ -43,6 +43,7 @@ public class CureFamily : BigPharmaBase {
 		levels.Sort();
 		foreach (int level in levels) {
 			CureBox box = backbone.CreateCureBox();
+			box.name = effectsByLevel[level].id;
 			box.transform.parent = container;
 			float height = box.background.dimensions.y / 100f + SPACER;
 			y = -level * height;

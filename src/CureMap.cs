@@ -28,6 +28,7 @@ public class CureMap : BigPharmaBase {
 		familyIds.Sort();
 		foreach (string family in familyIds) {
 			CureFamily cureFamily = backbone.CreateCureFamily();
+			cureFamily.name = family;
 			cureFamily.transform.parent = container;
 			cureFamily.transform.localPosition = new Vector3(x, 0, DEPTH);
 			cureFamily.SetFamily(family, backbone.store.effectsByFamily[family], this);

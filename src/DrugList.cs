@@ -24,6 +24,7 @@ public class DrugList : BigPharmaBase {
 		float y = 0;
 		foreach (DrugSpec spec in backbone.currentGame.ingredients) {
 			DrugListItem item = backbone.CreateDrugListItem();
+			item.name = "Ingredient" + spec.ingredientNumber;
 			item.transform.parent = container;
 			item.transform.localPosition = new Vector3(0, y, DEPTH);
 			item.SetDrugSpec(spec);

@@ -23,24 +23,28 @@ public class Fader : BigPharmaBase {
 			return _alpha;
 		}
 		set {
+			float old = _alpha;
 			_alpha = value;
 			foreach (tk2dBaseSprite sprite in GetComponentsInChildren<tk2dBaseSprite>()) {
 				Color c = sprite.color;
-				c.a = GetBaseAlpha(sprite, c.a) * _alpha;
+				c.a = GetBaseAlpha(sprite, c.a, old) * _alpha;
 				sprite.color = c;
 			}
 			foreach (tk2dTextMesh textMesh in GetComponentsInChildren<tk2dTextMesh>()) {
 				Color c = textMesh.color;
-				c.a = GetBaseAlpha(textMesh, c.a) * _alpha;
+				c.a = GetBaseAlpha(textMesh, c.a, old) * _alpha;
 				textMesh.color = c;
 			}
 		}
 	}
 
-	private float GetBaseAlpha(Object o, float current) {
+	/// <summary>
+	/// current is the alpha the object shows at fade level level.
+	/// </summary>
+	private float GetBaseAlpha(Object o, float current, float level) {
 		if (!baseAlphas.ContainsKey(o)) {
-			// First seen at the current fade level, so its full alpha is what it would be at 1.
-			baseAlphas[o] = _alpha > 0f ? Mathf.Min(1f, current / _alpha) : 1f;
+			// First seen at that fade level, so its full alpha is what it would be at 1.
+			baseAlphas[o] = level > 0f ? Mathf.Min(1f, current / level) : 1f;
 		}
 		return baseAlphas[o];
 	}

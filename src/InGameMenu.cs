@@ -45,7 +45,8 @@ public class InGameMenu : BigPharmaBase {
 		return panel.transform.Find(name).GetComponent<tk2dUIItem>();
 	}
 
-	private int speedBeforeMenu = -1;
+	private bool pausedByMenu;
+	private int speedBeforeMenu;
 
 	private static string[] BUTTONS = { "Resume", "Save", "Load", "Options", "MainMenu" };
 
@@ -73,7 +74,8 @@ public class InGameMenu : BigPharmaBase {
 	/// Brings the menu to the front and pauses the game.
 	/// </summary>
 	public void MenuStart() {
-		if (speedBeforeMenu < 0) {
+		if (!pausedByMenu) {
+			pausedByMenu = true;
 			speedBeforeMenu = backbone.gameGUI.speedControls.toggleGroup.SelectedIndex;
 			backbone.gameGUI.speedControls.toggleGroup.SelectedIndex = 0;
 		}
@@ -94,9 +96,10 @@ public class InGameMenu : BigPharmaBase {
 			return;
 		}
 		state = State.Hidden;
-		if (speedBeforeMenu >= 0) {
-			backbone.gameGUI.speedControls.toggleGroup.SelectedIndex = speedBeforeMenu;
-			speedBeforeMenu = -1;
+		if (pausedByMenu) {
+			pausedByMenu = false;
+			// No speed button picked yet means the game ran at normal speed.
+			backbone.gameGUI.speedControls.toggleGroup.SelectedIndex = speedBeforeMenu >= 0 ? speedBeforeMenu : 1;
 		}
 	}
 
@@ -135,7 +138,9 @@ public class InGameMenu : BigPharmaBase {
 	}
 
 	/// <summary>
-	/// Unsaved progress is lost, so this asks first.
+	/// Unsaved progress is lost, so this asks first. After a no the menu comes back once the
+	/// question has faded, as it does after its other dialogs, so the Escape that answered no does
+	/// not also close the menu when the key comes up.
 	/// </summary>
 	private void AskReturnToMainMenu() {
 		Dismiss(true);
@@ -143,7 +148,9 @@ public class InGameMenu : BigPharmaBase {
 		confirm.OnYes = delegate {
 			backbone.ReturnToMainMenu();
 		};
-		confirm.OnNo = MenuStart;
+		confirm.OnNo = delegate {
+			StartCoroutine(TWMath.DoWithDelay(0.2f, MenuStart));
+		};
 		confirm.AnimateIn(SS("&quittomenutitle>"), SS("&quittomenu>"), true, true, true, 0f);
 	}
 }

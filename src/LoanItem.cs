@@ -90,6 +90,7 @@ public class LoanItem : BigPharmaBase {
 
 	public void SetLoanNumber(int loanNumber) {
 		this.loanNumber = loanNumber;
+		name = "Loan" + loanNumber;
 		title.text = SS("&loannumber>", (loanNumber + 1).ToString());
 	}
 

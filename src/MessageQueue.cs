@@ -45,6 +45,13 @@ public class MessageQueue : BigPharmaBase {
 		return AddMessage(DialogType.PATENT_COMPLETE_AI, "message_patent_ai", true, dialog => dialog.SetPatentCompleteAI(patent));
 	}
 
+	/// <summary>
+	/// patent is the competitor's completed patent that cancelled the player's draft.
+	/// </summary>
+	public MessageBubble AddPatentCancelledMessage(Patent patent) {
+		return AddMessage(DialogType.PATENT_CANCELLED, "message_patent_ai", true, dialog => dialog.SetPatentCancelled(patent));
+	}
+
 	public MessageBubble AddTrialCompleteMessage(TrialData trial) {
 		return AddMessage(DialogType.TRIAL_COMPLETE, "message_trial", true, dialog => dialog.SetTrialCompletePlayer(trial));
 	}

@@ -21,6 +21,27 @@ public class Money : BigPharmaBase
 	public void Init()
 	{
 		capitalExpenditure = 0;
+		backbone.tickManager.AddActionOnProduction(ChargeInterest);
+		// The game bar shows the cash, and beside the speed buttons the date, from the start of play.
+		backbone.gameGUI.moneyIndicator.Init();
+		backbone.gameGUI.speedControls.Init();
+	}
+
+	/// <summary>
+	/// On the first day of each period the taken loans charge their interest for the period.
+	/// </summary>
+	private void ChargeInterest()
+	{
+		if (!backbone.tickManager.IsNewPeriod()) {
+			return;
+		}
+		foreach (AvailableLoan loan in backbone.currentGame.availableLoans) {
+			if (loan != null && loan.taken) {
+				int amount = loan.GetInterestPerPeriod();
+				AddMoney(-amount);
+				backbone.currentGame.AddInterestCost(amount);
+			}
+		}
 	}
 
 	public bool IsHaveEnoughMoney(int amount)

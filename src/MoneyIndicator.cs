@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The cash shown in the game bar. It follows the current game's money every frame, and briefly
-/// shows the last change made from the menus next to it.
+/// shows the last change made from the menus next to it. Clicking it opens the loan dialog.
 /// </summary>
 public class MoneyIndicator : BigPharmaBase
 {
@@ -33,14 +33,46 @@ public class MoneyIndicator : BigPharmaBase
 		}
 	}
 
+	private tk2dUIItem _uiItem = null;
+	public tk2dUIItem uiItem {
+		get {
+			if (_uiItem == null) {
+				_uiItem = GetComponent<tk2dUIItem>();
+			}
+			return _uiItem;
+		}
+	}
+
+	private void Start()
+	{
+		uiItem.OnClick += () => {
+			if (!backbone.gameGUI.IsMessageOrDialogFrontAndCenter()) {
+				backbone.gameGUI.loanDialog.AnimateIn();
+			}
+		};
+	}
+
+	/// <summary>
+	/// Shows the cash at once, when the game is set up (Money.Init); from then on Update follows it.
+	/// </summary>
+	public void Init()
+	{
+		ShowMoney();
+	}
+
+	private void ShowMoney()
+	{
+		int money = backbone.currentGame.money;
+		text.text = SS("&$>" + money);
+		text.color = money < 0 ? NEGATIVE_COLOR : NORMAL_COLOR;
+	}
+
 	private void Update()
 	{
 		if (backbone.currentGame == null) {
 			return;
 		}
-		int money = backbone.currentGame.money;
-		text.text = SS("&$>" + money);
-		text.color = money < 0 ? NEGATIVE_COLOR : NORMAL_COLOR;
+		ShowMoney();
 
 		if (changeShownUntil > 0f && Time.time >= changeShownUntil) {
 			change.gameObject.SetActive(false);

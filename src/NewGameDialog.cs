@@ -243,7 +243,9 @@ public class NewGameDialog : BigPharmaBase {
 	/// scenario's map generator. challenge is null for a scenario played without objectives.
 	/// </summary>
 	public void StartScenario(Scenario scenario, Challenge challenge) {
-		if (animating) {
+		// Once dismissed, a second click on the way out starts nothing; a click while the dialog
+		// is still growing in counts.
+		if (!visible) {
 			return;
 		}
 		SaveGame save;

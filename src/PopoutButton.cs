@@ -2,7 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// One entry of the popout sidebar: an ingredient with its picture and name.
+/// One entry of the popout sidebar: an ingredient with its picture and name, or a machine with its
+/// name and price.
 /// </summary>
 public class PopoutButton : BigPharmaBase {
 
@@ -58,10 +59,26 @@ public class PopoutButton : BigPharmaBase {
 		if (uiItem != null) {
 			this.onClick = onClick;
 		}
+		gameObject.name = spec.name;
 		text.text = spec.name;
+		drugBase.gameObject.SetActive(true);
+		drugColor.gameObject.SetActive(true);
 		string drugPrefix = Drug.NAME_FROM_TYPE[spec.type];
 		drugBase.SetSprite(drugPrefix + "_base_highres_0000");
 		drugColor.SetSprite(drugPrefix + "_colour_highres_0000");
 		drugColor.color = TWMath.CalculateColorFromEffects(spec.effects, spec.concentration);
+	}
+
+	/// <summary>
+	/// The machine's name and what it costs the player to build; a machine has no drug picture.
+	/// </summary>
+	public void SetMachine(EquipmentSpec spec, Action onClick) {
+		if (uiItem != null) {
+			this.onClick = onClick;
+		}
+		gameObject.name = spec.id;
+		text.text = SS(spec.GetTitle()) + " " + SS("&$>" + backbone.currentGame.playerResearch.GetMachineCost(spec));
+		drugBase.gameObject.SetActive(false);
+		drugColor.gameObject.SetActive(false);
 	}
 }

@@ -2,8 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The panel that slides out beside the tool buttons, listing the discovered ingredients. Picking
-/// one hands it to the tool picker, which gives it to the socket waiting to import.
+/// The panel that slides out beside the tool buttons. For a socket waiting to import it lists the
+/// discovered ingredients, and picking one hands it to the tool picker, which gives it to the
+/// socket; otherwise it is the build menu, listing the machines research has unlocked, and picking
+/// one picks the machine tool for it.
 /// </summary>
 public class PopoutSidebar : BigPharmaBase {
 
@@ -50,12 +52,15 @@ public class PopoutSidebar : BigPharmaBase {
 		}
 	}
 
+	/// <summary>
+	/// Opening it while it is out fills it again, since it may have to change lists.
+	/// </summary>
 	public void Popout() {
+		Fill();
 		if (isOut) {
 			return;
 		}
 		isOut = true;
-		Fill();
 		Slide(inPosition + new Vector3(SLIDE_DISTANCE, 0, 0));
 	}
 
@@ -76,6 +81,10 @@ public class PopoutSidebar : BigPharmaBase {
 	/// One button per discovered ingredient, in ingredient number order. Buttons are reused.
 	/// </summary>
 	private void Fill() {
+		if (backbone.toolPicker.importSocket == null) {
+			FillMachines();
+			return;
+		}
 		title.text = SS("&chooseingredient>");
 
 		List<DrugSpec> ingredients = new List<DrugSpec>();
@@ -86,11 +95,7 @@ public class PopoutSidebar : BigPharmaBase {
 		}
 		ingredients.Sort((a, b) => a.ingredientNumber.CompareTo(b.ingredientNumber));
 
-		while (buttons.Count < ingredients.Count) {
-			PopoutButton button = backbone.CreatePopoutButton();
-			button.transform.parent = scroller.contentContainer.transform;
-			buttons.Add(button);
-		}
+		AddButtons(ingredients.Count);
 		for (int i = 0; i < buttons.Count; i++) {
 			if (i < ingredients.Count) {
 				DrugSpec spec = ingredients[i];
@@ -102,5 +107,45 @@ public class PopoutSidebar : BigPharmaBase {
 			}
 		}
 		scroller.ContentLength = ingredients.Count * BUTTON_HEIGHT;
+	}
+
+	/// <summary>
+	/// One button per machine research has unlocked, in the order of the equipment data. Each is
+	/// named after its machine.
+	/// </summary>
+	private void FillMachines() {
+		title.text = SS("&choosemachine>");
+
+		List<EquipmentSpec> machines = new List<EquipmentSpec>();
+		foreach (EquipmentSpec spec in backbone.store.equipmentSpecsById.Values) {
+			if (spec.type == "machine" && backbone.currentGame.playerResearch.IsEquipmentUnlocked(spec)) {
+				machines.Add(spec);
+			}
+		}
+
+		AddButtons(machines.Count);
+		for (int i = 0; i < buttons.Count; i++) {
+			if (i < machines.Count) {
+				EquipmentSpec spec = machines[i];
+				PopoutButton button = buttons[i];
+				button.gameObject.SetActive(true);
+				button.transform.localPosition = new Vector3(0, -i * BUTTON_HEIGHT, 0);
+				button.SetMachine(spec, () => backbone.toolPicker.PickMachine(spec, button.uiItem));
+			} else {
+				buttons[i].gameObject.SetActive(false);
+			}
+		}
+		scroller.ContentLength = machines.Count * BUTTON_HEIGHT;
+	}
+
+	/// <summary>
+	/// Makes buttons until there are count of them; buttons are reused.
+	/// </summary>
+	private void AddButtons(int count) {
+		while (buttons.Count < count) {
+			PopoutButton button = backbone.CreatePopoutButton();
+			button.transform.parent = scroller.contentContainer.transform;
+			buttons.Add(button);
+		}
 	}
 }

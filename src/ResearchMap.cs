@@ -22,7 +22,8 @@ public class ResearchMap : BigPharmaBase {
 	private ResearchBox selectedBox;
 
 	/// <summary>
-	/// Projects the game disables get no box. The first box starts selected.
+	/// Projects the game disables get no box. Each box is named after its project, and the first
+	/// starts selected.
 	/// </summary>
 	public void Init() {
 		foreach (ResearchSpec spec in backbone.store.researchById.Values) {
@@ -30,6 +31,7 @@ public class ResearchMap : BigPharmaBase {
 				continue;
 			}
 			ResearchBox box = backbone.CreateResearchBox();
+			box.name = spec.id;
 			box.transform.parent = container;
 			box.transform.localPosition = new Vector3(spec.GetX(), spec.GetY(), DEPTH);
 			box.SetSpec(spec, this);

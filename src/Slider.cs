@@ -131,6 +131,8 @@ public class Slider : BigPharmaBase, ICustomGameForm {
 		this.addOn = addOn;
 		this.valueInsert = valueInsert;
 		this.roundTo = roundTo;
+		// Named after its setting so each slider can be told apart in the form.
+		name = id;
 		label.text = SS("&" + id + ">");
 	}
 

@@ -64,6 +64,31 @@ public static class TWMath {
 	}
 
 	/// <summary>
+	/// The colour with its hue, saturation and value replaced by those given; a negative one keeps
+	/// the colour's own. Alpha is kept.
+	/// </summary>
+	public static Color GetModifiedColor(this Color color, float hue, float saturation, float value) {
+		float h, s, v;
+		Color.RGBToHSV(color, out h, out s, out v);
+		Color c = Color.HSVToRGB(hue >= 0f ? hue : h, saturation >= 0f ? saturation : s, value >= 0f ? value : v);
+		c.a = color.a;
+		return c;
+	}
+
+	/// <summary>
+	/// Puts the object in the placeholder object's place (its parent, local position, rotation and
+	/// scale) and destroys the placeholder.
+	/// </summary>
+	public static void SwapForPlaceholder(this GameObject gameObject, GameObject placeholder) {
+		Transform p = placeholder.transform;
+		gameObject.transform.SetParent(p.parent, false);
+		gameObject.transform.localPosition = p.localPosition;
+		gameObject.transform.localRotation = p.localRotation;
+		gameObject.transform.localScale = p.localScale;
+		UnityEngine.Object.Destroy(placeholder);
+	}
+
+	/// <summary>
 	/// Compares two numbers for a sort, largest first when descending is true.
 	/// </summary>
 	public static int CompareTo(this int a, int b, bool descending) {

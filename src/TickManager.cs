@@ -200,6 +200,10 @@ public class TickManager {
 		return (date.Year - START_DATE.Year) * 12 + date.Month - START_DATE.Month;
 	}
 
+	public static int GetFirstTickOfPeriod(int period) {
+		return GetTickNumberFromDateTime(START_DATE.AddMonths(period));
+	}
+
 	/// <summary>
 	/// True on the first tick of a month.
 	/// </summary>

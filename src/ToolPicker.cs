@@ -3,8 +3,9 @@ using UnityEngine;
 /// <summary>
 /// The tool buttons of the production screen and the mouse over the factory floor. Every frame on
 /// the production tab it reads the cursor's tile and the mouse buttons and hands them to the
-/// picked tool, or to selectTool when none is picked. The sidebar buttons open the popout
-/// sidebar, which lists the ingredients an empty socket can import.
+/// picked tool, or to selectTool when none is picked. The sidebar buttons, the build menu button
+/// and the build menu keys open the popout sidebar: it lists the ingredients an empty socket can
+/// import, or else the machines the machine tool can build.
 /// </summary>
 public class ToolPicker : BigPharmaBase {
 
@@ -23,7 +24,16 @@ public class ToolPicker : BigPharmaBase {
 	public SelectTool selectTool = new SelectTool();
 	private BeltTool beltTool = new BeltTool();
 	private DeleteTool deleteTool = new DeleteTool();
+	private MachineTool machineTool = new MachineTool();
 	private MouseTool selectedTool;
+
+	/// <summary>
+	/// The keys that open the build menu. The equipment data gives machines no menu of their own,
+	/// so each opens the one list of the machines research has unlocked.
+	/// </summary>
+	private static Control.Key[] BUILD_MENU_KEYS = new Control.Key[] {
+		Control.Key.BASIC, Control.Key.ADVANCED, Control.Key.AUXILIARY, Control.Key.MAKERS
+	};
 
 	private bool leftDown = false;
 	private bool rightDown = false;
@@ -52,6 +62,16 @@ public class ToolPicker : BigPharmaBase {
 		}
 	}
 
+	private tk2dUIItem _buildMenuButton = null;
+	public tk2dUIItem buildMenuButton {
+		get {
+			if (_buildMenuButton == null) {
+				_buildMenuButton = transform.Find("BuildMenu").GetComponent<tk2dUIItem>();
+			}
+			return _buildMenuButton;
+		}
+	}
+
 	private tk2dUIToggleButtonGroup _toggleGroup = null;
 	public tk2dUIToggleButtonGroup toggleGroup {
 		get {
@@ -75,6 +95,7 @@ public class ToolPicker : BigPharmaBase {
 	public void Init() {
 		beltToolButton.OnClick += () => PickTool(beltTool, beltToolButton);
 		deleteToolButton.OnClick += () => PickTool(deleteTool, deleteToolButton);
+		buildMenuButton.OnClick += OpenBuildMenu;
 		// Any sidebar button opens the sidebar; clearing the group (index -1) closes it.
 		toggleGroup.OnChange += (tk2dUIToggleButtonGroup group) => {
 			if (group.SelectedIndex >= 0) {
@@ -97,6 +118,31 @@ public class ToolPicker : BigPharmaBase {
 		ResetMouse();
 		selectedTool = tool;
 		selectedToolButton = button;
+	}
+
+	/// <summary>
+	/// Picks the machine tool for the spec, once research has unlocked it. With the machine tool
+	/// already in hand it takes up the new machine, so a pick from the build menu never puts the
+	/// tool down.
+	/// </summary>
+	public void PickMachine(EquipmentSpec spec, tk2dUIItem button) {
+		if (!backbone.currentGame.playerResearch.IsEquipmentUnlocked(spec)) {
+			return;
+		}
+		machineTool.SetSubtype(spec.id);
+		if (selectedTool == machineTool) {
+			selectedToolButton = button;
+			return;
+		}
+		PickTool(machineTool, button);
+	}
+
+	/// <summary>
+	/// Opens the sidebar on the machines that can be built; no socket waits for an import then.
+	/// </summary>
+	public void OpenBuildMenu() {
+		importSocket = null;
+		popoutSidebar.Popout();
 	}
 
 	public void DeselectTool() {
@@ -159,8 +205,18 @@ public class ToolPicker : BigPharmaBase {
 		} else if (backbone.control.IsKeyDown(Control.Key.DELETE_TOOL)) {
 			PickTool(deleteTool, deleteToolButton);
 		}
+		foreach (Control.Key key in BUILD_MENU_KEYS) {
+			if (backbone.control.IsKeyDown(key)) {
+				OpenBuildMenu();
+			}
+		}
 
 		MouseTool tool = selectedTool != null ? selectedTool : selectTool;
+		if (backbone.control.IsKeyDown(Control.Key.ROTATE_CLOCKWISE)) {
+			tool.RotateTool(1f);
+		} else if (backbone.control.IsKeyDown(Control.Key.ROTATE_ANTICLOCKWISE)) {
+			tool.RotateTool(-1f);
+		}
 		Vector3 pos = backbone.worldPos + tool.GetToolOffset();
 		int m = Mathf.RoundToInt(pos.x);
 		int n = Mathf.RoundToInt(pos.z);

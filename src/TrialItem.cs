@@ -133,6 +133,7 @@ public class TrialItem : BigPharmaBase {
 	public void SetType(string type, TrialDialog trialDialog) {
 		this.type = type;
 		this.trialDialog = trialDialog;
+		name = type;
 		title.text = SS("&trial." + type + ">");
 	}
 

@@ -51,6 +51,35 @@ public static class TestGame
 		return backbone;
 	}
 
+	/// <summary>
+	/// A new game started as the player starts one: the first scene, New game, the scenario's
+	/// challenge (or free build's Play when the scenario is "freebuild"), a company name, Start. Runs
+	/// until the game screen is up and its fade has ended, clicks away the patent warning if it shows
+	/// (that also unpauses), and returns the running game.
+	/// </summary>
+	public static GameState NewGame(string scenarioId = "scenario_first_steps", string challengeId = "challenge_first_revenue")
+	{
+		Start();
+		Click("MainMenu(Clone)/Menus/Main/NewGame");
+		string list = "MainMenu(Clone)/NewGameDialog(Clone)/List/Container/";
+		string pick = scenarioId == "freebuild" || challengeId == null ? list + scenarioId + "/Play" : list + scenarioId + "/" + challengeId;
+		FramesUntil(() => PlayerScene.Find(pick) != null && PlayerScene.Find(pick).activeInHierarchy);
+		Click(pick);
+		string incorporation = "CompanyIncorporationDialog(Clone)/";
+		FramesUntil(() => PlayerScene.Find(incorporation + "StartButton") != null && PlayerScene.Find(incorporation + "StartButton").activeInHierarchy);
+		PlayerScene.Find(incorporation + "CompanyName").GetComponent<tk2dUITextInput>().Text = "Acme";
+		Click(incorporation + "StartButton");
+		FramesUntil(() => backbone.mode == Backbone.Mode.GAMEPLAY_RUNNING && backbone.gameGUI != null
+			&& !backbone.transitionScreen.gameObject.activeSelf);
+		Frames(30);
+		MessageDialog warning = backbone.gameGUI.messageDialog;
+		if (warning != null && warning.dialogType == DialogType.PATENT_WARNING) {
+			Click(PlayerScene.PathOf(warning.buttons[0].gameObject));
+			Frames(30);
+		}
+		return backbone.currentGame;
+	}
+
 	public static void Click(string path)
 	{
 		GameObject go = PlayerScene.Find(path);

@@ -50,9 +50,30 @@ static class PlayerScene {
 		objects.Add(SceneObject("SoundBox", GameTypes("SoundBox")));
 		objects.Add(SceneObject("Logger", GameTypes("Logger")));
 		objects.Add(SceneObject("Inspector", GameTypes("Inspector")));
-		objects.Add(SceneObject("Backbone", GameTypes("Backbone")));
+		GameObject backbone = SceneObject("Backbone", GameTypes("Backbone"));
+		objects.Add(backbone);
+		PrefabSettings(backbone);
 		foreach (GameObject go in objects) {
 			go.SetActive(true);
+		}
+	}
+
+	// The few settings of the project's prefabs and assets that the code relies on and states, on top
+	// of the blank placeholders: the dialogs Backbone loads from Resources/Dialogs, one named after
+	// each DialogType (CreateMessageDialog); the game scene's MainCamera turned 45/45, as
+	// MainCamera.GetCameraPositionForCoord says, so its rays meet the floor (the plane y = 0).
+	static void PrefabSettings(GameObject backbone) {
+		Type dialogType = Game.GetType("DialogType", false);
+		if (dialogType != null) {
+			foreach (string name in Enum.GetNames(dialogType)) {
+				Resources.AddPlaceholder("Dialogs/" + name);
+			}
+		}
+		Component b = backbone.GetComponent("Backbone");
+		FieldInfo gameScene = b == null ? null : b.GetType().GetField("gameScenePrefab");
+		GameObject prefab = gameScene == null ? null : gameScene.GetValue(b) as GameObject;
+		if (prefab != null) {
+			prefab.transform.Find("MainCamera").localRotation = Quaternion.Euler(45f, 45f, 0f);
 		}
 	}
 

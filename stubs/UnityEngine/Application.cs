@@ -182,18 +182,49 @@ namespace UnityEngine {
 	public class AsyncOperation : YieldInstruction {
 	}
 
-	/// <summary>The engine's bundled assets: none are here, so LoadAll finds nothing and Load answers null.</summary>
+	/// <summary>The engine's bundled assets (the project's Resources folders). Their art isn't here: the
+	/// host puts in blank placeholder prefabs where the code loads prefabs by folder and name
+	/// (AddPlaceholder); LoadAll finds those of the asked type in the folder, and nothing else; Load
+	/// answers null.</summary>
 	public static class Resources {
+		static readonly Dictionary<string, List<Object>> folders = new Dictionary<string, List<Object>>();
+
+		/// <summary>Not part of the engine (the host's part): a blank placeholder prefab at "Folder/Name".</summary>
+		public static GameObject AddPlaceholder(string path) {
+			int slash = path.LastIndexOf('/');
+			string folder = slash < 0 ? "" : path.Substring(0, slash);
+			GameObject prefab = GameObject.Placeholder(path.Substring(slash + 1));
+			prefab.isAsset = true;
+			if (!folders.ContainsKey(folder)) {
+				folders[folder] = new List<Object>();
+			}
+			folders[folder].Add(prefab);
+			return prefab;
+		}
+
+		internal static void Reset() {
+			folders.Clear();
+		}
+
 		public static Object[] LoadAll(string path) {
-			return new Object[0];
+			return LoadAll(path, typeof(Object));
 		}
 
 		public static Object[] LoadAll(string path, Type systemTypeInstance) {
-			return new Object[0];
+			List<Object> found = new List<Object>();
+			List<Object> assets;
+			if (folders.TryGetValue(path.Trim('/'), out assets)) {
+				foreach (Object o in assets) {
+					if (systemTypeInstance.IsInstanceOfType(o)) {
+						found.Add(o);
+					}
+				}
+			}
+			return found.ToArray();
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object {
-			return new T[0];
+			return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
 		}
 
 		public static Object Load(string path) {

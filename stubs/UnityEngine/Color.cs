@@ -53,7 +53,7 @@ namespace UnityEngine {
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
-		static void RGBToHSV(Color rgb, out float H, out float S, out float V) {
+		public static void RGBToHSV(Color rgb, out float H, out float S, out float V) {
 			float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b));
 			float min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b));
 			float d = max - min;
@@ -78,7 +78,7 @@ namespace UnityEngine {
 			H = h;
 		}
 
-		static Color HSVToRGB(float H, float S, float V) {
+		public static Color HSVToRGB(float H, float S, float V) {
 			if (S <= 0f) {
 				return new Color(V, V, V, 1f);
 			}
@@ -94,17 +94,6 @@ namespace UnityEngine {
 				case 4: return new Color(t, p, V, 1f);
 				default: return new Color(V, p, q, 1f);
 			}
-		}
-
-		/// <summary>Not part of the engine: the game calls it on colours (CompanyInfo). The colour
-		/// with its hue, saturation and value replaced by those given; a negative one keeps the
-		/// colour's own. Alpha is kept.</summary>
-		public Color GetModifiedColor(float hue, float saturation, float value) {
-			float h, s, v;
-			RGBToHSV(this, out h, out s, out v);
-			Color c = HSVToRGB(hue >= 0f ? hue : h, saturation >= 0f ? saturation : s, value >= 0f ? value : v);
-			c.a = a;
-			return c;
 		}
 
 		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }

@@ -119,7 +119,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Destroys every object at once (OnDisable/OnDestroy run) and resets Time, Input,
-		/// Screen and Random.</summary>
+		/// Screen, Resources and Random.</summary>
 		public static void Reset() {
 			foreach (GameObject g in gameObjects.ToArray()) {
 				if (!g.destroyed && g.transform.parent == null) {
@@ -141,6 +141,7 @@ namespace UnityEngine {
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
+			Resources.Reset();
 			Random.seed = 0;
 			Application.quitRequested = false;
 			RenderTexture.active = null;

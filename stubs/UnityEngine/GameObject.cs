@@ -170,6 +170,11 @@ namespace UnityEngine {
 		// editor would have set (public or [SerializeField]) that is still null is filled with a blank
 		// placeholder named after the field without "Prefab" (mainMenuPrefab -> MainMenu): a prefab
 		// (not in the scene) for a field ending in "Prefab", else a child of the component's object.
+		// The same goes for such a field typed as a UI group the editor links a component to (a type
+		// marked [EditorLinked]: tk2d's toggle-button group and scrollable area, which the code reads
+		// and never sets): it is filled with a blank child named after the field (toggleGroup ->
+		// ToggleGroup) holding that component. Other component-typed fields are left null: the code
+		// sets them itself, and null may mean "none" (a selected button, an open dialog).
 		static readonly Dictionary<Type, FieldInfo[]> editorFields = new Dictionary<Type, FieldInfo[]>();
 
 		static void FillPrefabFields(Component c) {
@@ -178,7 +183,8 @@ namespace UnityEngine {
 				List<FieldInfo> list = new List<FieldInfo>();
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-						if (f.FieldType == typeof(GameObject) && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) {
+						bool linked = f.FieldType == typeof(GameObject) || f.FieldType.IsDefined(typeof(EditorLinkedAttribute), false);
+						if (linked && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) {
 							list.Add(f);
 						}
 					}
@@ -190,15 +196,17 @@ namespace UnityEngine {
 				if (f.GetValue(c) != null) {
 					continue;
 				}
-				bool isPrefab = f.Name.EndsWith("Prefab") && f.Name.Length > 6;
+				bool isPrefab = f.FieldType == typeof(GameObject) && f.Name.EndsWith("Prefab") && f.Name.Length > 6;
 				string n = isPrefab ? f.Name.Substring(0, f.Name.Length - 6) : f.Name;
 				n = char.ToUpperInvariant(n[0]) + n.Substring(1);
 				if (isPrefab) {
 					GameObject prefab = Placeholder(n);
 					prefab.isAsset = true;
 					f.SetValue(c, prefab);
-				} else {
+				} else if (f.FieldType == typeof(GameObject)) {
 					f.SetValue(c, c.transform.Find(n).gameObject);
+				} else {
+					f.SetValue(c, c.transform.Find(n).GetComponent(f.FieldType));
 				}
 			}
 		}
@@ -219,9 +227,36 @@ namespace UnityEngine {
 			}
 			if (placeholderAdds && isPlaceholder && !destroyed && !type.IsAbstract && !type.IsInterface
 					&& typeof(Component).IsAssignableFrom(type)) {
-				return AddComponent(type);
+				Component added = AddComponent(type);
+				foreach (Type companion in CompanionsOf(type)) {
+					if (GetComponent(companion, false) == null) {
+						AddComponent(companion);
+					}
+				}
+				return added;
 			}
 			return null;
+		}
+
+		// A component a placeholder adds on request comes with the stand-in components marked
+		// [AddedWith] its type: in this tk2d game every camera is a tk2dCamera, so a Camera asked of a
+		// placeholder comes with its tk2dCamera.
+		static Dictionary<Type, List<Type>> companions;
+
+		static List<Type> CompanionsOf(Type type) {
+			if (companions == null) {
+				companions = new Dictionary<Type, List<Type>>();
+				foreach (Type t in typeof(GameObject).Assembly.GetTypes()) {
+					foreach (AddedWithAttribute a in t.GetCustomAttributes(typeof(AddedWithAttribute), false)) {
+						if (!companions.ContainsKey(a.type)) {
+							companions[a.type] = new List<Type>();
+						}
+						companions[a.type].Add(t);
+					}
+				}
+			}
+			List<Type> list;
+			return companions.TryGetValue(type, out list) ? list : new List<Type>();
 		}
 
 		public Component GetComponent(string type) {
@@ -359,22 +394,28 @@ namespace UnityEngine {
 			return null;
 		}
 
-		/// <summary>Not part of the engine (the game calls it): puts this object in the placeholder
-		/// object's place (its parent, local position, rotation and scale) and destroys the placeholder.</summary>
-		public void SwapForPlaceholder(GameObject placeholder) {
-			Transform p = placeholder.transform;
-			_transform.SetParent(p.parent, false);
-			_transform.localPosition = p.localPosition;
-			_transform.localRotation = p.localRotation;
-			_transform.localScale = p.localScale;
-			Destroy(placeholder);
-		}
-
 		internal override void DestroyInternal() {
 			base.DestroyInternal();
 			foreach (Component c in components) {
 				c.DestroyInternal();
 			}
+		}
+	}
+
+	// Marks a component type that the editor links other components to by a field (see
+	// FillPrefabFields): a placeholder fills such a null field with a blank child holding one.
+	[AttributeUsage(AttributeTargets.Class)]
+	internal sealed class EditorLinkedAttribute : Attribute {
+	}
+
+	// Marks a stand-in component that a placeholder adds along with a component of the given type
+	// (see CompanionsOf).
+	[AttributeUsage(AttributeTargets.Class)]
+	internal sealed class AddedWithAttribute : Attribute {
+		public readonly Type type;
+
+		public AddedWithAttribute(Type type) {
+			this.type = type;
 		}
 	}
 }

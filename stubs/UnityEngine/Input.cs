@@ -66,11 +66,15 @@ namespace UnityEngine {
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
 		}
 
-		// The engine's key names ("a", "left shift", "f4", "escape", "1", "[1]", "up").
+		// The engine's key names ("a", "left shift", "f4", "escape", "1", "[1]", "up", "=", "-"). A
+		// single character names the key whose code is that character ("=" Equals, "-" Minus).
 		static KeyCode KeyFromName(string name) {
 			string n = name.ToLowerInvariant().Trim();
 			if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') {
 				return KeyCode.Alpha0 + (n[0] - '0');
+			}
+			if (n.Length == 1 && Enum.IsDefined(typeof(KeyCode), (int)n[0])) {
+				return (KeyCode)n[0];
 			}
 			if (n.Length == 3 && n[0] == '[' && n[2] == ']' && n[1] >= '0' && n[1] <= '9') {
 				return KeyCode.Keypad0 + (n[1] - '0');

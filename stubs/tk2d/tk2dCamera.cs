@@ -7,8 +7,11 @@ public class tk2dCameraSettings {
 	public float orthographicPixelsPerMeter = 100f;
 }
 
-// Keeps its Camera's orthographic size at half its pixel height in units, divided by the zoom.
+// Keeps its Camera's orthographic size at half its pixel height in units, divided by the zoom. Every
+// camera of this game is one, so a Camera a placeholder adds on request comes with a tk2dCamera
+// (AddedWith, see GameObject).
 [RequireComponent(typeof(Camera))]
+[AddedWith(typeof(Camera))]
 public class tk2dCamera : MonoBehaviour {
 	tk2dCameraSettings cameraSettings = new tk2dCameraSettings();
 	float zoomFactor = 1f;

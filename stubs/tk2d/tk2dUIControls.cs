@@ -1,6 +1,15 @@
 // Stand-in for 2D Toolkit (tk2d): the UI controls built on a tk2dUIItem: tk2dUIBaseItemControl,
-// tk2dUIToggleButton, tk2dUIToggleButtonGroup and tk2dUIUpDownHoverButton.
+// tk2dUIToggleButton, tk2dUIToggleButtonGroup (with tk2dUIToggleButtonList, its ToggleBtns) and
+// tk2dUIUpDownHoverButton.
+//
+// Placeholder rule (DESIGN.md: a placeholder answers what is asked of it with a blank): a toggle group
+// on a placeholder whose buttons the code has never given it (AddNewToggleButtons) stands for one whose
+// buttons were set in the editor. Asked for a button it lacks (ToggleBtns[i], or SelectedIndex = i with
+// i >= 0), it makes blank toggle-button children ("ToggleButton0", "ToggleButton1", ...) up to that
+// index, as members of the group. Groups the code fills (AddNewToggleButtons) never grow by themselves.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class tk2dUIBaseItemControl : MonoBehaviour {
@@ -60,15 +69,50 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl {
 	}
 }
 
-// Keeps exactly one of its toggle buttons on (or none, index -1) and reports changes.
+// The group's buttons as the code reads them: by index, Length, and in a foreach (the engine's is an
+// array; here reading an index goes through the group, so a placeholder group can answer it).
+public struct tk2dUIToggleButtonList : IEnumerable<tk2dUIToggleButton> {
+	readonly tk2dUIToggleButtonGroup group;
+
+	internal tk2dUIToggleButtonList(tk2dUIToggleButtonGroup group) {
+		this.group = group;
+	}
+
+	public tk2dUIToggleButton this[int index] {
+		get { return group.ButtonAt(index); }
+	}
+
+	public int Length {
+		get { return group.buttons.Length; }
+	}
+
+	public IEnumerator<tk2dUIToggleButton> GetEnumerator() {
+		return ((IEnumerable<tk2dUIToggleButton>)group.buttons).GetEnumerator();
+	}
+
+	IEnumerator IEnumerable.GetEnumerator() {
+		return GetEnumerator();
+	}
+}
+
+// Keeps exactly one of its toggle buttons on (or none, index -1) and reports changes. See the
+// placeholder rule at the top of this file. A null field of this type on a placeholder's component is
+// filled with a blank group (EditorLinked, see GameObject).
+[EditorLinked]
 public class tk2dUIToggleButtonGroup : MonoBehaviour {
 	tk2dUIToggleButton[] toggleBtns = new tk2dUIToggleButton[0];
 	int selectedIndex;
 	tk2dUIToggleButton selectedToggleButton;
+	// True once the code has given the group its buttons.
+	bool buttonsFromCode;
 
 	public event Action<tk2dUIToggleButtonGroup> OnChange;
 
-	public tk2dUIToggleButton[] ToggleBtns {
+	public tk2dUIToggleButtonList ToggleBtns {
+		get { return new tk2dUIToggleButtonList(this); }
+	}
+
+	internal tk2dUIToggleButton[] buttons {
 		get { return toggleBtns; }
 	}
 
@@ -76,6 +120,9 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour {
 		get { return selectedIndex; }
 		set {
 			if (selectedIndex != value) {
+				if (value >= 0) {
+					MakeBlankButtonsUpTo(value);
+				}
 				selectedIndex = value;
 				SetToggleButtonUsingSelectedIndex();
 			}
@@ -85,6 +132,28 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour {
 	public tk2dUIToggleButton SelectedToggleButton {
 		get { return selectedToggleButton; }
 		set { ButtonToggle(value); }
+	}
+
+	internal tk2dUIToggleButton ButtonAt(int index) {
+		MakeBlankButtonsUpTo(index);
+		return toggleBtns[index];
+	}
+
+	// The placeholder rule: blank member buttons up to index, on a placeholder group the code hasn't filled.
+	void MakeBlankButtonsUpTo(int index) {
+		if (!gameObject.isPlaceholder || buttonsFromCode || index < toggleBtns.Length) {
+			return;
+		}
+		tk2dUIToggleButton[] grown = new tk2dUIToggleButton[index + 1];
+		Array.Copy(toggleBtns, grown, toggleBtns.Length);
+		for (int i = toggleBtns.Length; i <= index; i++) {
+			tk2dUIToggleButton btn = transform.Find("ToggleButton" + i).GetComponent<tk2dUIToggleButton>();
+			btn.IsInToggleGroup = true;
+			btn.IsOn = false;
+			btn.OnToggle += ButtonToggle;
+			grown[i] = btn;
+		}
+		toggleBtns = grown;
 	}
 
 	void Awake() {
@@ -106,6 +175,7 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour {
 			btn.IsInToggleGroup = false;
 			btn.OnToggle -= ButtonToggle;
 		}
+		buttonsFromCode = true;
 		toggleBtns = newToggleBtns;
 		Setup();
 	}

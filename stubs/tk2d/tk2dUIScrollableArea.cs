@@ -3,6 +3,9 @@
 using System;
 using UnityEngine;
 
+// A null field of this type on a placeholder's component is filled with a blank area (EditorLinked,
+// see GameObject).
+[EditorLinked]
 public class tk2dUIScrollableArea : MonoBehaviour {
 	GameObject _contentContainer;
 	tk2dUIItem _backgroundUIItem;

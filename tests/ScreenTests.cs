@@ -1,0 +1,168 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The in-game screens' jobs, clicked as the player clicks them: research from its box, a trial
+/// from the trial dialog, a loan from the money indicator, and hiring researchers.
+/// </summary>
+public class ScreenTests
+{
+	private static void ClickObject(Component c)
+	{
+		TestGame.Click(PlayerScene.PathOf(c.gameObject));
+	}
+
+	private static ResearchBox Box(string id)
+	{
+		return Object.FindObjectsOfType<ResearchBox>().First(b => b.spec.id == id);
+	}
+
+	[Fact]
+	public void ResearchStartedFromItsBoxCompletesOnItsTickAndUnlocksItsYields()
+	{
+		GameState game = TestGame.NewGame();
+		TickManager clock = TestGame.backbone.tickManager;
+		ResearchBox box = Box("research_cooler");
+		ResearchProgress progress = game.playerData.research.GetProgressBySpec(box.spec);
+		EquipmentSpec cooler = TestGame.backbone.store.equipmentSpecsById["cooler"];
+		WorkforceHirer hirer = TestGame.backbone.gameGUI.researchGUI.workforceHirer;
+		ClickObject(hirer.hireButton);
+		ClickObject(hirer.hireButton);
+
+		ClickObject(box);
+		Assert.Equal(0, progress.progress);
+		int days = box.spec.GetAdjustedDuration();
+		// The first day of work is the tick the project starts on, unless that tick's work is done.
+		int lastDay = clock.tickNumber + days - (clock.state == TickManager.State.movement ? 1 : 0);
+		clock.gameSpeed = 30;
+		TestGame.FramesUntil(() => progress.IsResearched(), 60 * days);
+
+		Assert.Equal(lastDay, clock.tickNumber);
+		Assert.Equal(days * ResearchBox.PROGRESS_PER_DAY, progress.progress);
+		Assert.True(game.playerData.research.IsEquipmentUnlocked(cooler));
+		Assert.Contains(Object.FindObjectsOfType<MessageBubble>(), b => b.dialogType == DialogType.RESEARCH);
+		Assert.Equal(2, TestGame.backbone.gameGUI.workforceManager.GetIdle(WorkforceType.RESEARCHER));
+	}
+
+	/// <summary>
+	/// A project needs its project size in idle researchers: clicking its box with one too few
+	/// leaves it waiting, hiring the missing researcher lets the same click start it, and staff on
+	/// the project can't be let go.
+	/// </summary>
+	[Fact]
+	public void HiringAResearcherLetsAWaitingProjectStart()
+	{
+		GameState game = TestGame.NewGame();
+		ResearchBox box = Box("research_cooler");
+		ResearchProgress progress = game.playerData.research.GetProgressBySpec(box.spec);
+		WorkforceHirer hirer = TestGame.backbone.gameGUI.researchGUI.workforceHirer;
+		int money = game.money;
+		ClickObject(hirer.hireButton);
+
+		ClickObject(box);
+		TestGame.Frames(300);
+		Assert.Equal(-1, progress.progress);
+
+		ClickObject(hirer.hireButton);
+		ClickObject(box);
+		TestGame.Frames(300);
+		Assert.True(progress.progress > 0);
+		Assert.Equal(0, TestGame.backbone.gameGUI.workforceManager.GetIdle(WorkforceType.RESEARCHER));
+		// Researchers on a project can't be let go.
+		ClickObject(hirer.fireButton);
+		Assert.Equal(2, TestGame.backbone.gameGUI.workforceManager.GetTotal(WorkforceType.RESEARCHER));
+		Assert.True(game.money <= money - 2 * WorkforceManager.GetBaseHireCostForType(WorkforceType.RESEARCHER));
+	}
+
+	[Fact]
+	public void ATrialStartedFromTheTrialDialogEndsWithItsResults()
+	{
+		GameState game = TestGame.NewGame();
+		// An ingredient's cure shows only once its concentration is shifted into the cure's range.
+		DrugSpec ingredient = game.ingredients.First(i => i.effects.Any(e => e != null && e.level >= 0));
+		Effect cure = ingredient.effects.First(e => e != null && e.level >= 0);
+		int concentration = Enumerable.Range(0, 21).First(c => cure.IsInRegion(c));
+		ProductData product = game.AddProduct(ingredient.effects, concentration, Drug.Type.PILL, GameState.PLAYER);
+		product.name = "Testol";
+		TrialDialog dialog = TestGame.backbone.gameGUI.trialDialog;
+		dialog.AnimateIn(product);
+		TestGame.Frames(30);
+		TrialItem university = Object.FindObjectsOfType<TrialItem>().First(t => t.type == "university");
+		int money = game.money;
+		int cost = university.GetCost();
+		ClickObject(university.startButton);
+		int start = TestGame.backbone.tickManager.tickNumber;
+
+		Assert.Equal(money - cost, game.money);
+		Assert.Single(product.trials);
+		TestGame.backbone.tickManager.gameSpeed = 30;
+		TestGame.FramesUntil(() => product.completedTrials.Count == 1, 3000);
+
+		TrialData trial = product.completedTrials[0];
+		Assert.Empty(product.trials);
+		Assert.Equal(TrialItem.DEFAULT_PATIENTS, trial.numberOfPatients);
+		Assert.Equal(start + trial.duration, TestGame.backbone.tickManager.tickNumber);
+		Assert.Equal(product.GetActiveEffects().Select(e => e.id), trial.results.Select(r => r.id));
+		Assert.Contains(Object.FindObjectsOfType<MessageBubble>(), b => b.dialogType == DialogType.TRIAL_COMPLETE);
+		Assert.False(dialog.visible);
+	}
+
+	/// <summary>
+	/// The money indicator opens the loan dialog; taking a loan pays its cash, the first day of
+	/// each month charges a twelfth of its yearly interest, and paying it back frees the slot.
+	/// </summary>
+	[Fact]
+	public void ALoanTakenPaysItsCashChargesItsInterestMonthlyAndCanBePaidBack()
+	{
+		GameState game = TestGame.NewGame();
+		TickManager clock = TestGame.backbone.tickManager;
+		ClickObject(TestGame.backbone.gameGUI.moneyIndicator);
+		TestGame.Frames(30);
+		Assert.True(TestGame.backbone.gameGUI.loanDialog.visible);
+		LoanItem item = Object.FindObjectsOfType<LoanItem>().First(i => i.name == "Loan0");
+		AvailableLoan loan = game.availableLoans[0];
+		int money = game.money;
+
+		ClickObject(item.button);
+		Assert.True(loan.taken);
+		Assert.Equal(money + loan.cash, game.money);
+		Assert.Equal(loan.cash, game.GetTotalPlayerDebt());
+
+		int period = clock.GetPeriodNumber();
+		clock.gameSpeed = 30;
+		TestGame.FramesUntil(() => clock.GetPeriodNumber() == period + 1 && clock.state == TickManager.State.production, 3000);
+		TestGame.Frames(2);
+		int interest = (int)System.Math.Round(loan.cash * loan.interest / 100 / 12);
+		Assert.True(interest > 0);
+		Assert.Equal(money + loan.cash - interest, game.money);
+		Assert.Equal(interest, game.playerData.GetDataBetween(period + 1, period + 1).interestCosts);
+
+		ClickObject(item.button);
+		Assert.Equal(money - interest, game.money);
+		Assert.Equal(0, game.GetTotalPlayerDebt());
+		Assert.NotSame(loan, game.availableLoans[0]);
+		Assert.False(game.availableLoans[0].taken);
+	}
+
+	/// <summary>
+	/// A cure's next level stays unnamed on the cures chart until the player has sold the cure.
+	/// </summary>
+	[Fact]
+	public void SellingACureNamesTheNextLevelOfItsFamilyOnTheCuresChart()
+	{
+		GameState game = TestGame.NewGame();
+		Effect first = TestGame.backbone.store.effectsByFamily.Values.Where(f => f.ContainsKey(0) && f.ContainsKey(1)).Select(f => f[0]).First(e => !game.IsCureVisible(TestGame.backbone.store.effectsByFamily[e.family][1], false));
+		Effect next = TestGame.backbone.store.effectsByFamily[first.family][1];
+		CureBox box = Object.FindObjectsOfType<CureBox>().First(b => b.effect == next);
+		int concentration = Enumerable.Range(0, 21).First(c => first.IsInRegion(c));
+		ProductData product = game.AddProduct(new Effect[] { first, null, null, null }, concentration, Drug.Type.PILL, GameState.PLAYER);
+		TestGame.Frames(120);
+		Assert.Equal(TestGame.backbone.SS("&unknowncure>"), box.title.text);
+
+		product.Sale(100, 50, 1);
+		TestGame.FramesUntil(() => game.IsCureVisible(next, false), 200);
+		TestGame.Frames(1);
+		Assert.Equal(TestGame.backbone.SS("&" + next.id + ">"), box.title.text);
+	}
+}
