@@ -874,9 +874,8 @@ public class Backbone : SingletonPrefab<Backbone> {
 		StartCoroutine(WaitAndFadeOut(0.3f, delegate {
 			soundBox.OnGameplayStart();
 			// The patent warning shows once per global save, and never when the game disables
-			// patent research or in the map editor, which has no game GUI. The first speed button
-			// is selected before the dialog opens.
-			if (gameGUI != null && !store.globalSave.usedPatents && !currentGame.disabledResearch.Contains("research_patents")) {
+			// patent research. The first speed button is selected before the dialog opens.
+			if (!store.globalSave.usedPatents && !currentGame.disabledResearch.Contains("research_patents")) {
 				gameGUI.speedControls.toggleGroup.SelectedIndex = 0;
 				MessageDialog dialog = CreateMessageDialog(DialogType.PATENT_WARNING);
 				dialog.SetPatentWarningDialog();
@@ -1236,7 +1235,7 @@ public class Backbone : SingletonPrefab<Backbone> {
 			tickManager.JumpForward(365);
 		}
 
-		if(Input.GetKeyDown("f5") && NoShift() && gameGUI != null) {
+		if(Input.GetKeyDown("f5") && NoShift()) {
 			gameGUI.ingredientsGUI.drugList.DiscoverNextIngredient();
 		}
 		
