@@ -22,18 +22,13 @@ public class ActiveRangeTooltip : BigPharmaBase {
 		gameObject.SetActive(false);
 	}
 
-	/// <summary>
-	/// A concentration of -1 is not yet known, so only the range is shown.
-	/// </summary>
 	public void SetEffect(Effect effect, int concentration, Drug.Type type, Vector3 position) {
 		string s = SS("&activerange>", effect.GetLowerBoundary().ToString(), effect.GetUpperBoundary().ToString());
-		if (concentration != -1) {
-			if (effect.IsInRegion(concentration)) {
-				int strength = Mathf.RoundToInt(effect.CalculateStrength(concentration, type, GameState.PLAYER) * 100f);
-				s += "\n" + SS("&activestrength>", strength.ToString());
-			} else {
-				s += "\n" + SS("&inactive>");
-			}
+		if (effect.IsInRegion(concentration)) {
+			int strength = Mathf.RoundToInt(effect.CalculateStrength(concentration, type, GameState.PLAYER) * 100f);
+			s += "\n" + SS("&activestrength>", strength.ToString());
+		} else {
+			s += "\n" + SS("&inactive>");
 		}
 		text.text = s;
 		transform.position = new Vector3(position.x, position.y, DEPTH) + OFFSET;

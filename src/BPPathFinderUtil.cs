@@ -12,7 +12,6 @@ public class BPPathFinderUtil
 	// fewest turns wins.
 	private const int STEP_COST = 1000;
 
-	private Grid grid;
 	private int width;
 	private int height;
 	private int originM;
@@ -21,7 +20,6 @@ public class BPPathFinderUtil
 
 	public BPPathFinderUtil(Grid grid, int width, int height, int originM, int originN)
 	{
-		this.grid = grid;
 		this.width = width;
 		this.height = height;
 		this.originM = originM;

@@ -103,9 +103,6 @@ public static class BPSteamWorks
 	/// </summary>
 	public static void CheckBoughtEveryPlot3x3OrBigger() {
 		GameState game = SingletonPrefab<Backbone>.instance.currentGame;
-		if (game == null || game.map == null || game.isMapEditor) {
-			return;
-		}
 		if (game.map.sizeX >= 3 && game.map.sizeZ >= 3 && game.map.IsAllPlotsPurchased()) {
 			Unlock("BOUGHT_EVERY_PLOT");
 			Store();

@@ -153,39 +153,25 @@ public class Belt : Equipment, IDisconnectable, IStateIO
 	/// </summary>
 	public virtual void DoMovementFirst()
 	{
-		try
+		if (inputDrug != null && AtLeastOneCanMove())
 		{
-			if (inputDrug != null && AtLeastOneCanMove())
+			if (outputDrug != null)
 			{
-				if (outputDrug != null)
-				{
-					Debug.LogWarning("Warning: Haven't moved old output drug from belt yet at " + Print());
-					outputDrug.Recycle();
-				}
-				outputDrug = inputDrug;
-				inputDrug = null;
+				Debug.LogWarning("Warning: Haven't moved old output drug from belt yet at " + Print());
+				outputDrug.Recycle();
 			}
-		}
-		catch (System.Exception e)
-		{
-			Debug.LogWarning("Caught exception: " + e + "\n" + e.StackTrace);
+			outputDrug = inputDrug;
+			inputDrug = null;
 		}
 	}
 
 	public virtual void DoMovement()
 	{
-		try
+		moving = false;
+		if (outputDrug != null)
 		{
-			moving = false;
-			if (outputDrug != null)
-			{
-				MoveDrugOn();
-				moving = true;
-			}
-		}
-		catch (System.Exception e)
-		{
-			Debug.LogWarning("Caught exception: " + e + "\n" + e.StackTrace);
+			MoveDrugOn();
+			moving = true;
 		}
 	}
 
@@ -195,30 +181,23 @@ public class Belt : Equipment, IDisconnectable, IStateIO
 	/// </summary>
 	public virtual void DoMovementLast()
 	{
-		try
+		if (inputDrug != null && inputDrug != oldInputDrug)
 		{
-			if (inputDrug != null && inputDrug != oldInputDrug)
-			{
-				moving = true;
-			}
-			oldInputDrug = inputDrug;
-
-			if (moving != animating)
-			{
-				animating = moving;
-				if (moving)
-				{
-					Play(backbone.tickManager.gameSpeed);
-				}
-				else
-				{
-					Pause();
-				}
-			}
+			moving = true;
 		}
-		catch (System.Exception e)
+		oldInputDrug = inputDrug;
+
+		if (moving != animating)
 		{
-			Debug.LogWarning("Caught exception: " + e + "\n" + e.StackTrace);
+			animating = moving;
+			if (moving)
+			{
+				Play(backbone.tickManager.gameSpeed);
+			}
+			else
+			{
+				Pause();
+			}
 		}
 	}
 

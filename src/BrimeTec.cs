@@ -94,7 +94,7 @@ public static class BrimeTec {
 		}
 		List<List<T>> copy = new List<List<T>>();
 		foreach (List<T> inner in list) {
-			copy.Add(inner != null ? new List<T>(inner) : null);
+			copy.Add(new List<T>(inner));
 		}
 		return copy;
 	}

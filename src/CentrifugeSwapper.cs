@@ -27,7 +27,7 @@ public class CentrifugeSwapper : BigPharmaBase {
 	/// </summary>
 	public void Init(Machine machine) {
 		this.machine = machine;
-		if (machine.swapPositions == null || machine.swapPositions.Length < N_SLOTS) {
+		if (machine.swapPositions == null) {
 			machine.swapPositions = new bool[N_SLOTS];
 		}
 		for (int i = 0; i < N_SLOTS; i++) {
@@ -37,9 +37,6 @@ public class CentrifugeSwapper : BigPharmaBase {
 	}
 
 	private void Flip(int slot) {
-		if (machine == null) {
-			return;
-		}
 		machine.swapPositions[slot] = !machine.swapPositions[slot];
 		backbone.soundBox.PlaySound("dropdown_select");
 	}

@@ -105,9 +105,6 @@ public class ChallengeWindow : BigPharmaBase {
 	/// on.
 	/// </summary>
 	private void CheckChallenge() {
-		if (challenge == null || this == null) {
-			return;
-		}
 		UpdateProgress();
 		if (backbone.currentGame.challengeComplete != 0) {
 			return;

@@ -259,7 +259,7 @@ public class CompanyData
 				cancelled = true;
 			}
 		}
-		if (cancelled && player == GameState.PLAYER && SingletonPrefab<Backbone>.instance.gameGUI != null) {
+		if (cancelled && player == GameState.PLAYER) {
 			SingletonPrefab<Backbone>.instance.gameGUI.messageQueue.AddPatentCancelledMessage(completed);
 		}
 		return cancelled;

@@ -126,7 +126,6 @@ public class CompanyIncorporationDialog : BigPharmaBase {
 
 	private SaveGame saveGame;
 	private int faceIndex;
-	private bool leaving;
 
 	void Start() {
 		previousFace.OnClick += delegate {
@@ -140,7 +139,7 @@ public class CompanyIncorporationDialog : BigPharmaBase {
 	}
 
 	void Update() {
-		if (saveGame == null || leaving) {
+		if (saveGame == null) {
 			return;
 		}
 		if (Input.GetKeyDown(KeyCode.Return)) {
@@ -156,7 +155,6 @@ public class CompanyIncorporationDialog : BigPharmaBase {
 	/// </summary>
 	public void AnimateIn(SaveGame saveGame) {
 		this.saveGame = saveGame;
-		leaving = false;
 		gameObject.SetActive(true);
 
 		title.text = SS("&incorporation>");
@@ -180,7 +178,7 @@ public class CompanyIncorporationDialog : BigPharmaBase {
 	/// Both names must hold something other than spaces.
 	/// </summary>
 	private void Incorporate() {
-		if (leaving || saveGame == null) {
+		if (saveGame == null) {
 			return;
 		}
 		string company = companyName.Text.Trim();
@@ -190,7 +188,6 @@ public class CompanyIncorporationDialog : BigPharmaBase {
 			backbone.soundBox.PlaySound("invalid_position");
 			return;
 		}
-		leaving = true;
 		backbone.store.globalSave.SetLastCompanyCEOName(company, ceo);
 		saveGame.generator.playerCompanyName = company;
 		saveGame.playerFace = ADVISOR_NAMES[faceIndex];
@@ -205,10 +202,9 @@ public class CompanyIncorporationDialog : BigPharmaBase {
 	}
 
 	private void Back() {
-		if (leaving) {
+		if (saveGame == null) {
 			return;
 		}
-		leaving = true;
 		saveGame = null;
 		backbone.transitionScreen.FadeIn(FADE_TIME, delegate {
 			gameObject.SetActive(false);

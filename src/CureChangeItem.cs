@@ -48,7 +48,7 @@ public class CureChangeItem : BigPharmaBase {
 	/// </summary>
 	public void SetChange(MarketSimulator.DemandChangeHistory change) {
 		string[] split = change.id.Split(new char[] { '.' }, 2);
-		if ((split[0] == "followup" || split[0] == "followdown") && split.Length > 1) {
+		if (split[0] == "followup" || split[0] == "followdown") {
 			label.text = SS("&" + split[0] + ">", "&" + split[1] + ">");
 		} else {
 			label.text = SS("&" + change.id + ">");

@@ -29,14 +29,12 @@ public class CureFamily : BigPharmaBase {
 		}
 	}
 
-	public string family;
 	public List<CureBox> boxes = new List<CureBox>();
 
 	/// <summary>
 	/// Boxes are laid out by level, so a family missing a level leaves a gap.
 	/// </summary>
 	public void SetFamily(string family, Dictionary<int, Effect> effectsByLevel, CureMap cureMap) {
-		this.family = family;
 		title.text = SS("&" + family + ">");
 		float y = 0;
 		List<int> levels = new List<int>(effectsByLevel.Keys);

@@ -40,13 +40,8 @@ public class CureInfoPanel : BigPharmaBase {
 		}
 	}
 
-	private bool _visible = true;
 	public bool visible {
-		get {
-			return _visible;
-		}
 		set {
-			_visible = value;
 			gameObject.SetActive(value);
 		}
 	}
@@ -80,9 +75,9 @@ public class CureInfoPanel : BigPharmaBase {
 				AddReaction("remove", reaction.remove);
 			}
 
-			if (backbone.marketSimulator.demandById.ContainsKey(effect) && backbone.marketSimulator.demandById[effect].demandChangeHistories != null) {
+			if (backbone.marketSimulator.demandById.ContainsKey(effect)) {
 				foreach (MarketSimulator.DemandChangeHistory change in backbone.marketSimulator.demandById[effect].demandChangeHistories) {
-					if (change.history == null || change.GetMonthChange() == 0) {
+					if (change.GetMonthChange() == 0) {
 						continue;
 					}
 					CureChangeItem item = backbone.CreateCureChangeItem();

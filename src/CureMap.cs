@@ -33,9 +33,7 @@ public class CureMap : BigPharmaBase {
 			cureFamily.transform.localPosition = new Vector3(x, 0, DEPTH);
 			cureFamily.SetFamily(family, backbone.store.effectsByFamily[family], this);
 			families.Add(cureFamily);
-			if (cureFamily.boxes.Count > 0) {
-				x += cureFamily.boxes[0].background.dimensions.x / 100f + SPACER;
-			}
+			x += cureFamily.boxes[0].background.dimensions.x / 100f + SPACER;
 		}
 		UpdateCuresReached();
 		backbone.tickManager.AddActionOnProduction(() => UpdateCuresReached(), TickManager.Order.LAST);

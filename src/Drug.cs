@@ -129,9 +129,7 @@ public class Drug : MonoBehaviour
 		}
 		set {
 			_data = value;
-			if (_data != null) {
-				UpdateSprites();
-			}
+			UpdateSprites();
 		}
 	}
 

@@ -177,21 +177,17 @@ public class DrugListItem : BigPharmaBase {
 	}
 
 	/// <summary>
-	/// Starts an expedition when the location type is unlocked and enough explorers are idle.
+	/// Starts an expedition when enough explorers are idle. The button shows only while the
+	/// ingredient is unexplored and its location type unlocked.
 	/// </summary>
-	public bool Explore() {
-		CompanyData player = backbone.currentGame.playerData;
-		if (progress.progress >= 0 || !player.research.GetLocationUnlocked(drugSpec.location.type)) {
-			return false;
-		}
+	public void Explore() {
 		if (backbone.gameGUI.workforceManager.GetIdle(WorkforceType.EXPLORER) < drugSpec.projectSize) {
 			backbone.notificationBox.SetText(SS("&notenoughexplorers>", drugSpec.projectSize.ToString()));
-			return false;
+			return;
 		}
 		progress.progress = 0;
 		backbone.gameGUI.ingredientsGUI.workforceHirer.UpdateValues();
 		UpdateValues();
-		return true;
 	}
 
 	public bool CanUpgrade() {
@@ -200,9 +196,6 @@ public class DrugListItem : BigPharmaBase {
 
 	public void Upgrade() {
 		CompanyData player = backbone.currentGame.playerData;
-		if (!CanUpgrade()) {
-			return;
-		}
 		if (player.explorationUpgrades.availableUpgradePoints < drugSpec.GetUpgradeCost(progress.upgradeLevel)) {
 			backbone.notificationBox.SetText(SS("&notenoughupgradepoints>"));
 			return;

@@ -28,10 +28,8 @@ public class DrugNameSpec
 	/// </summary>
 	public void Init() {
 		namesByEffectId = new Dictionary<string, string[]>();
-		if (effectNames != null) {
-			foreach (EffectNames e in effectNames) {
-				namesByEffectId[e.id] = e.names;
-			}
+		foreach (EffectNames e in effectNames) {
+			namesByEffectId[e.id] = e.names;
 		}
 	}
 
@@ -40,7 +38,7 @@ public class DrugNameSpec
 	/// </summary>
 	public string GetNameFromEffect(Effect e) {
 		string[] names;
-		if (namesByEffectId.TryGetValue(e.id, out names) && names != null && names.Length > 0) {
+		if (namesByEffectId.TryGetValue(e.id, out names)) {
 			return TWMath.GetRandomValueFromArray(names);
 		}
 		return TWMath.GetUppercaseFirst(e.id);

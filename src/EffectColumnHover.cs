@@ -35,11 +35,11 @@ public class EffectColumnHover : BigPharmaBase {
 	public void SetEffect(Effect effect, int concentration, Drug.Type type, Vector3 position) {
 		title.text = SS(CureBox.GetColorCodeByLevel(effect.level, type) + "&" + effect.id + ">&W>");
 		string s;
-		if (concentration == -1 || effect.IsInRegion(concentration)) {
+		if (effect.IsInRegion(concentration)) {
 			int strength = Mathf.RoundToInt(effect.CalculateStrength(concentration, type, GameState.PLAYER) * 100f);
 			s = SS("&activestrength>", strength.ToString());
 			if (effect.level >= 0) {
-				int value = concentration == -1 ? backbone.marketSimulator.GetCurrentValue(effect) : backbone.marketSimulator.GetValueFromEffect(effect, concentration);
+				int value = backbone.marketSimulator.GetValueFromEffect(effect, concentration);
 				s += "\n" + SS("&effectvalue>", SS("&$>" + value));
 			}
 		} else {

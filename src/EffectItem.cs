@@ -96,12 +96,6 @@ public class EffectItem : BigPharmaBase {
 		}
 	}
 
-	public float height {
-		get {
-			return background.dimensions.y / 100f;
-		}
-	}
-
 	public Effect effect;
 	private int concentration = -1;
 	private Drug.Type type = Drug.Type.NONE;

@@ -86,7 +86,6 @@ public class ExportMapDialog : BigPharmaBase {
 	}
 
 	public Action OnDismiss;
-	public Vector3 offset { get; set; }
 
 	private GameSettings gameSettings;
 	private bool visible;
@@ -114,7 +113,7 @@ public class ExportMapDialog : BigPharmaBase {
 		mapTitle.Text = gameSettings.title != null ? gameSettings.title : string.Empty;
 		mapDescription.Text = gameSettings.desc != null ? gameSettings.desc : string.Empty;
 
-		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f) + offset;
+		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f);
 		fader.FadeIn(.2f, delegate {
 			animating = false;
 		});
@@ -152,16 +151,14 @@ public class ExportMapDialog : BigPharmaBase {
 		Dismiss();
 	}
 
-	public void Dismiss(bool doOnDismiss = true) {
+	public void Dismiss() {
 		visible = false;
 		animating = true;
 		MOVE_OUT.PlayTween(transform, .2f);
 		SCALE_OUT.PlayTween(transform, .2f);
 		fader.FadeOut(.2f, delegate {
 			animating = false;
-			if (doOnDismiss && OnDismiss != null) {
-				OnDismiss();
-			}
+			OnDismiss();
 		});
 		backbone.soundBox.PlaySound("menu_dialog_dismiss");
 	}

@@ -34,9 +34,7 @@ public class GridLines : BigPharmaBase
 		Vector3 end = new Vector3(-to * TAB_DISTANCE, start.y, start.z);
 		GoTweenConfig config = new GoTweenConfig().localPosition(end).setEaseType(GoEaseType.QuadInOut).setDelay(GameGUI.SLIDE_DELAY);
 		config.onComplete((t) => {
-			if (onComplete != null) {
-				onComplete();
-			}
+			onComplete();
 		});
 		Go.to(transform, GameGUI.SLIDE_TIME, config);
 	}

@@ -17,13 +17,8 @@ public class Highlighter : BigPharmaBase {
 	}
 
 	public bool tileHighlightVisible {
-		get {
-			return sprite.gameObject.activeSelf;
-		}
 		set {
-			if (sprite.gameObject.activeSelf != value) {
-				sprite.gameObject.SetActive(value);
-			}
+			sprite.gameObject.SetActive(value);
 		}
 	}
 }

@@ -91,7 +91,6 @@ public class ImportMapDialog : BigPharmaBase {
 
 	public Action OnDismiss;
 	public Action<GameSettings> OnMapChosen;
-	public Vector3 offset { get; set; }
 
 	private List<SaveItem> items = new List<SaveItem>();
 	private Dictionary<SaveItem, GameSettings> mapByItem = new Dictionary<SaveItem, GameSettings>();
@@ -118,7 +117,7 @@ public class ImportMapDialog : BigPharmaBase {
 		title.text = SS("&importmap>");
 		description.text = string.Empty;
 
-		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f) + offset;
+		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f);
 		fader.FadeIn(.2f, delegate {
 			animating = false;
 		});
@@ -168,9 +167,7 @@ public class ImportMapDialog : BigPharmaBase {
 		}
 		shown = null;
 		Dismiss(false);
-		if (OnMapChosen != null) {
-			OnMapChosen(settings);
-		}
+		OnMapChosen(settings);
 	}
 
 	public void Dismiss(bool doOnDismiss = true) {
@@ -180,7 +177,7 @@ public class ImportMapDialog : BigPharmaBase {
 		SCALE_OUT.PlayTween(transform, .2f);
 		fader.FadeOut(.2f, delegate {
 			animating = false;
-			if (doOnDismiss && OnDismiss != null) {
+			if (doOnDismiss) {
 				OnDismiss();
 			}
 		});

@@ -90,7 +90,6 @@ public class LoadDialog : BigPharmaBase {
 	}
 
 	public Action OnDismiss;
-	public Vector3 offset { get; set; }
 
 	private List<SaveItem> items = new List<SaveItem>();
 	private Dictionary<SaveItem, SaveGame> saveByItem = new Dictionary<SaveItem, SaveGame>();
@@ -117,7 +116,7 @@ public class LoadDialog : BigPharmaBase {
 		loading = false;
 		title.text = SS("&loadgame>");
 
-		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f) + offset;
+		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f);
 		fader.FadeIn(.2f, delegate {
 			animating = false;
 		});
@@ -212,7 +211,7 @@ public class LoadDialog : BigPharmaBase {
 		SCALE_OUT.PlayTween(transform, .2f);
 		fader.FadeOut(.2f, delegate {
 			animating = false;
-			if (doOnDismiss && OnDismiss != null) {
+			if (doOnDismiss) {
 				OnDismiss();
 			}
 		});

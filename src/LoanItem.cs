@@ -76,9 +76,6 @@ public class LoanItem : BigPharmaBase {
 
 	void Start() {
 		button.OnClick += () => {
-			if (loan == null) {
-				return;
-			}
 			if (loan.taken) {
 				Repay();
 			} else {
@@ -95,9 +92,6 @@ public class LoanItem : BigPharmaBase {
 	}
 
 	private void Take() {
-		if (backbone.currentGame.gameSettings.loansDisabled) {
-			return;
-		}
 		loan.taken = true;
 		backbone.money.AddMoneyGUI(loan.cash);
 	}

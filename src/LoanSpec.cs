@@ -10,7 +10,4 @@ public class LoanSpec
 	public double interest;
 	public int minimumRevenue;
 	public int maximumRevenue;
-
-	public LoanSpec() {
-	}
 }

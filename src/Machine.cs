@@ -444,12 +444,6 @@ public class Machine : Equipment
 
 	public override void AddDrug(Drug drug, IOTile inputTile)
 	{
-		Drug old;
-		if (newInputDrugs.TryGetValue(inputTile, out old) && old != null)
-		{
-			Debug.LogWarning("Warning: Machine input already holds a drug at " + Print());
-			old.Recycle();
-		}
 		newInputDrugs[inputTile] = drug;
 	}
 

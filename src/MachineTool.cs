@@ -62,7 +62,6 @@ public class MachineTool : MouseTool {
 
 	public override void SetSubtype(string subtype) {
 		spec = backbone.store.equipmentSpecsById[subtype];
-		angle = BrimeTec.mod(angle, 360);
 		if (angle % (360 / spec.GetRotations()) != 0) {
 			angle = 0;
 		}

@@ -88,9 +88,6 @@ public class MapEditor : BigPharmaBase {
 	}
 
 	void Update() {
-		if (building == null) {
-			return;
-		}
 		ReadToolKeys();
 
 		int m = Mathf.RoundToInt(backbone.worldPos.x);

@@ -8,18 +8,18 @@ public class MenuNavigator : BigPharmaBase {
 	public MenuAppear current;
 
 	public void SwitchToMenu(MenuAppear menu) {
-		if (current == menu && menu != null && menu.visible) {
+		if (current == menu && menu.visible) {
 			return;
 		}
 		MenuAppear old = current;
 		current = menu;
-		if (old != null && old != menu && old.visible) {
+		if (old != null && old.visible) {
 			old.Disappear(delegate {
-				if (current == menu && menu != null) {
+				if (current == menu) {
 					menu.Appear();
 				}
 			});
-		} else if (menu != null) {
+		} else {
 			menu.Appear();
 		}
 	}

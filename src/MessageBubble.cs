@@ -42,9 +42,7 @@ public class MessageBubble : BigPharmaBase {
 		this.dialogType = dialogType;
 		this.dismissable = dismissable;
 		this.setUpDialog = setUpDialog;
-		if (iconSprite != null) {
-			icon.SetSprite(iconSprite);
-		}
+		icon.SetSprite(iconSprite);
 	}
 
 	/// <summary>
@@ -52,13 +50,11 @@ public class MessageBubble : BigPharmaBase {
 	/// another is up.
 	/// </summary>
 	public void BringUpDialog() {
-		if (backbone.gameGUI == null || backbone.gameGUI.messageDialog != null) {
+		if (backbone.gameGUI.messageDialog != null) {
 			return;
 		}
 		MessageDialog dialog = backbone.CreateMessageDialog(dialogType);
 		dialog.bubble = this;
-		if (setUpDialog != null) {
-			setUpDialog(dialog);
-		}
+		setUpDialog(dialog);
 	}
 }

@@ -12,10 +12,6 @@ public class ModInfo
 	private const string INFO_FILE = "modinfo.data";
 
 	public string modName;
-	public string description;
-
-	public ModInfo() {
-	}
 
 	/// <summary>
 	/// path is the mod folder and ends with a path separator. Returns null when the folder or its

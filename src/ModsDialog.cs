@@ -91,7 +91,6 @@ public class ModsDialog : BigPharmaBase {
 	}
 
 	public Action OnDismiss;
-	public Vector3 offset { get; set; }
 
 	private bool visible;
 	private bool animating;
@@ -124,7 +123,7 @@ public class ModsDialog : BigPharmaBase {
 		info.text = SS("&modsinfo>", new string[] { MODS_PATH });
 		FillList();
 
-		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f) + offset;
+		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f);
 		fader.FadeIn(.2f, delegate {
 			animating = false;
 		});
@@ -147,9 +146,7 @@ public class ModsDialog : BigPharmaBase {
 		dropDownList.selectedText.text = SS("&nomod>");
 		dropDownList.toggleGroup.SelectedIndex = 0;
 
-		if (!Directory.Exists(MODS_PATH)) {
-			Directory.CreateDirectory(MODS_PATH);
-		}
+		Directory.CreateDirectory(MODS_PATH);
 		int index = 1;
 		foreach (DirectoryInfo dir in new DirectoryInfo(MODS_PATH).GetDirectories()) {
 			string path = dir.FullName.Replace('\\', '/') + "/";
@@ -189,7 +186,7 @@ public class ModsDialog : BigPharmaBase {
 		SCALE_OUT.PlayTween(transform, .2f);
 		fader.FadeOut(.2f, delegate {
 			animating = false;
-			if (doOnDismiss && OnDismiss != null) {
+			if (doOnDismiss) {
 				OnDismiss();
 			}
 		});

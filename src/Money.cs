@@ -72,17 +72,13 @@ public class Money : BigPharmaBase
 	public void AddMoneyGUI(int amount)
 	{
 		AddMoney(amount);
-		if (backbone.gameGUI != null) {
-			backbone.gameGUI.moneyIndicator.ShowChange(amount);
-		}
+		backbone.gameGUI.moneyIndicator.ShowChange(amount);
 	}
 
 	public void SubtractMoneyGUI(int amount)
 	{
 		backbone.currentGame.money -= amount;
-		if (backbone.gameGUI != null) {
-			backbone.gameGUI.moneyIndicator.ShowChange(-amount);
-		}
+		backbone.gameGUI.moneyIndicator.ShowChange(-amount);
 	}
 
 	private void CreateFloatText(string s, Color color, Vector3 position, float delay)

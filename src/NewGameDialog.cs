@@ -114,7 +114,6 @@ public class NewGameDialog : BigPharmaBase {
 	}
 
 	public Action OnDismiss;
-	public Vector3 offset { get; set; }
 
 	private List<ScenarioItem> scenarioItems;
 	private bool visible;
@@ -173,13 +172,13 @@ public class NewGameDialog : BigPharmaBase {
 	/// <summary>
 	/// instant puts the dialog in place at once, for when the screen is still covered.
 	/// </summary>
-	public void AnimateIn(bool instant = false) {
+	public void AnimateIn(bool instant) {
 		BuildList();
 		UpdateMedals();
 
 		transform.localScale = Vector3.one;
 		visible = true;
-		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f) + offset;
+		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f);
 		if (instant) {
 			animating = false;
 			fader.FadeIn(0f);
@@ -203,7 +202,7 @@ public class NewGameDialog : BigPharmaBase {
 		SCALE_OUT.PlayTween(transform, .2f);
 		fader.FadeOut(.2f, delegate {
 			animating = false;
-			if (doOnDismiss && OnDismiss != null) {
+			if (doOnDismiss) {
 				OnDismiss();
 			}
 		});

@@ -14,11 +14,6 @@ public class PopoutButton : BigPharmaBase {
 		get {
 			if (_uiItem == null) {
 				_uiItem = GetComponent<tk2dUIItem>();
-				_uiItem.OnClick += () => {
-					if (onClick != null) {
-						onClick();
-					}
-				};
 			}
 			return _uiItem;
 		}
@@ -54,11 +49,12 @@ public class PopoutButton : BigPharmaBase {
 		}
 	}
 
+	void Awake() {
+		uiItem.OnClick += () => onClick();
+	}
+
 	public void SetIngredient(DrugSpec spec, Action onClick) {
-		// Touching uiItem hooks the click the first time.
-		if (uiItem != null) {
-			this.onClick = onClick;
-		}
+		this.onClick = onClick;
 		gameObject.name = spec.name;
 		text.text = spec.name;
 		drugBase.gameObject.SetActive(true);
@@ -73,9 +69,7 @@ public class PopoutButton : BigPharmaBase {
 	/// The machine's name and what it costs the player to build; a machine has no drug picture.
 	/// </summary>
 	public void SetMachine(EquipmentSpec spec, Action onClick) {
-		if (uiItem != null) {
-			this.onClick = onClick;
-		}
+		this.onClick = onClick;
 		gameObject.name = spec.id;
 		text.text = SS(spec.GetTitle()) + " " + SS("&$>" + backbone.currentGame.playerResearch.GetMachineCost(spec));
 		drugBase.gameObject.SetActive(false);

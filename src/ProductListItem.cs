@@ -57,7 +57,7 @@ public class ProductListItem : BigPharmaBase {
 	}
 
 	private bool IsPlayers() {
-		return data != null && data.player == GameState.PLAYER;
+		return data.player == GameState.PLAYER;
 	}
 
 	public void SetData(ProductData data) {

@@ -22,9 +22,6 @@ public class RelayeredInfo {
 	public int CompareTo(Relayered r) {
 		int result = relayered.CompareTo(r);
 		RelayeredInfo other = r.GetRelayeredInfo();
-		if (other == null || other == this) {
-			return result;
-		}
 		if (result > 0) {
 			children.Add(other);
 			other.parents.Add(this);

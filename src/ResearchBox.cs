@@ -60,11 +60,8 @@ public class ResearchBox : BigPharmaBase {
 	/// True once any connected project is done.
 	/// </summary>
 	public static bool IsAvailable(CompanyData companyData, ResearchSpec spec) {
-		if (spec.connections == null) {
-			return false;
-		}
 		foreach (ResearchSpec.Connection c in spec.connections) {
-			if (c != null && c.GetSpec() != null && companyData.research.GetProgressBySpec(c.GetSpec()).IsResearched()) {
+			if (companyData.research.GetProgressBySpec(c.GetSpec()).IsResearched()) {
 				return true;
 			}
 		}

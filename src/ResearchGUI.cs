@@ -46,9 +46,7 @@ public class ResearchGUI : BigPharmaBase, Slideable {
 		}
 		GoTweenConfig config = new GoTweenConfig().position(SLIDE_OFFSET, true).setEaseType(GoEaseType.CubicOut);
 		config.onComplete((t) => {
-			if (callback != null) {
-				callback();
-			}
+			callback();
 		});
 		Go.from(researchMap.transform, SLIDE_TIME, config);
 	}
@@ -64,9 +62,7 @@ public class ResearchGUI : BigPharmaBase, Slideable {
 		config.onComplete((t) => {
 			transform.position = GameGUI.BEHIND_CAMERA;
 			researchMap.transform.localPosition = start;
-			if (callback != null) {
-				callback();
-			}
+			callback();
 		});
 		Go.to(researchMap.transform, SLIDE_TIME, config);
 	}

@@ -60,20 +60,19 @@ public class ResearchMap : BigPharmaBase {
 	/// <summary>
 	/// Starts a project that is available and not yet under way, if enough researchers are idle.
 	/// </summary>
-	public bool StartResearch(ResearchSpec spec) {
+	public void StartResearch(ResearchSpec spec) {
 		CompanyData player = backbone.currentGame.playerData;
 		ResearchProgress progress = player.research.GetProgressBySpec(spec);
 		if (progress.progress >= 0 || !ResearchBox.IsAvailable(player, spec)) {
-			return false;
+			return;
 		}
 		if (backbone.gameGUI.workforceManager.GetIdle(WorkforceType.RESEARCHER) < spec.projectSize) {
 			backbone.notificationBox.SetText(SS("&notenoughresearchers>", spec.projectSize.ToString()));
-			return false;
+			return;
 		}
 		progress.progress = 0;
 		backbone.gameGUI.researchGUI.workforceHirer.UpdateValues();
 		UpdateValues();
-		return true;
 	}
 
 	/// <summary>

@@ -33,14 +33,8 @@ public class ResearchYields : BigPharmaBase {
 
 	public static string DescribeYields(ResearchSpec.Yield[] yields) {
 		string s = string.Empty;
-		if (yields == null) {
-			return s;
-		}
 		foreach (ResearchSpec.Yield yield in yields) {
 			string line = DescribeYield(yield);
-			if (line == null) {
-				continue;
-			}
 			s = s == string.Empty ? line : s + "\n" + line;
 		}
 		return s;

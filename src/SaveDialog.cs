@@ -98,7 +98,6 @@ public class SaveDialog : BigPharmaBase {
 	}
 
 	public Action OnDismiss;
-	public Vector3 offset { get; set; }
 
 	private List<SaveItem> items = new List<SaveItem>();
 	private float y;
@@ -139,7 +138,7 @@ public class SaveDialog : BigPharmaBase {
 		title.text = SS("&savegame>");
 		nameInput.Text = backbone.currentGame.playerData.displayName;
 
-		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f) + offset;
+		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f);
 		fader.FadeIn(.2f, delegate {
 			animating = false;
 		});
@@ -156,12 +155,8 @@ public class SaveDialog : BigPharmaBase {
 	/// </summary>
 	private void TakeTempScreenshot() {
 		string path = GetTempTexturePath();
-		try {
-			if (System.IO.File.Exists(path)) {
-				System.IO.File.Delete(path);
-			}
-		} catch (Exception e) {
-			Debug.LogWarning("Could not remove old temp screenshot: " + e.Message);
+		if (System.IO.File.Exists(path)) {
+			System.IO.File.Delete(path);
 		}
 		if (backbone.gameGUI.currentTab == GameGUI.Tab.PRODUCTION_TAB) {
 			backbone.mainCamera.drawInOrderCamera.captureSaveScreen = path;
@@ -230,16 +225,14 @@ public class SaveDialog : BigPharmaBase {
 		Dismiss();
 	}
 
-	public void Dismiss(bool doOnDismiss = true) {
+	public void Dismiss() {
 		visible = false;
 		animating = true;
 		MOVE_OUT.PlayTween(transform, .2f);
 		SCALE_OUT.PlayTween(transform, .2f);
 		fader.FadeOut(.2f, delegate {
 			animating = false;
-			if (doOnDismiss && OnDismiss != null) {
-				OnDismiss();
-			}
+			OnDismiss();
 		});
 		backbone.soundBox.PlaySound("menu_dialog_dismiss");
 	}

@@ -64,9 +64,7 @@ public class SaveItem : BigPharmaBase {
 		uiItem.ManuallySetParent(uiParent);
 		deleteButton.ManuallySetParent(uiParent);
 		uiItem.OnClick += delegate {
-			if (OnPick != null) {
-				OnPick(this);
-			}
+			OnPick(this);
 		};
 		deleteButton.OnClick += delegate {
 			if (OnDelete != null) {

@@ -51,7 +51,7 @@ public class ScenarioItem : BigPharmaBase {
 	public void Setup(Scenario scenario, NewGameDialog dialog, tk2dUIItem uiParent) {
 		this.scenario = scenario;
 		this.dialog = dialog;
-		string id = scenario.scenario != null ? scenario.scenario.id : "freebuild";
+		string id = scenario.scenario.id;
 		// Named after the scenario so each can be told apart in the list.
 		name = id;
 		title.text = SS("&" + id + ">");

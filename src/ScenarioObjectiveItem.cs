@@ -64,10 +64,8 @@ public class ScenarioObjectiveItem : BigPharmaBase {
 
 		// Deadlines are shown as lengths of time, since no game is running to date them.
 		List<string> lines = new List<string>();
-		if (challenge.conditions != null) {
-			foreach (ChallengeCondition condition in challenge.conditions) {
-				lines.Add(condition.GetText(false));
-			}
+		foreach (ChallengeCondition condition in challenge.conditions) {
+			lines.Add(condition.GetText(false));
 		}
 		conditions.text = string.Join("\n", lines.ToArray());
 

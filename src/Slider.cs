@@ -144,7 +144,7 @@ public class Slider : BigPharmaBase, ICustomGameForm {
 	/// Takes a setting value, places the knob for it and reports it as a change.
 	/// </summary>
 	public void SetValue(float value) {
-		p = multiplier != 0f ? Mathf.Clamp01((value - addOn) / multiplier) : 0f;
+		p = Mathf.Clamp01((value - addOn) / multiplier);
 		UpdateProgressDisplay();
 		Changed();
 	}

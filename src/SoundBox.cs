@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.IO;
 using System.Collections.Generic;
 using LitJson;
@@ -38,26 +37,20 @@ public class SoundBox : BigPharmaBase {
 	private AudioSource factoryAmbience;
 
 	/// <summary>
-	/// Read on first use, after the store exists. A missing or broken file leaves the box silent.
+	/// Read on first use, after the store exists.
 	/// </summary>
 	private Dictionary<string, SoundSpec.Item> items {
 		get {
 			if (itemById == null) {
 				itemById = new Dictionary<string, SoundSpec.Item>();
-				try {
-					string path = Backbone.GAME_DATA_PATH + "sounds.data";
-					if (backbone.store.modPath != null && File.Exists(backbone.store.modPath + "sounds.data")) {
-						path = backbone.store.modPath + "sounds.data";
-					}
-					SoundSpec spec = JsonMapper.ToObject<SoundSpec>(File.ReadAllText(path));
-					if (spec.sounds != null) {
-						foreach (SoundSpec.Item item in spec.sounds) {
-							item.SetType();
-							itemById[item.id] = item;
-						}
-					}
-				} catch (Exception e) {
-					Debug.LogWarning("Could not load sounds: " + e.Message);
+				string path = Backbone.GAME_DATA_PATH + "sounds.data";
+				if (backbone.store.modPath != null && File.Exists(backbone.store.modPath + "sounds.data")) {
+					path = backbone.store.modPath + "sounds.data";
+				}
+				SoundSpec spec = JsonMapper.ToObject<SoundSpec>(File.ReadAllText(path));
+				foreach (SoundSpec.Item item in spec.sounds) {
+					item.SetType();
+					itemById[item.id] = item;
 				}
 			}
 			return itemById;
@@ -156,10 +149,8 @@ public class SoundBox : BigPharmaBase {
 		if (source == null) {
 			source = CreateSource(id);
 		}
-		SoundSpec.Item item;
-		items.TryGetValue(id, out item);
 		source.Stop();
-		source.clip = item != null ? LoadClip(item.file) : null;
+		source.clip = LoadClip(items[id].file);
 		source.loop = true;
 		UpdateLoopVolumes();
 		source.Play();
@@ -179,11 +170,7 @@ public class SoundBox : BigPharmaBase {
 	}
 
 	private float LoopItemVolume(string id) {
-		SoundSpec.Item item;
-		if (items.TryGetValue(id, out item)) {
-			return item.GetVolume();
-		}
-		return 1f;
+		return items[id].GetVolume();
 	}
 
 	private AudioSource NextOneShot() {
@@ -202,9 +189,6 @@ public class SoundBox : BigPharmaBase {
 	}
 
 	private AudioClip LoadClip(string file) {
-		if (file == null) {
-			return null;
-		}
 		return Resources.Load("Sounds/" + file, typeof(AudioClip)) as AudioClip;
 	}
 }

@@ -83,9 +83,6 @@ public class SpeedControls : BigPharmaBase {
 
 	private void OnSpeedChange(tk2dUIToggleButtonGroup group) {
 		int index = group.SelectedIndex;
-		if (index < 0 || index >= SPEEDS.Length) {
-			return;
-		}
 		if (index > 0) {
 			lastRunningIndex = index;
 		}

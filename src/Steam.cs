@@ -12,7 +12,6 @@ public class Steam : BigPharmaBase {
 	private float age;
 	private Color color = Color.white;
 	private Vector3 drift = Vector3.zero;
-	private bool playing = false;
 
 	private tk2dSprite _sprite = null;
 	public tk2dSprite sprite {
@@ -33,22 +32,17 @@ public class Steam : BigPharmaBase {
 		this.drift = drift;
 		this.delay = delay;
 		age = 0;
-		playing = true;
 		sprite.SetSprite(clip + "_0000");
 		sprite.color = new Color(color.r, color.g, color.b, 0);
 	}
 
 	private void Update() {
-		if (!playing) {
-			return;
-		}
 		if (delay > 0) {
 			delay -= Time.deltaTime;
 			return;
 		}
 		age += Time.deltaTime;
 		if (age >= LIFETIME) {
-			playing = false;
 			Destroy(gameObject);
 			return;
 		}

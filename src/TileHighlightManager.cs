@@ -36,17 +36,13 @@ public class TileHighlightManager : BigPharmaBase {
 
 	public void ClearTiles() {
 		foreach (TileHighlight highlight in highlightByCoord.Values) {
-			// Highlights live in the game scene and go with it.
-			if (highlight != null) {
-				highlight.gameObject.SetActive(false);
-				spare.Add(highlight);
-			}
+			highlight.gameObject.SetActive(false);
+			spare.Add(highlight);
 		}
 		highlightByCoord.Clear();
 	}
 
 	private TileHighlight GetSpare() {
-		spare.RemoveAll(h => h == null);
 		if (spare.Count > 0) {
 			TileHighlight highlight = spare[spare.Count - 1];
 			spare.RemoveAt(spare.Count - 1);

@@ -128,7 +128,6 @@ public class TrialDialog : BigPharmaBase {
 	private float spacer;
 
 	public bool visible;
-	public bool animating;
 	public ProductData product;
 
 	void Start() {
@@ -143,7 +142,6 @@ public class TrialDialog : BigPharmaBase {
 
 	public void AnimateIn(ProductData product) {
 		this.product = product;
-		animating = true;
 		visible = true;
 		transform.position = new Vector3(0, 0, DEPTH);
 		dialog.localScale = Vector3.one;
@@ -155,21 +153,17 @@ public class TrialDialog : BigPharmaBase {
 		dialog.localPosition = new Vector3(-background.dimensions.x / 200, background.dimensions.y / 200 + .35f, 0);
 		MOVE_IN.PlayTween(dialog.transform, .3f);
 		SCALE_IN.PlayTween(dialog.transform, .3f);
-		fader.FadeIn(.3f, () => {
-			animating = false;
-		}, 0);
+		fader.FadeIn(.3f);
 
 		backbone.soundBox.PlaySound("message_dialog_appear");
 		backbone.mainCamera.isScrollEnabled = false;
 	}
 
 	public void Dismiss() {
-		animating = true;
 		MOVE_OUT.PlayTween(dialog.transform, .3f).play();
 		SCALE_OUT.PlayTween(dialog.transform, .3f).play();
 		fader.FadeOut(.3f, () => {
 			visible = false;
-			animating = false;
 		}, 0);
 		backbone.mainCamera.isScrollEnabled = true;
 		backbone.soundBox.PlaySound("message_dialog_dismiss");
@@ -191,10 +185,8 @@ public class TrialDialog : BigPharmaBase {
 	}
 
 	public void UpdateValues() {
-		if (visible) {
-			foreach (TrialItem item in items) {
-				item.UpdateInfo();
-			}
+		foreach (TrialItem item in items) {
+			item.UpdateInfo();
 		}
 	}
 }

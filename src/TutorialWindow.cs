@@ -56,10 +56,6 @@ public class TutorialWindow : BigPharmaBase {
 		gameObject.SetActive(true);
 		title.text = SS("&tutorial>");
 
-		foreach (ObjectiveItem item in items) {
-			Destroy(item.gameObject);
-		}
-		items.Clear();
 		float y = LIST_START_Y * backbone.heightScale;
 		foreach (Tutorial step in steps) {
 			ObjectiveItem item = backbone.CreateObjectiveItem();
@@ -70,15 +66,13 @@ public class TutorialWindow : BigPharmaBase {
 			y -= item.height;
 		}
 
-		if (bodyText == null) {
-			bodyText = backbone.CreateTutorialText();
-			bodyText.transform.parent = body;
-			bodyText.transform.localPosition = new Vector3(0f, 0f, DEPTH);
-			bodySprite = backbone.CreateTutorialSprite();
-			bodySprite.transform.parent = body;
-			question = backbone.CreateObjectiveQuestion();
-			question.transform.parent = body;
-		}
+		bodyText = backbone.CreateTutorialText();
+		bodyText.transform.parent = body;
+		bodyText.transform.localPosition = new Vector3(0f, 0f, DEPTH);
+		bodySprite = backbone.CreateTutorialSprite();
+		bodySprite.transform.parent = body;
+		question = backbone.CreateObjectiveQuestion();
+		question.transform.parent = body;
 
 		ShowCurrentStep();
 	}
@@ -124,7 +118,7 @@ public class TutorialWindow : BigPharmaBase {
 	/// </summary>
 	private void Finish() {
 		gameObject.SetActive(false);
-		if (challengeId != null && backbone.store.challengeById.ContainsKey(challengeId)) {
+		if (challengeId != null) {
 			backbone.gameGUI.challengeWindow.Init(backbone.store.challengeById[challengeId]);
 		}
 	}

@@ -50,13 +50,8 @@ public class UpgradePanel : BigPharmaBase {
 		}
 	}
 
-	private bool _visible = true;
 	public bool visible {
-		get {
-			return _visible;
-		}
 		set {
-			_visible = value;
 			gameObject.SetActive(value);
 		}
 	}
@@ -70,10 +65,8 @@ public class UpgradePanel : BigPharmaBase {
 		ResearchProgress progress = player.research.GetProgressBySpec(spec);
 		title.text = SS("&" + spec.id + ">");
 		points.text = SS("&upgradepoints>", player.researchUpgrades.availableUpgradePoints.ToString());
-		if (spec.upgrades != null) {
-			for (int i = 0; i < spec.upgrades.Length && i < ResearchBox.MAX_UPGRADE_LEVEL; i++) {
-				AddItem(i + 1, ResearchYields.DescribeYields(spec.upgrades[i]), spec.GetUpgradeCost(i), i < progress.upgradeLevel);
-			}
+		for (int i = 0; i < spec.upgrades.Length && i < ResearchBox.MAX_UPGRADE_LEVEL; i++) {
+			AddItem(i + 1, ResearchYields.DescribeYields(spec.upgrades[i]), spec.GetUpgradeCost(i), i < progress.upgradeLevel);
 		}
 		Show(position);
 	}

@@ -37,9 +37,7 @@ public class Wall : BigPharmaBase, Relayered, IComparable<Relayered>
 		}
 		set {
 			_socketTile = value;
-			if (_socketTile != null) {
-				_socketTile.AttachToWall(this);
-			}
+			_socketTile.AttachToWall(this);
 		}
 	}
 
@@ -98,10 +96,6 @@ public class Wall : BigPharmaBase, Relayered, IComparable<Relayered>
 	/// </summary>
 	public int CompareTo(Relayered other)
 	{
-		if (other == this) {
-			return 0;
-		}
-
 		int closestX = 99;
 		int closestY = 99;
 		int direction = 0;

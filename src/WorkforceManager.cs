@@ -101,30 +101,28 @@ public class WorkforceManager : BigPharmaBase {
 	/// <summary>
 	/// The hire fee is paid at once and booked as capital, as the computer companies do.
 	/// </summary>
-	public bool Hire(WorkforceType type) {
+	public void Hire(WorkforceType type) {
 		int cost = GetBaseHireCostForType(type);
 		if (!backbone.money.IsHaveEnoughMoney(cost)) {
 			backbone.notificationBox.SetText(SS("&insufficientfunds>"));
 			backbone.soundBox.PlaySound("cannot_afford");
-			return false;
+			return;
 		}
 		backbone.money.SubtractMoneyGUI(cost);
 		backbone.currentGame.AddCapitalCost(cost);
 		workforce[type] = GetTotal(type) + 1;
 		UpdateHirers();
-		return true;
 	}
 
 	/// <summary>
 	/// Only idle staff can be let go.
 	/// </summary>
-	public bool Fire(WorkforceType type) {
+	public void Fire(WorkforceType type) {
 		if (GetIdle(type) <= 0) {
-			return false;
+			return;
 		}
 		workforce[type] = GetTotal(type) - 1;
 		UpdateHirers();
-		return true;
 	}
 
 	/// <summary>

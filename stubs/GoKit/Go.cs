@@ -13,7 +13,6 @@ public class Go : MonoBehaviour {
 			_tweens.Clear();
 			GameObject go = new GameObject("GoKit");
 			go.hideFlags = HideFlags.HideAndDontSave;
-			DontDestroyOnLoad(go);
 			_instance = go.AddComponent<Go>();
 		}
 	}

@@ -8,17 +8,14 @@ namespace UnityEngine {
 	public static class Time {
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float fixedTime { get; private set; }
 		static float frameDeltaTime;
 
 		internal static void Advance(float frameTime) {
-			deltaTime = frameTime * timeScale;
+			deltaTime = frameTime;
 			time += deltaTime;
-			realtimeSinceStartup += frameTime;
 			frameCount++;
 		}
 
@@ -36,20 +33,14 @@ namespace UnityEngine {
 		internal static void Reset() {
 			fixedTime = 0f;
 			fixedDeltaTime = 0.02f;
-			deltaTime = time = realtimeSinceStartup = 0f;
+			deltaTime = time = 0f;
 			frameCount = 0;
-			timeScale = 1f;
 		}
 	}
 
 	public struct Resolution {
 		public int width;
 		public int height;
-		public int refreshRate;
-
-		public override string ToString() {
-			return width + " x " + height + " @ " + refreshRate + "Hz";
-		}
 	}
 
 	public static class Screen {
@@ -62,21 +53,7 @@ namespace UnityEngine {
 				Resolution r = new Resolution();
 				r.width = width;
 				r.height = height;
-				r.refreshRate = 60;
 				return r;
-			}
-		}
-
-		public static Resolution[] resolutions {
-			get {
-				int[,] sizes = { { 1280, 720 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 } };
-				Resolution[] list = new Resolution[sizes.GetLength(0)];
-				for (int i = 0; i < list.Length; i++) {
-					list[i].width = sizes[i, 0];
-					list[i].height = sizes[i, 1];
-					list[i].refreshRate = 60;
-				}
-				return list;
 			}
 		}
 
@@ -91,10 +68,6 @@ namespace UnityEngine {
 			height = 1080;
 			fullScreen = true;
 		}
-	}
-
-	public enum RuntimePlatform {
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16
 	}
 
 	public static class Application {
@@ -125,29 +98,8 @@ namespace UnityEngine {
 			return Path.Combine(Directory.GetCurrentDirectory(), "Data");
 		}
 
-		public static string persistentDataPath {
-			get {
-				string home = Environment.GetEnvironmentVariable("HOME");
-				if (string.IsNullOrEmpty(home)) {
-					home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-				}
-				return Path.Combine(home, ".config", "unity3d", "DefaultCompany", "Game");
-			}
-		}
-
-		public static string version { get { return "1.0"; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isEditor { get { return false; } }
-
-		public static RuntimePlatform platform {
-			get {
-				if (OperatingSystem.IsWindows()) {
-					return RuntimePlatform.WindowsPlayer;
-				}
-				return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-			}
-		}
 
 		/// <summary>Set when Quit was called (the Player stops).</summary>
 		public static bool quitRequested { get; internal set; }
@@ -160,22 +112,13 @@ namespace UnityEngine {
 		public static void CaptureScreenshot(string filename) {
 			Debug.Log("Application.CaptureScreenshot " + filename + " (nothing drawn)");
 		}
-
-		public static void OpenURL(string url) {
-			Debug.Log("Application.OpenURL " + url);
-		}
 	}
 
 	public static class QualitySettings {
 		public static int vSyncCount { get; set; } = 1;
-		static int level = 3;
 
-		public static void SetQualityLevel(int index) {
-			level = index;
-		}
-
+		// Nothing is drawn, so there is no quality to set.
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) {
-			level = index;
 		}
 	}
 
@@ -206,10 +149,6 @@ namespace UnityEngine {
 			folders.Clear();
 		}
 
-		public static Object[] LoadAll(string path) {
-			return LoadAll(path, typeof(Object));
-		}
-
 		public static Object[] LoadAll(string path, Type systemTypeInstance) {
 			List<Object> found = new List<Object>();
 			List<Object> assets;
@@ -223,19 +162,7 @@ namespace UnityEngine {
 			return found.ToArray();
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object {
-			return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
-		}
-
-		public static Object Load(string path) {
-			return null;
-		}
-
 		public static Object Load(string path, Type systemTypeInstance) {
-			return null;
-		}
-
-		public static T Load<T>(string path) where T : Object {
 			return null;
 		}
 
@@ -260,27 +187,6 @@ namespace UnityEngine {
 
 		public static void LogException(Exception exception) {
 			Console.WriteLine("Exception: " + exception);
-		}
-
-		public static void Assert(bool condition) {
-			if (!condition) {
-				Console.WriteLine("Assertion failed");
-			}
-		}
-
-		public static void Assert(bool condition, object message) {
-			if (!condition) {
-				Console.WriteLine("Assertion failed: " + message);
-			}
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end) {
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) {
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) {
 		}
 	}
 }

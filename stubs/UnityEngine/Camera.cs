@@ -1,32 +1,13 @@
 // Stand-in for the engine (UnityEngine): Camera. Orthographic views: screen, viewport and world
 // points and rays are worked out from the camera transform's position and rotation.
-using System;
 
 namespace UnityEngine {
 	public class Camera : Behaviour {
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture { get; set; }
 		// The viewport: the whole screen.
 		Rect rect = new Rect(0f, 0f, 1f, 1f);
-		float? _aspect;
-
-		/// <summary>The first enabled camera tagged "MainCamera".</summary>
-		public static Camera main {
-			get {
-				foreach (Object o in Engine.FindLive(typeof(Camera))) {
-					Camera c = (Camera)o;
-					if (c.enabled && c.gameObject.tag == "MainCamera") {
-						return c;
-					}
-				}
-				return null;
-			}
-		}
 
 		int targetWidth {
 			get { return targetTexture != null ? targetTexture.width : Screen.width; }
@@ -49,19 +30,10 @@ namespace UnityEngine {
 		}
 
 		public float aspect {
-			get { return _aspect.HasValue ? _aspect.Value : (pixelHeight == 0 ? 1f : pixelWidth / (float)pixelHeight); }
-			set { _aspect = value; }
-		}
-
-		public void Render() {
+			get { return pixelHeight == 0 ? 1f : pixelWidth / (float)pixelHeight; }
 		}
 
 		// ---- points and rays ----
-
-		public Vector3 ScreenToViewportPoint(Vector3 p) {
-			Rect r = pixelRect;
-			return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z);
-		}
 
 		public Vector3 ViewportToScreenPoint(Vector3 p) {
 			Rect r = pixelRect;
@@ -80,10 +52,6 @@ namespace UnityEngine {
 			return new Vector3(local.x / (2f * h * aspect) + 0.5f, local.y / (2f * h) + 0.5f, local.z);
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 p) {
-			return ViewportToWorldPoint(ScreenToViewportPoint(p));
-		}
-
 		public Vector3 WorldToScreenPoint(Vector3 p) {
 			return ViewportToScreenPoint(WorldToViewportPoint(p));
 		}
@@ -91,10 +59,6 @@ namespace UnityEngine {
 		public Ray ViewportPointToRay(Vector3 p) {
 			Vector3 origin = ViewportToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
 			return new Ray(origin, transform.forward);
-		}
-
-		public Ray ScreenPointToRay(Vector3 p) {
-			return ViewportPointToRay(ScreenToViewportPoint(p));
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for the engine (UnityEngine): Component and Behaviour.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine {
 	public class Component : Object {
@@ -52,11 +51,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public string tag {
-			get { return _gameObject.tag; }
-			set { _gameObject.tag = value; }
-		}
-
 		// The old engine's shortcuts for GetComponent (so a placeholder answers them too).
 		public Collider collider {
 			get { return _gameObject.GetComponent(typeof(Collider)) as Collider; }
@@ -74,48 +68,12 @@ namespace UnityEngine {
 			return _gameObject.GetComponent(type);
 		}
 
-		public Component GetComponent(string type) {
-			return _gameObject.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>() {
-			return _gameObject.GetComponents<T>();
-		}
-
-		public Component[] GetComponents(Type type) {
-			return _gameObject.GetComponents(type);
-		}
-
 		public T GetComponentInChildren<T>() {
 			return _gameObject.GetComponentInChildren<T>();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive) {
-			return _gameObject.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type) {
-			return _gameObject.GetComponentInChildren(type);
-		}
-
 		public T[] GetComponentsInChildren<T>() {
-			return _gameObject.GetComponentsInChildren<T>(false);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) {
-			return _gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public Component[] GetComponentsInChildren(Type type) {
-			return _gameObject.GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
-			return _gameObject.GetComponentsInChildren(type, includeInactive);
-		}
-
-		public T GetComponentInParent<T>() {
-			return _gameObject.GetComponentInParent<T>();
+			return _gameObject.GetComponentsInChildren<T>();
 		}
 	}
 

@@ -1,7 +1,7 @@
 // Stand-in for the engine (UnityEngine): the mouse pointer's look (nothing is shown).
 namespace UnityEngine {
 	public enum CursorMode {
-		Auto = 0, ForceSoftware = 1
+		Auto = 0
 	}
 
 	public static class Cursor {

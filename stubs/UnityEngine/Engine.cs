@@ -1,7 +1,6 @@
 // Stand-in for the engine (UnityEngine): the engine's main loop, driven by the Player and the tests.
 // Engine.Frame() plays one frame; Engine.Reset() throws everything away.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -13,8 +12,6 @@ namespace UnityEngine {
 		static List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<Object> destroyQueue = new List<Object>();
-		static List<KeyValuePair<float, Object>> delayedDestroys = new List<KeyValuePair<float, Object>>();
-		static bool endOfFrameDone;
 
 		internal static void Register(GameObject go) {
 			gameObjects.Add(go);
@@ -65,11 +62,10 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>Plays one frame: time, Start, Update, coroutines, LateUpdate, OnGUI, end-of-frame
-		/// coroutines, then the destroys of the frame; then the input edges are cleared.</summary>
+		/// <summary>Plays one frame: time, Start, Update, coroutines, LateUpdate, OnGUI, then the
+		/// destroys of the frame; then the input edges are cleared.</summary>
 		public static void Frame() {
 			Time.Advance(FrameTime);
-			endOfFrameDone = false;
 			Compact();
 
 			RunPendingStarts();
@@ -89,9 +85,8 @@ namespace UnityEngine {
 					Call(mb.update);
 				}
 			}
-			RunDelayedDestroys();
 			foreach (Coroutine c in coroutines.ToArray()) {
-				if (!c.done && !c.endOfFrame && c.waitingOn == null && c.resumeFrame <= Time.frameCount
+				if (!c.done && c.resumeFrame <= Time.frameCount
 						&& (c.resumeTime < 0f || Time.time >= c.resumeTime) && Alive(c.owner)) {
 					StepCoroutine(c);
 				}
@@ -108,12 +103,6 @@ namespace UnityEngine {
 					Call(mb.onGUI);
 				}
 			}
-			foreach (Coroutine c in coroutines.ToArray()) {
-				if (!c.done && c.endOfFrame && c.waitingOn == null && c.resumeFrame <= Time.frameCount && Alive(c.owner)) {
-					StepCoroutine(c);
-				}
-			}
-			endOfFrameDone = true;
 			ProcessDestroyQueue();
 			Input.EndFrame();
 		}
@@ -136,8 +125,6 @@ namespace UnityEngine {
 			pendingStart.Clear();
 			coroutines.Clear();
 			destroyQueue.Clear();
-			delayedDestroys.Clear();
-			endOfFrameDone = false;
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
@@ -168,14 +155,15 @@ namespace UnityEngine {
 
 		static RenderTexture screenTexture;
 
-		// Nothing is drawn, but the image effects on enabled cameras (OnRenderImage) run, in camera depth order.
+		// Nothing is drawn, but the image effects on enabled cameras (OnRenderImage) run (every camera
+		// has the same depth here, so in the order they were added).
 		static void RenderCameras() {
-			List<KeyValuePair<float, MonoBehaviour>> effects = new List<KeyValuePair<float, MonoBehaviour>>();
+			List<MonoBehaviour> effects = new List<MonoBehaviour>();
 			foreach (MonoBehaviour mb in behaviours) {
 				if (mb.onRenderImage != null && mb.started && Alive(mb) && mb.enabled) {
 					Camera cam = mb.gameObject.GetComponent(typeof(Camera), false) as Camera;
 					if (cam != null && cam.enabled) {
-						effects.Add(new KeyValuePair<float, MonoBehaviour>(cam.depth, mb));
+						effects.Add(mb);
 					}
 				}
 			}
@@ -183,18 +171,9 @@ namespace UnityEngine {
 				return;
 			}
 			if (screenTexture == null || screenTexture.width != Screen.width || screenTexture.height != Screen.height) {
-				screenTexture = new RenderTexture(Screen.width, Screen.height, 24);
+				screenTexture = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.Default);
 			}
-			List<KeyValuePair<float, MonoBehaviour>> sorted = new List<KeyValuePair<float, MonoBehaviour>>();
-			foreach (KeyValuePair<float, MonoBehaviour> e in effects) {
-				int i = sorted.Count;
-				while (i > 0 && sorted[i - 1].Key > e.Key) {
-					i--;
-				}
-				sorted.Insert(i, e);
-			}
-			foreach (KeyValuePair<float, MonoBehaviour> e in sorted) {
-				MonoBehaviour mb = e.Value;
+			foreach (MonoBehaviour mb in effects) {
 				if (!Alive(mb) || !mb.enabled) {
 					continue;
 				}
@@ -231,22 +210,6 @@ namespace UnityEngine {
 			destroyQueue.Add(obj);
 		}
 
-		internal static void DestroyLater(Object obj, float time) {
-			delayedDestroys.Add(new KeyValuePair<float, Object>(time, obj));
-		}
-
-		static void RunDelayedDestroys() {
-			if (delayedDestroys.Count == 0) {
-				return;
-			}
-			foreach (KeyValuePair<float, Object> pair in delayedDestroys.ToArray()) {
-				if (Time.time >= pair.Key) {
-					delayedDestroys.Remove(pair);
-					Object.Destroy(pair.Value);
-				}
-			}
-		}
-
 		static void ProcessDestroyQueue() {
 			while (destroyQueue.Count > 0) {
 				Object[] queue = destroyQueue.ToArray();
@@ -276,11 +239,6 @@ namespace UnityEngine {
 			}
 			Component c = obj as Component;
 			if (c != null) {
-				if (c is Transform) {
-					Debug.LogError("Can't destroy Transform component of '" + c.name + "'.");
-					obj.destroyPending = false;
-					return;
-				}
 				Call(c.CallOnDestroy);
 				if (c.gameObject != null) {
 					c.gameObject.components.Remove(c);
@@ -315,60 +273,28 @@ namespace UnityEngine {
 			object current;
 			try {
 				if (!c.routine.MoveNext()) {
-					Finish(c);
+					c.done = true;
 					return;
 				}
 				current = c.routine.Current;
 			} catch (Exception e) {
 				Debug.LogException(e);
-				Finish(c);
+				c.done = true;
 				return;
 			}
 			if (c.done) {
 				return;
 			}
-			c.waitingOn = null;
-			c.endOfFrame = false;
 			c.resumeTime = -1f;
 			c.resumeFrame = Time.frameCount + 1;
 			if (current is WaitForSeconds) {
 				c.resumeTime = Time.time + ((WaitForSeconds)current).seconds;
-			} else if (current is WaitForEndOfFrame) {
-				c.endOfFrame = true;
-				c.resumeFrame = endOfFrameDone ? Time.frameCount + 1 : Time.frameCount;
-			} else if (current is IEnumerator || current is Coroutine) {
-				Coroutine child = current as Coroutine;
-				if (child == null) {
-					child = c.owner.StartCoroutine((IEnumerator)current);
-				}
-				if (child == null || child.done) {
-					StepCoroutine(c);
-				} else {
-					if (child.waiters == null) {
-						child.waiters = new List<Coroutine>();
-					}
-					child.waiters.Add(c);
-					c.waitingOn = child;
-				}
 			}
 		}
 
-		static void Finish(Coroutine c) {
-			c.done = true;
-			if (c.waiters == null) {
-				return;
-			}
-			foreach (Coroutine w in c.waiters) {
-				if (!w.done && w.waitingOn == c) {
-					w.waitingOn = null;
-					StepCoroutine(w);
-				}
-			}
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match) {
+		internal static void StopCoroutines(MonoBehaviour owner) {
 			foreach (Coroutine c in coroutines) {
-				if (ReferenceEquals(c.owner, owner) && !c.done && match(c)) {
+				if (ReferenceEquals(c.owner, owner) && !c.done) {
 					c.done = true;
 				}
 			}

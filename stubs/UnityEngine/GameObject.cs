@@ -14,7 +14,6 @@ namespace UnityEngine {
 		Transform _transform;
 
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
 		// A blank placeholder for a prefab or scene object that isn't written (see DESIGN.md).
 		public bool isPlaceholder;
 		// A prefab (an asset, not in the scene): never active, not found; its clones are scene objects.
@@ -46,17 +45,12 @@ namespace UnityEngine {
 		internal void CopySettingsFrom(GameObject source) {
 			_activeSelf = source._activeSelf;
 			layer = source.layer;
-			tag = source.tag;
 			isPlaceholder = source.isPlaceholder;
 			hideFlags = source.hideFlags;
 		}
 
 		public Transform transform {
 			get { return _transform; }
-		}
-
-		public GameObject gameObject {
-			get { return this; }
 		}
 
 		// ---- activation ----
@@ -140,10 +134,8 @@ namespace UnityEngine {
 
 		public Component AddComponent(Type type) {
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 }) {
-					if (t != null && GetComponent(t, false) == null) {
-						AddComponent(t);
-					}
+				if (GetComponent(req.m_Type0, false) == null) {
+					AddComponent(req.m_Type0);
 				}
 			}
 			Component c;
@@ -167,7 +159,7 @@ namespace UnityEngine {
 		}
 
 		// A component on a placeholder stands for one set up in the editor, so each GameObject field the
-		// editor would have set (public or [SerializeField]) that is still null is filled with a blank
+		// editor would have set (a public one) that is still null is filled with a blank
 		// placeholder named after the field without "Prefab" (mainMenuPrefab -> MainMenu): a prefab
 		// (not in the scene) for a field ending in "Prefab", else a child of the component's object.
 		// The same goes for such a field typed as a UI group the editor links a component to (a type
@@ -184,7 +176,7 @@ namespace UnityEngine {
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 						bool linked = f.FieldType == typeof(GameObject) || f.FieldType.IsDefined(typeof(EditorLinkedAttribute), false);
-						if (linked && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) {
+						if (linked && !f.IsInitOnly && !f.IsNotSerialized && f.IsPublic) {
 							list.Add(f);
 						}
 					}
@@ -278,41 +270,16 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type) {
-			List<Component> list = new List<Component>();
-			foreach (Component c in components) {
-				if (type.IsInstanceOfType(c) && !c.destroyed) {
-					list.Add(c);
-				}
-			}
-			return list.ToArray();
-		}
-
+		// Active objects only, as in the engine.
 		public T GetComponentInChildren<T>() {
-			return (T)(object)GetComponentInChildren(typeof(T));
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive) {
-			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type) {
-			return GetComponentInChildren(type, false);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive) {
 			List<Component> list = new List<Component>();
-			CollectInChildren(this, type, includeInactive, list, true);
-			return list.Count > 0 ? list[0] : null;
+			CollectInChildren(this, typeof(T), list, true);
+			return list.Count > 0 ? (T)(object)list[0] : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>() {
-			return GetComponentsInChildren<T>(false);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) {
 			List<Component> list = new List<Component>();
-			CollectInChildren(this, typeof(T), includeInactive, list, false);
+			CollectInChildren(this, typeof(T), list, false);
 			T[] result = new T[list.Count];
 			for (int i = 0; i < result.Length; i++) {
 				result[i] = (T)(object)list[i];
@@ -320,18 +287,8 @@ namespace UnityEngine {
 			return result;
 		}
 
-		public Component[] GetComponentsInChildren(Type type) {
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
-			List<Component> list = new List<Component>();
-			CollectInChildren(this, type, includeInactive, list, false);
-			return list.ToArray();
-		}
-
-		static bool CollectInChildren(GameObject g, Type type, bool includeInactive, List<Component> list, bool firstOnly) {
-			if (!includeInactive && !g.activeInHierarchy) {
+		static bool CollectInChildren(GameObject g, Type type, List<Component> list, bool firstOnly) {
+			if (!g.activeInHierarchy) {
 				return false;
 			}
 			foreach (Component c in g.components) {
@@ -343,49 +300,17 @@ namespace UnityEngine {
 				}
 			}
 			foreach (Transform child in g._transform.children) {
-				if (CollectInChildren(child.gameObject, type, includeInactive, list, firstOnly)) {
+				if (CollectInChildren(child.gameObject, type, list, firstOnly)) {
 					return true;
 				}
 			}
 			return false;
 		}
 
-		public T GetComponentInParent<T>() {
-			for (Transform t = _transform; t != null; t = t.parent) {
-				if (t.gameObject.activeInHierarchy) {
-					T c = (T)(object)t.gameObject.GetComponent(typeof(T), false);
-					if (c != null) {
-						return c;
-					}
-				}
-			}
-			return default(T);
-		}
-
 		// ---- find ----
 
-		/// <summary>Finds an active object by name, or by path ("A/B/C", a leading "/" means from a root).</summary>
+		/// <summary>Finds an active object by name.</summary>
 		public static GameObject Find(string name) {
-			if (name.Contains("/")) {
-				bool fromRoot = name.StartsWith("/");
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string first = slash < 0 ? path : path.Substring(0, slash);
-				string rest = slash < 0 ? null : path.Substring(slash + 1);
-				foreach (GameObject g in Engine.LiveGameObjects()) {
-					if (g.name != first || !g.activeInHierarchy || (fromRoot && g._transform.parent != null)) {
-						continue;
-					}
-					if (rest == null) {
-						return g;
-					}
-					Transform t = g._transform.FindExisting(rest);
-					if (t != null && t.gameObject.activeInHierarchy) {
-						return t.gameObject;
-					}
-				}
-				return null;
-			}
 			foreach (GameObject g in Engine.LiveGameObjects()) {
 				if (g.name == name && g.activeInHierarchy) {
 					return g;

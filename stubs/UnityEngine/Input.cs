@@ -8,12 +8,9 @@ namespace UnityEngine {
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
-		static Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		/// <summary>The mouse position in pixels (fed by the Player).</summary>
 		public static Vector3 mousePosition { get; set; }
-		/// <summary>The characters typed this frame (fed by the Player; cleared after each frame).</summary>
-		public static string inputString { get; set; } = "";
 
 		/// <summary>Presses (true) or releases (false) a key; GetKeyDown/GetKeyUp answer true for the next frame.</summary>
 		public static void SetKey(KeyCode key, bool isDown) {
@@ -31,21 +28,14 @@ namespace UnityEngine {
 			SetKey(KeyCode.Mouse0 + button, isDown);
 		}
 
-		/// <summary>Sets the value GetAxis answers for an axis.</summary>
-		public static void SetAxis(string axisName, float value) {
-			axes[axisName] = value;
-		}
-
 		internal static void EndFrame() {
 			down.Clear();
 			up.Clear();
-			inputString = "";
 		}
 
 		internal static void Reset() {
 			held.Clear();
 			EndFrame();
-			axes.Clear();
 			mousePosition = Vector3.zero;
 		}
 
@@ -54,41 +44,20 @@ namespace UnityEngine {
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetKey(string name) { return held.Contains(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return down.Contains(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return up.Contains(KeyFromName(name)); }
-		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 
-		public static float GetAxis(string axisName) {
-			float v;
-			return axes.TryGetValue(axisName, out v) ? v : 0f;
-		}
-
-		// The engine's key names ("a", "left shift", "f4", "escape", "1", "[1]", "up", "=", "-"). A
-		// single character names the key whose code is that character ("=" Equals, "-" Minus).
+		// The engine's key names the code uses ("e", "left shift", "left ctrl", "f4", "=", "-"). A single
+		// character names the key whose code is that character ("=" Equals, "-" Minus).
 		static KeyCode KeyFromName(string name) {
 			string n = name.ToLowerInvariant().Trim();
-			if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') {
-				return KeyCode.Alpha0 + (n[0] - '0');
-			}
 			if (n.Length == 1 && Enum.IsDefined(typeof(KeyCode), (int)n[0])) {
 				return (KeyCode)n[0];
 			}
-			if (n.Length == 3 && n[0] == '[' && n[2] == ']' && n[1] >= '0' && n[1] <= '9') {
-				return KeyCode.Keypad0 + (n[1] - '0');
-			}
 			switch (n) {
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
 				case "left ctrl": return KeyCode.LeftControl;
 				case "right ctrl": return KeyCode.RightControl;
-				case "left cmd": return KeyCode.LeftCommand;
-				case "right cmd": return KeyCode.RightCommand;
-				case "enter": return KeyCode.KeypadEnter;
 			}
 			string compact = n.Replace(" ", "");
 			foreach (KeyCode k in Enum.GetValues(typeof(KeyCode))) {

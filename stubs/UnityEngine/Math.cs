@@ -31,53 +31,9 @@ namespace UnityEngine {
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
 
-		public static Quaternion Euler(Vector3 euler) {
-			return Euler(euler.x, euler.y, euler.z);
-		}
-
-		public Vector3 eulerAngles {
-			get {
-				float m12 = 2f * (y * z - w * x);
-				float sx = Mathf.Clamp(-m12, -1f, 1f);
-				double ex = Math.Asin(sx);
-				double ey, ez;
-				if (Math.Abs(sx) < 0.9999f) {
-					float m02 = 2f * (x * z + w * y);
-					float m22 = 1f - 2f * (x * x + y * y);
-					float m10 = 2f * (x * y + w * z);
-					float m11 = 1f - 2f * (x * x + z * z);
-					ey = Math.Atan2(m02, m22);
-					ez = Math.Atan2(m10, m11);
-				} else {
-					float m00 = 1f - 2f * (y * y + z * z);
-					float m20 = 2f * (x * z - w * y);
-					ey = Math.Atan2(-m20, m00);
-					ez = 0;
-				}
-				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float Wrap(double radians) {
-			float d = (float)(radians * 180.0 / Math.PI);
-			d %= 360f;
-			if (d < 0f) {
-				d += 360f;
-			}
-			return d >= 360f ? 0f : d;
-		}
-
 		public static Quaternion Inverse(Quaternion q) {
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-			if (n <= 0f) {
-				return identity;
-			}
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
-
-		public static float Dot(Quaternion a, Quaternion b) {
-			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) {
@@ -99,9 +55,6 @@ namespace UnityEngine {
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		public bool Equals(Quaternion o) { return x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w); }
 		public override bool Equals(object o) { return o is Quaternion && Equals((Quaternion)o); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
@@ -113,9 +66,6 @@ namespace UnityEngine {
 
 	public static class Mathf {
 		public const float PI = (float)Math.PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Deg2Rad = PI * 2f / 360f;
-		public const float Rad2Deg = 360f / (PI * 2f);
 		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
@@ -127,45 +77,6 @@ namespace UnityEngine {
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-
-		public static float Min(params float[] values) {
-			if (values.Length == 0) {
-				return 0f;
-			}
-			float m = values[0];
-			foreach (float v in values) {
-				if (v < m) {
-					m = v;
-				}
-			}
-			return m;
-		}
-
-		public static int Min(params int[] values) {
-			if (values.Length == 0) {
-				return 0;
-			}
-			int m = values[0];
-			foreach (int v in values) {
-				if (v < m) {
-					m = v;
-				}
-			}
-			return m;
-		}
-
-		public static float Max(params float[] values) {
-			if (values.Length == 0) {
-				return 0f;
-			}
-			float m = values[0];
-			foreach (float v in values) {
-				if (v > m) {
-					m = v;
-				}
-			}
-			return m;
-		}
 
 		public static int Max(params int[] values) {
 			if (values.Length == 0) {
@@ -181,15 +92,12 @@ namespace UnityEngine {
 		}
 
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Log(float f, float p) { return (float)Math.Log(f, p); }
-		public static float Log(float f) { return (float)Math.Log(f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
 		public static float Clamp(float value, float min, float max) {
 			return value < min ? min : (value > max ? max : value);
@@ -203,28 +111,9 @@ namespace UnityEngine {
 			return value < 0f ? 0f : (value > 1f ? 1f : value);
 		}
 
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-
-		public static float MoveTowards(float current, float target, float maxDelta) {
-			if (Math.Abs(target - current) <= maxDelta) {
-				return target;
-			}
-			return current + Sign(target - current) * maxDelta;
-		}
-
 		public static bool Approximately(float a, float b) {
 			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 		}
-
-		public static float Repeat(float t, float length) {
-			return Clamp(t - Floor(t / length) * length, 0f, length);
-		}
-
-		public static float PingPong(float t, float length) {
-			t = Repeat(t, length * 2f);
-			return length - Math.Abs(t - length);
-		}
-
 	}
 
 	/// <summary>The engine's random numbers: deterministic for a seed (xorshift; seed reads the state).</summary>
@@ -267,7 +156,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public struct Rect : IEquatable<Rect> {
+	public struct Rect {
 		public float x;
 		public float y;
 		public float width;
@@ -279,12 +168,6 @@ namespace UnityEngine {
 			this.width = width;
 			this.height = height;
 		}
-
-		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
-		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
-		public bool Equals(Rect o) { return this == o; }
-		public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
-		public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
 
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
@@ -300,8 +183,8 @@ namespace UnityEngine {
 			_direction = direction.normalized;
 		}
 
-		public Vector3 origin { get { return _origin; } set { _origin = value; } }
-		public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
+		public Vector3 origin { get { return _origin; } }
+		public Vector3 direction { get { return _direction; } }
 
 		public Vector3 GetPoint(float distance) {
 			return _origin + _direction * distance;
@@ -320,14 +203,6 @@ namespace UnityEngine {
 			_normal = inNormal.normalized;
 			_distance = -Vector3.Dot(_normal, inPoint);
 		}
-
-		public Plane(Vector3 inNormal, float d) {
-			_normal = inNormal.normalized;
-			_distance = d;
-		}
-
-		public Vector3 normal { get { return _normal; } set { _normal = value; } }
-		public float distance { get { return _distance; } set { _distance = value; } }
 
 		public bool Raycast(Ray ray, out float enter) {
 			float vdot = Vector3.Dot(ray.direction, _normal);
@@ -350,25 +225,7 @@ namespace UnityEngine {
 			_extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return _center; } set { _center = value; } }
-		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
-		public Vector3 extents { get { return _extents; } set { _extents = value; } }
-		public Vector3 min { get { return _center - _extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return _center + _extents; } set { SetMinMax(min, value); } }
-
-		public void SetMinMax(Vector3 min, Vector3 max) {
-			_extents = (max - min) * 0.5f;
-			_center = min + _extents;
-		}
-
-		public void Encapsulate(Vector3 p) {
-			SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-		}
-
-		public bool Contains(Vector3 p) {
-			Vector3 a = min, b = max;
-			return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z;
-		}
+		public Vector3 size { get { return _extents * 2f; } }
 
 		public override string ToString() {
 			return "Center: " + _center + ", Extents: " + _extents;

@@ -17,19 +17,12 @@ namespace UnityEngine {
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction {
-	}
-
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
 		internal bool done;
 		internal int resumeFrame;
 		internal float resumeTime = -1f;
-		internal bool endOfFrame;
-		internal Coroutine waitingOn;
-		internal List<Coroutine> waiters;
 	}
 
 	public class MonoBehaviour : Behaviour {
@@ -56,7 +49,7 @@ namespace UnityEngine {
 
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messageCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-		internal static MethodInfo FindMethod(Type type, string name, int parameterCount) {
+		static MethodInfo FindMethod(Type type, string name, int parameterCount) {
 			Dictionary<string, MethodInfo> methods;
 			if (!messageCache.TryGetValue(type, out methods)) {
 				methods = new Dictionary<string, MethodInfo>();
@@ -87,10 +80,7 @@ namespace UnityEngine {
 			if (m == null) {
 				return null;
 			}
-			if (m.ReturnType == typeof(void)) {
-				return (Action)Delegate.CreateDelegate(typeof(Action), this, m);
-			}
-			return delegate { m.Invoke(this, null); };
+			return (Action)Delegate.CreateDelegate(typeof(Action), this, m);
 		}
 
 		internal void BindFrameMessages() {
@@ -101,35 +91,17 @@ namespace UnityEngine {
 			onRenderImage = FindMethod(GetType(), "OnRenderImage", 2);
 		}
 
-		// Calls a message by name (no argument, or one if the method takes one). False if there's none.
-		internal bool CallMessage(string name, object arg) {
-			MethodInfo m = arg == null ? null : FindMethod(GetType(), name, 1);
-			object[] args = m == null ? null : new object[] { arg };
+		// Calls a message (a method without arguments) by name, if the behaviour has it.
+		internal void CallMessage(string name) {
+			MethodInfo m = FindMethod(GetType(), name, 0);
 			if (m == null) {
-				m = FindMethod(GetType(), name, 0);
-			}
-			if (m == null && arg == null) {
-				m = FindMethod(GetType(), name, 1);
-				args = new object[] { null };
-			}
-			if (m == null) {
-				return false;
+				return;
 			}
 			try {
-				object result = m.Invoke(this, args);
-				if (result is IEnumerator) {
-					StartCoroutine((IEnumerator)result);
-				}
+				m.Invoke(this, null);
 			} catch (TargetInvocationException e) {
 				Debug.LogException(e.InnerException);
-			} catch (Exception e) {
-				Debug.LogException(e);
 			}
-			return true;
-		}
-
-		internal bool CallMessage(string name) {
-			return CallMessage(name, null);
 		}
 
 		internal override void Activate() {
@@ -187,9 +159,6 @@ namespace UnityEngine {
 		// ---- coroutines ----
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
-			if (routine == null) {
-				return null;
-			}
 			if (gameObject == null || !gameObject.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
@@ -202,42 +171,8 @@ namespace UnityEngine {
 			return c;
 		}
 
-		public Coroutine StartCoroutine(string methodName) {
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value) {
-			MethodInfo m = value == null ? FindMethod(GetType(), methodName, 0) : FindMethod(GetType(), methodName, 1);
-			if (m == null) {
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			IEnumerator routine = (IEnumerator)m.Invoke(this, value == null ? null : new object[] { value });
-			Coroutine c = StartCoroutine(routine);
-			if (c != null) {
-				c.methodName = methodName;
-			}
-			return c;
-		}
-
-		public void StopCoroutine(IEnumerator routine) {
-			Engine.StopCoroutines(this, c => c.routine == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine) {
-			Engine.StopCoroutines(this, c => c == routine);
-		}
-
-		public void StopCoroutine(string methodName) {
-			Engine.StopCoroutines(this, c => c.methodName == methodName);
-		}
-
 		public void StopAllCoroutines() {
-			Engine.StopCoroutines(this, c => true);
-		}
-
-		public static void print(object message) {
-			Debug.Log(message);
+			Engine.StopCoroutines(this);
 		}
 	}
 }

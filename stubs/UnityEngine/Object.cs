@@ -7,8 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public enum HideFlags {
-		None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-		DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
+		HideAndDontSave = 61
 	}
 
 	public class Object {
@@ -25,10 +24,6 @@ namespace UnityEngine {
 		public virtual string name {
 			get { return _name; }
 			set { _name = value; }
-		}
-
-		public int GetInstanceID() {
-			return instanceId;
 		}
 
 		public override string ToString() {
@@ -63,25 +58,10 @@ namespace UnityEngine {
 			return !(x == y);
 		}
 
-		public static implicit operator bool(Object o) {
-			return !IsNull(o);
-		}
-
 		// ---- Destroy ----
 
 		public static void Destroy(Object obj) {
-			Destroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t) {
-			if (IsNull(obj)) {
-				return;
-			}
-			if (t > 0f) {
-				Engine.DestroyLater(obj, Time.time + t);
-				return;
-			}
-			if (obj.destroyPending) {
+			if (IsNull(obj) || obj.destroyPending) {
 				return;
 			}
 			obj.destroyPending = true;
@@ -89,17 +69,10 @@ namespace UnityEngine {
 		}
 
 		public static void DestroyImmediate(Object obj) {
-			DestroyImmediate(obj, false);
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) {
 			if (IsNull(obj)) {
 				return;
 			}
 			Engine.DestroyNow(obj);
-		}
-
-		public static void DontDestroyOnLoad(Object target) {
 		}
 
 		// Called when the object is really removed.
@@ -128,42 +101,10 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type) {
-			return new List<Object>(Engine.FindLive(type)).ToArray();
-		}
-
 		// ---- Instantiate ----
 
-		public static Object Instantiate(Object original) {
-			return CloneObject(original, null, null, null, false);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			return CloneObject(original, position, rotation, null, false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent) {
-			return CloneObject(original, null, null, parent, false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) {
-			return CloneObject(original, null, null, parent, instantiateInWorldSpace);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) {
-			return CloneObject(original, position, rotation, parent, true);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object {
-			return (T)CloneObject(original, null, null, null, false);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-			return (T)CloneObject(original, position, rotation, null, false);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object {
-			return (T)CloneObject(original, null, null, parent, false);
+			return (T)CloneObject(original);
 		}
 
 		// Called on a fresh memberwise copy: give it its own identity.
@@ -179,7 +120,7 @@ namespace UnityEngine {
 			return copy;
 		}
 
-		static Object CloneObject(Object original, Vector3? position, Quaternion? rotation, Transform parent, bool worldSpace) {
+		static Object CloneObject(Object original) {
 			if (IsNull(original)) {
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			}
@@ -202,22 +143,8 @@ namespace UnityEngine {
 			}
 			Transform t = cloneRoot.transform;
 			Transform src = sourceRoot.transform;
-			if (parent != null) {
-				if (position.HasValue) {
-					t.SetParent(parent, false);
-					t.position = position.Value;
-					t.rotation = rotation.Value;
-				} else if (worldSpace) {
-					t.SetParent(parent, false);
-					t.position = src.position;
-					t.rotation = src.rotation;
-				} else {
-					t.SetParent(parent, false);
-				}
-			} else {
-				t.localPosition = position.HasValue ? position.Value : src.position;
-				t.localRotation = rotation.HasValue ? rotation.Value : src.rotation;
-			}
+			t.localPosition = src.position;
+			t.localRotation = src.rotation;
 			cloneRoot.RunActivation();
 			if (comp != null) {
 				return map[comp];

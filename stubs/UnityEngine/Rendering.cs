@@ -7,11 +7,11 @@ using System.IO.Compression;
 
 namespace UnityEngine {
 	public enum TextureFormat {
-		Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14
+		ARGB32 = 5
 	}
 
 	public enum RenderTextureFormat {
-		ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9
+		ARGB32 = 0, Default = 7
 	}
 
 	public enum FilterMode {
@@ -47,29 +47,13 @@ namespace UnityEngine {
 			properties = new Dictionary<string, object>(source.properties);
 		}
 
-		public Color color {
-			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
-		}
-
 		public Texture mainTexture {
 			get { return GetTexture("_MainTex"); }
 			set { SetTexture("_MainTex", value); }
 		}
 
 		public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
-		public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
 		void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
-
-		public float GetFloat(string propertyName) {
-			object v;
-			return properties.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f;
-		}
-
-		public Color GetColor(string propertyName) {
-			object v;
-			return properties.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white;
-		}
 
 		Texture GetTexture(string propertyName) {
 			object v;
@@ -82,7 +66,6 @@ namespace UnityEngine {
 		Material[] _sharedMaterials = new Material[0];
 
 		public bool enabled { get; set; } = true;
-		public int sortingOrder { get; set; }
 
 		// A clone shares the materials; its own copy is made when it asks for .material.
 		internal override void ResetClone() {
@@ -95,13 +78,6 @@ namespace UnityEngine {
 			get { return _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; }
 			set {
 				_sharedMaterials = new Material[] { value };
-				_material = null;
-			}
-		}
-
-		Material[] sharedMaterials {
-			set {
-				_sharedMaterials = (Material[])value.Clone();
 				_material = null;
 			}
 		}
@@ -124,36 +100,6 @@ namespace UnityEngine {
 			}
 			set { sharedMaterial = value; _material = value; }
 		}
-
-		public Material[] materials {
-			get {
-				if (_sharedMaterials.Length == 0) {
-					return new Material[] { material };
-				}
-				for (int i = 0; i < _sharedMaterials.Length; i++) {
-					if (i == 0) {
-						_sharedMaterials[0] = material;
-					} else if (_sharedMaterials[i] != null) {
-						_sharedMaterials[i] = new Material(_sharedMaterials[i]);
-					}
-				}
-				return (Material[])_sharedMaterials.Clone();
-			}
-			set { sharedMaterials = value; }
-		}
-
-		public Bounds bounds {
-			get {
-				MeshFilter f = GetComponent(typeof(MeshFilter)) as MeshFilter;
-				Vector3 size = Vector3.zero;
-				Vector3 center = Vector3.zero;
-				if (f != null && f.sharedMesh != null) {
-					center = f.sharedMesh.bounds.center;
-					size = f.sharedMesh.bounds.size;
-				}
-				return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size));
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer {
@@ -161,10 +107,6 @@ namespace UnityEngine {
 
 	public class MeshFilter : Component {
 		Mesh _mesh;
-
-		internal Mesh sharedMesh {
-			get { return _mesh; }
-		}
 
 		public Mesh mesh {
 			get {
@@ -187,35 +129,15 @@ namespace UnityEngine {
 
 		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Bounds bounds { get; set; }
 
+		// Nothing is lit here, so there are no normals to work out.
 		public void RecalculateNormals() {
-			Vector3[] n = new Vector3[_vertices.Length];
-			for (int i = 0; i < n.Length; i++) {
-				n[i] = Vector3.back;
-			}
-			normals = n;
 		}
-
-		public void RecalculateBounds() {
-			if (_vertices.Length == 0) {
-				bounds = new Bounds();
-				return;
-			}
-			Bounds b = new Bounds(_vertices[0], Vector3.zero);
-			foreach (Vector3 v in _vertices) {
-				b.Encapsulate(v);
-			}
-			bounds = b;
-		}
-
 	}
 
 	public class Texture : Object {
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 	}
 
 	public class Texture2D : Texture {
@@ -256,10 +178,6 @@ namespace UnityEngine {
 
 		// Nothing is rendered: the read area comes back as the render texture's blank contents.
 		public void ReadPixels(Rect source, int destX, int destY) {
-			ReadPixels(source, destX, destY, true);
-		}
-
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) {
 			for (int y = 0; y < (int)source.height; y++) {
 				for (int x = 0; x < (int)source.width; x++) {
 					SetPixel(destX + x, destY + y, Color.black);
@@ -268,13 +186,6 @@ namespace UnityEngine {
 		}
 
 		public void Apply() {
-		}
-
-		bool Resize(int width, int height) {
-			this.width = width;
-			this.height = height;
-			pixels = new Color[width * height];
-			return true;
 		}
 
 		/// <summary>A real PNG (8-bit RGBA) of the pixels.</summary>
@@ -308,15 +219,6 @@ namespace UnityEngine {
 			return png.ToArray();
 		}
 
-		/// <summary>Takes the size from a PNG's header (the pixels stay blank).</summary>
-		public bool LoadImage(byte[] data) {
-			if (data == null || data.Length < 24 || data[0] != 137 || data[1] != 80) {
-				return false;
-			}
-			Resize(ReadBE(data, 16), ReadBE(data, 20));
-			return true;
-		}
-
 		static byte ToByte(float f) {
 			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 		}
@@ -326,10 +228,6 @@ namespace UnityEngine {
 			b[at + 1] = (byte)(v >> 16);
 			b[at + 2] = (byte)(v >> 8);
 			b[at + 3] = (byte)v;
-		}
-
-		static int ReadBE(byte[] b, int at) {
-			return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
 		}
 
 		static void WriteChunk(Stream s, string type, byte[] data) {
@@ -365,35 +263,20 @@ namespace UnityEngine {
 		/// <summary>The render texture drawn into and read from (nothing is drawn).</summary>
 		public static RenderTexture active { get; set; }
 
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
-
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) {
-		}
-
+		// Only the size is kept (nothing reads the depth or format).
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) {
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
-			this.format = format;
 		}
 
 		public static RenderTexture GetTemporary(int width, int height) {
-			return GetTemporary(width, height, 0, RenderTextureFormat.Default);
-		}
-
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) {
-			return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default);
-		}
-
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) {
 			foreach (RenderTexture rt in pool) {
-				if (rt.width == width && rt.height == height && rt.depth == depthBuffer && rt.format == format) {
+				if (rt.width == width && rt.height == height) {
 					pool.Remove(rt);
 					return rt;
 				}
 			}
-			return new RenderTexture(width, height, depthBuffer, format);
+			return new RenderTexture(width, height, 0, RenderTextureFormat.Default);
 		}
 
 		public static void ReleaseTemporary(RenderTexture temp) {
@@ -413,12 +296,6 @@ namespace UnityEngine {
 		}
 
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) {
-		}
-
-		public static void Blit(Texture source, Material mat) {
-		}
-
-		public static void Blit(Texture source, Material mat, int pass) {
 		}
 	}
 

@@ -1,15 +1,9 @@
 // Stand-in for the engine (UnityEngine): Transform, the parent/child tree with local and world
 // position, rotation and scale (real maths), and Find by path (placeholders answer every path).
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum Space {
-		World = 0, Self = 1
-	}
-
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		internal List<Transform> children = new List<Transform>();
 		Transform _parent;
 		Vector3 _localPosition = Vector3.zero;
@@ -42,10 +36,6 @@ namespace UnityEngine {
 		public Transform parent {
 			get { return _parent; }
 			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform p) {
-			SetParent(p, true);
 		}
 
 		public void SetParent(Transform p, bool worldPositionStays) {
@@ -86,32 +76,12 @@ namespace UnityEngine {
 			}
 		}
 
-		public Transform root {
-			get {
-				Transform t = this;
-				while (t._parent != null) {
-					t = t._parent;
-				}
-				return t;
-			}
-		}
-
 		public int childCount {
 			get { return children.Count; }
 		}
 
 		public Transform GetChild(int index) {
 			return children[index];
-		}
-
-		public IEnumerator GetEnumerator() {
-			return children.ToArray().GetEnumerator();
-		}
-
-		public void DetachChildren() {
-			foreach (Transform child in children.ToArray()) {
-				child.SetParent(null, true);
-			}
 		}
 
 		/// <summary>Finds a child by name or path ("A/B"). On a placeholder a missing child is made as a
@@ -126,7 +96,7 @@ namespace UnityEngine {
 				if (part.Length == 0) {
 					continue;
 				}
-				Transform next = part == ".." ? t._parent : t.FindChildNamed(part);
+				Transform next = t.FindChildNamed(part);
 				if (next == null) {
 					GameObject child = GameObject.Placeholder(part);
 					child.layer = gameObject.layer;
@@ -145,13 +115,13 @@ namespace UnityEngine {
 			return Find(name);
 		}
 
-		internal Transform FindExisting(string name) {
+		Transform FindExisting(string name) {
 			Transform t = this;
 			foreach (string part in name.Split('/')) {
 				if (part.Length == 0) {
 					continue;
 				}
-				t = part == ".." ? t._parent : t.FindChildNamed(part);
+				t = t.FindChildNamed(part);
 				if (t == null) {
 					return null;
 				}
@@ -180,26 +150,8 @@ namespace UnityEngine {
 			set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles {
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles {
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale {
 			get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
-		}
-
-		public Vector3 right {
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up {
-			get { return rotation * Vector3.up; }
 		}
 
 		public Vector3 forward {
@@ -221,38 +173,13 @@ namespace UnityEngine {
 			return rotation * d;
 		}
 
+		// Moves in the transform's own axes.
 		public void Translate(Vector3 translation) {
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo) {
-			if (relativeTo == Space.World) {
-				position += translation;
-			} else {
-				position += TransformDirection(translation);
-			}
+			position += TransformDirection(translation);
 		}
 
 		public void Translate(float x, float y, float z) {
-			Translate(new Vector3(x, y, z), Space.Self);
+			Translate(new Vector3(x, y, z));
 		}
-
-		public void Rotate(Vector3 eulers) {
-			Rotate(eulers, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulers, Space relativeTo) {
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) {
-				localRotation = localRotation * q;
-			} else {
-				rotation = q * rotation;
-			}
-		}
-
-		public void Rotate(float x, float y, float z) {
-			Rotate(new Vector3(x, y, z), Space.Self);
-		}
-
 	}
 }

@@ -40,7 +40,6 @@ public class tk2dCamera : MonoBehaviour {
 
 	void UpdateCameraMatrix() {
 		Camera c = camera;
-		c.orthographic = true;
 		c.orthographicSize = c.pixelHeight / 2f / cameraSettings.orthographicPixelsPerMeter / zoomFactor;
 	}
 }

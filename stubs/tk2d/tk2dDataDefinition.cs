@@ -142,7 +142,6 @@ namespace tk2dDDLNS {
 			}
 			foreach (Sprite s in Sprites) {
 				s.Built = new tk2dSpriteCollectionDefinition();
-				s.Built.name = s.Pattern;
 				if (OnPreBuildSprite != null) {
 					OnPreBuildSprite(s.Built);
 				}
@@ -192,15 +191,12 @@ namespace tk2dDDLNS {
 		public readonly string Name;
 		public readonly string WrapMode;
 		public readonly float Fps;
-		// The sprite collection whose sprites the frames are.
-		public readonly SpriteCollection SpriteCollection;
 		public readonly List<Frame> Frames = new List<Frame>();
 
-		internal Clip(string name, string wrapMode, float fps, SpriteCollection spriteCollection) {
+		internal Clip(string name, string wrapMode, float fps) {
 			Name = name;
 			WrapMode = wrapMode;
 			Fps = fps;
-			SpriteCollection = spriteCollection;
 		}
 	}
 
@@ -269,10 +265,8 @@ namespace tk2dDDLNS {
 		}
 
 		public Clip Add(string name, string wrapMode) {
-			List<SpriteCollection> collections = owner.DefinedSpriteCollections;
 			List<AnimationCollection> animations = owner.DefinedAnimationCollections;
-			Clip c = new Clip(name, wrapMode, owner.AnimationCollectionDefaultFps,
-				collections.Count == 0 ? null : collections[collections.Count - 1]);
+			Clip c = new Clip(name, wrapMode, owner.AnimationCollectionDefaultFps);
 			animations[animations.Count - 1].Clips.Add(c);
 			return c;
 		}
@@ -320,7 +314,6 @@ public class tk2dSpriteCollectionDefinition {
 		Extend
 	}
 
-	public string name;
 	public bool dice;
 	public int diceUnitX;
 	public int diceUnitY;

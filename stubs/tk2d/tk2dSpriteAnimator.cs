@@ -1,6 +1,5 @@
 // Stand-in for 2D Toolkit (tk2d): tk2dSpriteAnimator, which plays a clip of its animation library on
-// the sprite beside it. No frames are loaded here, so it keeps which clip plays, at what rate, and
-// whether it is playing or paused.
+// the sprite beside it. No frames are loaded here, so it keeps only the library and the clip's rate.
 using UnityEngine;
 
 public class tk2dSpriteAnimator : MonoBehaviour {
@@ -9,10 +8,7 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 
 	tk2dSpriteAnimation library;
 	tk2dBaseSprite _sprite;
-	string currentClip;
 	float clipFps = DEFAULT_CLIP_FPS;
-	bool playing;
-	bool paused;
 
 	public tk2dSpriteAnimation Library {
 		get { return library; }
@@ -40,18 +36,12 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 
 	// Starts the named clip from its first frame (and unpauses).
 	public void Play(string name) {
-		currentClip = name;
 		clipFps = DEFAULT_CLIP_FPS;
-		playing = true;
-		paused = false;
 	}
 
 	public void Pause() {
-		paused = true;
 	}
 
 	public void Stop() {
-		playing = false;
-		paused = false;
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit (tk2d): the sprite components tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite
-// and tk2dTiledSprite. Nothing is drawn; each holds the sprite name, colour, scale and size set on it.
+// and tk2dTiledSprite. Nothing is drawn; each holds the colour, scale, order and size set on it.
 using UnityEngine;
 
 [RequireComponent(typeof(MeshRenderer))]
@@ -7,7 +7,6 @@ public class tk2dBaseSprite : MonoBehaviour {
 	Color _color = Color.white;
 	Vector3 _scale = Vector3.one;
 	int _sortingOrder;
-	string _spriteName;
 
 	public Color color {
 		get { return _color; }
@@ -31,9 +30,8 @@ public class tk2dBaseSprite : MonoBehaviour {
 		set { _sortingOrder = value; }
 	}
 
-	// No sprite collection is loaded here, so the name is only kept.
+	// No sprite collection is loaded here, so there is nothing to show.
 	public bool SetSprite(string spriteName) {
-		_spriteName = spriteName;
 		return true;
 	}
 }

@@ -69,7 +69,7 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl {
 	}
 }
 
-// The group's buttons as the code reads them: by index, Length, and in a foreach (the engine's is an
+// The group's buttons as the code reads them: by index and in a foreach (the engine's is an
 // array; here reading an index goes through the group, so a placeholder group can answer it).
 public struct tk2dUIToggleButtonList : IEnumerable<tk2dUIToggleButton> {
 	readonly tk2dUIToggleButtonGroup group;
@@ -80,10 +80,6 @@ public struct tk2dUIToggleButtonList : IEnumerable<tk2dUIToggleButton> {
 
 	public tk2dUIToggleButton this[int index] {
 		get { return group.ButtonAt(index); }
-	}
-
-	public int Length {
-		get { return group.buttons.Length; }
 	}
 
 	public IEnumerator<tk2dUIToggleButton> GetEnumerator() {
@@ -207,48 +203,13 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour {
 	}
 }
 
-// A button that shows up, down and hover states from its item's events.
+// A button that shows up, down and hover states from its item's events. Nothing is drawn here, so
+// there is no look to change.
 public class tk2dUIUpDownHoverButton : tk2dUIBaseItemControl {
-	bool isDown;
-	bool isHover;
-
-	void OnEnable() {
-		uiItem.OnDown -= ButtonDown;
-		uiItem.OnDown += ButtonDown;
-		uiItem.OnUp -= ButtonUp;
-		uiItem.OnUp += ButtonUp;
-		uiItem.OnHoverOver -= ButtonHoverOver;
-		uiItem.OnHoverOver += ButtonHoverOver;
-		uiItem.OnHoverOut -= ButtonHoverOut;
-		uiItem.OnHoverOut += ButtonHoverOut;
-	}
-
-	void OnDisable() {
-		uiItem.OnDown -= ButtonDown;
-		uiItem.OnUp -= ButtonUp;
-		uiItem.OnHoverOver -= ButtonHoverOver;
-		uiItem.OnHoverOut -= ButtonHoverOut;
-	}
-
-	void ButtonDown() {
-		isDown = true;
-	}
-
-	void ButtonUp() {
-		isDown = false;
-	}
-
-	void ButtonHoverOver() {
-		isHover = true;
-	}
-
 	public void ButtonHoverOut() {
-		isHover = false;
 	}
 
 	// Back to the plain up look, neither pressed nor hovered.
 	public void RevertToUpState() {
-		isDown = false;
-		isHover = false;
 	}
 }

@@ -6,7 +6,6 @@ using UnityEngine;
 public class tk2dUITextInput : MonoBehaviour {
 	tk2dTextMesh _inputLabel;
 	string text = "";
-	bool isSelected;
 
 	public event Action<tk2dUITextInput> OnTextChange;
 
@@ -41,8 +40,7 @@ public class tk2dUITextInput : MonoBehaviour {
 		}
 	}
 
-	// Takes the keyboard focus.
+	// Takes the keyboard focus. No keyboard is read here (typing sets Text), so nothing is kept.
 	public void SetFocus() {
-		isSelected = true;
 	}
 }
