@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The menu jobs as a player runs them: a new game from a scenario, a custom game, save and load,
-/// a challenge and its medal, and the dialogs each menu opens.
+/// The menu jobs as a player runs them: a custom game, save and load, a challenge and its medal,
+/// and the dialogs each menu opens (a new game from a scenario is in StartTests).
 /// </summary>
 public class MenuTests
 {
@@ -15,21 +15,6 @@ public class MenuTests
 
 	static Backbone backbone {
 		get { return TestGame.backbone; }
-	}
-
-	[Fact]
-	public void ANewGameFromAScenarioChallengeRunsUnderTheNameGivenAtIncorporation()
-	{
-		GameState game = TestGame.NewGame();
-
-		Assert.Equal(Backbone.Mode.GAMEPLAY_RUNNING, backbone.mode);
-		Assert.Equal("scenario_first_steps", game.scenarioId);
-		Assert.Equal("challenge_first_revenue", game.challengeId);
-		Assert.Equal("Acme", game.playerData.displayName);
-		Assert.Equal("Acme", backbone.store.globalSave.lastCompanyName);
-		int tick = backbone.tickManager.tickNumber;
-		TestGame.Frames(120);
-		Assert.True(backbone.tickManager.tickNumber > tick, "the clock runs");
 	}
 
 	[Fact]

@@ -13,10 +13,13 @@ public class StartTests
 	}
 
 	[Fact]
-	public void ANewGameFromTheScenarioChallengeRunsItsTicksOnTheGameScreenShowingTheMoneyAndTheDate()
+	public void ANewGameFromTheScenarioChallengeRunsUnderItsCompanyNameAndItsTicksMoveTheMoneyAndDateShown()
 	{
 		GameState game = TestGame.NewGame("scenario_first_steps", "challenge_first_revenue");
+		Assert.Equal("scenario_first_steps", game.scenarioId);
 		Assert.Equal("challenge_first_revenue", game.challengeId);
+		Assert.Equal("Acme", game.playerData.displayName);
+		Assert.Equal("Acme", TestGame.backbone.store.globalSave.lastCompanyName);
 		tk2dTextMesh money = PlayerScene.Find("GameGui/GameBar/BottomLeft/Money/Text").GetComponent<tk2dTextMesh>();
 		tk2dTextMesh date = PlayerScene.Find("GameGui/GameBar/BottomLeft/SpeedControls/Date").GetComponent<tk2dTextMesh>();
 		Assert.Equal("$100,000", money.text);
