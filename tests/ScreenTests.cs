@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The in-game screens' jobs, clicked as the player clicks them: research from its box, a trial
-/// from the trial dialog, a loan from the money indicator, and hiring researchers.
+/// The in-game screens' jobs, clicked as the player clicks them: the game bar's tabs, research from
+/// its box, a trial from the trial dialog, a loan from the money indicator, and hiring researchers.
 /// </summary>
 public class ScreenTests
 {
@@ -16,6 +16,20 @@ public class ScreenTests
 	private static ResearchBox Box(string id)
 	{
 		return Object.FindObjectsOfType<ResearchBox>().First(b => b.spec.id == id);
+	}
+
+	[Fact]
+	public void EachTabOfTheGameBarSlidesInItsView()
+	{
+		TestGame.NewGame("freebuild");
+		GameGUI gui = TestGame.backbone.gameGUI;
+		string[] tabs = { "Ingredients", "Cures", "Research", "Company", "Production" };
+		GameGUI.Tab[] views = { GameGUI.Tab.INGREDIENTS_TAB, GameGUI.Tab.CURES_TAB, GameGUI.Tab.RESEARCH_TAB, GameGUI.Tab.COMPANY_TAB, GameGUI.Tab.PRODUCTION_TAB };
+		for (int i = 0; i < tabs.Length; i++) {
+			TestGame.Click("GameGui/GameBar/BottomLeft/Tabs/" + tabs[i]);
+			// A click during the previous slide is queued and runs once that view is in.
+			TestGame.FramesUntil(() => gui.currentTab == views[i], 300);
+		}
 	}
 
 	[Fact]

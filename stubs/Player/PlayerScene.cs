@@ -61,7 +61,9 @@ static class PlayerScene {
 	// The few settings of the project's prefabs and assets that the code relies on and states, on top
 	// of the blank placeholders: the dialogs Backbone loads from Resources/Dialogs, one named after
 	// each DialogType (CreateMessageDialog); the game scene's MainCamera turned 45/45, as
-	// MainCamera.GetCameraPositionForCoord says, so its rays meet the floor (the plane y = 0).
+	// MainCamera.GetCameraPositionForCoord says, so its rays meet the floor (the plane y = 0); and
+	// the game GUI's tab group, whose buttons are the five tabs under GameBar/BottomLeft/Tabs in the
+	// order of GameGUI.Tab (GameGUI.SwitchToTab: 0 production, 1 ingredients, ... 4 company).
 	static void PrefabSettings(GameObject backbone) {
 		Type dialogType = Game.GetType("DialogType", false);
 		if (dialogType != null) {
@@ -74,6 +76,17 @@ static class PlayerScene {
 		GameObject prefab = gameScene == null ? null : gameScene.GetValue(b) as GameObject;
 		if (prefab != null) {
 			prefab.transform.Find("MainCamera").localRotation = Quaternion.Euler(45f, 45f, 0f);
+		}
+		FieldInfo gameGui = b == null ? null : b.GetType().GetField("gameGUIPrefab");
+		GameObject guiPrefab = gameGui == null ? null : gameGui.GetValue(b) as GameObject;
+		if (guiPrefab != null) {
+			Component gui = guiPrefab.GetComponent(Game.GetType("GameGUI", true));
+			tk2dUIToggleButtonGroup group = gui.GetType().GetField("toggleGroup").GetValue(gui) as tk2dUIToggleButtonGroup;
+			List<tk2dUIToggleButton> tabs = new List<tk2dUIToggleButton>();
+			foreach (string tab in new string[] { "Production", "Ingredients", "Cures", "Research", "Company" }) {
+				tabs.Add(guiPrefab.transform.Find("GameBar/BottomLeft/Tabs/" + tab).GetComponent<tk2dUIToggleButton>());
+			}
+			group.AddNewToggleButtons(tabs.ToArray());
 		}
 	}
 
