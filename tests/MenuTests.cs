@@ -20,7 +20,7 @@ public class MenuTests
 	[Fact]
 	public void ACustomGamesSlidersReachTheGameSettings()
 	{
-		StartMenu();
+		TestGame.Start();
 		TestGame.Click(MENU + "Menus/Main/CustomGame");
 		TestGame.Frames(30);
 		// Full bar: 1 × 225000 + 25000; 0.4 of the way: 0.4 × 250000.
@@ -69,7 +69,8 @@ public class MenuTests
 
 		GameState loaded = backbone.currentGame;
 		Assert.Equal(money, loaded.playerData.money);
-		Assert.Equal(tick, backbone.tickManager.tickNumber);
+		// The clock goes on from the saved day once the fade has ended.
+		Assert.InRange(backbone.tickManager.tickNumber, tick, tick + 1);
 		Assert.Equal(sockets, backbone.sockets.Count);
 		Assert.Equal("evaporator", backbone.machines.Single().equipmentSpec.id);
 		Assert.Equal(companies, loaded.companyDatas.Select(c => c.displayName).ToArray());
@@ -97,7 +98,7 @@ public class MenuTests
 	[Fact]
 	public void EachMainMenuButtonOpensItsDialogAndItsExitBringsTheMenuBack()
 	{
-		StartMenu();
+		TestGame.Start();
 		string[][] pairs = {
 			new string[] { "NewGame", "NewGameDialog(Clone)" },
 			new string[] { "CustomGame", "CustomGameDialog(Clone)" },
@@ -120,7 +121,7 @@ public class MenuTests
 	[Fact]
 	public void AMapExportedFromTheCustomGameImportsBackItsSettings()
 	{
-		StartMenu();
+		TestGame.Start();
 		string custom = MENU + "CustomGameDialog(Clone)/";
 		TestGame.Click(MENU + "Menus/Main/CustomGame");
 		TestGame.Frames(30);
@@ -237,7 +238,7 @@ public class MenuTests
 	[Fact]
 	public void ASaveThatWontLoadIsReportedAndThePlayerStaysInTheMenus()
 	{
-		StartMenu();
+		TestGame.Start();
 		File.WriteAllText(SaveGame.GetSavePath() + "/unreadable.sav", "not a save");
 		File.WriteAllText(SaveGame.GetSavePath() + "/broken.sav", "{\"filename\": \"broken\"}");
 		TestGame.Click(MENU + "Menus/Main/Load");
@@ -276,7 +277,7 @@ public class MenuTests
 	[Fact]
 	public void AModPickedInTheModsDialogIsLoadedAfterTheRestart()
 	{
-		StartMenu();
+		TestGame.Start();
 		string mod = ModsDialog.MODS_PATH + "mymod/";
 		Directory.CreateDirectory(mod);
 		File.WriteAllText(mod + "modinfo.data", "{\"modName\": \"My mod\"}");
@@ -303,12 +304,6 @@ public class MenuTests
 	// ---- player's steps ----
 
 	/// <summary>The first scene, run until the main menu's page has appeared.</summary>
-	static void StartMenu()
-	{
-		TestGame.Start();
-		TestGame.FramesUntil(() => !backbone.transitionScreen.gameObject.activeSelf && backbone.mainMenu.mainPage.visible);
-	}
-
 	/// <summary>The company incorporation dialog, filled in and started; runs until play.</summary>
 	static GameState Incorporate(string company)
 	{

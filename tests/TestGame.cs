@@ -42,12 +42,13 @@ public static class TestGame
 		Assert.True(condition(), "condition not reached in " + max + " frames");
 	}
 
-	/// <summary>The first scene, run until the main menu is up.</summary>
+	/// <summary>The first scene, run until the main menu has come in and the fade has ended.</summary>
 	public static Backbone Start()
 	{
 		Engine.Reset();
 		PlayerScene.Load();
-		FramesUntil(() => UnityEngine.Object.FindObjectOfType<MainMenu>() != null);
+		FramesUntil(() => backbone.mainMenu != null && !backbone.transitionScreen.gameObject.activeSelf
+			&& backbone.mainMenu.mainPage.visible);
 		return backbone;
 	}
 
