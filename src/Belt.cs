@@ -85,14 +85,7 @@ public class Belt : Equipment, IDisconnectable, IStateIO
 	public new void Start()
 	{
 		base.Start();
-		Color c = GetPaintColorByNumber(cNumber);
-		foreach (EquipmentLayer layer in equipmentLayers)
-		{
-			if (layer.layerInfo.color)
-			{
-				layer.SetColor(c);
-			}
-		}
+		ShowPaintColor();
 		CalculateDirection(null);
 		AlignAnimationWithDirection();
 	}
@@ -111,6 +104,14 @@ public class Belt : Equipment, IDisconnectable, IStateIO
 	public virtual void Paint(int colorNumber)
 	{
 		cNumber = colorNumber + 1;
+		ShowPaintColor();
+	}
+
+	/// <summary>
+	/// Tints the colour layers with the belt's paint.
+	/// </summary>
+	private void ShowPaintColor()
+	{
 		Color c = GetPaintColorByNumber(cNumber);
 		foreach (EquipmentLayer layer in equipmentLayers)
 		{

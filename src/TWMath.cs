@@ -148,24 +148,7 @@ public static class TWMath {
 			return Color.white;
 		}
 		float hue = mod(Mathf.Atan2(y, x) * 180f / Mathf.PI, 360f) / 360f;
-		return ColorFromHSV(hue, COLOR_SATURATION, COLOR_BRIGHTNESS);
-	}
-
-	private static Color ColorFromHSV(float h, float s, float v) {
-		float h6 = h * 6f;
-		int sector = (int)Mathf.Floor(h6) % 6;
-		float f = h6 - Mathf.Floor(h6);
-		float p = v * (1 - s);
-		float q = v * (1 - s * f);
-		float t = v * (1 - s * (1 - f));
-		switch (sector) {
-			case 0: return new Color(v, t, p, 1);
-			case 1: return new Color(q, v, p, 1);
-			case 2: return new Color(p, v, t, 1);
-			case 3: return new Color(p, q, v, 1);
-			case 4: return new Color(t, p, v, 1);
-			default: return new Color(v, p, q, 1);
-		}
+		return Color.HSVToRGB(hue, COLOR_SATURATION, COLOR_BRIGHTNESS);
 	}
 
 	/// <summary>

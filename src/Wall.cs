@@ -56,6 +56,10 @@ public class Wall : BigPharmaBase, Relayered, IComparable<Relayered>
 	/// </summary>
 	public void UpdateSprite()
 	{
+		if (_socketTile != null) {
+			sprite.SetSprite("wall_socket_" + _socketTile.angle);
+			return;
+		}
 		int mask = 0;
 		for (int d = 0; d < 4; d++) {
 			Coord c = coord + TWMath.adjacents[d];
@@ -63,11 +67,7 @@ public class Wall : BigPharmaBase, Relayered, IComparable<Relayered>
 				mask |= 1 << d;
 			}
 		}
-		if (_socketTile != null) {
-			sprite.SetSprite("wall_socket_" + _socketTile.angle);
-		} else {
-			sprite.SetSprite("wall_" + mask);
-		}
+		sprite.SetSprite("wall_" + mask);
 	}
 
 	public List<Coord> GetCoords()
