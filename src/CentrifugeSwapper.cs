@@ -9,16 +9,17 @@ public class CentrifugeSwapper : BigPharmaBase {
 	private const int N_SLOTS = 4;
 
 	private Machine machine;
-	private tk2dUIItem[] switches;
+	private tk2dSlicedSprite[] backgrounds;
 
 	private static Color ON_COLOR = new Color(0.6f, 1f, 0.6f, 1f);
 
 	private void Awake() {
-		switches = new tk2dUIItem[N_SLOTS];
+		backgrounds = new tk2dSlicedSprite[N_SLOTS];
 		for (int i = 0; i < N_SLOTS; i++) {
 			int slot = i;
-			switches[i] = transform.Find("Slot" + i).GetComponent<tk2dUIItem>();
-			switches[i].OnClick += () => Flip(slot);
+			Transform slotSwitch = transform.Find("Slot" + i);
+			slotSwitch.GetComponent<tk2dUIItem>().OnClick += () => Flip(slot);
+			backgrounds[i] = slotSwitch.Find("Background").GetComponent<tk2dSlicedSprite>();
 		}
 	}
 
@@ -31,8 +32,7 @@ public class CentrifugeSwapper : BigPharmaBase {
 			machine.swapPositions = new bool[N_SLOTS];
 		}
 		for (int i = 0; i < N_SLOTS; i++) {
-			Color color = machine.swapPositions[i] ? ON_COLOR : Color.white;
-			switches[i].transform.Find("Background").GetComponent<tk2dSlicedSprite>().color = color;
+			backgrounds[i].color = machine.swapPositions[i] ? ON_COLOR : Color.white;
 		}
 	}
 

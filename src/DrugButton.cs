@@ -77,30 +77,14 @@ public class DrugButton : BigPharmaBase {
 	/// Shows the ingredient the socket buys. animate false (loading a save) skips the entrance.
 	/// </summary>
 	public void SetImportSocket(Socket socket, bool animate) {
-		gameObject.SetActive(true);
-		ShowDrug(socket.drugSpec.type, socket.drugSpec.effects, socket.drugSpec.concentration);
-		worldButton.SetCallback(delegate {
-			backbone.toolPicker.selectTool.selected = socket;
-		});
-		if (animate && !flown) {
-			FlyIn();
-		}
-		flown = true;
+		ShowSocketDrug(socket, socket.drugSpec.type, socket.drugSpec.effects, socket.drugSpec.concentration, animate);
 	}
 
 	/// <summary>
 	/// Shows the product an export socket has just sold.
 	/// </summary>
 	public void SetSoldDrug(Socket socket, Drug drug) {
-		gameObject.SetActive(true);
-		ShowDrug(drug.type, drug.effects, drug.concentration);
-		worldButton.SetCallback(delegate {
-			backbone.toolPicker.selectTool.selected = socket;
-		});
-		if (!flown) {
-			FlyIn();
-			flown = true;
-		}
+		ShowSocketDrug(socket, drug.type, drug.effects, drug.concentration, true);
 	}
 
 	public void SetSelected(bool selected) {
@@ -133,11 +117,7 @@ public class DrugButton : BigPharmaBase {
 		icon.color = color;
 		icon.scale = new Vector3(iconScale, iconScale, 1f);
 		worldButton.SetCallback(onClick);
-
-		if (!flown) {
-			FlyIn();
-			flown = true;
-		}
+		FlyInOnce(true);
 	}
 
 	private void Update() {
@@ -156,7 +136,11 @@ public class DrugButton : BigPharmaBase {
 		}
 	}
 
-	private void ShowDrug(Drug.Type type, Effect[] effects, int concentration) {
+	/// <summary>
+	/// The drug over its socket; a click selects the socket.
+	/// </summary>
+	private void ShowSocketDrug(Socket socket, Drug.Type type, Effect[] effects, int concentration, bool animate) {
+		gameObject.SetActive(true);
 		string drugPrefix = Drug.NAME_FROM_TYPE[type];
 		icon.gameObject.SetActive(false);
 		drugBase.gameObject.SetActive(true);
@@ -164,10 +148,20 @@ public class DrugButton : BigPharmaBase {
 		drugBase.SetSprite(drugPrefix + "_base_highres_0000");
 		drugColor.SetSprite(drugPrefix + "_colour_highres_0000");
 		drugColor.color = TWMath.CalculateColorFromEffects(effects, concentration);
+		worldButton.SetCallback(delegate {
+			backbone.toolPicker.selectTool.selected = socket;
+		});
+		FlyInOnce(animate);
 	}
 
-	private void FlyIn() {
-		RemoveTweens();
-		Go.from(transform, FLY_TIME, new GoTweenConfig().scale(Vector3.zero, false).setEaseType(GoEaseType.QuadOut));
+	/// <summary>
+	/// The entrance is made once; animate false marks it made without playing it.
+	/// </summary>
+	private void FlyInOnce(bool animate) {
+		if (animate && !flown) {
+			RemoveTweens();
+			Go.from(transform, FLY_TIME, new GoTweenConfig().scale(Vector3.zero, false).setEaseType(GoEaseType.QuadOut));
+		}
+		flown = true;
 	}
 }

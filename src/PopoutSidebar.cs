@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -95,18 +96,10 @@ public class PopoutSidebar : BigPharmaBase {
 		}
 		ingredients.Sort((a, b) => a.ingredientNumber.CompareTo(b.ingredientNumber));
 
-		AddButtons(ingredients.Count);
-		for (int i = 0; i < buttons.Count; i++) {
-			if (i < ingredients.Count) {
-				DrugSpec spec = ingredients[i];
-				buttons[i].gameObject.SetActive(true);
-				buttons[i].transform.localPosition = new Vector3(0, -i * BUTTON_HEIGHT, 0);
-				buttons[i].SetIngredient(spec, () => backbone.toolPicker.Import(spec));
-			} else {
-				buttons[i].gameObject.SetActive(false);
-			}
-		}
-		scroller.ContentLength = ingredients.Count * BUTTON_HEIGHT;
+		ShowButtons(ingredients.Count, (button, i) => {
+			DrugSpec spec = ingredients[i];
+			button.SetIngredient(spec, () => backbone.toolPicker.Import(spec));
+		});
 	}
 
 	/// <summary>
@@ -123,29 +116,31 @@ public class PopoutSidebar : BigPharmaBase {
 			}
 		}
 
-		AddButtons(machines.Count);
-		for (int i = 0; i < buttons.Count; i++) {
-			if (i < machines.Count) {
-				EquipmentSpec spec = machines[i];
-				PopoutButton button = buttons[i];
-				button.gameObject.SetActive(true);
-				button.transform.localPosition = new Vector3(0, -i * BUTTON_HEIGHT, 0);
-				button.SetMachine(spec, () => backbone.toolPicker.PickMachine(spec, button.uiItem));
-			} else {
-				buttons[i].gameObject.SetActive(false);
-			}
-		}
-		scroller.ContentLength = machines.Count * BUTTON_HEIGHT;
+		ShowButtons(machines.Count, (button, i) => {
+			EquipmentSpec spec = machines[i];
+			button.SetMachine(spec, () => backbone.toolPicker.PickMachine(spec, button.uiItem));
+		});
 	}
 
 	/// <summary>
-	/// Makes buttons until there are count of them; buttons are reused.
+	/// Shows count buttons one under another, each set up by set(button, index), and hides the
+	/// rest. Buttons are made as needed and reused.
 	/// </summary>
-	private void AddButtons(int count) {
+	private void ShowButtons(int count, Action<PopoutButton, int> set) {
 		while (buttons.Count < count) {
 			PopoutButton button = backbone.CreatePopoutButton();
 			button.transform.parent = scroller.contentContainer.transform;
 			buttons.Add(button);
 		}
+		for (int i = 0; i < buttons.Count; i++) {
+			if (i < count) {
+				buttons[i].gameObject.SetActive(true);
+				buttons[i].transform.localPosition = new Vector3(0, -i * BUTTON_HEIGHT, 0);
+				set(buttons[i], i);
+			} else {
+				buttons[i].gameObject.SetActive(false);
+			}
+		}
+		scroller.ContentLength = count * BUTTON_HEIGHT;
 	}
 }

@@ -64,10 +64,10 @@ public static class TestGame
 		Click("MainMenu(Clone)/Menus/Main/NewGame");
 		string list = "MainMenu(Clone)/NewGameDialog(Clone)/List/Container/";
 		string pick = scenarioId == "freebuild" || challengeId == null ? list + scenarioId + "/Play" : list + scenarioId + "/" + challengeId;
-		FramesUntil(() => PlayerScene.Find(pick) != null && PlayerScene.Find(pick).activeInHierarchy);
+		FramesUntil(() => Shown(pick));
 		Click(pick);
 		string incorporation = "CompanyIncorporationDialog(Clone)/";
-		FramesUntil(() => PlayerScene.Find(incorporation + "StartButton") != null && PlayerScene.Find(incorporation + "StartButton").activeInHierarchy);
+		FramesUntil(() => Shown(incorporation + "StartButton"));
 		PlayerScene.Find(incorporation + "CompanyName").GetComponent<tk2dUITextInput>().Text = "Acme";
 		Click(incorporation + "StartButton");
 		FramesUntil(() => backbone.mode == Backbone.Mode.GAMEPLAY_RUNNING && backbone.gameGUI != null
@@ -81,12 +81,17 @@ public static class TestGame
 		return backbone.currentGame;
 	}
 
+	/// <summary>Clicks the tk2dUIItem at the path as the Player's click command does.</summary>
 	public static void Click(string path)
 	{
+		string error = PlayerScene.Click(path, Engine.Frame);
+		Assert.True(error == null, error);
+	}
+
+	/// <summary>Whether the object at the path is there and active.</summary>
+	static bool Shown(string path)
+	{
 		GameObject go = PlayerScene.Find(path);
-		Assert.True(go != null, "no object at " + path);
-		Assert.True(go.GetComponent<tk2dUIItem>().SimulatePress(), "can't press " + path);
-		Engine.Frame();
-		Assert.True(go.GetComponent<tk2dUIItem>().SimulateRelease(), "can't release " + path);
+		return go != null && go.activeInHierarchy;
 	}
 }

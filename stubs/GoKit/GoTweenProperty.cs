@@ -6,12 +6,6 @@ using System.Reflection;
 using UnityEngine;
 
 internal abstract class GoTweenProperty {
-	protected readonly bool isRelative;
-
-	protected GoTweenProperty(bool isRelative) {
-		this.isRelative = isRelative;
-	}
-
 	internal GoTweenProperty copy() {
 		return (GoTweenProperty)MemberwiseClone();
 	}
@@ -23,20 +17,47 @@ internal abstract class GoTweenProperty {
 	internal abstract void tick(object target, float t);
 }
 
-internal sealed class GoVector3TweenProperty : GoTweenProperty {
+// A value of type T tweened from the current one to the given one (to the current one from the
+// given one when isFrom); a relative given value is added to the current one.
+internal abstract class GoTweenProperty<T> : GoTweenProperty {
+	readonly T value;
+	readonly bool isRelative;
+	T start;
+	T end;
+
+	protected GoTweenProperty(T value, bool isRelative) {
+		this.value = value;
+		this.isRelative = isRelative;
+	}
+
+	protected abstract T read(object target);
+	protected abstract void write(object target, T v);
+	protected abstract T add(T a, T b);
+	protected abstract T lerp(T a, T b, float t);
+
+	internal override void prepare(object target, bool isFrom) {
+		T current = read(target);
+		T given = isRelative ? add(current, value) : value;
+		start = isFrom ? given : current;
+		end = isFrom ? current : given;
+	}
+
+	internal override void tick(object target, float t) {
+		write(target, lerp(start, end, t));
+	}
+}
+
+internal sealed class GoVector3TweenProperty : GoTweenProperty<Vector3> {
 	internal enum Kind { Position, LocalPosition, Scale }
 
 	readonly Kind kind;
-	readonly Vector3 value;
-	Vector3 start;
-	Vector3 end;
 
-	internal GoVector3TweenProperty(Kind kind, Vector3 value, bool isRelative) : base(isRelative) {
+	internal GoVector3TweenProperty(Kind kind, Vector3 value, bool isRelative) : base(value, isRelative) {
 		this.kind = kind;
-		this.value = value;
 	}
 
-	Vector3 get(Transform t) {
+	protected override Vector3 read(object target) {
+		Transform t = (Transform)target;
 		switch (kind) {
 		case Kind.Position:
 			return t.position;
@@ -47,7 +68,8 @@ internal sealed class GoVector3TweenProperty : GoTweenProperty {
 		}
 	}
 
-	void set(Transform t, Vector3 v) {
+	protected override void write(object target, Vector3 v) {
+		Transform t = (Transform)target;
 		switch (kind) {
 		case Kind.Position:
 			t.position = v;
@@ -61,29 +83,26 @@ internal sealed class GoVector3TweenProperty : GoTweenProperty {
 		}
 	}
 
-	internal override void prepare(object target, bool isFrom) {
-		Vector3 current = get((Transform)target);
-		Vector3 given = isRelative ? current + value : value;
-		start = isFrom ? given : current;
-		end = isFrom ? current : given;
+	protected override Vector3 add(Vector3 a, Vector3 b) {
+		return a + b;
 	}
 
-	internal override void tick(object target, float t) {
-		set((Transform)target, start + (end - start) * t);
+	protected override Vector3 lerp(Vector3 a, Vector3 b, float t) {
+		return a + (b - a) * t;
 	}
 }
 
 // A named member of the target read and written by reflection (a property or a field).
-internal abstract class GoNamedTweenProperty<T> : GoTweenProperty {
+internal abstract class GoNamedTweenProperty<T> : GoTweenProperty<T> {
 	readonly string propertyName;
 
-	protected GoNamedTweenProperty(string propertyName, bool isRelative) : base(isRelative) {
+	protected GoNamedTweenProperty(string propertyName, T value, bool isRelative) : base(value, isRelative) {
 		this.propertyName = propertyName;
 	}
 
 	const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-	protected T read(object target) {
+	protected override T read(object target) {
 		PropertyInfo p = target.GetType().GetProperty(propertyName, FLAGS);
 		if (p != null) {
 			return (T)p.GetValue(target, null);
@@ -91,7 +110,7 @@ internal abstract class GoNamedTweenProperty<T> : GoTweenProperty {
 		return (T)target.GetType().GetField(propertyName, FLAGS).GetValue(target);
 	}
 
-	protected void write(object target, T v) {
+	protected override void write(object target, T v) {
 		PropertyInfo p = target.GetType().GetProperty(propertyName, FLAGS);
 		if (p != null) {
 			p.SetValue(target, v, null);
@@ -102,44 +121,27 @@ internal abstract class GoNamedTweenProperty<T> : GoTweenProperty {
 }
 
 internal sealed class GoFloatTweenProperty : GoNamedTweenProperty<float> {
-	readonly float value;
-	float start;
-	float end;
-
-	internal GoFloatTweenProperty(string propertyName, float value, bool isRelative) : base(propertyName, isRelative) {
-		this.value = value;
+	internal GoFloatTweenProperty(string propertyName, float value, bool isRelative) : base(propertyName, value, isRelative) {
 	}
 
-	internal override void prepare(object target, bool isFrom) {
-		float current = read(target);
-		float given = isRelative ? current + value : value;
-		start = isFrom ? given : current;
-		end = isFrom ? current : given;
+	protected override float add(float a, float b) {
+		return a + b;
 	}
 
-	internal override void tick(object target, float t) {
-		write(target, start + (end - start) * t);
+	protected override float lerp(float a, float b, float t) {
+		return a + (b - a) * t;
 	}
 }
 
 internal sealed class GoColorTweenProperty : GoNamedTweenProperty<Color> {
-	readonly Color value;
-	Color start;
-	Color end;
-
-	internal GoColorTweenProperty(string propertyName, Color value, bool isRelative) : base(propertyName, isRelative) {
-		this.value = value;
+	internal GoColorTweenProperty(string propertyName, Color value, bool isRelative) : base(propertyName, value, isRelative) {
 	}
 
-	internal override void prepare(object target, bool isFrom) {
-		Color current = read(target);
-		Color given = isRelative ? current + value : value;
-		start = isFrom ? given : current;
-		end = isFrom ? current : given;
+	protected override Color add(Color a, Color b) {
+		return a + b;
 	}
 
-	internal override void tick(object target, float t) {
-		write(target, new Color(start.r + (end.r - start.r) * t, start.g + (end.g - start.g) * t,
-			start.b + (end.b - start.b) * t, start.a + (end.a - start.a) * t));
+	protected override Color lerp(Color a, Color b, float t) {
+		return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 	}
 }

@@ -142,6 +142,28 @@ static class PlayerScene {
 		return null;
 	}
 
+	// The tk2d press on the tk2dUIItem at path, one frame (frame), then the release and click. Null when
+	// it went through, else what went wrong. GetComponents, not GetComponent: a placeholder would
+	// add what it lacks.
+	public static string Click(string path, Action frame) {
+		GameObject go = Find(path);
+		if (go == null) {
+			return "no object at " + path;
+		}
+		tk2dUIItem[] items = go.GetComponents<tk2dUIItem>();
+		if (items.Length == 0) {
+			return path + " has no tk2dUIItem";
+		}
+		if (!items[0].SimulatePress()) {
+			return path + " can't be pressed (inactive, disabled or already pressed)";
+		}
+		frame();
+		if (!items[0].SimulateRelease()) {
+			return path + " was no longer pressed";
+		}
+		return null;
+	}
+
 	public static string PathOf(GameObject go) {
 		string path = go.name;
 		for (Transform t = go.transform.parent; t != null; t = t.parent) {

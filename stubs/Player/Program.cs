@@ -174,17 +174,9 @@ static class PlayerProgram {
 	}
 
 	static void Click(string path) {
-		tk2dUIItem item = ComponentAt<tk2dUIItem>(path);
-		if (item == null) {
-			return;
-		}
-		if (!item.SimulatePress()) {
-			Error(path + " can't be pressed (inactive, disabled or already pressed)");
-			return;
-		}
-		Frames(1);
-		if (!item.SimulateRelease()) {
-			Error(path + " was no longer pressed");
+		string error = PlayerScene.Click(path, () => Frames(1));
+		if (error != null) {
+			Error(error);
 		}
 	}
 

@@ -37,8 +37,9 @@ namespace UnityEngine {
 			return roots.ToArray();
 		}
 
+		// The finds below are read through without the scene changing, so they walk the lists as they are.
 		internal static IEnumerable<GameObject> LiveGameObjects() {
-			foreach (GameObject g in gameObjects.ToArray()) {
+			foreach (GameObject g in gameObjects) {
 				if (!g.destroyed) {
 					yield return g;
 				}
@@ -47,14 +48,14 @@ namespace UnityEngine {
 
 		// Live components of a type on active objects (or live GameObjects).
 		internal static IEnumerable<Object> FindLive(Type type) {
-			foreach (GameObject g in gameObjects.ToArray()) {
+			foreach (GameObject g in gameObjects) {
 				if (g.destroyed || !g.activeInHierarchy) {
 					continue;
 				}
 				if (type.IsInstanceOfType(g)) {
 					yield return g;
 				}
-				foreach (Component c in g.components.ToArray()) {
+				foreach (Component c in g.components) {
 					if (!c.destroyed && type.IsInstanceOfType(c)) {
 						yield return c;
 					}
@@ -72,19 +73,11 @@ namespace UnityEngine {
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time) {
 				Time.BeginFixedStep();
 				RunPendingStarts();
-				foreach (MonoBehaviour mb in behaviours.ToArray()) {
-					if (mb.fixedUpdate != null && mb.started && Alive(mb) && mb.enabled) {
-						Call(mb.fixedUpdate);
-					}
-				}
+				CallEach(mb => mb.fixedUpdate);
 				Time.EndFixedStep();
 			}
 			RunPendingStarts();
-			foreach (MonoBehaviour mb in behaviours.ToArray()) {
-				if (mb.update != null && mb.started && Alive(mb) && mb.enabled) {
-					Call(mb.update);
-				}
-			}
+			CallEach(mb => mb.update);
 			foreach (Coroutine c in coroutines.ToArray()) {
 				if (!c.done && c.resumeFrame <= Time.frameCount
 						&& (c.resumeTime < 0f || Time.time >= c.resumeTime) && Alive(c.owner)) {
@@ -92,17 +85,9 @@ namespace UnityEngine {
 				}
 			}
 			RunPendingStarts();
-			foreach (MonoBehaviour mb in behaviours.ToArray()) {
-				if (mb.lateUpdate != null && mb.started && Alive(mb) && mb.enabled) {
-					Call(mb.lateUpdate);
-				}
-			}
+			CallEach(mb => mb.lateUpdate);
 			RenderCameras();
-			foreach (MonoBehaviour mb in behaviours.ToArray()) {
-				if (mb.onGUI != null && mb.started && Alive(mb) && mb.enabled) {
-					Call(mb.onGUI);
-				}
-			}
+			CallEach(mb => mb.onGUI);
 			ProcessDestroyQueue();
 			Input.EndFrame();
 		}
@@ -182,6 +167,17 @@ namespace UnityEngine {
 					mb.onRenderImage.Invoke(mb, new object[] { screenTexture, cam == null ? null : cam.targetTexture });
 				} catch (System.Reflection.TargetInvocationException ex) {
 					Debug.LogException(ex.InnerException);
+				}
+			}
+		}
+
+		// Calls a frame message (Update, LateUpdate...) on each started, live, enabled behaviour that
+		// has it; behaviours added meanwhile wait for the next message.
+		static void CallEach(Func<MonoBehaviour, Action> message) {
+			foreach (MonoBehaviour mb in behaviours.ToArray()) {
+				Action a = message(mb);
+				if (a != null && mb.started && Alive(mb) && mb.enabled) {
+					Call(a);
 				}
 			}
 		}

@@ -6,24 +6,10 @@ namespace UnityEngine {
 	public class Transform : Component {
 		internal List<Transform> children = new List<Transform>();
 		Transform _parent;
-		Vector3 _localPosition = Vector3.zero;
-		Quaternion _localRotation = Quaternion.identity;
-		Vector3 _localScale = Vector3.one;
 
-		public Vector3 localPosition {
-			get { return _localPosition; }
-			set { _localPosition = value; }
-		}
-
-		public Quaternion localRotation {
-			get { return _localRotation; }
-			set { _localRotation = value; }
-		}
-
-		public Vector3 localScale {
-			get { return _localScale; }
-			set { _localScale = value; }
-		}
+		public Vector3 localPosition { get; set; } = Vector3.zero;
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+		public Vector3 localScale { get; set; } = Vector3.one;
 
 		internal override void ResetClone() {
 			base.ResetClone();
@@ -87,10 +73,7 @@ namespace UnityEngine {
 		/// <summary>Finds a child by name or path ("A/B"). On a placeholder a missing child is made as a
 		/// blank placeholder (with the parts of the path before it).</summary>
 		public Transform Find(string name) {
-			Transform found = FindExisting(name);
-			if (found != null || !gameObject.isPlaceholder || destroyed) {
-				return found;
-			}
+			bool makesMissing = gameObject.isPlaceholder && !destroyed;
 			Transform t = this;
 			foreach (string part in name.Split('/')) {
 				if (part.Length == 0) {
@@ -98,6 +81,9 @@ namespace UnityEngine {
 				}
 				Transform next = t.FindChildNamed(part);
 				if (next == null) {
+					if (!makesMissing) {
+						return null;
+					}
 					GameObject child = GameObject.Placeholder(part);
 					child.layer = gameObject.layer;
 					child.transform.AttachParent(t);
@@ -113,20 +99,6 @@ namespace UnityEngine {
 
 		public Transform FindChild(string name) {
 			return Find(name);
-		}
-
-		Transform FindExisting(string name) {
-			Transform t = this;
-			foreach (string part in name.Split('/')) {
-				if (part.Length == 0) {
-					continue;
-				}
-				t = t.FindChildNamed(part);
-				if (t == null) {
-					return null;
-				}
-			}
-			return t;
 		}
 
 		Transform FindChildNamed(string name) {

@@ -4,14 +4,7 @@ using UnityEngine;
 
 [RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour {
-	Color _color = Color.white;
-	Vector3 _scale = Vector3.one;
-	int _sortingOrder;
-
-	public Color color {
-		get { return _color; }
-		set { _color = value; }
-	}
+	public Color color { get; set; } = Color.white;
 
 	// The colour as set, the same as color here.
 	public Color realColor {
@@ -19,16 +12,10 @@ public class tk2dBaseSprite : MonoBehaviour {
 		set { color = value; }
 	}
 
-	public Vector3 scale {
-		get { return _scale; }
-		set { _scale = value; }
-	}
+	public Vector3 scale { get; set; } = Vector3.one;
 
 	// Drawing order among sprites on the same layer.
-	public int SortingOrder {
-		get { return _sortingOrder; }
-		set { _sortingOrder = value; }
-	}
+	public int SortingOrder { get; set; }
 
 	// No sprite collection is loaded here, so there is nothing to show.
 	public bool SetSprite(string spriteName) {
@@ -40,21 +27,11 @@ public class tk2dSprite : tk2dBaseSprite {
 }
 
 public class tk2dSlicedSprite : tk2dBaseSprite {
-	Vector2 _dimensions = new Vector2(50, 50);
-
 	// Size in pixels.
-	public Vector2 dimensions {
-		get { return _dimensions; }
-		set { _dimensions = value; }
-	}
+	public Vector2 dimensions { get; set; } = new Vector2(50, 50);
 }
 
 public class tk2dTiledSprite : tk2dBaseSprite {
-	Vector2 _dimensions = new Vector2(50, 50);
-
 	// Size in pixels.
-	public Vector2 dimensions {
-		get { return _dimensions; }
-		set { _dimensions = value; }
-	}
+	public Vector2 dimensions { get; set; } = new Vector2(50, 50);
 }

@@ -11,20 +11,9 @@ public class tk2dTextMesh : MonoBehaviour {
 	// Pixels per unit of the text mesh.
 	const float PIXELS_PER_UNIT = 100f;
 
-	string _text = "";
-	Color _color = Color.white;
-	tk2dFontData _font;
-	int _wordWrapWidth;
+	public string text { get; set; } = "";
 
-	public string text {
-		get { return _text; }
-		set { _text = value; }
-	}
-
-	public Color color {
-		get { return _color; }
-		set { _color = value; }
-	}
+	public Color color { get; set; } = Color.white;
 
 	// The colour as set, the same as color here.
 	public Color realColor {
@@ -32,16 +21,10 @@ public class tk2dTextMesh : MonoBehaviour {
 		set { color = value; }
 	}
 
-	public tk2dFontData font {
-		get { return _font; }
-		set { _font = value; }
-	}
+	public tk2dFontData font { get; set; }
 
 	// Wrap width in pixels; 0 does not wrap.
-	public int wordWrapWidth {
-		get { return _wordWrapWidth; }
-		set { _wordWrapWidth = value; }
-	}
+	public int wordWrapWidth { get; set; }
 
 	// Size of the mesh the string would make, in local units, anchored at the upper left: each line
 	// is as tall as the font, each character half that wide, and lines wrap at wordWrapWidth.
@@ -56,7 +39,7 @@ public class tk2dTextMesh : MonoBehaviour {
 			foreach (string word in paragraph.Split(' ')) {
 				float wordWidth = word.Length * charPixels;
 				float withWord = lineWidth == 0f ? wordWidth : lineWidth + charPixels + wordWidth;
-				if (_wordWrapWidth > 0 && lineWidth > 0f && withWord > _wordWrapWidth) {
+				if (wordWrapWidth > 0 && lineWidth > 0f && withWord > wordWrapWidth) {
 					widest = Mathf.Max(widest, lineWidth);
 					lines++;
 					lineWidth = wordWidth;
@@ -72,7 +55,7 @@ public class tk2dTextMesh : MonoBehaviour {
 
 	float FontPixels() {
 		int pixels;
-		if (_font != null && int.TryParse(_font.name.Split('-')[0], out pixels) && pixels > 0) {
+		if (font != null && int.TryParse(font.name.Split('-')[0], out pixels) && pixels > 0) {
 			return pixels;
 		}
 		return DEFAULT_FONT_PIXELS;

@@ -32,7 +32,6 @@ public class tk2dUIBaseItemControl : MonoBehaviour {
 // Flips on each click of its item; in a group, a click only turns it on.
 public class tk2dUIToggleButton : tk2dUIBaseItemControl {
 	bool isOn = true;
-	bool isInToggleGroup;
 
 	public event Action<tk2dUIToggleButton> OnToggle;
 
@@ -48,10 +47,7 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl {
 		}
 	}
 
-	public bool IsInToggleGroup {
-		get { return isInToggleGroup; }
-		set { isInToggleGroup = value; }
-	}
+	public bool IsInToggleGroup { get; set; }
 
 	void OnEnable() {
 		uiItem.OnClick -= ButtonClick;
@@ -63,7 +59,7 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl {
 	}
 
 	void ButtonClick() {
-		if (!isOn || !isInToggleGroup) {
+		if (!isOn || !IsInToggleGroup) {
 			IsOn = !IsOn;
 		}
 	}
@@ -143,11 +139,8 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour {
 		tk2dUIToggleButton[] grown = new tk2dUIToggleButton[index + 1];
 		Array.Copy(toggleBtns, grown, toggleBtns.Length);
 		for (int i = toggleBtns.Length; i <= index; i++) {
-			tk2dUIToggleButton btn = transform.Find("ToggleButton" + i).GetComponent<tk2dUIToggleButton>();
-			btn.IsInToggleGroup = true;
-			btn.IsOn = false;
-			btn.OnToggle += ButtonToggle;
-			grown[i] = btn;
+			grown[i] = transform.Find("ToggleButton" + i).GetComponent<tk2dUIToggleButton>();
+			Join(grown[i]);
 		}
 		toggleBtns = grown;
 	}
@@ -158,11 +151,16 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour {
 
 	void Setup() {
 		foreach (tk2dUIToggleButton btn in toggleBtns) {
-			btn.IsInToggleGroup = true;
-			btn.IsOn = false;
-			btn.OnToggle += ButtonToggle;
+			Join(btn);
 		}
 		SetToggleButtonUsingSelectedIndex();
+	}
+
+	// Makes the button a member, off until the group turns it on.
+	void Join(tk2dUIToggleButton btn) {
+		btn.IsInToggleGroup = true;
+		btn.IsOn = false;
+		btn.OnToggle += ButtonToggle;
 	}
 
 	// Replaces the group's buttons; the selected index is applied to the new set.
