@@ -1,60 +1,20 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Hover panel for one effect of the cures map: its market figures, how it reacts, and what has
 /// moved its number of sufferers. Rows are rebuilt on every SetEffect.
 /// </summary>
-public class CureInfoPanel : BigPharmaBase {
-	private const float DEPTH = -2f;
-	private const float SPACER = 0.05f;
+public class CureInfoPanel : HoverPanel {
 	private static Vector3 OFFSET = new Vector3(0.3f, 0, 0);
 
-	private tk2dTextMesh _title;
-	public tk2dTextMesh title {
+	protected override Vector3 offset {
 		get {
-			if (_title == null) {
-				_title = transform.Find("Title").GetComponent<tk2dTextMesh>();
-			}
-			return _title;
+			return OFFSET;
 		}
 	}
-
-	private tk2dSlicedSprite _background;
-	public tk2dSlicedSprite background {
-		get {
-			if (_background == null) {
-				_background = transform.Find("Background").GetComponent<tk2dSlicedSprite>();
-			}
-			return _background;
-		}
-	}
-
-	private Transform _container;
-	public Transform container {
-		get {
-			if (_container == null) {
-				_container = transform.Find("Container");
-			}
-			return _container;
-		}
-	}
-
-	public bool visible {
-		set {
-			gameObject.SetActive(value);
-		}
-	}
-
-	private List<GameObject> rows = new List<GameObject>();
-	private float y;
 
 	public void SetEffect(Effect effect, Vector3 position) {
-		foreach (GameObject row in rows) {
-			Destroy(row);
-		}
-		rows.Clear();
-		y = 0;
+		ClearRows();
 
 		bool known = effect.level < 0 || backbone.currentGame.IsCureVisible(effect, false);
 		title.text = known ? SS(CureBox.GetColorCodeByLevel(effect.level) + "&" + effect.id + ">&W>") : SS("&unknowncure>");
@@ -82,20 +42,18 @@ public class CureInfoPanel : BigPharmaBase {
 					}
 					CureChangeItem item = backbone.CreateCureChangeItem();
 					item.SetChange(change);
-					Place(item.gameObject, item.height);
+					AddRow(item.gameObject, item.height);
 				}
 			}
 		}
 
-		background.dimensions = new Vector2(background.dimensions.x, (-y + SPACER) * 100f - container.localPosition.y * 100f);
-		transform.position = new Vector3(position.x, position.y, DEPTH) + OFFSET;
-		visible = true;
+		Show(position);
 	}
 
 	private void AddInfo(string label, string value) {
 		CureInfoItem item = backbone.CreateCureInfoItem();
 		item.SetInfo(label, value);
-		Place(item.gameObject, item.height);
+		AddRow(item.gameObject, item.height);
 	}
 
 	private void AddReaction(string kind, ReactionSpec.How how) {
@@ -104,13 +62,6 @@ public class CureInfoPanel : BigPharmaBase {
 		}
 		CureReactionItem item = backbone.CreateCureReactionItem();
 		item.SetHow(kind, how);
-		Place(item.gameObject, item.height);
-	}
-
-	private void Place(GameObject row, float height) {
-		row.transform.parent = container;
-		row.transform.localPosition = new Vector3(0, y, -0.01f);
-		y -= height + SPACER;
-		rows.Add(row);
+		AddRow(item.gameObject, item.height);
 	}
 }

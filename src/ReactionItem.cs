@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One reaction line in the reaction tooltip.
+/// One way an effect reacts (upgrade, degrade or removal): the machine it needs, the concentration
+/// range, a catalyst if any, and what the effect becomes. A line of the reaction tooltip.
 /// </summary>
 public class ReactionItem : BigPharmaBase {
 
@@ -41,8 +42,27 @@ public class ReactionItem : BigPharmaBase {
 		}
 	}
 
+	/// <summary>
+	/// kind is "upgrade", "degrade" or "remove". A removal names no product.
+	/// </summary>
 	public void SetHow(string kind, ReactionSpec.How how) {
 		title.text = SS("&reaction" + kind + ">");
-		description.text = CureReactionItem.DescribeHow(how);
+		description.text = DescribeHow(how);
+	}
+
+	private static string DescribeHow(ReactionSpec.How how) {
+		string machine = how.machine != null ? SS(backbone.store.equipmentSpecsById[how.machine].GetTitle()) : SS("&anymachine>");
+		int[] conc = how.GetReqConc();
+		string text = SS("&reactionhow>", machine, conc[0].ToString(), conc[1].ToString());
+		if (how.combine != null) {
+			text += "\n" + SS("&reactioncatalyst>", "&" + how.combine + ">");
+		}
+		Effect product = how.GetProduct() != null ? backbone.store.allEffects[how.GetProduct()] : null;
+		if (product != null) {
+			text += "\n" + SS("&reactionproduct>", CureBox.GetColorCodeByLevel(product.level) + "&" + product.id + ">&W>");
+		} else {
+			text += "\n" + SS("&reactionremoved>");
+		}
+		return text;
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Lists what a research project or an upgrade gives, one line per yield.
@@ -46,19 +47,25 @@ public class ResearchYields : BigPharmaBase {
 	/// </summary>
 	public static string DescribeYield(ResearchSpec.Yield yield) {
 		if (yield.stringValue != null) {
-			string[] split = yield.stringValue.Split(new char[] { '.' }, 2);
-			return SS("&yield." + split[0] + ">", split.Length > 1 ? NameSubject(split[1]) : string.Empty);
+			return DescribeId(yield.stringValue);
 		} else if (yield.intValue != null) {
-			string[] split = yield.intValue.id.Split(new char[] { '.' }, 2);
-			return SS("&yield." + split[0] + ">", Signed(yield.intValue.change), split.Length > 1 ? NameSubject(split[1]) : string.Empty);
+			return DescribeId(yield.intValue.id, Signed(yield.intValue.change));
 		} else if (yield.floatValue != null) {
-			string[] split = yield.floatValue.id.Split(new char[] { '.' }, 2);
-			return SS("&yield." + split[0] + ">", Signed(yield.floatValue.change) + "%", split.Length > 1 ? NameSubject(split[1]) : string.Empty);
+			return DescribeId(yield.floatValue.id, Signed(yield.floatValue.change) + "%");
 		} else if (yield.intArrayValue != null) {
-			string[] split = yield.intArrayValue.id.Split(new char[] { '.' }, 2);
-			return SS("&yield." + split[0] + ">", string.Join(", ", System.Array.ConvertAll(yield.intArrayValue.array, i => i.ToString())), split.Length > 1 ? NameSubject(split[1]) : string.Empty);
+			return DescribeId(yield.intArrayValue.id, string.Join(", ", System.Array.ConvertAll(yield.intArrayValue.array, i => i.ToString())));
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// The string code of the id's kind, given the values and then the subject.
+	/// </summary>
+	private static string DescribeId(string id, params string[] values) {
+		string[] split = id.Split(new char[] { '.' }, 2);
+		List<string> inserts = new List<string>(values);
+		inserts.Add(split.Length > 1 ? NameSubject(split[1]) : string.Empty);
+		return SS("&yield." + split[0] + ">", inserts);
 	}
 
 	/// <summary>

@@ -1,24 +1,11 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Hover panel listing the upgrade levels of a finished research project or a discovered
 /// ingredient, with the points available to spend.
 /// </summary>
-public class UpgradePanel : BigPharmaBase {
-	private const float DEPTH = -2f;
-	private const float SPACER = 0.05f;
+public class UpgradePanel : HoverPanel {
 	private static Vector3 OFFSET = new Vector3(0.3f, 0, 0);
-
-	private tk2dTextMesh _title;
-	public tk2dTextMesh title {
-		get {
-			if (_title == null) {
-				_title = transform.Find("Title").GetComponent<tk2dTextMesh>();
-			}
-			return _title;
-		}
-	}
 
 	private tk2dTextMesh _points;
 	public tk2dTextMesh points {
@@ -30,37 +17,14 @@ public class UpgradePanel : BigPharmaBase {
 		}
 	}
 
-	private tk2dSlicedSprite _background;
-	public tk2dSlicedSprite background {
+	protected override Vector3 offset {
 		get {
-			if (_background == null) {
-				_background = transform.Find("Background").GetComponent<tk2dSlicedSprite>();
-			}
-			return _background;
+			return OFFSET;
 		}
 	}
-
-	private Transform _container;
-	public Transform container {
-		get {
-			if (_container == null) {
-				_container = transform.Find("Container");
-			}
-			return _container;
-		}
-	}
-
-	public bool visible {
-		set {
-			gameObject.SetActive(value);
-		}
-	}
-
-	private List<UpgradeItem> items = new List<UpgradeItem>();
-	private float y;
 
 	public void SetResearch(ResearchSpec spec, Vector3 position) {
-		Clear();
+		ClearRows();
 		CompanyData player = backbone.currentGame.playerData;
 		ResearchProgress progress = player.research.GetProgressBySpec(spec);
 		title.text = SS("&" + spec.id + ">");
@@ -75,7 +39,7 @@ public class UpgradePanel : BigPharmaBase {
 	/// Each ingredient level takes another 10% off the ingredient's price.
 	/// </summary>
 	public void SetIngredient(DrugSpec spec, Vector3 position) {
-		Clear();
+		ClearRows();
 		CompanyData player = backbone.currentGame.playerData;
 		IngredientProgress progress = player.research.GetIngredientProgressByNumber(spec.ingredientNumber);
 		title.text = spec.name;
@@ -86,30 +50,9 @@ public class UpgradePanel : BigPharmaBase {
 		Show(position);
 	}
 
-	private void Clear() {
-		foreach (UpgradeItem item in items) {
-			Destroy(item.gameObject);
-		}
-		items.Clear();
-		y = 0;
-	}
-
 	private void AddItem(int level, string description, int cost, bool bought) {
 		UpgradeItem item = backbone.CreateUpgradeItem();
 		item.SetUpgrade(level, description, cost, bought);
-		item.transform.parent = container;
-		item.transform.localPosition = new Vector3(0, y, -0.01f);
-		y -= item.height + SPACER;
-		items.Add(item);
-	}
-
-	private void Show(Vector3 position) {
-		background.dimensions = new Vector2(background.dimensions.x, (-y + SPACER) * 100f - container.localPosition.y * 100f);
-		transform.position = new Vector3(position.x, position.y, DEPTH) + OFFSET;
-		visible = true;
-	}
-
-	public void HoverOut() {
-		visible = false;
+		AddRow(item.gameObject, item.height);
 	}
 }
