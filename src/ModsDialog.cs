@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.IO;
 using System.Collections.Generic;
 
@@ -7,57 +6,7 @@ using System.Collections.Generic;
 /// Picks the mod to play with from the folders in the user's Mods folder, or none. A different
 /// choice is written to the global save and the game restarts to load it.
 /// </summary>
-public class ModsDialog : BigPharmaBase {
-	static Tweendle _MOVE_IN;
-	static Tweendle MOVE_IN {
-		get {
-			if (_MOVE_IN == null) _MOVE_IN = new Tweendle(new GoTweenConfig().localPosition(Vector3.zero).setEaseType(GoEaseType.QuadInOut).setIsFrom());
-			return _MOVE_IN;
-		}
-	}
-	static Tweendle _SCALE_IN;
-	static Tweendle SCALE_IN {
-		get {
-			if (_SCALE_IN == null) _SCALE_IN = new Tweendle(new GoTweenConfig().scale(Vector3.zero).setEaseType(GoEaseType.QuadInOut).setIsFrom());
-			return _SCALE_IN;
-		}
-	}
-	static Tweendle _MOVE_OUT;
-	static Tweendle MOVE_OUT {
-		get {
-			if (_MOVE_OUT == null) _MOVE_OUT = new Tweendle(new GoTweenConfig().localPosition(Vector3.zero).setEaseType(GoEaseType.QuadInOut));
-			return _MOVE_OUT;
-		}
-	}
-	static Tweendle _SCALE_OUT;
-	static Tweendle SCALE_OUT {
-		get {
-			if (_SCALE_OUT == null) _SCALE_OUT = new Tweendle(new GoTweenConfig().scale(Vector3.zero).setEaseType(GoEaseType.QuadInOut));
-			return _SCALE_OUT;
-		}
-	}
-
-	private tk2dSlicedSprite _background = null;
-	public tk2dSlicedSprite background {
-		get {
-			if (_background == null) _background = transform.Find("Background").GetComponent<tk2dSlicedSprite>();
-			return _background;
-		}
-	}
-	private tk2dUIItem _dismissButton = null;
-	public tk2dUIItem dismissButton {
-		get {
-			if (_dismissButton == null) _dismissButton = transform.Find("Exit").GetComponent<tk2dUIItem>();
-			return _dismissButton;
-		}
-	}
-	private tk2dTextMesh _title = null;
-	public tk2dTextMesh title {
-		get {
-			if (_title == null) _title = transform.Find("Title").GetComponent<tk2dTextMesh>();
-			return _title;
-		}
-	}
+public class ModsDialog : MenuDialog {
 	private tk2dTextMesh _info = null;
 	public tk2dTextMesh info {
 		get {
@@ -82,18 +31,7 @@ public class ModsDialog : BigPharmaBase {
 			return _dropDownList;
 		}
 	}
-	private Fader _fader = null;
-	public Fader fader {
-		get {
-			if (_fader == null) _fader = GetComponent<Fader>();
-			return _fader;
-		}
-	}
 
-	public Action OnDismiss;
-
-	private bool visible;
-	private bool animating;
 	private string chosenPath;
 
 	public static string MODS_PATH {
@@ -102,34 +40,16 @@ public class ModsDialog : BigPharmaBase {
 		}
 	}
 
-	void Start() {
-		dismissButton.OnClick += delegate {
-			Dismiss();
-		};
+	protected override void Start() {
+		base.Start();
 		applyButton.OnClick += Apply;
 	}
 
-	void Update() {
-		if (Input.GetKeyDown(KeyCode.Escape) && visible && !animating) {
-			Dismiss();
-		}
-	}
-
 	public void AnimateIn() {
-		transform.localScale = Vector3.one;
-		visible = true;
-		animating = true;
 		title.text = SS("&mods>");
 		info.text = SS("&modsinfo>", new string[] { MODS_PATH });
 		FillList();
-
-		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f);
-		fader.FadeIn(.2f, delegate {
-			animating = false;
-		});
-		MOVE_IN.PlayTween(transform, .2f);
-		SCALE_IN.PlayTween(transform, .2f);
-		backbone.soundBox.PlaySound("menu_dialog_appear");
+		Appear();
 	}
 
 	/// <summary>
@@ -178,18 +98,8 @@ public class ModsDialog : BigPharmaBase {
 		backbone.RestartGame();
 	}
 
-	public void Dismiss(bool doOnDismiss = true) {
+	public override void Dismiss(bool doOnDismiss = true) {
 		dropDownList.Dismiss();
-		visible = false;
-		animating = true;
-		MOVE_OUT.PlayTween(transform, .2f);
-		SCALE_OUT.PlayTween(transform, .2f);
-		fader.FadeOut(.2f, delegate {
-			animating = false;
-			if (doOnDismiss) {
-				OnDismiss();
-			}
-		});
-		backbone.soundBox.PlaySound("menu_dialog_dismiss");
+		base.Dismiss(doOnDismiss);
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -7,60 +6,10 @@ using System.Collections.Generic;
 /// one copies its name, and saving over an existing name asks first. A screenshot of the game is
 /// taken to a temporary file as the dialog opens, so the save's thumbnail does not show the dialog.
 /// </summary>
-public class SaveDialog : BigPharmaBase {
+public class SaveDialog : MenuDialog {
 	const float DEPTH = -0.01f;
 	const float START_Y = -0.1f;
 
-	static Tweendle _MOVE_IN;
-	static Tweendle MOVE_IN {
-		get {
-			if (_MOVE_IN == null) _MOVE_IN = new Tweendle(new GoTweenConfig().localPosition(Vector3.zero).setEaseType(GoEaseType.QuadInOut).setIsFrom());
-			return _MOVE_IN;
-		}
-	}
-	static Tweendle _SCALE_IN;
-	static Tweendle SCALE_IN {
-		get {
-			if (_SCALE_IN == null) _SCALE_IN = new Tweendle(new GoTweenConfig().scale(Vector3.zero).setEaseType(GoEaseType.QuadInOut).setIsFrom());
-			return _SCALE_IN;
-		}
-	}
-	static Tweendle _MOVE_OUT;
-	static Tweendle MOVE_OUT {
-		get {
-			if (_MOVE_OUT == null) _MOVE_OUT = new Tweendle(new GoTweenConfig().localPosition(Vector3.zero).setEaseType(GoEaseType.QuadInOut));
-			return _MOVE_OUT;
-		}
-	}
-	static Tweendle _SCALE_OUT;
-	static Tweendle SCALE_OUT {
-		get {
-			if (_SCALE_OUT == null) _SCALE_OUT = new Tweendle(new GoTweenConfig().scale(Vector3.zero).setEaseType(GoEaseType.QuadInOut));
-			return _SCALE_OUT;
-		}
-	}
-
-	private tk2dSlicedSprite _background = null;
-	public tk2dSlicedSprite background {
-		get {
-			if (_background == null) _background = transform.Find("Background").GetComponent<tk2dSlicedSprite>();
-			return _background;
-		}
-	}
-	private tk2dUIItem _dismissButton = null;
-	public tk2dUIItem dismissButton {
-		get {
-			if (_dismissButton == null) _dismissButton = transform.Find("Exit").GetComponent<tk2dUIItem>();
-			return _dismissButton;
-		}
-	}
-	private tk2dTextMesh _title = null;
-	public tk2dTextMesh title {
-		get {
-			if (_title == null) _title = transform.Find("Title").GetComponent<tk2dTextMesh>();
-			return _title;
-		}
-	}
 	private tk2dUITextInput _nameInput = null;
 	public tk2dUITextInput nameInput {
 		get {
@@ -89,20 +38,9 @@ public class SaveDialog : BigPharmaBase {
 			return _container;
 		}
 	}
-	private Fader _fader = null;
-	public Fader fader {
-		get {
-			if (_fader == null) _fader = GetComponent<Fader>();
-			return _fader;
-		}
-	}
-
-	public Action OnDismiss;
 
 	private List<SaveItem> items = new List<SaveItem>();
 	private float y;
-	private bool visible;
-	private bool animating;
 
 	/// <summary>
 	/// Next to the saves, but never listed, since only .sav files are.
@@ -111,14 +49,12 @@ public class SaveDialog : BigPharmaBase {
 		return SaveGame.GetSavePath() + "/temp_thumbnail.png";
 	}
 
-	void Start() {
-		dismissButton.OnClick += delegate {
-			Dismiss();
-		};
+	protected override void Start() {
+		base.Start();
 		saveButton.OnClick += Save;
 	}
 
-	void Update() {
+	protected override void Update() {
 		if (!visible || animating || FindObjectOfType<YesNoDialog>() != null) {
 			return;
 		}
@@ -132,19 +68,9 @@ public class SaveDialog : BigPharmaBase {
 	public void AnimateIn() {
 		TakeTempScreenshot();
 
-		transform.localScale = Vector3.one;
-		visible = true;
-		animating = true;
 		title.text = SS("&savegame>");
 		nameInput.Text = backbone.currentGame.playerData.displayName;
-
-		transform.localPosition = new Vector3(-background.dimensions.x / 200f, background.dimensions.y / 200f, 0f);
-		fader.FadeIn(.2f, delegate {
-			animating = false;
-		});
-		MOVE_IN.PlayTween(transform, .2f);
-		SCALE_IN.PlayTween(transform, .2f);
-		backbone.soundBox.PlaySound("menu_dialog_appear");
+		Appear();
 
 		// After the fade has made the dialog active, since the list is read in a coroutine.
 		ListSaves();
@@ -223,17 +149,5 @@ public class SaveDialog : BigPharmaBase {
 			backbone.logger.Log(e.Message);
 		}
 		Dismiss();
-	}
-
-	public void Dismiss() {
-		visible = false;
-		animating = true;
-		MOVE_OUT.PlayTween(transform, .2f);
-		SCALE_OUT.PlayTween(transform, .2f);
-		fader.FadeOut(.2f, delegate {
-			animating = false;
-			OnDismiss();
-		});
-		backbone.soundBox.PlaySound("menu_dialog_dismiss");
 	}
 }
