@@ -25,6 +25,7 @@ public class ToolPicker : BigPharmaBase {
 	private BeltTool beltTool = new BeltTool();
 	private DeleteTool deleteTool = new DeleteTool();
 	private MachineTool machineTool = new MachineTool();
+	private PaintTool paintTool = new PaintTool();
 	private MouseTool selectedTool;
 
 	/// <summary>
@@ -62,6 +63,16 @@ public class ToolPicker : BigPharmaBase {
 		}
 	}
 
+	private tk2dUIItem _paintToolButton = null;
+	public tk2dUIItem paintToolButton {
+		get {
+			if (_paintToolButton == null) {
+				_paintToolButton = transform.Find("PaintTool").GetComponent<tk2dUIItem>();
+			}
+			return _paintToolButton;
+		}
+	}
+
 	private tk2dUIItem _buildMenuButton = null;
 	public tk2dUIItem buildMenuButton {
 		get {
@@ -95,6 +106,8 @@ public class ToolPicker : BigPharmaBase {
 	public void Init() {
 		beltToolButton.OnClick += () => PickTool(beltTool, beltToolButton);
 		deleteToolButton.OnClick += () => PickTool(deleteTool, deleteToolButton);
+		paintToolButton.OnClick += () => PickTool(paintTool, paintToolButton);
+		paintToolButton.gameObject.SetActive(!backbone.currentGame.gameSettings.paintDisabled);
 		buildMenuButton.OnClick += OpenBuildMenu;
 		// Any sidebar button opens the sidebar; clearing the group (index -1) closes it.
 		toggleGroup.OnChange += (tk2dUIToggleButtonGroup group) => {
@@ -204,6 +217,8 @@ public class ToolPicker : BigPharmaBase {
 			PickTool(beltTool, beltToolButton);
 		} else if (backbone.control.IsKeyDown(Control.Key.DELETE_TOOL)) {
 			PickTool(deleteTool, deleteToolButton);
+		} else if (!backbone.currentGame.gameSettings.paintDisabled && backbone.control.IsKeyDown(Control.Key.PAINT_TOOL)) {
+			PickTool(paintTool, paintToolButton);
 		}
 		foreach (Control.Key key in BUILD_MENU_KEYS) {
 			if (backbone.control.IsKeyDown(key)) {

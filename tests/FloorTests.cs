@@ -242,6 +242,39 @@ public class FloorTests
 	}
 
 	[Fact]
+	public void ThePaintKeysToolPaintsTilesAndBeltsForTheirCostWhileTheMoneyLasts()
+	{
+		GameState game = NewFloor().currentGame;
+		ClickUI(backbone.toolPicker.beltToolButton);
+		ClickFloor(-1, -3);
+		int money = game.money;
+
+		// Three bare tiles and the belt; the save keeps them painted.
+		PressKey(KeyCode.Alpha5);
+		DragFloor(-4, -3, -1, -3);
+		Assert.Equal(money - 4 * backbone.store.paintData.cost, game.money);
+		game.SaveToJson("painted");
+		backbone.StartNewGame(SaveGame.Load("painted"), false);
+		TestGame.FramesUntil(() => backbone.currentGame != game && backbone.mode == Backbone.Mode.GAMEPLAY_RUNNING
+			&& !backbone.transitionScreen.gameObject.activeSelf);
+		Assert.All(new int[] { -4, -3, -2 }, m => Assert.Equal("floor_tiles0", PaintAt(m, -3)));
+		Assert.Equal(1, ((Belt)At(-1, -3)).cNumber);
+
+		// Money for three of the four: nothing is painted.
+		backbone.currentGame.money = 3 * backbone.store.paintData.cost;
+		PressKey(KeyCode.Alpha5);
+		DragFloor(-4, -1, -1, -1);
+		Assert.Equal(3 * backbone.store.paintData.cost, backbone.currentGame.money);
+		Assert.NotEqual("floor_tiles0", PaintAt(-4, -1));
+	}
+
+	static string PaintAt(int m, int n)
+	{
+		TileInfo info = backbone.grid.tiles[m, n].plot.GetTileCoords().Find(t => t.m == m && t.n == n);
+		return info.p + info.c;
+	}
+
+	[Fact]
 	public void APlotIsBoughtAtThePriceOnItsTagAndItsTilesCanBeBuiltOn()
 	{
 		NewFloor();
