@@ -7,6 +7,7 @@
 //   mouse X Y         Input.mousePosition, in pixels
 //   press B           mouse button B (0 left, 1 right, 2 middle) goes down
 //   release B         mouse button B comes up
+//   wheel N           the mouse wheel turns N notches (positive away from the user) in one frame
 //   type PATH TEXT    the tk2dUITextInput at PATH gets TEXT (the rest of the line), as if typed
 //   show [PATH]       every active tk2dTextMesh under PATH (or every root), with its path and text
 //   tree [PATH]       the active objects under PATH (or every root) and their components, indented
@@ -74,6 +75,10 @@ static class PlayerProgram {
 				break;
 			case "release":
 				Input.SetMouseButton(int.Parse(rest, CultureInfo.InvariantCulture), false);
+				break;
+			case "wheel":
+				Input.SetScrollWheel(0.1f * float.Parse(rest, CultureInfo.InvariantCulture));
+				Frames(1);
 				break;
 			case "type":
 				TypeText(rest);

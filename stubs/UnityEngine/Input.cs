@@ -1,5 +1,5 @@
 // Stand-in for the engine (UnityEngine): Input (fed by the Player and the tests through SetKey,
-// SetMouseButton and mousePosition) and KeyCode.
+// SetMouseButton, SetScrollWheel and mousePosition) and KeyCode.
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +8,7 @@ namespace UnityEngine {
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
+		static float scrollWheel;
 
 		/// <summary>The mouse position in pixels (fed by the Player).</summary>
 		public static Vector3 mousePosition { get; set; }
@@ -28,9 +29,16 @@ namespace UnityEngine {
 			SetKey(KeyCode.Mouse0 + button, isDown);
 		}
 
+		/// <summary>Turns the mouse wheel (positive away from the user; the engine gives 0.1 a notch):
+		/// GetAxis("Mouse ScrollWheel") answers it for the next frame.</summary>
+		public static void SetScrollWheel(float delta) {
+			scrollWheel = delta;
+		}
+
 		internal static void EndFrame() {
 			down.Clear();
 			up.Clear();
+			scrollWheel = 0f;
 		}
 
 		internal static void Reset() {
@@ -44,9 +52,18 @@ namespace UnityEngine {
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetKey(string name) { return held.Contains(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return down.Contains(KeyFromName(name)); }
+		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
+
+		// The one axis the code reads is the wheel's.
+		public static float GetAxis(string axisName) {
+			if (axisName != "Mouse ScrollWheel") {
+				throw new ArgumentException("Input Axis " + axisName + " is not setup");
+			}
+			return scrollWheel;
+		}
 
 		// The engine's key names the code uses ("e", "left shift", "left ctrl", "f4", "=", "-"). A single
 		// character names the key whose code is that character ("=" Equals, "-" Minus).
