@@ -88,6 +88,27 @@ static class PlayerScene {
 			}
 			group.AddNewToggleButtons(tabs.ToArray());
 		}
+		Component options = OptionsDialog(b);
+		if (options != null) {
+			OptionsTabs(options);
+		}
+	}
+
+	// The OptionsDialog on the options dialog's prefab (Backbone.optionsDialogPrefab); null if there's none.
+	static Component OptionsDialog(Component b) {
+		FieldInfo field = b == null ? null : b.GetType().GetField("optionsDialogPrefab");
+		GameObject prefab = field == null ? null : field.GetValue(b) as GameObject;
+		return prefab == null ? null : prefab.GetComponent(Game.GetType("OptionsDialog", true));
+	}
+
+	// The options dialog's tab group (on the dialog) gets its four tab buttons under Tabs, in the order
+	// OptionsDialog.Start maps them to its panels: 0 gameplay, 1 controls, 2 video, 3 audio.
+	static void OptionsTabs(Component dialog) {
+		List<tk2dUIToggleButton> tabs = new List<tk2dUIToggleButton>();
+		foreach (string tab in new string[] { "Gameplay", "Controls", "Video", "Audio" }) {
+			tabs.Add(dialog.transform.Find("Tabs/" + tab).GetComponent<tk2dUIToggleButton>());
+		}
+		dialog.GetComponent<tk2dUIToggleButtonGroup>().AddNewToggleButtons(tabs.ToArray());
 	}
 
 	static Type[] GameTypes(string name) {
