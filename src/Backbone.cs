@@ -6,7 +6,8 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Scene-wide singleton. It owns the tick loop, creates UI from prefabs, and exposes lazily created
-/// managers and panels. Properties that read gameScene or gameGUI fail when no scene or GUI exists.
+/// managers and panels. Properties that read gameScene or gameGUI fail when no scene or GUI exists,
+/// but mainCamera, which callers test for null, is null then.
 /// </summary>
 public class Backbone : SingletonPrefab<Backbone> {
 
@@ -57,7 +58,7 @@ public class Backbone : SingletonPrefab<Backbone> {
 
 	public MainCamera mainCamera {
 		get {
-			return gameScene.mainCamera;
+			return gameScene == null ? null : gameScene.mainCamera;
 		}
 	}
 	public tk2dCamera guiCamera {

@@ -91,6 +91,7 @@ static class PlayerScene {
 		Component options = OptionsDialog(b);
 		if (options != null) {
 			OptionsTabs(options);
+			OptionsRows(options);
 		}
 	}
 
@@ -109,6 +110,52 @@ static class PlayerScene {
 			tabs.Add(dialog.transform.Find("Tabs/" + tab).GetComponent<tk2dUIToggleButton>());
 		}
 		dialog.GetComponent<tk2dUIToggleButtonGroup>().AddNewToggleButtons(tabs.ToArray());
+	}
+
+	// The rows that join the options dialog only through their optionsDialog field (so they are on the
+	// prefab, and subscribe in Awake before AnimateIn), for the settings the code reads: the language;
+	// the global save's settings that SetGenericSetting and their readers act on, with the values the
+	// readers take (StringSafe.UpdateMoneySign, AutosaveManager, CustomCursor, MessageDialog's patent
+	// message) and their texts in strings-en.data, the currency rows off in a game (their setting
+	// renews the main menu's new game dialog); and MainCamera's two scroll speeds on the Controls tab.
+	static void OptionsRows(Component dialog) {
+		Transform gameplay = dialog.transform.Find("Gameplay");
+		Row(gameplay, "Language", "LanguageDropdown", dialog);
+		Dropdown(gameplay, "CurrencySymbol", dialog, "currencySymbol", 0, true, new string[] { "$", "€", "£" },
+			"&currencysymbol.dollar>", "&currencysymbol.euro>", "&currencysymbol.pound>");
+		Dropdown(gameplay, "CurrencySeparator", dialog, "currencySeparator", 0, true, new string[] { "comma", "fullstop", "apostrophe", "space", "none" },
+			"&currencyseparator.comma>", "&currencyseparator.fullstop>", "&currencyseparator.apostrophe>", "&currencyseparator.space>", "&currencyseparator.none>");
+		Dropdown(gameplay, "Autosave", dialog, "autosave", 2, false, new string[] { "off", "5", "10", "15", "30" },
+			"&off>", "&autosave.5>", "&autosave.10>", "&autosave.15>", "&autosave.30>");
+		Dropdown(gameplay, "CustomCursor", dialog, "customCursor", 0, false, new string[] { "on", "off" }, "&on>", "&off>");
+		Dropdown(gameplay, "OnProductPatented", dialog, "onProductPatented", 0, false, new string[] { "focus", "autopauseandfocus" },
+			"&onproductpatented.focus>", "&onproductpatented.autopauseandfocus>");
+		Transform controls = dialog.transform.Find("Controls/Container");
+		foreach (string id in new string[] { "edgeScrollSensitivity", "keyScrollSensitivity" }) {
+			Component slider = Row(controls, char.ToUpperInvariant(id[0]) + id.Substring(1), "GenericOptionsSlider", dialog);
+			Set(slider, "id", id);
+			Set(slider, "multiplier", 1f);
+			Set(slider, "denyZeroValue", true);
+		}
+	}
+
+	static Component Row(Transform panel, string name, string type, Component dialog) {
+		Component row = panel.Find(name).GetComponent(Game.GetType(type, true));
+		Set(row, "optionsDialog", dialog);
+		return row;
+	}
+
+	static void Dropdown(Transform panel, string name, Component dialog, string id, int defaultIndex, bool disabledInGame, string[] values, params string[] texts) {
+		Component row = Row(panel, name, "GenericOptionDropdown", dialog);
+		Set(row, "id", id);
+		Set(row, "values", values);
+		Set(row, "texts", texts);
+		Set(row, "defaultValueIndex", defaultIndex);
+		Set(row, "disabledInGame", disabledInGame);
+	}
+
+	static void Set(Component c, string field, object value) {
+		c.GetType().GetField(field).SetValue(c, value);
 	}
 
 	static Type[] GameTypes(string name) {

@@ -1,0 +1,72 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The options dialog's rows and what they act on, as a player uses them.
+/// </summary>
+public class OptionsTests
+{
+	const string OPTIONS = "MainMenu(Clone)/OptionsDialog(Clone)/";
+
+	static Backbone backbone {
+		get { return TestGame.backbone; }
+	}
+
+	[Fact]
+	public void OptionsRowsChosenAreKeptAfterARestartAndTakeEffect()
+	{
+		OpenOptions();
+		Assert.Equal(new[] { "English" }, Items(OPTIONS + "Gameplay/Language"));
+		Pick(OPTIONS + "Gameplay/CurrencySeparator", "Full stop (1.000)");
+		Pick(OPTIONS + "Gameplay/Autosave", "Every 5 minutes");
+		TestGame.Click(OPTIONS + "Tabs/Controls");
+		TestGame.Frames(30);
+		Slider slider = PlayerScene.Find(OPTIONS + "Controls/Container/EdgeScrollSensitivity").GetComponent<Slider>();
+		Input.mousePosition = backbone.guiCamera.camera.WorldToScreenPoint(slider.bar.transform.position + new Vector3(slider.bar.dimensions.x / 100f, 0f, 0f));
+		TestGame.Click(PlayerScene.PathOf(slider.bar.gameObject));
+		// Apply also writes the volumes to the data folder's settings file, kept as it was.
+		string ini = Backbone.GAME_DATA_PATH + "Settings/config.ini";
+		string settings = File.ReadAllText(ini);
+		try {
+			TestGame.Click(OPTIONS + "ApplyChanges");
+			TestGame.Frames(60);
+			OpenOptions();
+			Assert.Equal("Full stop (1.000)", Selected(OPTIONS + "Gameplay/CurrencySeparator"));
+			Assert.Equal("Every 5 minutes", Selected(OPTIONS + "Gameplay/Autosave"));
+			Assert.Equal(1.0, backbone.store.globalSave.edgeScrollSensitivity, 3);
+			Assert.Equal("$100.000", backbone.SS("&$>100000"));
+		} finally {
+			backbone.store.globalSave.SetGenericSetting("currencySeparator", (string)null);
+			backbone.store.globalSave.SetGenericSetting("autosave", (string)null);
+			backbone.store.globalSave.SetGenericSetting("edgeScrollSensitivity", 0.3);
+			File.WriteAllText(ini, settings);
+		}
+	}
+
+	static void OpenOptions()
+	{
+		TestGame.Start();
+		TestGame.Click("MainMenu(Clone)/Menus/Main/Options");
+		TestGame.Frames(30);
+	}
+
+	static string[] Items(string row)
+	{
+		return PlayerScene.Find(row + "/DropDownList(Clone)").GetComponent<DropDownList>().items.Select(i => i.name).ToArray();
+	}
+
+	static string Selected(string row)
+	{
+		return PlayerScene.Find(row + "/DropDownList(Clone)/Selected/Text").GetComponent<tk2dTextMesh>().text;
+	}
+
+	/// <summary>Opens the row's list and clicks the item.</summary>
+	static void Pick(string row, string item)
+	{
+		TestGame.Click(row + "/DropDownList(Clone)/Selected");
+		TestGame.Frames(2);
+		TestGame.Click(row + "/DropDownList(Clone)/Scroller/Container/" + item);
+	}
+}
