@@ -150,6 +150,32 @@ public class MainCamera : BigPharmaBase {
 	void Update () {
 		UpdateWorldPosition();
 		UpdateCornerPositions();
+		DragPan();
+	}
+
+	/// <summary>
+	/// A drag with the pan button held (Control.panButton, -1 for none) pans on the production
+	/// floor. The drag so far, in pixels over the pixels per meter, goes to Pan a frame's part at a
+	/// time.
+	/// </summary>
+	private void DragPan() {
+		int button = backbone.control.panButton;
+		if (button < 0 || backbone.gameGUI == null || backbone.gameGUI.currentTab != GameGUI.Tab.PRODUCTION_TAB) {
+			panning = false;
+			return;
+		}
+		if (Input.GetMouseButtonDown(button)) {
+			panning = true;
+			startMousePan = Input.mousePosition;
+			panSoFar = Vector3.zero;
+		} else if (!Input.GetMouseButton(button)) {
+			panning = false;
+		}
+		if (panning) {
+			Vector3 drag = (startMousePan - Input.mousePosition) / orthographicPixelsPerMeter;
+			Pan(drag - panSoFar);
+			panSoFar = drag;
+		}
 	}
 
 	/// <summary>

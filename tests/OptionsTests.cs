@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The options dialog's rows and what they act on, as a player uses them.
+/// The options dialog's rows and what they act on, and the mouse's pan button on the floor, as a
+/// player uses them.
 /// </summary>
 public class OptionsTests
 {
@@ -45,6 +46,24 @@ public class OptionsTests
 		}
 	}
 
+	[Fact]
+	public void ADragWithThePanButtonHeldPansTheCamera()
+	{
+		TestGame.NewGame("freebuild");
+		// Over the floor's middle, away from the edges the camera is pinned to.
+		backbone.mainCamera.SetPosition(new Vector3(0f, 0f, -2f));
+		Transform camera = backbone.mainCamera.transform;
+		Vector3 start = camera.position;
+		Drag(0);
+		Assert.Equal(start, camera.position);
+
+		// Dragged 200 px left, the camera goes right: 2 units at zoom 1 over the pan sensitivity 1.5.
+		Drag(backbone.control.panButton);
+		Vector3 moved = Quaternion.Inverse(camera.rotation) * (camera.position - start);
+		Assert.Equal(2f / 1.5f / backbone.mainCamera.zoomFactor, moved.x, 3);
+		Assert.Equal(0f, moved.y, 3);
+	}
+
 	static void OpenOptions()
 	{
 		TestGame.Start();
@@ -68,5 +87,18 @@ public class OptionsTests
 		TestGame.Click(row + "/DropDownList(Clone)/Selected");
 		TestGame.Frames(2);
 		TestGame.Click(row + "/DropDownList(Clone)/Scroller/Container/" + item);
+	}
+
+	/// <summary>From the screen's centre 200 px left with the mouse button held.</summary>
+	static void Drag(int button)
+	{
+		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0f);
+		TestGame.Frames(1);
+		Input.SetMouseButton(button, true);
+		TestGame.Frames(1);
+		Input.mousePosition -= new Vector3(200f, 0f, 0f);
+		TestGame.Frames(2);
+		Input.SetMouseButton(button, false);
+		TestGame.Frames(1);
 	}
 }
