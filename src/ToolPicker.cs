@@ -217,6 +217,12 @@ public class ToolPicker : BigPharmaBase {
 		} else if (backbone.control.IsKeyDown(Control.Key.ROTATE_ANTICLOCKWISE)) {
 			tool.RotateTool(-1f);
 		}
+		// With the RotateMouseWheel option on, the wheel turns the piece in hand as the rotate keys
+		// do; with it off, or nothing in hand that turns, the wheel zooms.
+		float wheel = Input.GetAxis(Control.ROTATE_ZOOM_WHEEL);
+		if (wheel != 0f && (!backbone.control.rotateWithMouseWheel || !tool.RotateTool(wheel))) {
+			backbone.mainCamera.Zoom(wheel);
+		}
 		Vector3 pos = backbone.worldPos + tool.GetToolOffset();
 		int m = Mathf.RoundToInt(pos.x);
 		int n = Mathf.RoundToInt(pos.z);

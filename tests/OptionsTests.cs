@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The options dialog's rows and what they act on, and the mouse's pan button on the floor, as a
-/// player uses them.
+/// The options dialog's rows and what they act on, and the mouse's pan button and wheel on the
+/// floor, as a player uses them.
 /// </summary>
 public class OptionsTests
 {
@@ -64,6 +64,37 @@ public class OptionsTests
 		Assert.Equal(0f, moved.y, 3);
 	}
 
+	[Fact]
+	public void TheWheelTurnsTheMachineInHandWithTheOptionOnAndElseZooms()
+	{
+		TestGame.NewGame("freebuild");
+		MainCamera mainCamera = backbone.mainCamera;
+		float zoom = mainCamera.zoomFactor;
+		Wheel(1);
+		Assert.Equal(zoom + 0.08f, mainCamera.zoomFactor, 3);
+
+		// A notch turns the evaporator in hand a quarter clockwise, and the zoom stays.
+		TestGame.Click(PlayerScene.PathOf(backbone.toolPicker.buildMenuButton.gameObject));
+		TestGame.Click("GameGui/ProductionGUI/ToolPicker/PopoutSidebar/Scroller/Container/evaporator");
+		Wheel(1);
+		Assert.Equal(zoom + 0.08f, mainCamera.zoomFactor, 3);
+		Input.mousePosition = mainCamera.childCameras[0].camera.WorldToScreenPoint(new Vector3(-3f, 0f, -2.5f));
+		TestGame.Frames(2);
+		Input.SetMouseButton(0, true);
+		TestGame.Frames(1);
+		Input.SetMouseButton(0, false);
+		TestGame.Frames(1);
+		Assert.Equal(270, backbone.machines.Single().angle);
+
+		backbone.control.SetRotateWithMouseWheel(false);
+		try {
+			Wheel(-1);
+			Assert.Equal(zoom, mainCamera.zoomFactor, 3);
+		} finally {
+			backbone.control.SetRotateWithMouseWheel(true);
+		}
+	}
+
 	static void OpenOptions()
 	{
 		TestGame.Start();
@@ -99,6 +130,12 @@ public class OptionsTests
 		Input.mousePosition -= new Vector3(200f, 0f, 0f);
 		TestGame.Frames(2);
 		Input.SetMouseButton(button, false);
+		TestGame.Frames(1);
+	}
+
+	static void Wheel(int notches)
+	{
+		Input.SetScrollWheel(0.1f * notches);
 		TestGame.Frames(1);
 	}
 }
