@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The options dialog's rows and what they act on, and the mouse's pan button and wheel on the
-/// floor, as a player uses them.
+/// The options dialog's rows and what they act on, the mouse's pan button and wheel on the floor,
+/// and the screenshot key, as a player uses them.
 /// </summary>
 public class OptionsTests
 {
@@ -92,6 +92,29 @@ public class OptionsTests
 			Assert.Equal(zoom, mainCamera.zoomFactor, 3);
 		} finally {
 			backbone.control.SetRotateWithMouseWheel(true);
+		}
+	}
+
+	[Fact]
+	public void F12InPlayWritesTheScreenAsAPngUnderScreenshotsAndLogsIt()
+	{
+		TestGame.NewGame("freebuild");
+		string folder = Backbone.USER_DATA_PATH + "Screenshots";
+		Input.SetKey(KeyCode.F12, true);
+		TestGame.Frames(1);
+		Input.SetKey(KeyCode.F12, false);
+		TestGame.Frames(2);
+
+		string shot = Directory.GetFiles(folder, "*.png").Single();
+		byte[] png = File.ReadAllBytes(shot);
+		try {
+			Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4).ToArray());
+			// The header's width and height, big-endian from byte 16.
+			Assert.Equal(Screen.width, (png[18] << 8) | png[19]);
+			Assert.Equal(Screen.height, (png[22] << 8) | png[23]);
+			Assert.Contains("Took screenshot to: " + shot, backbone.logger.log.text);
+		} finally {
+			File.Delete(shot);
 		}
 	}
 

@@ -40,13 +40,14 @@ static class PlayerScene {
 
 	// Loads the first scene: its objects are made inactive, given their components (a placeholder
 	// fills the GameObject fields the scene would have set, before anything runs), then activated
-	// one by one (Awake and OnEnable); Start comes with the first frame.
+	// one by one (Awake and OnEnable); Start comes with the first frame. The GUI camera holds the
+	// screenshot key's PrintScreenCamera.
 	public static void Load() {
 		// The user's Documents folder, which the game's saves live under, is there on the host's
 		// systems; here it is made when missing (the runtime names no folder that doesn't exist).
 		Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
 		List<GameObject> objects = new List<GameObject>();
-		objects.Add(SceneObject("GUICamera", typeof(Camera), typeof(tk2dCamera), typeof(tk2dUICamera)));
+		objects.Add(SceneObject("GUICamera", typeof(Camera), typeof(tk2dCamera), typeof(tk2dUICamera), Game.GetType("PrintScreenCamera", true)));
 		objects.Add(SceneObject("SoundBox", GameTypes("SoundBox")));
 		objects.Add(SceneObject("Logger", GameTypes("Logger")));
 		objects.Add(SceneObject("Inspector", GameTypes("Inspector")));

@@ -109,8 +109,11 @@ namespace UnityEngine {
 			Debug.Log("Application.Quit");
 		}
 
+		// Nothing is drawn: the file is the blank screen, Screen.width x Screen.height, as a PNG.
 		public static void CaptureScreenshot(string filename) {
-			Debug.Log("Application.CaptureScreenshot " + filename + " (nothing drawn)");
+			Texture2D shot = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false);
+			shot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+			File.WriteAllBytes(filename, shot.EncodeToPNG());
 		}
 	}
 
