@@ -4,13 +4,16 @@
 //   frames N          play N frames
 //   click PATH        tk2d press on the tk2dUIItem at PATH, a frame, then release and click
 //   key NAME          a KeyCode (F4, Escape, A, Alpha1...): down for one frame, up the next
-//   mouse X Y         Input.mousePosition, in pixels
+//   mouse X Y         Input.mousePosition, in pixels (it starts at the screen's centre)
 //   press B           mouse button B (0 left, 1 right, 2 middle) goes down
 //   release B         mouse button B comes up
 //   type PATH TEXT    the tk2dUITextInput at PATH gets TEXT (the rest of the line), as if typed
-//   show [PATH]       every active tk2dTextMesh under PATH (or every root), with its path and text
-//   tree [PATH]       the active objects under PATH (or every root) and their components, indented
+//   show [PATH]       every active tk2dTextMesh under PATH (or every root), with its path and text;
+//                     without PATH, then what OnGUI drew in the last frame (GUI.Label, GUI.Box)
+//   tree [PATH]       the active objects under PATH (or every root) and their components, indented;
+//                     a sprite's name follows it in quotes
 //   add PATH TYPE     adds a component of the named type to the object at PATH, as a prefab would
+//                     (its public arrays and lists empty, not null)
 //   define TYPE       runs a *Generator's Define as the editor would and prints what it defined
 // PATH is a path of object names from a root ("MainMenu(Clone)/NewGameButton"); put it in double
 // quotes when a name has a space. Each command is echoed ("> ..."); in tree a "*" marks a blank
@@ -81,6 +84,11 @@ static class PlayerProgram {
 			case "show":
 				foreach (GameObject top in Tops(rest)) {
 					Show(top);
+				}
+				if (rest.Length == 0) {
+					foreach (string drawn in GUI.drawn) {
+						Console.WriteLine(drawn);
+					}
 				}
 				break;
 			case "tree":
@@ -218,7 +226,7 @@ static class PlayerProgram {
 		}
 		GameObject go = Find(path);
 		if (go != null) {
-			go.AddComponent(type);
+			go.AddComponent(type, true);
 		}
 	}
 
@@ -261,7 +269,9 @@ static class PlayerProgram {
 				continue;
 			}
 			Behaviour b = c as Behaviour;
-			names.Add(c.GetType().Name + (b != null && !b.enabled ? " (disabled)" : ""));
+			tk2dBaseSprite sprite = c as tk2dBaseSprite;
+			names.Add(c.GetType().Name + (sprite != null && sprite.spriteName != null ? " \"" + sprite.spriteName + "\"" : "")
+				+ (b != null && !b.enabled ? " (disabled)" : ""));
 		}
 		Console.WriteLine(indent + go.name + (go.isPlaceholder ? " *" : "") + " [" + string.Join(", ", names) + "]");
 		Transform t = go.transform;

@@ -63,8 +63,9 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>Plays one frame: time, Start, Update, coroutines, LateUpdate, OnGUI, then the
-		/// destroys of the frame; then the input edges are cleared.</summary>
+		/// <summary>Plays one frame: time, Start, Update, coroutines, LateUpdate, OnGUI (what it draws is
+		/// kept in GUI.drawn until the next frame's), then the destroys of the frame; then the input
+		/// edges are cleared.</summary>
 		public static void Frame() {
 			Time.Advance(FrameTime);
 			Compact();
@@ -87,6 +88,7 @@ namespace UnityEngine {
 			RunPendingStarts();
 			CallEach(mb => mb.lateUpdate);
 			RenderCameras();
+			GUI.drawn.Clear();
 			CallEach(mb => mb.onGUI);
 			ProcessDestroyQueue();
 			Input.EndFrame();
@@ -111,8 +113,8 @@ namespace UnityEngine {
 			coroutines.Clear();
 			destroyQueue.Clear();
 			Time.Reset();
-			Input.Reset();
 			Screen.Reset();
+			Input.Reset();
 			Resources.Reset();
 			Random.seed = 0;
 			Application.quitRequested = false;

@@ -133,6 +133,12 @@ namespace UnityEngine {
 		}
 
 		public Component AddComponent(Type type) {
+			return AddComponent(type, false);
+		}
+
+		// fromPrefab: added as a prefab holds it (the Player's add), so the engine's serializer has given
+		// its public array and list fields empty values before Awake.
+		public Component AddComponent(Type type, bool fromPrefab) {
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true)) {
 				if (GetComponent(req.m_Type0, false) == null) {
 					AddComponent(req.m_Type0);
@@ -149,6 +155,9 @@ namespace UnityEngine {
 				constructing = prev;
 			}
 			c.AttachTo(this);
+			if (fromPrefab) {
+				FillEmptyCollections(c);
+			}
 			if (isPlaceholder) {
 				FillPrefabFields(c);
 			}
@@ -156,6 +165,20 @@ namespace UnityEngine {
 				c.Activate();
 			}
 			return c;
+		}
+
+		// The engine's serializer gives a prefab's component empty arrays and lists for the public array
+		// and list fields that nothing set.
+		static void FillEmptyCollections(Component c) {
+			for (Type t = c.GetType(); t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) {
+					Type ft = f.FieldType;
+					bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+					if ((ft.IsSZArray || list) && !f.IsInitOnly && !f.IsNotSerialized && f.GetValue(c) == null) {
+						f.SetValue(c, list ? Activator.CreateInstance(ft) : Array.CreateInstance(ft.GetElementType(), 0));
+					}
+				}
+			}
 		}
 
 		// A component on a placeholder stands for one set up in the editor, so each GameObject field the
@@ -270,11 +293,14 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		// Active objects only, as in the engine.
+		// Active objects only, as in the engine; a placeholder with none answers as GetComponent does.
 		public T GetComponentInChildren<T>() {
 			List<Component> list = new List<Component>();
 			CollectInChildren(this, typeof(T), list, true);
-			return list.Count > 0 ? (T)(object)list[0] : default(T);
+			if (list.Count > 0) {
+				return (T)(object)list[0];
+			}
+			return isPlaceholder ? GetComponent<T>() : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>() {

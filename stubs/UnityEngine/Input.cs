@@ -9,8 +9,12 @@ namespace UnityEngine {
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
 
-		/// <summary>The mouse position in pixels (fed by the Player).</summary>
-		public static Vector3 mousePosition { get; set; }
+		/// <summary>The mouse position in pixels (fed by the Player); it starts at the screen's centre.</summary>
+		public static Vector3 mousePosition { get; set; } = ScreenCentre();
+
+		static Vector3 ScreenCentre() {
+			return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		}
 
 		/// <summary>Presses (true) or releases (false) a key; GetKeyDown/GetKeyUp answer true for the next frame.</summary>
 		public static void SetKey(KeyCode key, bool isDown) {
@@ -36,7 +40,7 @@ namespace UnityEngine {
 		internal static void Reset() {
 			held.Clear();
 			EndFrame();
-			mousePosition = Vector3.zero;
+			mousePosition = ScreenCentre();
 		}
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }

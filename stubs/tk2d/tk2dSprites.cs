@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit (tk2d): the sprite components tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite
-// and tk2dTiledSprite. Nothing is drawn; each holds the colour, scale, order and size set on it.
+// and tk2dTiledSprite. Nothing is drawn; each holds the colour, scale, order, size and sprite name
+// set on it.
 using UnityEngine;
 
 [RequireComponent(typeof(MeshRenderer))]
@@ -17,8 +18,12 @@ public class tk2dBaseSprite : MonoBehaviour {
 	// Drawing order among sprites on the same layer.
 	public int SortingOrder { get; set; }
 
-	// No sprite collection is loaded here, so there is nothing to show.
+	// The name of the sprite last set (the Player's tree prints it).
+	public string spriteName { get; private set; }
+
+	// No sprite collection is loaded here, so nothing is drawn; the name is kept.
 	public bool SetSprite(string spriteName) {
+		this.spriteName = spriteName;
 		return true;
 	}
 }
