@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The in-game screens' jobs, clicked as the player clicks them: the game bar's tabs, research from
-/// its box, a trial from the trial dialog, a loan from the money indicator, and hiring researchers.
+/// its box, a trial from the trial dialog, a loan from the money indicator, hiring researchers, a
+/// cure's info on hover and a market event's message.
 /// </summary>
 public class ScreenTests
 {
@@ -178,5 +179,44 @@ public class ScreenTests
 		TestGame.FramesUntil(() => game.IsCureVisible(next, false), 200);
 		TestGame.Frames(1);
 		Assert.Equal(TestGame.backbone.SS("&" + next.id + ">"), box.title.text);
+	}
+
+	/// <summary>
+	/// The pointer over a known cure's box on the cures chart shows that cure's info panel; moving on
+	/// hides it.
+	/// </summary>
+	[Fact]
+	public void HoveringACureBoxShowsItsInfoPanelUntilThePointerMovesOn()
+	{
+		GameState game = TestGame.NewGame();
+		TestGame.Click("GameGui/GameBar/BottomLeft/Tabs/Cures");
+		TestGame.FramesUntil(() => TestGame.backbone.gameGUI.currentTab == GameGUI.Tab.CURES_TAB, 300);
+		CureBox box = Object.FindObjectsOfType<CureBox>().First(b => game.IsCureVisible(b.effect, false));
+		CureInfoPanel panel = TestGame.backbone.cureInfoPanel;
+		tk2dUIItem.SimulateHover(box.uiItem);
+		Assert.True(panel.gameObject.activeSelf);
+		Assert.Contains(TestGame.backbone.SS("&" + box.effect.id + ">"), panel.title.text);
+		tk2dUIItem.SimulateHover(null);
+		Assert.False(panel.gameObject.activeSelf);
+	}
+
+	/// <summary>
+	/// A market event comes in as a message; its dialog tells the event, and its button dismisses it.
+	/// </summary>
+	[Fact]
+	public void AMarketEventsMessageOpensADialogThatTellsTheEvent()
+	{
+		TestGame.NewGame();
+		Backbone backbone = TestGame.backbone;
+		backbone.marketSimulator.ForceEvent();
+		EventSpec spec = backbone.marketSimulator.data.events.Last().GetSpec();
+		MessageBubble bubble = null;
+		TestGame.FramesUntil(() => (bubble = Object.FindObjectsOfType<MessageBubble>().FirstOrDefault(b => b.dialogType == DialogType.EVENT)) != null, 6000);
+		ClickObject(bubble);
+		MessageDialog dialog = backbone.gameGUI.messageDialog;
+		Assert.Equal(DialogType.EVENT, dialog.dialogType);
+		Assert.Equal(backbone.SS("&event." + spec.id + ".title>"), dialog.texts[0].text);
+		ClickObject(dialog.buttons[0]);
+		TestGame.FramesUntil(() => backbone.gameGUI.messageDialog == null, 120);
 	}
 }

@@ -88,6 +88,19 @@ static class PlayerScene {
 			}
 			group.AddNewToggleButtons(tabs.ToArray());
 		}
+		if (b != null) {
+			LinkScrollBars(b);
+		}
+	}
+
+	// The dropdown lists' scroll bar scrolls its list's Scroller (BPScrollBar.scrollList, which the
+	// code reads and never sets), as DropDownList's children are set up in its prefab.
+	static void LinkScrollBars(Component b) {
+		foreach (string field in new string[] { "dropDownListPrefab", "dropDownListWidthPrefab" }) {
+			GameObject list = b.GetType().GetField(field).GetValue(b) as GameObject;
+			Component bar = list.transform.Find("ScrollBar").GetComponent(Game.GetType("BPScrollBar", true));
+			bar.GetType().GetField("scrollList").SetValue(bar, list.transform.Find("Scroller").GetComponent<tk2dUIScrollableArea>());
+		}
 	}
 
 	static Type[] GameTypes(string name) {
@@ -112,29 +125,11 @@ static class PlayerScene {
 
 	// The object at a path of names from a root ("MainMenu(Clone)/NewGameButton"; a leading "/" is
 	// allowed): the first whose objects are all active, else the first at all. Null if there's none.
+	// "Name#N" is the N-th of the same-named siblings (active or not; "Name" alone is any of them).
 	public static GameObject Find(string path) {
 		string[] names = path.Trim().Trim('/').Split('/');
 		foreach (bool activeOnly in new bool[] { true, false }) {
-			foreach (GameObject root in Engine.RootObjects()) {
-				GameObject found = Walk(root, names, 0, activeOnly);
-				if (found != null) {
-					return found;
-				}
-			}
-		}
-		return null;
-	}
-
-	static GameObject Walk(GameObject go, string[] names, int i, bool activeOnly) {
-		if (go.name != names[i] || (activeOnly && !go.activeInHierarchy)) {
-			return null;
-		}
-		if (i == names.Length - 1) {
-			return go;
-		}
-		Transform t = go.transform;
-		for (int c = 0; c < t.childCount; c++) {
-			GameObject found = Walk(t.GetChild(c).gameObject, names, i + 1, activeOnly);
+			GameObject found = Walk(Engine.RootObjects(), names, 0, activeOnly);
 			if (found != null) {
 				return found;
 			}
@@ -142,9 +137,40 @@ static class PlayerScene {
 		return null;
 	}
 
-	// The tk2d press on the tk2dUIItem at path, one frame (frame), then the release and click. Null when
-	// it went through, else what went wrong. GetComponents, not GetComponent: a placeholder would
-	// add what it lacks.
+	static GameObject Walk(IList<GameObject> siblings, string[] names, int i, bool activeOnly) {
+		string name = names[i];
+		int hash = name.LastIndexOf('#');
+		int nth;
+		if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out nth)) {
+			nth = 0;
+		} else {
+			name = name.Substring(0, hash);
+		}
+		int count = 0;
+		foreach (GameObject go in siblings) {
+			if (go.name != name || (nth > 0 && ++count != nth) || (activeOnly && !go.activeInHierarchy)) {
+				continue;
+			}
+			GameObject found = i == names.Length - 1 ? go : Walk(Children(go), names, i + 1, activeOnly);
+			if (found != null) {
+				return found;
+			}
+		}
+		return null;
+	}
+
+	static List<GameObject> Children(GameObject go) {
+		List<GameObject> children = new List<GameObject>();
+		for (int c = 0; c < go.transform.childCount; c++) {
+			children.Add(go.transform.GetChild(c).gameObject);
+		}
+		return children;
+	}
+
+	// The tk2d press on the tk2dUIItem at path, one frame (frame), then the release and click, with
+	// mouse button 0 held down in Input from the press to the release; a hover on another item ends,
+	// as the pointer has left it. Null when it went through, else what went wrong. GetComponents, not
+	// GetComponent: a placeholder would add what it lacks.
 	public static string Click(string path, Action frame) {
 		GameObject go = Find(path);
 		if (go == null) {
@@ -154,22 +180,43 @@ static class PlayerScene {
 		if (items.Length == 0) {
 			return path + " has no tk2dUIItem";
 		}
+		if (items[0] != tk2dUIItem.hoverItem) {
+			tk2dUIItem.SimulateHover(null);
+		}
 		if (!items[0].SimulatePress()) {
 			return path + " can't be pressed (inactive, disabled or already pressed)";
 		}
+		Input.SetMouseButton(0, true);
 		frame();
+		Input.SetMouseButton(0, false);
 		if (!items[0].SimulateRelease()) {
 			return path + " was no longer pressed";
 		}
 		return null;
 	}
 
+	// The path Find takes back to go.
 	public static string PathOf(GameObject go) {
-		string path = go.name;
+		string path = NameOf(go);
 		for (Transform t = go.transform.parent; t != null; t = t.parent) {
-			path = t.gameObject.name + "/" + path;
+			path = NameOf(t.gameObject) + "/" + path;
 		}
 		return path;
+	}
+
+	// The object's name, with "#N" when it is the N-th (N > 1) of its siblings to have that name.
+	public static string NameOf(GameObject go) {
+		Transform parent = go.transform.parent;
+		int nth = 0;
+		foreach (GameObject sibling in parent == null ? (IList<GameObject>)Engine.RootObjects() : Children(parent.gameObject)) {
+			if (sibling.name == go.name) {
+				nth++;
+			}
+			if (ReferenceEquals(sibling, go)) {
+				break;
+			}
+		}
+		return go.name + (nth > 1 ? "#" + nth : "");
 	}
 
 	// The objects to list: the one at the path, or every active root.

@@ -2,9 +2,14 @@
 // plays frames at a fixed 1/60 s through the engine stand-in, and feeds it input from commands read
 // on standard input, one a line (blank lines and lines starting with # are skipped):
 //   frames N          play N frames
-//   click PATH        tk2d press on the tk2dUIItem at PATH, a frame, then release and click
-//   key NAME          a KeyCode (F4, Escape, A, Alpha1...): down for one frame, up the next
+//   click PATH        tk2d press on the tk2dUIItem at PATH, a frame, then release and click; mouse
+//                     button 0 is held down in Input from the press to the release
+//   hover PATH        the pointer moves onto the tk2dUIItem at PATH: the item it leaves gets tk2d's
+//                     hover-out, this one hover-over (click elsewhere, mouse and floor end a hover)
+//   key NAME          a KeyCode (F4, Escape, A, Alpha1...): down for one frame, up the next; keys
+//                     joined by "+" are held together (LeftControl+LeftShift+E)
 //   mouse X Y         Input.mousePosition, in pixels (it starts at the screen's centre)
+//   floor M N         the mouse over floor point (M, N), through the game camera
 //   press B           mouse button B (0 left, 1 right, 2 middle) goes down
 //   release B         mouse button B comes up
 //   type PATH TEXT    the tk2dUITextInput at PATH gets TEXT (the rest of the line), as if typed
@@ -16,9 +21,11 @@
 //                     (its public arrays and lists empty, not null)
 //   define TYPE       runs a *Generator's Define as the editor would and prints what it defined
 // PATH is a path of object names from a root ("MainMenu(Clone)/NewGameButton"); put it in double
-// quotes when a name has a space. Each command is echoed ("> ..."); in tree a "*" marks a blank
-// placeholder. At the end of input 60 more frames are played. An exception is printed and play goes
-// on, as in the engine; the program stops early when the game calls Application.Quit.
+// quotes when a name has a space. "Name#N" is the N-th of the siblings named Name ("Name" alone is
+// the first of them that the rest of the path is found under); show and tree print them that way.
+// Each command is echoed ("> ..."); in tree a "*" marks a blank placeholder. At the end of input 60
+// more frames are played. An exception is printed and play goes on, as in the engine; the program
+// stops early when the game calls Application.Quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -69,8 +76,14 @@ static class PlayerProgram {
 					Error("usage: mouse X Y");
 					break;
 				}
-				Input.mousePosition = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture),
-					float.Parse(xy[1], CultureInfo.InvariantCulture), 0f);
+				MoveMouse(new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture),
+					float.Parse(xy[1], CultureInfo.InvariantCulture), 0f));
+				break;
+			case "floor":
+				Floor(rest);
+				break;
+			case "hover":
+				Hover(Unquote(rest));
 				break;
 			case "press":
 				Input.SetMouseButton(int.Parse(rest, CultureInfo.InvariantCulture), true);
@@ -188,17 +201,54 @@ static class PlayerProgram {
 		}
 	}
 
-	static void Key(string name) {
-		KeyCode key;
-		int number;
-		if (int.TryParse(name, out number) || !Enum.TryParse<KeyCode>(name, true, out key)) {
-			Error("unknown key " + name + " (a KeyCode name: F4, Escape, A, Alpha1, ...)");
-			return;
+	// Keys joined by "+" are held together: down in that order one frame, up the next.
+	static void Key(string names) {
+		List<KeyCode> keys = new List<KeyCode>();
+		foreach (string name in names.Split('+')) {
+			KeyCode key;
+			int number;
+			if (int.TryParse(name, out number) || !Enum.TryParse<KeyCode>(name.Trim(), true, out key)) {
+				Error("unknown key " + name + " (a KeyCode name: F4, Escape, A, Alpha1, ...)");
+				return;
+			}
+			keys.Add(key);
 		}
-		Input.SetKey(key, true);
+		foreach (KeyCode key in keys) {
+			Input.SetKey(key, true);
+		}
 		Frames(1);
-		Input.SetKey(key, false);
+		foreach (KeyCode key in keys) {
+			Input.SetKey(key, false);
+		}
 		Frames(1);
+	}
+
+	static void Hover(string path) {
+		tk2dUIItem item = ComponentAt<tk2dUIItem>(path);
+		if (item != null && !tk2dUIItem.SimulateHover(item)) {
+			Error(path + " can't be reached (inactive or disabled)");
+		}
+	}
+
+	// The pointer moves off the item it hovered, to a pixel.
+	static void MoveMouse(Vector3 pixel) {
+		tk2dUIItem.SimulateHover(null);
+		Input.mousePosition = pixel;
+	}
+
+	// The mouse over floor point (m, n) (world x = m, z = n on the plane y = 0), through the game
+	// camera that MainCamera turns the mouse back to the floor with.
+	static void Floor(string args) {
+		string[] mn = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		MainCamera main = UnityEngine.Object.FindObjectOfType<MainCamera>();
+		if (mn.Length != 2) {
+			Error("usage: floor M N");
+		} else if (main == null) {
+			Error("no game camera: the floor is there in play only");
+		} else {
+			MoveMouse(main.childCameras[0].camera.WorldToScreenPoint(new Vector3(float.Parse(mn[0], CultureInfo.InvariantCulture),
+				0f, float.Parse(mn[1], CultureInfo.InvariantCulture))));
+		}
 	}
 
 	static void TypeText(string args) {
@@ -273,7 +323,7 @@ static class PlayerProgram {
 			names.Add(c.GetType().Name + (sprite != null && sprite.spriteName != null ? " \"" + sprite.spriteName + "\"" : "")
 				+ (b != null && !b.enabled ? " (disabled)" : ""));
 		}
-		Console.WriteLine(indent + go.name + (go.isPlaceholder ? " *" : "") + " [" + string.Join(", ", names) + "]");
+		Console.WriteLine(indent + PlayerScene.NameOf(go) + (go.isPlaceholder ? " *" : "") + " [" + string.Join(", ", names) + "]");
 		Transform t = go.transform;
 		for (int i = 0; i < t.childCount; i++) {
 			Tree(t.GetChild(i).gameObject, indent + "  ");

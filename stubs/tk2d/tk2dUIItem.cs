@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit (tk2d): tk2dUIItem, a UI button's events. tk2d's UI manager raises them
 // from the mouse; here SimulatePress and SimulateRelease raise the press and click events in the same
-// order (the console Player and tests call these). Id is the mouse button (0 left, 1 right).
+// order, and SimulateHover the hover events (the console Player and tests call these). Id is the
+// mouse button (0 left, 1 right).
 using System;
 using UnityEngine;
 
@@ -15,6 +16,9 @@ public class tk2dUIItem : MonoBehaviour {
 	public event Action<int> OnClickWithId;
 
 	bool isPressed;
+
+	// The item under the pointer, as tk2d's UI manager keeps it for the hover events.
+	public static tk2dUIItem hoverItem { get; private set; }
 
 	// Makes another item this one's parent (as if it were above it in the hierarchy). Events don't
 	// pass on to parents here, so nothing is kept.
@@ -67,6 +71,26 @@ public class tk2dUIItem : MonoBehaviour {
 		}
 		if (OnClickWithId != null) {
 			OnClickWithId(id);
+		}
+		return true;
+	}
+
+	// The pointer moves onto item (null: off every item): the item it leaves gets OnHoverOut, then
+	// item gets OnHoverOver. False if item can't be reached.
+	public static bool SimulateHover(tk2dUIItem item) {
+		if (item != null && !item.IsReachable) {
+			return false;
+		}
+		if (item == hoverItem) {
+			return true;
+		}
+		tk2dUIItem left = hoverItem;
+		hoverItem = item;
+		if (left != null && left.OnHoverOut != null) {
+			left.OnHoverOut();
+		}
+		if (item != null && item.OnHoverOver != null) {
+			item.OnHoverOver();
 		}
 		return true;
 	}
