@@ -26,13 +26,14 @@ public class CompanyData
 	/// </summary>
 	public Dictionary<string, int> tests;
 	/// <summary>
-	/// The books, one entry per period (month) in which anything was booked, oldest first.
+	/// The books, one entry per period (month), oldest first.
 	/// </summary>
 	public List<MonthData> months;
 
 	/// <summary>
 	/// Takings and spending of one period, or the sum over several. startingCash is the money the
-	/// company had when the period's first entry was booked, and startTick the period's first tick.
+	/// company had when the entry was opened (from Init or at the period's first tick, before any
+	/// money moves in it), and startTick the period's first tick.
 	/// </summary>
 	public class MonthData
 	{
@@ -79,13 +80,16 @@ public class CompanyData
 	}
 
 	/// <summary>
-	/// Runs after NewGame or a load: rebuilds the research values and resumes the patents.
+	/// Runs after NewGame or a load: rebuilds the research values, resumes the patents and opens the
+	/// books' entry of each period as it starts.
 	/// </summary>
 	public void Init() {
 		research.Init(player);
 		foreach (Patent patent in new List<Patent>(patents)) {
 			patent.Init(player);
 		}
+		GetCurrentMonth();
+		SingletonPrefab<Backbone>.instance.tickManager.AddActionOnMovement(() => GetCurrentMonth(), TickManager.Order.PRE);
 	}
 
 	public string GetDisplayName() {
@@ -108,7 +112,7 @@ public class CompanyData
 	#region Books
 
 	/// <summary>
-	/// The entry of the current period, started when the period books its first amount.
+	/// The entry of the current period, started when first asked for in the period.
 	/// </summary>
 	private MonthData GetCurrentMonth() {
 		TickManager tickManager = SingletonPrefab<Backbone>.instance.tickManager;
@@ -196,7 +200,7 @@ public class CompanyData
 
 	/// <summary>
 	/// Operating profit (revenue less ingredient and process costs) per day over the last finished
-	/// period, or over the current one so far while nothing was booked before it.
+	/// period, or over the current one so far while the books hold no earlier period.
 	/// </summary>
 	public int GetDailyOperatingProfit() {
 		if (months.Count == 0) {

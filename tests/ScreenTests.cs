@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The in-game screens' jobs, clicked as the player clicks them: the game bar's tabs, research from
-/// its box, a trial from the trial dialog, a loan from the money indicator, and hiring researchers.
+/// its box, a trial from the trial dialog, a loan from the money indicator, hiring researchers, and
+/// the Company tab's cash row.
 /// </summary>
 public class ScreenTests
 {
@@ -178,5 +179,20 @@ public class ScreenTests
 		TestGame.FramesUntil(() => game.IsCureVisible(next, false), 200);
 		TestGame.Frames(1);
 		Assert.Equal(TestGame.backbone.SS("&" + next.id + ">"), box.title.text);
+	}
+
+	/// <summary>
+	/// A hire on the first day, before anything else is booked: the cash row shows all the money
+	/// moved since the start, the hire fee included.
+	/// </summary>
+	[Fact]
+	public void TheCashRowShowsTheMoneysWholeChangeOverTheWindow()
+	{
+		GameState game = TestGame.NewGame();
+		int start = game.money;
+		TestGame.Click("GameGui/IngredientsGUI/WorkforceHirer/HireButton");
+		TestGame.Click("GameGui/GameBar/BottomLeft/Tabs/Company");
+		TestGame.Frames(120);
+		Assert.Equal(TestGame.backbone.SS("&$>" + (start - game.money)), Object.FindObjectOfType<CashflowInfo>().cashChange.text);
 	}
 }
