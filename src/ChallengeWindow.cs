@@ -101,12 +101,16 @@ public class ChallengeWindow : BigPharmaBase {
 	}
 
 	/// <summary>
-	/// Runs once a day of game time. A finished challenge is not checked again, even if play goes
-	/// on.
+	/// Runs once a day of game time. Once complete, play may go on: a higher medal is recorded as it
+	/// is reached, with no second dialog.
 	/// </summary>
 	private void CheckChallenge() {
 		UpdateProgress();
-		if (backbone.currentGame.challengeComplete != 0) {
+		GameState game = backbone.currentGame;
+		if (game.challengeComplete > 0 && game.challengeId != null) {
+			backbone.store.globalSave.SetChallengeComplete(game.challengeId, GetMedal(), challenge.GetWinningNumber(), game.playerData.displayName);
+		}
+		if (game.challengeComplete != 0) {
 			return;
 		}
 

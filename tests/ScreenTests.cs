@@ -4,8 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The in-game screens' jobs, clicked as the player clicks them: the game bar's tabs, research from
-/// its box, a trial from the trial dialog, a loan from the money indicator, hiring researchers, and
-/// the Company tab's cash row.
+/// its box, a trial from the trial dialog, a loan from the money indicator, hiring researchers,
+/// the Company tab's cash row, and a challenge's medals.
 /// </summary>
 public class ScreenTests
 {
@@ -194,5 +194,23 @@ public class ScreenTests
 		TestGame.Click("GameGui/GameBar/BottomLeft/Tabs/Company");
 		TestGame.Frames(120);
 		Assert.Equal(TestGame.backbone.SS("&$>" + (start - game.money)), Object.FindObjectOfType<CashflowInfo>().cashChange.text);
+	}
+
+	/// <summary>
+	/// The first revenue challenge, won at bronze: a player who answers No and plays on to the gold
+	/// revenue has gold recorded, without a second dialog.
+	/// </summary>
+	[Fact]
+	public void AChallengeWonAtBronzeRecordsAHigherMedalReachedAfterwards()
+	{
+		GameState game = TestGame.NewGame();
+		game.AddRevenue(50000);
+		TestGame.FramesUntil(() => Object.FindObjectOfType<YesNoDialog>() != null, 300);
+		ClickObject(Object.FindObjectOfType<YesNoDialog>().noButton);
+		TestGame.Frames(60);
+		game.AddRevenue(150000);
+		TestGame.Frames(120);
+		Assert.Equal(3, TestGame.backbone.store.globalSave.GetChallengeMedal("challenge_first_revenue"));
+		Assert.Null(Object.FindObjectOfType<YesNoDialog>());
 	}
 }
