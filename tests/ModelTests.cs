@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// The rules of the model classes: the tick clock, a company's books, the drug form tables, a
-/// loan's terms and a patent race.
+/// loan's terms, a patent race and what the patents research lets a company patent.
 /// </summary>
 public class ModelTests
 {
@@ -160,5 +160,27 @@ public class ModelTests
 
 		Assert.Equal(money + 5000, game.money);
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<MessageBubble>(), b => b.dialogType == DialogType.PATENT_CANCELLED);
+	}
+
+	/// <summary>
+	/// Nothing can be patented before the patents research; after it, a product of the data's top
+	/// cure level can.
+	/// </summary>
+	[Fact]
+	public void ThePatentsResearchLetsACompanyPatentACureOfTheTopLevel()
+	{
+		GameState game = TestGame.NewGame();
+		Effect top = null;
+		foreach (Effect e in TestGame.backbone.store.allEffects.Values) {
+			if (e != null && (top == null || e.level > top.level)) {
+				top = e;
+			}
+		}
+		int concentration = Array.FindIndex(new int[21], c => top.IsInRegion(c));
+		Effect[] effects = { top, null, null, null };
+		Assert.False(PatentDialog.CanCompanyPatentProduct(game.playerData, effects, concentration));
+
+		game.playerData.research.UnlockResearch(TestGame.backbone.store.researchById["research_patents"]);
+		Assert.True(PatentDialog.CanCompanyPatentProduct(game.playerData, effects, concentration));
 	}
 }
