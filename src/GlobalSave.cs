@@ -251,7 +251,7 @@ public class GlobalSave {
 	
 	/// <summary>
 	/// A saved entry always overrides the default, even one whose key is null, so a cleared binding
-	/// returns null instead of falling back. A missing default, such as a secondary for most keys,
+	/// returns null instead of falling back. A missing default, such as any key's secondary,
 	/// also gives null.
 	/// </summary>
 	public KeyCombination GetKeyCombination(Control.Key k, bool secondary) {
@@ -300,8 +300,8 @@ public class GlobalSave {
 	}
 
 	/// <summary>
-	/// The inner key false is the primary binding and true the secondary one. Only the pan keys
-	/// have secondary defaults.
+	/// The inner key false is the primary binding and true the secondary one. No key has a
+	/// secondary default.
 	/// </summary>
 	private void GenerateDefaultKeyCombinations() {
 		defaultKeyById = new Dictionary<Control.Key, Dictionary<bool, KeyCombination>>();
