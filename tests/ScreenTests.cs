@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>
 /// The in-game screens' jobs, clicked as the player clicks them: the game bar's tabs, research from
 /// its box, a trial from the trial dialog, a loan from the money indicator, hiring researchers, a
-/// cure's info on hover and a market event's message.
+/// cure's info on hover, a market event's message, the Company tab's cash row, and a challenge's medals.
 /// </summary>
 public class ScreenTests
 {
@@ -218,5 +218,38 @@ public class ScreenTests
 		Assert.Equal(backbone.SS("&event." + spec.id + ".title>"), dialog.texts[0].text);
 		ClickObject(dialog.buttons[0]);
 		TestGame.FramesUntil(() => backbone.gameGUI.messageDialog == null, 120);
+	}
+
+	/// <summary>
+	/// A hire on the first day, before anything else is booked: the cash row shows all the money
+	/// moved since the start, the hire fee included.
+	/// </summary>
+	[Fact]
+	public void TheCashRowShowsTheMoneysWholeChangeOverTheWindow()
+	{
+		GameState game = TestGame.NewGame();
+		int start = game.money;
+		TestGame.Click("GameGui/IngredientsGUI/WorkforceHirer/HireButton");
+		TestGame.Click("GameGui/GameBar/BottomLeft/Tabs/Company");
+		TestGame.Frames(120);
+		Assert.Equal(TestGame.backbone.SS("&$>" + (start - game.money)), Object.FindObjectOfType<CashflowInfo>().cashChange.text);
+	}
+
+	/// <summary>
+	/// The first revenue challenge, won at bronze: a player who answers No and plays on to the gold
+	/// revenue has gold recorded, without a second dialog.
+	/// </summary>
+	[Fact]
+	public void AChallengeWonAtBronzeRecordsAHigherMedalReachedAfterwards()
+	{
+		GameState game = TestGame.NewGame();
+		game.AddRevenue(50000);
+		TestGame.FramesUntil(() => Object.FindObjectOfType<YesNoDialog>() != null, 300);
+		ClickObject(Object.FindObjectOfType<YesNoDialog>().noButton);
+		TestGame.Frames(60);
+		game.AddRevenue(150000);
+		TestGame.Frames(120);
+		Assert.Equal(3, TestGame.backbone.store.globalSave.GetChallengeMedal("challenge_first_revenue"));
+		Assert.Null(Object.FindObjectOfType<YesNoDialog>());
 	}
 }
