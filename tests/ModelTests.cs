@@ -164,10 +164,11 @@ public class ModelTests
 
 	/// <summary>
 	/// Nothing can be patented before the patents research; after it, a product of the data's top
-	/// cure level can.
+	/// cure level can, from its row's patent cell through the patent dialog; while the patent drafts
+	/// the row says so and files no second one.
 	/// </summary>
 	[Fact]
-	public void ThePatentsResearchLetsACompanyPatentACureOfTheTopLevel()
+	public void ThePatentsResearchLetsACompanyPatentACureOfTheTopLevelOnce()
 	{
 		GameState game = TestGame.NewGame();
 		Effect top = null;
@@ -182,5 +183,24 @@ public class ModelTests
 
 		game.playerData.research.UnlockResearch(TestGame.backbone.store.researchById["research_patents"]);
 		Assert.True(PatentDialog.CanCompanyPatentProduct(game.playerData, effects, concentration));
+
+		ProductData product = game.AddProduct(new DrugData(effects, Drug.Type.PILL, concentration, 0, 0, 0), GameState.PLAYER);
+		product.name = "Patentol";
+		product.Sale(0, 5, 1);
+		TestGame.Click("GameGui/GameBar/BottomLeft/Tabs/Company");
+		ProductListItem row = null;
+		TestGame.FramesUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<ProductListItem>(), r => r.gameObject.activeInHierarchy)) != null, 600);
+		string cell = PlayerScene.PathOf(row.gameObject) + "/ProductCell(Clone)#7";
+		tk2dTextMesh text = PlayerScene.Find(cell + "/Text").GetComponent<tk2dTextMesh>();
+		Assert.Equal(TestGame.backbone.SS("&filepatent>"), text.text);
+		TestGame.Click(cell);
+		TestGame.Frames(30);
+		TestGame.Click(PlayerScene.PathOf(TestGame.backbone.gameGUI.patentDialog.draftButton.gameObject));
+		TestGame.Frames(60);
+		Assert.Single(game.playerData.patents);
+		Assert.StartsWith(TestGame.backbone.SS("&patentdrafting>", ""), text.text);
+		TestGame.Click(cell);
+		TestGame.Frames(30);
+		Assert.False(TestGame.backbone.gameGUI.patentDialog.visible);
 	}
 }
