@@ -73,21 +73,15 @@ static class PlayerScene {
 			}
 		}
 		Component b = backbone.GetComponent("Backbone");
-		FieldInfo gameScene = b == null ? null : b.GetType().GetField("gameScenePrefab");
-		GameObject prefab = gameScene == null ? null : gameScene.GetValue(b) as GameObject;
+		GameObject prefab = Prefab(b, "gameScenePrefab");
 		if (prefab != null) {
 			prefab.transform.Find("MainCamera").localRotation = Quaternion.Euler(45f, 45f, 0f);
 		}
-		FieldInfo gameGui = b == null ? null : b.GetType().GetField("gameGUIPrefab");
-		GameObject guiPrefab = gameGui == null ? null : gameGui.GetValue(b) as GameObject;
+		GameObject guiPrefab = Prefab(b, "gameGUIPrefab");
 		if (guiPrefab != null) {
 			Component gui = guiPrefab.GetComponent(Game.GetType("GameGUI", true));
-			tk2dUIToggleButtonGroup group = gui.GetType().GetField("toggleGroup").GetValue(gui) as tk2dUIToggleButtonGroup;
-			List<tk2dUIToggleButton> tabs = new List<tk2dUIToggleButton>();
-			foreach (string tab in new string[] { "Production", "Ingredients", "Cures", "Research", "Company" }) {
-				tabs.Add(guiPrefab.transform.Find("GameBar/BottomLeft/Tabs/" + tab).GetComponent<tk2dUIToggleButton>());
-			}
-			group.AddNewToggleButtons(tabs.ToArray());
+			AddTabs(gui.GetType().GetField("toggleGroup").GetValue(gui) as tk2dUIToggleButtonGroup,
+				guiPrefab.transform.Find("GameBar/BottomLeft/Tabs"), "Production", "Ingredients", "Cures", "Research", "Company");
 		}
 		Component options = OptionsDialog(b);
 		if (options != null) {
@@ -99,21 +93,31 @@ static class PlayerScene {
 		}
 	}
 
+	// The GameObject (a blank placeholder) that Backbone's prefab field holds; null if there's none.
+	static GameObject Prefab(Component b, string field) {
+		FieldInfo f = b == null ? null : b.GetType().GetField(field);
+		return f == null ? null : f.GetValue(b) as GameObject;
+	}
+
+	// The group's buttons are the toggle buttons under tabs, in the order named.
+	static void AddTabs(tk2dUIToggleButtonGroup group, Transform tabs, params string[] names) {
+		List<tk2dUIToggleButton> buttons = new List<tk2dUIToggleButton>();
+		foreach (string name in names) {
+			buttons.Add(tabs.Find(name).GetComponent<tk2dUIToggleButton>());
+		}
+		group.AddNewToggleButtons(buttons.ToArray());
+	}
+
 	// The OptionsDialog on the options dialog's prefab (Backbone.optionsDialogPrefab); null if there's none.
 	static Component OptionsDialog(Component b) {
-		FieldInfo field = b == null ? null : b.GetType().GetField("optionsDialogPrefab");
-		GameObject prefab = field == null ? null : field.GetValue(b) as GameObject;
+		GameObject prefab = Prefab(b, "optionsDialogPrefab");
 		return prefab == null ? null : prefab.GetComponent(Game.GetType("OptionsDialog", true));
 	}
 
 	// The options dialog's tab group (on the dialog) gets its four tab buttons under Tabs, in the order
 	// OptionsDialog.Start maps them to its panels: 0 gameplay, 1 controls, 2 video, 3 audio.
 	static void OptionsTabs(Component dialog) {
-		List<tk2dUIToggleButton> tabs = new List<tk2dUIToggleButton>();
-		foreach (string tab in new string[] { "Gameplay", "Controls", "Video", "Audio" }) {
-			tabs.Add(dialog.transform.Find("Tabs/" + tab).GetComponent<tk2dUIToggleButton>());
-		}
-		dialog.GetComponent<tk2dUIToggleButtonGroup>().AddNewToggleButtons(tabs.ToArray());
+		AddTabs(dialog.GetComponent<tk2dUIToggleButtonGroup>(), dialog.transform.Find("Tabs"), "Gameplay", "Controls", "Video", "Audio");
 	}
 
 	// The rows that join the options dialog only through their optionsDialog field (so they are on the
@@ -173,9 +177,9 @@ static class PlayerScene {
 	// code reads and never sets), as DropDownList's children are set up in its prefab.
 	static void LinkScrollBars(Component b) {
 		foreach (string field in new string[] { "dropDownListPrefab", "dropDownListWidthPrefab" }) {
-			GameObject list = b.GetType().GetField(field).GetValue(b) as GameObject;
+			GameObject list = Prefab(b, field);
 			Component bar = list.transform.Find("ScrollBar").GetComponent(Game.GetType("BPScrollBar", true));
-			bar.GetType().GetField("scrollList").SetValue(bar, list.transform.Find("Scroller").GetComponent<tk2dUIScrollableArea>());
+			Set(bar, "scrollList", list.transform.Find("Scroller").GetComponent<tk2dUIScrollableArea>());
 		}
 	}
 
