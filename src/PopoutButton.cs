@@ -7,7 +7,7 @@ using System;
 /// </summary>
 public class PopoutButton : BigPharmaBase {
 
-	private Action onClick;
+	public Action onClick;
 
 	private tk2dUIItem _uiItem = null;
 	public tk2dUIItem uiItem {

@@ -123,6 +123,16 @@ public class PopoutSidebar : BigPharmaBase {
 	}
 
 	/// <summary>
+	/// Picks the shown button at index (0 for Slot 1) as a click on it would; past the list's end
+	/// nothing happens.
+	/// </summary>
+	public void PickSlot(int index) {
+		if (index < buttons.Count && buttons[index].gameObject.activeSelf) {
+			buttons[index].onClick();
+		}
+	}
+
+	/// <summary>
 	/// Shows count buttons one under another, each set up by set(button, index), and hides the
 	/// rest. Buttons are made as needed and reused.
 	/// </summary>

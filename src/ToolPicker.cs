@@ -2,10 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// The tool buttons of the production screen and the mouse over the factory floor. Every frame on
-/// the production tab it reads the cursor's tile and the mouse buttons and hands them to the
-/// picked tool, or to selectTool when none is picked. The sidebar buttons, the build menu button
-/// and the build menu keys open the popout sidebar: it lists the ingredients an empty socket can
-/// import, or else the machines the machine tool can build.
+/// the production tab it reads the cursor's tile and the mouse buttons that no on-screen item took
+/// and hands them to the picked tool, or to selectTool when none is picked. The sidebar buttons, the
+/// build menu button and the build menu keys open the popout sidebar: it lists the ingredients an
+/// empty socket can import, or else the machines the machine tool can build; the Slot keys pick
+/// from it.
 /// </summary>
 public class ToolPicker : BigPharmaBase {
 
@@ -225,6 +226,14 @@ public class ToolPicker : BigPharmaBase {
 				OpenBuildMenu();
 			}
 		}
+		// While the sidebar is out, Slot N picks its Nth item.
+		if (popoutSidebar.isOut) {
+			for (int i = 0; i < Control.POSITIONS.Count; i++) {
+				if (backbone.control.IsKeyDown(Control.POSITIONS[i])) {
+					popoutSidebar.PickSlot(i);
+				}
+			}
+		}
 
 		MouseTool tool = selectedTool != null ? selectedTool : selectTool;
 		if (backbone.control.IsKeyDown(Control.Key.ROTATE_CLOCKWISE)) {
@@ -251,7 +260,10 @@ public class ToolPicker : BigPharmaBase {
 
 		tool.UpdateGraphics(pos, m, n);
 
-		if (Input.GetMouseButtonDown(0)) {
+		// A press that an on-screen item took is that item's alone: the tool sees neither it nor
+		// its release.
+		bool onFloor = tk2dUIItem.pressedItem == null;
+		if (Input.GetMouseButtonDown(0) && onFloor) {
 			leftDown = true;
 			dragging = false;
 			downM = m;
@@ -272,7 +284,7 @@ public class ToolPicker : BigPharmaBase {
 			}
 		}
 
-		if (Input.GetMouseButtonDown(1)) {
+		if (Input.GetMouseButtonDown(1) && onFloor) {
 			rightDown = true;
 			tool.OnRightDown();
 		}

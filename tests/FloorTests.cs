@@ -275,6 +275,39 @@ public class FloorTests
 	}
 
 	[Fact]
+	public void AClickOnAnOnScreenButtonIsNotHandedToTheToolInHand()
+	{
+		GameState game = NewFloor().currentGame;
+		PressKey(KeyCode.Alpha5);
+		Hover(0, -3);
+		int money = game.money;
+		string paint = PaintAt(0, -3);
+
+		InGameMenu menu = backbone.gameGUI.inGameMenu;
+		ClickUI(menu.menuButton);
+		ClickUI(menu.panel.transform.Find("Resume"));
+		TestGame.Frames(2);
+		Assert.Equal(InGameMenu.State.Hidden, menu.state);
+		Assert.Equal(paint, PaintAt(0, -3));
+		Assert.Equal(money, game.money);
+	}
+
+	[Fact]
+	public void ASlotKeyPicksTheItemOfItsPlaceInTheOpenSidebar()
+	{
+		NewFloor();
+		ToolPicker picker = backbone.toolPicker;
+		ClickUI(picker.buildMenuButton);
+		Transform list = picker.popoutSidebar.scroller.contentContainer.transform;
+		string second = list.GetChild(1).gameObject.name;
+
+		// Slot 2's default binding is key 2.
+		PressKey(KeyCode.Alpha2);
+		ClickFloor(0, -2);
+		Assert.Equal(second, Assert.Single(backbone.machines).equipmentSpec.id);
+	}
+
+	[Fact]
 	public void APlotIsBoughtAtThePriceOnItsTagAndItsTilesCanBeBuiltOn()
 	{
 		NewFloor();

@@ -20,6 +20,10 @@ public class tk2dUIItem : MonoBehaviour {
 	// The item under the pointer, as tk2d's UI manager keeps it for the hover events.
 	public static tk2dUIItem hoverItem { get; private set; }
 
+	// The item that took the mouse press now held, as tk2d's UI manager keeps it; null while no item
+	// holds one, so a press that no item took goes on to the game.
+	public static tk2dUIItem pressedItem { get; private set; }
+
 	// Makes another item this one's parent (as if it were above it in the hierarchy). Events don't
 	// pass on to parents here, so nothing is kept.
 	public void ManuallySetParent(tk2dUIItem newParentUIItem) {
@@ -44,6 +48,7 @@ public class tk2dUIItem : MonoBehaviour {
 			return false;
 		}
 		isPressed = true;
+		pressedItem = this;
 		if (OnDown != null) {
 			OnDown();
 		}
@@ -60,6 +65,9 @@ public class tk2dUIItem : MonoBehaviour {
 			return false;
 		}
 		isPressed = false;
+		if (pressedItem == this) {
+			pressedItem = null;
+		}
 		if (OnRelease != null) {
 			OnRelease();
 		}
