@@ -92,6 +92,10 @@ public class MapEditor : BigPharmaBase {
 
 		int m = Mathf.RoundToInt(backbone.worldPos.x);
 		int n = Mathf.RoundToInt(backbone.worldPos.z);
+		// A press that an on-screen item (the save button, the name field) took is that item's alone.
+		if (tk2dUIItem.pressedItem != null) {
+			return;
+		}
 		if (Input.GetMouseButtonDown(0)) {
 			Apply(m, n);
 		} else if (Input.GetMouseButtonDown(1)) {

@@ -366,6 +366,47 @@ public class FloorTests
 	}
 
 	[Fact]
+	public void ClickedWithNothingInHandAMachineOrSocketShowsItsPanelWhoseButtonsWork()
+	{
+		NewFloor();
+		// A mixer turned a quarter anticlockwise takes its inputs from the south at (-1,-3) and
+		// (-2,-3): the south-east socket's line runs west to the first, the south-west socket's
+		// belt feeds the second. Its output, north, is left open, so it holds its product.
+		ToolPicker picker = backbone.toolPicker;
+		ClickUI(picker.buildMenuButton);
+		ClickUI(FindDeep(picker.popoutSidebar.transform, "multimixer"));
+		PressKey(KeyCode.F3);
+		ClickFloor(-1.5f, -2.5f);
+		picker.DeselectTool();
+		ClickUI(picker.beltToolButton);
+		DragFloor(2, -4, -1, -4);
+		ClickFloor(-2, -4);
+		ClickFloor(0, -1, 1);
+		Machine mixer = (Machine)At(-1, -3);
+
+		ClickFloor(-1, -3);
+		Inspector inspector = backbone.inspector;
+		Assert.True(inspector.iMachine.gameObject.activeSelf);
+		ClickUI(inspector.iMachine.transform.Find("SwapInputs"));
+		DrugSpec first = ImportAt(SocketAt(2, -5), 0);
+		DrugSpec second = ImportAt(SocketAt(-2, -5), 1);
+		TestGame.FramesUntil(() => mixer.state == Machine.State.FINISHED, 6000);
+		// Swapped, the second input's effects win where both have one, and so does its concentration.
+		DrugData product = Assert.Single(mixer.finalDrugData);
+		Assert.Equal(second.effects[1], product.effects[1]);
+		Assert.Equal(second.concentration, product.concentration);
+
+		// Stopped from its panel, a socket takes another ingredient.
+		Socket socket = SocketAt(2, -5);
+		ClickFloor(socket.m, socket.n);
+		Assert.True(inspector.transform.Find("IPort").gameObject.activeSelf);
+		ClickUI(inspector.transform.Find("IPort/StopButton"));
+		Assert.Null(socket.drugSpec);
+		Assert.Equal(second, ImportAt(socket, 1));
+		Assert.Equal(second, socket.drugSpec);
+	}
+
+	[Fact]
 	public void AMachineProcessesWhatComesInAndHoldsItsResultWhileNothingTakesIt()
 	{
 		NewFloor();

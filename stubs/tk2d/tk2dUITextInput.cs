@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit (tk2d): tk2dUITextInput, a text field. Setting Text (as typing does)
-// shows it on the input label and raises OnTextChange.
+// shows it on the input label and raises OnTextChange. A click into the field is taken by its
+// tk2dUIItem, which it adds to its object when there is none, and gives it the focus.
 using System;
 using UnityEngine;
 
@@ -8,6 +9,14 @@ public class tk2dUITextInput : MonoBehaviour {
 	string text = "";
 
 	public event Action<tk2dUITextInput> OnTextChange;
+
+	void Awake() {
+		tk2dUIItem item = GetComponent<tk2dUIItem>();
+		if (item == null) {
+			item = gameObject.AddComponent<tk2dUIItem>();
+		}
+		item.OnClick += SetFocus;
+	}
 
 	// The text mesh that shows the text (child "InputLabel").
 	public tk2dTextMesh inputLabel {
