@@ -27,25 +27,6 @@ public class CheatTests
 		}
 	}
 
-	/// <summary>The keys held together one frame, as the Player's key command with a chord.</summary>
-	static void Keys(params KeyCode[] keys)
-	{
-		foreach (KeyCode key in keys) {
-			Input.SetKey(key, true);
-		}
-		TestGame.Frames(1);
-		foreach (KeyCode key in keys) {
-			Input.SetKey(key, false);
-		}
-		TestGame.Frames(1);
-	}
-
-	static void Pointer(int m, int n)
-	{
-		Input.mousePosition = backbone.mainCamera.childCameras[0].camera.WorldToScreenPoint(new Vector3(m, 0, n));
-		TestGame.Frames(2);
-	}
-
 	[Fact]
 	public void F4InPlayAddsMoneyOnlyWithCheatsOn()
 	{
@@ -53,7 +34,7 @@ public class CheatTests
 			WithCheats(cheats, () => {
 				GameState game = TestGame.NewGame("freebuild");
 				int money = game.money;
-				Keys(KeyCode.F4);
+				TestGame.Keys(KeyCode.F4);
 				Assert.Equal(cheats == "1" ? money + 5000 : money, game.money);
 			});
 		}
@@ -68,16 +49,13 @@ public class CheatTests
 				Directory.CreateDirectory(Path.GetDirectoryName(save));
 				File.WriteAllText(save, "{\"editor\": true}");
 				TestGame.Start();
-				Keys(KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.E);
+				TestGame.Keys(KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.E);
 				TestGame.FramesUntil(() => backbone.mapEditor != null && !backbone.transitionScreen.gameObject.activeSelf);
-				Keys(KeyCode.Alpha3);
-				Pointer(0, 0);
-				Input.SetMouseButton(0, true);
-				TestGame.Frames(1);
-				Input.SetMouseButton(0, false);
+				TestGame.Keys(KeyCode.Alpha3);
+				TestGame.ClickFloor(0, 0);
 
 				// The pointer rests on another tile while the name is typed and Save clicked.
-				Pointer(3, 3);
+				TestGame.Hover(3, 3);
 				MapEditor editor = backbone.mapEditor;
 				editor.nameInput.Text = "testbuilding";
 				TestGame.Click(PlayerScene.PathOf(editor.saveButton.gameObject));

@@ -21,28 +21,12 @@ public class FloorTests
 
 	// ---- the player's hands ----
 
-	/// <summary>The cursor on the floor at (x, z); a frame for the camera, one for the tools.</summary>
-	static void Hover(float x, float z)
-	{
-		Input.mousePosition = backbone.mainCamera.childCameras[0].camera.WorldToScreenPoint(new Vector3(x, 0, z));
-		TestGame.Frames(2);
-	}
-
-	static void ClickFloor(float x, float z, int button = 0)
-	{
-		Hover(x, z);
-		Input.SetMouseButton(button, true);
-		TestGame.Frames(1);
-		Input.SetMouseButton(button, false);
-		TestGame.Frames(1);
-	}
-
 	static void DragFloor(float x0, float z0, float x1, float z1)
 	{
-		Hover(x0, z0);
+		TestGame.Hover(x0, z0);
 		Input.SetMouseButton(0, true);
 		TestGame.Frames(1);
-		Hover(x1, z1);
+		TestGame.Hover(x1, z1);
 		Input.SetMouseButton(0, false);
 		TestGame.Frames(1);
 	}
@@ -74,7 +58,7 @@ public class FloorTests
 		Transform button = FindDeep(picker.popoutSidebar.transform, id);
 		Assert.True(button != null, "no " + id + " in the build menu");
 		ClickUI(button);
-		ClickFloor(x, z);
+		TestGame.ClickFloor(x, z);
 	}
 
 	static int PillValue(DrugSpec s)
@@ -88,7 +72,7 @@ public class FloorTests
 	/// </summary>
 	static DrugSpec ImportAt(Socket socket, int rank = 0)
 	{
-		ClickFloor(socket.m, socket.n);
+		TestGame.ClickFloor(socket.m, socket.n);
 		PopoutSidebar sidebar = backbone.toolPicker.popoutSidebar;
 		Assert.True(sidebar.isOut);
 		List<DrugSpec> specs = new List<DrugSpec>();
@@ -130,7 +114,7 @@ public class FloorTests
 		Assert.Equal(money - cost, backbone.currentGame.money);
 
 		// The tiles are taken now: a second click builds nothing and costs nothing.
-		ClickFloor(-2.5f, -2f);
+		TestGame.ClickFloor(-2.5f, -2f);
 		Assert.Equal(money - cost, backbone.currentGame.money);
 		Assert.Single(backbone.machines);
 	}
@@ -144,9 +128,9 @@ public class FloorTests
 		BuildMachine(machine, -2.5f, -2f);
 		backbone.toolPicker.DeselectTool();
 		ClickUI(backbone.toolPicker.beltToolButton);
-		ClickFloor(-4, -2);
+		TestGame.ClickFloor(-4, -2);
 		DragFloor(-1, -2, 4, -2);
-		ClickFloor(0, -3, 1);
+		TestGame.ClickFloor(0, -3, 1);
 	}
 
 	[Fact]
@@ -199,7 +183,7 @@ public class FloorTests
 		// Each machine to a socket of its own.
 		DragFloor(2, -2, 2, -4);
 		DragFloor(2, 0, 4, -2);
-		ClickFloor(-3, -3, 1);
+		TestGame.ClickFloor(-3, -3, 1);
 
 		ImportAt(SocketAt(-5, -2), 0);
 		ImportAt(SocketAt(-2, -5), 1);
@@ -221,8 +205,8 @@ public class FloorTests
 		BuildMachine("pill_maker", -2.5f, -2f);
 		backbone.toolPicker.DeselectTool();
 		ClickUI(backbone.toolPicker.beltToolButton);
-		ClickFloor(-4, -2);
-		ClickFloor(0, -3, 1);
+		TestGame.ClickFloor(-4, -2);
+		TestGame.ClickFloor(0, -3, 1);
 		int money = backbone.currentGame.money;
 		int capital = backbone.money.capitalExpenditure;
 
@@ -246,11 +230,11 @@ public class FloorTests
 	{
 		GameState game = NewFloor().currentGame;
 		ClickUI(backbone.toolPicker.beltToolButton);
-		ClickFloor(-1, -3);
+		TestGame.ClickFloor(-1, -3);
 		int money = game.money;
 
 		// Three bare tiles and the belt; the save keeps them painted.
-		PressKey(KeyCode.Alpha5);
+		TestGame.Keys(KeyCode.Alpha5);
 		DragFloor(-4, -3, -1, -3);
 		Assert.Equal(money - 4 * backbone.store.paintData.cost, game.money);
 		game.SaveToJson("painted");
@@ -262,7 +246,7 @@ public class FloorTests
 
 		// Money for three of the four: nothing is painted.
 		backbone.currentGame.money = 3 * backbone.store.paintData.cost;
-		PressKey(KeyCode.Alpha5);
+		TestGame.Keys(KeyCode.Alpha5);
 		DragFloor(-4, -1, -1, -1);
 		Assert.Equal(3 * backbone.store.paintData.cost, backbone.currentGame.money);
 		Assert.NotEqual("floor_tiles0", PaintAt(-4, -1));
@@ -278,8 +262,8 @@ public class FloorTests
 	public void AClickOnAnOnScreenButtonIsNotHandedToTheToolInHand()
 	{
 		GameState game = NewFloor().currentGame;
-		PressKey(KeyCode.Alpha5);
-		Hover(0, -3);
+		TestGame.Keys(KeyCode.Alpha5);
+		TestGame.Hover(0, -3);
 		int money = game.money;
 		string paint = PaintAt(0, -3);
 
@@ -302,8 +286,8 @@ public class FloorTests
 		string second = list.GetChild(1).gameObject.name;
 
 		// Slot 2's default binding is key 2.
-		PressKey(KeyCode.Alpha2);
-		ClickFloor(0, -2);
+		TestGame.Keys(KeyCode.Alpha2);
+		TestGame.ClickFloor(0, -2);
 		Assert.Equal(second, Assert.Single(backbone.machines).equipmentSpec.id);
 	}
 
@@ -375,16 +359,16 @@ public class FloorTests
 		ToolPicker picker = backbone.toolPicker;
 		ClickUI(picker.buildMenuButton);
 		ClickUI(FindDeep(picker.popoutSidebar.transform, "multimixer"));
-		PressKey(KeyCode.F3);
-		ClickFloor(-1.5f, -2.5f);
+		TestGame.Keys(KeyCode.F3);
+		TestGame.ClickFloor(-1.5f, -2.5f);
 		picker.DeselectTool();
 		ClickUI(picker.beltToolButton);
 		DragFloor(2, -4, -1, -4);
-		ClickFloor(-2, -4);
-		ClickFloor(0, -1, 1);
+		TestGame.ClickFloor(-2, -4);
+		TestGame.ClickFloor(0, -1, 1);
 		Machine mixer = (Machine)At(-1, -3);
 
-		ClickFloor(-1, -3);
+		TestGame.ClickFloor(-1, -3);
 		Inspector inspector = backbone.inspector;
 		Assert.True(inspector.iMachine.gameObject.activeSelf);
 		ClickUI(inspector.iMachine.transform.Find("SwapInputs"));
@@ -398,7 +382,7 @@ public class FloorTests
 
 		// Stopped from its panel, a socket takes another ingredient.
 		Socket socket = SocketAt(2, -5);
-		ClickFloor(socket.m, socket.n);
+		TestGame.ClickFloor(socket.m, socket.n);
 		Assert.True(inspector.transform.Find("IPort").gameObject.activeSelf);
 		ClickUI(inspector.transform.Find("IPort/StopButton"));
 		Assert.Null(socket.drugSpec);
@@ -436,7 +420,7 @@ public class FloorTests
 		NewFloor();
 		ClickUI(backbone.toolPicker.beltToolButton);
 		DragFloor(-4, -2, -2, -2);
-		ClickFloor(0, -3, 1);
+		TestGame.ClickFloor(0, -3, 1);
 		Assert.Equal(0, ((Belt)At(-3, -2)).GetState());
 
 		// A machine turned half round (two clockwise turns) puts out at its west end, into the
@@ -444,9 +428,9 @@ public class FloorTests
 		ToolPicker picker = backbone.toolPicker;
 		ClickUI(picker.buildMenuButton);
 		ClickUI(FindDeep(picker.popoutSidebar.transform, "pill_maker"));
-		PressKey(KeyCode.F4);
-		PressKey(KeyCode.F4);
-		ClickFloor(-0.5f, -2f);
+		TestGame.Keys(KeyCode.F4);
+		TestGame.Keys(KeyCode.F4);
+		TestGame.ClickFloor(-0.5f, -2f);
 		Machine machine = (Machine)At(-1, -2);
 		Assert.Equal(180, machine.angle);
 		Assert.Same(machine, At(0, -2));
@@ -455,14 +439,6 @@ public class FloorTests
 			Assert.Contains(ios, t => t.io == IOTile.IO.OUTPUT && t.direction == 2);
 		}
 		Assert.Equal(Socket.State.EXPORT, SocketAt(-5, -2).state);
-	}
-
-	static void PressKey(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		TestGame.Frames(1);
-		Input.SetKey(key, false);
-		TestGame.Frames(1);
 	}
 
 	[Fact]
@@ -475,19 +451,19 @@ public class FloorTests
 		ClickUI(picker.buildMenuButton);
 		Assert.Null(FindDeep(picker.popoutSidebar.transform, "sequencer"));
 		picker.PickMachine(backbone.store.equipmentSpecsById["sequencer"], picker.buildMenuButton);
-		ClickFloor(0.5f, -3f);
+		TestGame.ClickFloor(0.5f, -3f);
 		Assert.Null(At(0, -3));
 
 		// Turned a quarter anticlockwise it would take (0,0) and (0,1), half on the plot not
 		// bought yet; over a belt it is blocked: neither is built or paid for.
 		ClickUI(FindDeep(picker.popoutSidebar.transform, "pill_maker"));
-		PressKey(KeyCode.F3);
-		ClickFloor(0f, 0.5f);
+		TestGame.Keys(KeyCode.F3);
+		TestGame.ClickFloor(0f, 0.5f);
 		Assert.Null(At(0, 0));
 		picker.DeselectTool();
 		ClickUI(picker.beltToolButton);
-		ClickFloor(1, -3);
-		ClickFloor(-3, -3, 1);
+		TestGame.ClickFloor(1, -3);
+		TestGame.ClickFloor(-3, -3, 1);
 		int afterBelt = backbone.currentGame.money;
 		BuildMachine("pill_maker", 0.5f, -3f);
 		Assert.IsType<Belt>(At(1, -3));

@@ -335,12 +335,7 @@ public class MenuTests
 		TestGame.Click(PlayerScene.PathOf(picker.buildMenuButton.gameObject));
 		Transform button = picker.popoutSidebar.GetComponentsInChildren<Transform>().First(t => t.name == id);
 		TestGame.Click(PlayerScene.PathOf(button.gameObject));
-		Input.mousePosition = backbone.mainCamera.childCameras[0].camera.WorldToScreenPoint(new Vector3(x, 0, z));
-		TestGame.Frames(2);
-		Input.SetMouseButton(0, true);
-		TestGame.Frames(1);
-		Input.SetMouseButton(0, false);
-		TestGame.Frames(1);
+		TestGame.ClickFloor(x, z);
 	}
 
 	static Slider SliderAt(string id)

@@ -78,12 +78,7 @@ public class OptionsTests
 		TestGame.Click("GameGui/ProductionGUI/ToolPicker/PopoutSidebar/Scroller/Container/evaporator");
 		Wheel(1);
 		Assert.Equal(zoom + 0.08f, mainCamera.zoomFactor, 3);
-		Input.mousePosition = mainCamera.childCameras[0].camera.WorldToScreenPoint(new Vector3(-3f, 0f, -2.5f));
-		TestGame.Frames(2);
-		Input.SetMouseButton(0, true);
-		TestGame.Frames(1);
-		Input.SetMouseButton(0, false);
-		TestGame.Frames(1);
+		TestGame.ClickFloor(-3f, -2.5f);
 		Assert.Equal(270, backbone.machines.Single().angle);
 
 		backbone.control.SetRotateWithMouseWheel(false);

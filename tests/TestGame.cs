@@ -81,6 +81,35 @@ public static class TestGame
 		return backbone.currentGame;
 	}
 
+	/// <summary>The cursor on the floor at (x, z), as the Player's floor command; a frame for the camera, one for the tools.</summary>
+	public static void Hover(float x, float z)
+	{
+		Input.mousePosition = backbone.mainCamera.childCameras[0].camera.WorldToScreenPoint(new Vector3(x, 0, z));
+		Frames(2);
+	}
+
+	public static void ClickFloor(float x, float z, int button = 0)
+	{
+		Hover(x, z);
+		Input.SetMouseButton(button, true);
+		Frames(1);
+		Input.SetMouseButton(button, false);
+		Frames(1);
+	}
+
+	/// <summary>The keys held together one frame, then up one frame, as the Player's key command.</summary>
+	public static void Keys(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys) {
+			Input.SetKey(key, true);
+		}
+		Frames(1);
+		foreach (KeyCode key in keys) {
+			Input.SetKey(key, false);
+		}
+		Frames(1);
+	}
+
 	/// <summary>Clicks the tk2dUIItem at the path as the Player's click command does.</summary>
 	public static void Click(string path)
 	{
