@@ -1404,7 +1404,7 @@ public class AI
         for (int i = 0; i < inputs.Length; i++)
         {
             int x = positions[i];
-            for (int r = 0; r <= 2; r++)
+            for (int r = 0; r <= 3; r++)
             {
                 if (arrays[i][TWMath.mod(x + r, 4)] == null)
                 {
@@ -1449,9 +1449,9 @@ public class AI
         {
             bestConc = conc;
         }
-        // Starts from whichever edge of the cure's concentration window is nearer; on a tie the
-        // lower edge wins.
-        if (Mathf.Abs(cure.boundary[0] - conc) <= Mathf.Abs(cure.boundary[1] - conc))
+        // Outside the window, starts from whichever edge of the cure's concentration window is
+        // nearer; on a tie the lower edge wins.
+        else if (Mathf.Abs(cure.boundary[0] - conc) <= Mathf.Abs(cure.boundary[1] - conc))
         {
             bestConc = cure.boundary[0];
         }

@@ -4,7 +4,7 @@ using System;
 /// Ingredient exploration candidate. Only n, value and inProg are public; the ingredient and its
 /// progress are looked up again from n.
 /// </summary>
-public class AILocation : IComparable<AIResearch>
+public class AILocation : IComparable<AILocation>
 {
     public int value;
 
@@ -77,7 +77,7 @@ public class AILocation : IComparable<AIResearch>
     /// <summary>
     /// Higher value sorts first, so a sorted list starts with the most valuable entry.
     /// </summary>
-    public int CompareTo(AIResearch other)
+    public int CompareTo(AILocation other)
     {
         if (value > other.value)
         {

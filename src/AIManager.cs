@@ -52,14 +52,14 @@ public class AIManager
     /// </summary>
     public void ManualUpdate()
     {
-        // This is an equality test, so the counter must be reset each time it hits the target.
-        // Otherwise it would run past the target and decisions would stop.
-        if (decisionCounter == 5)
+        // The counter is reset each time it reaches the target, and a count past the target (several
+        // ticks in one frame) still runs the update.
+        if (decisionCounter >= 5)
         {
             Backbone.instance.StartCoroutine(DecisionUpdateAsync());
             decisionCounter = 0;
         }
-        if (supplyCounter == 1)
+        if (supplyCounter >= 1)
         {
             Backbone.instance.StartCoroutine(SupplyUpdateAsync());
             supplyCounter = 0;

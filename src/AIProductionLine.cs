@@ -738,7 +738,7 @@ public class AIProductionLine : IComparable<AIProductionLine>
         }
         aIProductionLine.cost = cost;
         aIProductionLine.roi = roi;
-        aIProductionLine.drug = (drug.Clone() as DrugData);
+        aIProductionLine.drug = (drug?.Clone() as DrugData);
         return aIProductionLine;
     }
 }

@@ -65,6 +65,7 @@ public class MapGenerator {
 				if (grid.ContainsKey(new Coord(m,l))) continue;
 				// Fresh copy per cell: templates that fail here are dropped only from this copy.
 				potentialBuildings = buildings.GetRange(0, buildings.Count);
+				n = 0;
 				do {
 					int bi = UnityEngine.Random.Range(0, potentialBuildings.Count);
 					b = potentialBuildings[bi];
@@ -487,6 +488,7 @@ public class MapGenerator {
 					item = randomPool[UnityEngine.Random.Range(0, randomPool.Count)];
 					tryCount ++;
 				}
+				tryCount = 0;
 				
 				mg.gameSettings.startingResearch.Add(item);
 			}

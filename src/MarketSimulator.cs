@@ -473,7 +473,7 @@ public class MarketSimulator {
 					// Follow down factor
 					if (contractionRate.followdown != null) {
 						// Only pulls down, and only while the other effect's demand is lower.
-						float followDemand = ms.demandById[contractionRate.GetFollow()].GetBasicDemand();
+						float followDemand = ms.demandById[Backbone.instance.store.allEffects[contractionRate.followdown]].GetBasicDemand();
 						float otherDemand = GetBasicDemand();
 						if (followDemand < otherDemand) {
 							int followFactor = Mathf.RoundToInt((followDemand - otherDemand) * FOLLOW_CONSTANT);

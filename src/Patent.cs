@@ -41,7 +41,7 @@ public class Patent {
   }
 
   public bool IsExpired() {
-    return Backbone.instance.tickManager.tickNumber >= expiresOnTick;
+    return IsComplete() && Backbone.instance.tickManager.tickNumber >= expiresOnTick;
   }
 
   public string GetPlayer() {

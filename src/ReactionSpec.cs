@@ -33,7 +33,7 @@ public class ReactionSpec{
 				return false;
 			}
 			if (combine != null){
-				if (effects == null){
+				if (effects == null || effects.Length == 0){
 					return false;
 				}
 				for (int i = 0; i < effects.Length; ++i){

@@ -231,16 +231,14 @@ public class ResearchData {
             } else if(yield.intValue != null) {
                 if(!intValuesById.ContainsKey(yield.intValue.id)) intValuesById[yield.intValue.id] = 0;
                 intValuesById[yield.intValue.id] += yield.intValue.change;
-                if(isPlayer) {
-	                string[] split = yield.intValue.id.Split('.');
-	                if(split[0] == "process_time" && split.Length > 1) {
-	                    // The indexer throws if the id after the dot names no equipment spec.
-	                    cachedAnimationSpeeds.Remove(SingletonPrefab<Backbone>.instance.store.equipmentSpecsById[split[1]]);
-                        cachedProcessTicks.Remove(SingletonPrefab<Backbone>.instance.store.equipmentSpecsById[split[1]]);
-	                }
-                    if(split[0] == "process_cost" && split.Length > 1) {
-                        cachedProcessCost.Remove(SingletonPrefab<Backbone>.instance.store.equipmentSpecsById[split[1]]);
-                    }
+                string[] split = yield.intValue.id.Split('.');
+                if(split[0] == "process_time" && split.Length > 1) {
+                    // The indexer throws if the id after the dot names no equipment spec.
+                    cachedAnimationSpeeds.Remove(SingletonPrefab<Backbone>.instance.store.equipmentSpecsById[split[1]]);
+                    cachedProcessTicks.Remove(SingletonPrefab<Backbone>.instance.store.equipmentSpecsById[split[1]]);
+                }
+                if(split[0] == "process_cost" && split.Length > 1) {
+                    cachedProcessCost.Remove(SingletonPrefab<Backbone>.instance.store.equipmentSpecsById[split[1]]);
                 }
             } else if(yield.floatValue != null) {
                 if(!floatValuesById.ContainsKey(yield.floatValue.id)) floatValuesById[yield.floatValue.id] = 0f;

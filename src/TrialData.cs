@@ -59,8 +59,7 @@ public class TrialData {
 	}
 	
 	/// <summary>
-	/// Averages only the positive, non-special results. At least one such result is required, since
-	/// an n of zero makes the integer division throw.
+	/// Averages only the positive, non-special results. With none, 0 is rated.
 	/// </summary>
 	public Rating GetCureRating(){
 		int total = 0;
@@ -74,7 +73,7 @@ public class TrialData {
 				n ++;
 			}
 		}
-		return ProductData.GetRating(total / n);
+		return ProductData.GetRating(n == 0 ? 0 : total / n);
 	}
 	
 	/// <summary>
@@ -112,7 +111,7 @@ public class TrialData {
 				n ++;
 			}
 		}
-		return ProductData.GetRating(total / n);
+		return ProductData.GetRating(n == 0 ? 0 : total / n);
 	}
 	
 	public Rating GetExpSideEffectRating(){
@@ -173,7 +172,7 @@ public class TrialData {
 				totalNeg += result.result;
 			}
 		}
-		int overallResult = (totalPos / numberPos) + totalNeg;
+		int overallResult = (numberPos == 0 ? 0 : totalPos / numberPos) + totalNeg;
 		return overallResult;
 	}
 	
@@ -192,7 +191,7 @@ public class TrialData {
 				totalNeg += result.expResult;
 			}
 		}
-		int overallResult = (totalPos / numberPos) + totalNeg;
+		int overallResult = (numberPos == 0 ? 0 : totalPos / numberPos) + totalNeg;
 		return overallResult;
 	}
 	

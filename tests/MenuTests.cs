@@ -26,6 +26,11 @@ public class MenuTests
 		// Full bar: 1 × 225000 + 25000; 0.4 of the way: 0.4 × 250000.
 		DragSlider("startingMoney", 1f);
 		DragSlider("startingLoan", 0.4f);
+		// Eleven rows left at "random" draw eleven different projects.
+		DropDownSetList research = Object.FindObjectsOfType<DropDownSetList>().First(l => l.label.text == backbone.SS("&startingresearch>"));
+		for (int i = 0; i < 11; i++) {
+			TestGame.Click(PlayerScene.PathOf(research.plusButton.gameObject));
+		}
 
 		TestGame.Click(MENU + "CustomGameDialog(Clone)/StartGameButton");
 		GameState game = Incorporate("Custom Co");
@@ -36,6 +41,7 @@ public class MenuTests
 		// The loan chosen is the one the company starts with.
 		Assert.True(game.availableLoans[0].taken);
 		Assert.Equal(100000, game.availableLoans[0].cash);
+		Assert.Equal(CustomGameDialog.ALWAYS_START_WITH.Count + 11, game.playerData.research.researchProgress.Where(p => p.IsResearched()).Select(p => p.id).Distinct().Count());
 	}
 
 	[Fact]

@@ -198,6 +198,7 @@ public class ModelTests
 		TestGame.Click(PlayerScene.PathOf(TestGame.backbone.gameGUI.patentDialog.draftButton.gameObject));
 		TestGame.Frames(60);
 		Assert.Single(game.playerData.patents);
+		Assert.False(game.playerData.patents[0].IsExpired());
 		Assert.StartsWith(TestGame.backbone.SS("&patentdrafting>", ""), text.text);
 		TestGame.Click(cell);
 		TestGame.Frames(30);

@@ -58,6 +58,12 @@ public class ScreenTests
 		Assert.True(game.playerData.research.IsEquipmentUnlocked(cooler));
 		Assert.Contains(Object.FindObjectsOfType<MessageBubble>(), b => b.dialogType == DialogType.RESEARCH);
 		Assert.Equal(2, TestGame.backbone.gameGUI.workforceManager.GetIdle(WorkforceType.RESEARCHER));
+
+		// A competitor's upgrade that cuts a machine's process cost counts from then on.
+		CompanyData rival = game.companyDatas.Find(c => c.player != GameState.PLAYER);
+		int cost = rival.research.GetMachineProcessCost(cooler);
+		ResearchBox.UnlockUpgrade(rival, box.spec, 0);
+		Assert.Equal(cost - 2, rival.research.GetMachineProcessCost(cooler));
 	}
 
 	/// <summary>
@@ -121,6 +127,27 @@ public class ScreenTests
 		Assert.Equal(product.GetActiveEffects().Select(e => e.id), trial.results.Select(r => r.id));
 		Assert.Contains(Object.FindObjectsOfType<MessageBubble>(), b => b.dialogType == DialogType.TRIAL_COMPLETE);
 		Assert.False(dialog.visible);
+		Assert.Equal("Testol", TrialMessage().texts[2].text);
+		ClickObject(TestGame.backbone.gameGUI.messageDialog.buttons[0]);
+		TestGame.FramesUntil(() => TestGame.backbone.gameGUI.messageDialog == null, 120);
+
+		// A product whose only active effect is a side effect has no cure to average.
+		Effect side = TestGame.backbone.store.allEffects.Values.First(e => e != null && e.level < 0);
+		ProductData harmful = game.AddProduct(new Effect[] { side, null, null, null }, Enumerable.Range(0, 21).First(c => side.IsInRegion(c)), Drug.Type.PILL, GameState.PLAYER);
+		harmful.name = "Harmol";
+		dialog.AnimateIn(harmful);
+		TestGame.Frames(30);
+		ClickObject(Object.FindObjectsOfType<TrialItem>().First(t => t.type == "university").startButton);
+		TestGame.FramesUntil(() => harmful.completedTrials.Count == 1, 3000);
+		MessageDialog message = TrialMessage();
+		Assert.Equal("Harmol", message.texts[2].text);
+		Assert.Equal(harmful.completedTrials[0].GetResultRatings(), message.texts[5].text);
+	}
+
+	static MessageDialog TrialMessage()
+	{
+		ClickObject(Object.FindObjectsOfType<MessageBubble>().First(b => b.dialogType == DialogType.TRIAL_COMPLETE));
+		return TestGame.backbone.gameGUI.messageDialog;
 	}
 
 	/// <summary>
