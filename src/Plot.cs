@@ -147,9 +147,11 @@ public class Plot {
 	}
 
 	public void Offset(int dX, int dZ) {
+		tilesByCoord.Clear();
 		foreach (TileInfo ti in tiles) {
 			ti.m += dX;
 			ti.n += dZ;
+			tilesByCoord[ti.GetCoord()] = ti;
 		}
 	}
 
@@ -158,11 +160,13 @@ public class Plot {
 	/// merge tiles.
 	/// </summary>
 	public void Rotate(int angle) {
+		tilesByCoord.Clear();
 		foreach (TileInfo ti in tiles) {
 			Vector3 v = new Vector3(ti.m, 0, ti.n);
 			v = Quaternion.Euler(0, angle, 0) * v;
 			ti.m = Mathf.RoundToInt(v.x);
 			ti.n = Mathf.RoundToInt(v.z);
+			tilesByCoord[ti.GetCoord()] = ti;
 		}
 	}
 
