@@ -706,7 +706,7 @@ public class EquipmentSpec
             {
                 // The equipment's state index must be below the number of states.
                 int state = ((IStateIO)e).GetState();
-                if(ioTilesByStateThenAngle[state] != null)
+                if(ioTilesByStateThenAngle[state].Count > 0)
                 {
                     return ioTilesByStateThenAngle[state][e.angle];
                 }
