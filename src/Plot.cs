@@ -121,13 +121,13 @@ public class Plot {
 
 	public float GetAverageDistanceFromCenter() {
 		Vector3 c = GetCenter();
-		Vector3 v = Vector3.zero;
+		float d = 0;
 		int i = 0;
 		foreach (TileInfo ti in tiles) {
-			v += new Vector3(ti.m, 0, ti.n) - c;
+			d += (new Vector3(ti.m, 0, ti.n) - c).magnitude;
 			i++;
 		}
-		return v.magnitude / i;
+		return d / i;
 	}
 
 	public float GetAspectRatio() {
