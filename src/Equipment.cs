@@ -943,7 +943,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
             {
                 Debug.LogWarning("A drug should have moved on but was unable at " + Print());
             }
-            return false;
+            return found;
         }
         catch (Exception e)
         {
