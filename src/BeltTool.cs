@@ -171,7 +171,8 @@ public class BeltTool : MouseTool {
 		int numberOfGhosts = 0;
 		switch(valid) {
 		case MouseTool.SpaceValid.NO_TILE:
-			//shouldn't happen, no need to do anything other than silently fail
+			//a tile not bought: hide the ghosts and silently fail
+			gm.HideExtraGhosts(numberOfGhosts);
 			break;
 			
 		case MouseTool.SpaceValid.BLOCKED:
