@@ -378,8 +378,8 @@ public class TBelt : Belt
 		// Lists, type and animations are rebuilt only if some side was set.
 		if (update)
 		{
-			UpdateMoveIOS();
 			UpdateType();
+			UpdateMoveIOS();
 		}
 	}
 	
@@ -581,8 +581,8 @@ public class TBelt : Belt
 		} 
 		else if (calcDir) 
 		{
-            UpdateMoveIOS();
 			UpdateType();
+            UpdateMoveIOS();
 		}
 	}
 	
