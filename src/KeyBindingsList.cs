@@ -124,6 +124,7 @@ public class KeyBindingsList : BigPharmaBase
                 currentKey.SetKey(new KeyCombination(k, modifierString), secondary);
                 currentKey.SetNotListening();
                 currentKey = null;
+                return;
             }
         }
 
@@ -135,6 +136,7 @@ public class KeyBindingsList : BigPharmaBase
                 currentKey.SetKey(new KeyCombination(m, null), secondary);
                 currentKey.SetNotListening();
                 currentKey = null;
+                return;
             }
         }
     }

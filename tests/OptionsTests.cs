@@ -46,6 +46,29 @@ public class OptionsTests
 		}
 	}
 
+	/// <summary>
+	/// Two keys down in the same frame: the listening row takes the first, and nothing fails.
+	/// </summary>
+	[Fact]
+	public void TwoKeysPressedTogetherBindTheFirstToTheListeningRow()
+	{
+		OpenOptions();
+		TestGame.Click(OPTIONS + "Tabs/Controls");
+		TestGame.Frames(30);
+		string row = OPTIONS + "Controls/Container/KeyBindings/RebindableButton(Clone)#4/";
+		TestGame.Click(row + "Key1");
+		StringWriter output = new StringWriter();
+		TextWriter stdout = System.Console.Out;
+		System.Console.SetOut(output);
+		try {
+			TestGame.Keys(KeyCode.J, KeyCode.K);
+		} finally {
+			System.Console.SetOut(stdout);
+		}
+		Assert.DoesNotContain("Exception", output.ToString());
+		Assert.Equal("J", PlayerScene.Find(row + "Key1/Text").GetComponent<tk2dTextMesh>().text);
+	}
+
 	[Fact]
 	public void ADragWithThePanButtonHeldPansTheCamera()
 	{
