@@ -53,7 +53,7 @@ public class KeyBindingsList : BigPharmaBase
             allKeyCodes = new List<KeyCode>((KeyCode[])Enum.GetValues(typeof(KeyCode)));
             foreach(var m in modifiers)
             {
-                allKeyCodes.Remove(m);
+                allKeyCodes.RemoveAll(k => k == m);
             }
             buttons = new List<RebindableButton>();
 
