@@ -413,6 +413,7 @@ public class CustomGameDialog : BigPharmaBase
 		{
 			RemoveRows(gameSettings.competitorTable, competitors);
 		};
+		competitors.OnSetRemoved += (index) => gameSettings.competitorTable.RemoveAt(index);
 
 		forms.Add(competitors);
 	}
@@ -484,6 +485,7 @@ public class CustomGameDialog : BigPharmaBase
 		{
 			RemoveRows(gameSettings.victoryConditionTable, victoryConditions);
 		};
+		victoryConditions.OnSetRemoved += (index) => gameSettings.victoryConditionTable.RemoveAt(index);
 
 		forms.Add(victoryConditions);
 	}
@@ -634,6 +636,7 @@ public class CustomGameDialog : BigPharmaBase
 		{
 			RemoveRows(gameSettings.disabledResearch, disabledResearch);
 		};
+		disabledResearch.OnSetRemoved += (index) => gameSettings.disabledResearch.RemoveAt(index);
 
 		forms.Add(disabledResearch);
 	}
@@ -679,6 +682,7 @@ public class CustomGameDialog : BigPharmaBase
 		{
 			RemoveRows(gameSettings.startingResearch, startingResearch);
 		};
+		startingResearch.OnSetRemoved += (index) => gameSettings.startingResearch.RemoveAt(index);
 
 		forms.Add(startingResearch);
 	}

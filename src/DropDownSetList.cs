@@ -10,6 +10,7 @@ public class DropDownSetList : BigPharmaBase, ICustomGameForm
     public List<DropDownSet> dropDownSets = new List<DropDownSet>();
     public System.Action OnSetAddedOrRemoved;
     public System.Action OnSetAdded;
+    public System.Action<int> OnSetRemoved;
 
     private tk2dTextMesh _label;
     public tk2dTextMesh label
@@ -90,9 +91,6 @@ public class DropDownSetList : BigPharmaBase, ICustomGameForm
         for (int i = 0; i < values.Length; i++)
         {
             int localColumn = i;
-            // The row index is fixed when the row is created. Removing an earlier row does not
-            // renumber later callbacks.
-            int localSetIndex =  dropDownSets.Count - 1;
             // AddDropdown reports each column's starting value to valueChanged before OnSetAdded
             // fires.
             dropDownSet.AddDropdown(
@@ -103,7 +101,9 @@ public class DropDownSetList : BigPharmaBase, ICustomGameForm
                 nVisibleItems,
                 (string id) =>
                 { 
-                    valueChanged(localSetIndex, localColumn, id);
+                    // The row's index is looked up on each change, so removing an earlier row
+                    // renumbers it.
+                    valueChanged(dropDownSets.IndexOf(dropDownSet), localColumn, id);
                 }
             );
         }
@@ -126,7 +126,6 @@ public class DropDownSetList : BigPharmaBase, ICustomGameForm
         DropDownSet dropDownSet = dropDownSets[setIndex];
         // The new list takes the next column index at the end of the row.
         int localColumn = dropDownSet.dropDownLists.Count;
-        int localSetIndex = setIndex;
         dropDownSet.AddDropdown(
             parent,
             newList.startingIndex,
@@ -135,7 +134,7 @@ public class DropDownSetList : BigPharmaBase, ICustomGameForm
             nVisibleItems,
             (string id) =>
             { 
-                valueChanged(localSetIndex, localColumn, id);
+                valueChanged(dropDownSets.IndexOf(dropDownSet), localColumn, id);
             }
         );
     }
@@ -149,9 +148,14 @@ public class DropDownSetList : BigPharmaBase, ICustomGameForm
     public void Remove(DropDownSet dropDownSet)
     {
         // Later rows move up, because positions are rebuilt from Y_START.
+        int index = dropDownSets.IndexOf(dropDownSet);
         dropDownSets.Remove(dropDownSet);
         Destroy(dropDownSet.gameObject);
         UpdatePositions();
+        if (OnSetRemoved != null)
+        {
+            OnSetRemoved(index);
+        }
         if (OnSetAddedOrRemoved != null)
         {
             OnSetAddedOrRemoved();

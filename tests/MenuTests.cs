@@ -44,6 +44,31 @@ public class MenuTests
 		Assert.Equal(CustomGameDialog.ALWAYS_START_WITH.Count + 11, game.playerData.research.researchProgress.Where(p => p.IsResearched()).Select(p => p.id).Distinct().Count());
 	}
 
+	/// <summary>
+	/// Three disabled research rows, the first removed and then the last changed: the game disables
+	/// what the two rows left show.
+	/// </summary>
+	[Fact]
+	public void ACustomGameDisablesTheResearchItsRowsShowAfterOneIsRemoved()
+	{
+		TestGame.Start();
+		TestGame.Click(MENU + "Menus/Main/CustomGame");
+		TestGame.Frames(30);
+		string list = MENU + "CustomGameDialog(Clone)/List/Container/DropDownSetList(Clone)#4";
+		DropDownSetList rows = PlayerScene.Find(list).GetComponent<DropDownSetList>();
+		foreach (string research in new[] { "Cooling", "Patents", "Shaking" }) {
+			TestGame.Click(list + "/PlusButton");
+			PickInRow(rows.dropDownSets.Last(), research);
+		}
+		TestGame.Click(PlayerScene.PathOf(rows.dropDownSets[0].minusButton.gameObject));
+		TestGame.Frames(2);
+		PickInRow(rows.dropDownSets[1], "Mixing");
+
+		TestGame.Click(MENU + "CustomGameDialog(Clone)/StartGameButton");
+		GameState game = Incorporate("Custom Co");
+		Assert.Equal(new[] { "research_multimixer", "research_patents" }, game.disabledResearch.OrderBy(id => id));
+	}
+
 	[Fact]
 	public void AGameSavedFromTheInGameMenuLoadsBackTheSame()
 	{
@@ -320,6 +345,15 @@ public class MenuTests
 		TestGame.FramesUntil(() => backbone.mode == Backbone.Mode.GAMEPLAY_RUNNING && backbone.gameGUI != null
 			&& !backbone.transitionScreen.gameObject.activeSelf);
 		return backbone.currentGame;
+	}
+
+	/// <summary>Opens the row's first list and clicks the item.</summary>
+	static void PickInRow(DropDownSet row, string item)
+	{
+		string list = PlayerScene.PathOf(row.dropDownLists[0].gameObject);
+		TestGame.Click(list + "/Selected");
+		TestGame.Frames(2);
+		TestGame.Click(list + "/Scroller/Container/" + item);
 	}
 
 	/// <summary>Presses the slider's bar, moves to fraction p along it and lets go.</summary>
