@@ -240,9 +240,11 @@ Examples:
                     {
                         MatchCollection currency = currencyRegex.Matches(s);
                         
-                        foreach (Match c in currency)
+                        // Last match first, so each splice leaves the earlier matches' positions as
+                        // they were.
+                        for (int i = currency.Count - 1; i >= 0; i--)
                         {
-                            Group group = c.Groups[1];
+                            Group group = currency[i].Groups[1];
                             string addedSeparators = AddSeparators(int.Parse(group.Value));
                             s = s.Remove(group.Index, group.Length).Insert(group.Index, addedSeparators);
                         }

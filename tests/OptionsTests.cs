@@ -38,6 +38,7 @@ public class OptionsTests
 			Assert.Equal("Every 5 minutes", Selected(OPTIONS + "Gameplay/Autosave"));
 			Assert.Equal(1.0, backbone.store.globalSave.edgeScrollSensitivity, 3);
 			Assert.Equal("$100.000", backbone.SS("&$>100000"));
+			Assert.Equal("$1.500 or $25.000", backbone.SS("&$>1500 or &$>25000"));
 		} finally {
 			backbone.store.globalSave.SetGenericSetting("currencySeparator", (string)null);
 			backbone.store.globalSave.SetGenericSetting("autosave", (string)null);
