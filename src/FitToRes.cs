@@ -118,9 +118,9 @@ public class FitToRes : BigPharmaBase
 				linearX += (screenWidth-rule.nativeMinMax.x-1F)*rule.factor;
 				continue;
 			}
-			if(rule.type == FitType.YtoYLinear && screenWidth >= rule.nativeMinMax.y && screenWidth <= rule.nativeMinMax.z)
+			if(rule.type == FitType.YtoYLinear && screenHeight >= rule.nativeMinMax.y && screenHeight <= rule.nativeMinMax.z)
 			{
-				linearY += (screenHeight-rule.nativeMinMax.y-1F)*rule.factor;
+				linearY += (screenHeight-rule.nativeMinMax.x-1F)*rule.factor;
 				continue;
 			}
 		}

@@ -80,9 +80,9 @@ public class PosToRes : BigPharmaBase
 				linearX += (screenWidth-rule.nativeMinMax.x)*rule.factor;
 				continue;
 			}
-			if(rule.type == PosType.YtoYLinear && screenWidth >= rule.nativeMinMax.y && screenWidth <= rule.nativeMinMax.z)
+			if(rule.type == PosType.YtoYLinear && screenHeight >= rule.nativeMinMax.y && screenHeight <= rule.nativeMinMax.z)
 			{
-				linearY += (screenHeight-rule.nativeMinMax.y)*rule.factor;
+				linearY += (screenHeight-rule.nativeMinMax.x)*rule.factor;
 				continue;
 			}
 		}
