@@ -150,8 +150,8 @@ public class FitToRes : BigPharmaBase
 		{
 			boxCol.size = new Vector3(boxColDims[boxCol].x*scaleX + linearX,boxColDims[boxCol].y*scaleY + linearY,boxColDims[boxCol].z);
 			// Centres are scaled too, so an offset collider keeps its place relative to its
-			// resized size.
-			boxCol.center = new Vector3(boxColCenters[boxCol].x*scaleX+ linearX,boxColCenters[boxCol].y*scaleY + linearY,boxColCenters[boxCol].z);
+			// resized size. The linear amounts widen the box about its centre.
+			boxCol.center = new Vector3(boxColCenters[boxCol].x*scaleX,boxColCenters[boxCol].y*scaleY,boxColCenters[boxCol].z);
 		}
 		foreach(tk2dUIMask mask in maskSize.Keys)
 		{
