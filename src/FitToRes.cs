@@ -140,11 +140,11 @@ public class FitToRes : BigPharmaBase
 		}
 		foreach(tk2dSlicedSprite slicedSprite in slicedSpriteDims.Keys)
 		{
-			slicedSprite.dimensions = new Vector2(Mathf.RoundToInt(slicedSpriteDims[slicedSprite].x*scaleX) +linearX,Mathf.RoundToInt(slicedSpriteDims[slicedSprite].y*scaleY + linearY));
+			slicedSprite.dimensions = new Vector2(Mathf.RoundToInt(slicedSpriteDims[slicedSprite].x*scaleX +linearX),Mathf.RoundToInt(slicedSpriteDims[slicedSprite].y*scaleY + linearY));
 		}
 		foreach(tk2dTiledSprite tiledSprite in tiledSpriteDims.Keys)
 		{
-			tiledSprite.dimensions = new Vector2(Mathf.RoundToInt(tiledSpriteDims[tiledSprite].x*scaleX) + linearX,Mathf.RoundToInt(tiledSpriteDims[tiledSprite].y*scaleY + linearY));
+			tiledSprite.dimensions = new Vector2(Mathf.RoundToInt(tiledSpriteDims[tiledSprite].x*scaleX + linearX),Mathf.RoundToInt(tiledSpriteDims[tiledSprite].y*scaleY + linearY));
 		}
 		foreach(BoxCollider boxCol in boxColDims.Keys)
 		{
