@@ -86,8 +86,8 @@ public class DrawInOrderCamera : BigPharmaBase
 			captureSaveScreen = null;
 		}
 		
-		// Recomposites every layer except worldGUITexture into a temporary texture.
-		// RenderTexture.active must point at it before ReadPixels.
+		// Recomposites the camera's own image and every layer except worldGUITexture into a
+		// temporary texture. RenderTexture.active must point at it before ReadPixels.
 		if( captureScreenNoGUI ) {
 			int screenWidth = (int)camera.pixelWidth;
 			int screenHeight = (int)camera.pixelHeight;
@@ -95,6 +95,7 @@ public class DrawInOrderCamera : BigPharmaBase
 			Texture2D snap = new Texture2D(screenWidth,screenHeight,TextureFormat.ARGB32,false);
 			RenderTexture tex = RenderTexture.GetTemporary(screenWidth, screenHeight);
 			
+			Graphics.Blit( sourceTexture, tex );
 			Graphics.Blit( underShadowTexture, tex, material );
 			material.SetFloat( "_AlphaAmount", alphaAmount * shadowAlpha);
 			Graphics.Blit( shadowTexture, tex, material );
