@@ -13,6 +13,7 @@ public class TakeScreenshotCamera : MonoBehaviour
 	
 	private void OnRenderImage (RenderTexture sourceTexture, RenderTexture destTexture)
 	{
+		Graphics.Blit( sourceTexture, destTexture );
 		if( captureSaveScreen != null ) {
 			int screenWidth = (int)camera.pixelWidth;
 			int screenHeight = (int)camera.pixelHeight;
