@@ -76,9 +76,12 @@ public class DrawInOrderCamera : BigPharmaBase
 			
 			int gWidth = THUMB_WIDTH;
 			int gHeight = THUMB_HEIGHT;
+			Texture2D full = snap;
 			snap = TWMath.Resize( snap, gWidth, gHeight );
+			Destroy( full );
 			
 			byte[] bytes = snap.EncodeToPNG();
+			Destroy( snap );
 			string filename = captureSaveScreen;
 			File.WriteAllBytes(filename, bytes);
 			
@@ -106,6 +109,7 @@ public class DrawInOrderCamera : BigPharmaBase
 			RenderTexture.ReleaseTemporary(tex);
 		
 			byte[] bytes = snap.EncodeToPNG();
+			Destroy( snap );
 			string filename = PrintScreenCamera.GetScreenShotName();
 			File.WriteAllBytes(filename, bytes);
 		

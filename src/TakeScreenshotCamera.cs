@@ -26,9 +26,12 @@ public class TakeScreenshotCamera : MonoBehaviour
 			
 			int gWidth = THUMB_WIDTH;
 			int gHeight = THUMB_HEIGHT;
+			Texture2D full = snap;
 			snap = TWMath.Resize( snap, gWidth, gHeight );
+			Destroy( full );
 			
 			byte[] bytes = snap.EncodeToPNG();
+			Destroy( snap );
 			string filename = captureSaveScreen;
 			File.WriteAllBytes(filename, bytes);
 			
