@@ -200,10 +200,10 @@ public class CashflowInfo : BigPharmaBase {
         SetIfPositiveOrNegative(operatingProfit, operatingProfitInt, false);
         // Guards the division against zero revenue. Integer division truncates: revenue 800 and
         // operating profit 150 give 15000 / 800 = 18%. A zero or negative margin leaves the label
-        // blank. 100 * operatingProfitInt leaves int range once operating profit passes
-        // 21,474,836.
+        // blank. 100 * operatingProfitInt is a long, as it leaves int range once operating profit
+        // passes 21,474,836.
         if ((stats.totalRevenue > 0)) {
-            int calc = ((100 * operatingProfitInt) 
+            int calc = (int)((100L * operatingProfitInt) 
                         / stats.totalRevenue);
             if ((calc > 0)) {
                 operatingMargin.text = (calc + "%");
