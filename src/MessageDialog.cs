@@ -228,6 +228,8 @@ public class MessageDialog : BigPharmaBase
 	private Action DoOnEscape;
 	// Executed when the dialog is dismissed
 	private Action DoOnDismiss;
+	// Set by the first Dismiss, so a key or click during the fade-out doesn't dismiss again
+	private bool dismissed;
     
     private void Start()
     {
@@ -889,6 +891,9 @@ public class MessageDialog : BigPharmaBase
 	
 	private void Dismiss(bool forced = false)
 	{
+		if (dismissed)
+			return;
+		dismissed = true;
 		if (bubble != null)
 		{
 			// A non-forced dismiss of a bubble that is not dismissable only deselects it, so it
