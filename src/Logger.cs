@@ -60,6 +60,10 @@ public class Logger : BigPharmaBase
         while (log.text.Length > 3000)
         {
             DecayLog();
+            if (decayTimes.Count > 0)
+            {
+                decayTimes.RemoveAt(0);
+            }
         }
     }
 	
