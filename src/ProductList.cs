@@ -164,7 +164,7 @@ public class ProductList : BigPharmaBase {
 				ProductListItem tlist = GetProductListItem(count);
 				tlist.SetData(current);
 				tlist.transform.localPosition = new Vector3(0f, y, DEPTH);
-				y -= boxHeight - SPACER;
+				y -= boxHeight + SPACER;
 				count++;
 			}
 		}
