@@ -17,8 +17,13 @@ public class MenuTests
 		get { return TestGame.backbone; }
 	}
 
+	/// <summary>
+	/// The sliders' values, eleven starting research rows left at "random" (eleven different
+	/// projects), and three disabled research rows, the first removed and then the last changed (the
+	/// game disables what the two rows left show).
+	/// </summary>
 	[Fact]
-	public void ACustomGamesSlidersReachTheGameSettings()
+	public void ACustomGamesSlidersAndRowsReachTheGameSettings()
 	{
 		TestGame.Start();
 		TestGame.Click(MENU + "Menus/Main/CustomGame");
@@ -26,11 +31,18 @@ public class MenuTests
 		// Full bar: 1 × 225000 + 25000; 0.4 of the way: 0.4 × 250000.
 		DragSlider("startingMoney", 1f);
 		DragSlider("startingLoan", 0.4f);
-		// Eleven rows left at "random" draw eleven different projects.
-		DropDownSetList research = Object.FindObjectsOfType<DropDownSetList>().First(l => l.label.text == backbone.SS("&startingresearch>"));
+		string lists = MENU + "CustomGameDialog(Clone)/List/Container/DropDownSetList(Clone)";
 		for (int i = 0; i < 11; i++) {
-			TestGame.Click(PlayerScene.PathOf(research.plusButton.gameObject));
+			TestGame.Click(lists + "#3/PlusButton");
 		}
+		DropDownSetList rows = PlayerScene.Find(lists + "#4").GetComponent<DropDownSetList>();
+		foreach (string research in new[] { "Cooling", "Patents", "Shaking" }) {
+			TestGame.Click(lists + "#4/PlusButton");
+			PickInRow(rows.dropDownSets.Last(), research);
+		}
+		TestGame.Click(PlayerScene.PathOf(rows.dropDownSets[0].minusButton.gameObject));
+		TestGame.Frames(2);
+		PickInRow(rows.dropDownSets[1], "Mixing");
 
 		TestGame.Click(MENU + "CustomGameDialog(Clone)/StartGameButton");
 		GameState game = Incorporate("Custom Co");
@@ -42,30 +54,6 @@ public class MenuTests
 		Assert.True(game.availableLoans[0].taken);
 		Assert.Equal(100000, game.availableLoans[0].cash);
 		Assert.Equal(CustomGameDialog.ALWAYS_START_WITH.Count + 11, game.playerData.research.researchProgress.Where(p => p.IsResearched()).Select(p => p.id).Distinct().Count());
-	}
-
-	/// <summary>
-	/// Three disabled research rows, the first removed and then the last changed: the game disables
-	/// what the two rows left show.
-	/// </summary>
-	[Fact]
-	public void ACustomGameDisablesTheResearchItsRowsShowAfterOneIsRemoved()
-	{
-		TestGame.Start();
-		TestGame.Click(MENU + "Menus/Main/CustomGame");
-		TestGame.Frames(30);
-		string list = MENU + "CustomGameDialog(Clone)/List/Container/DropDownSetList(Clone)#4";
-		DropDownSetList rows = PlayerScene.Find(list).GetComponent<DropDownSetList>();
-		foreach (string research in new[] { "Cooling", "Patents", "Shaking" }) {
-			TestGame.Click(list + "/PlusButton");
-			PickInRow(rows.dropDownSets.Last(), research);
-		}
-		TestGame.Click(PlayerScene.PathOf(rows.dropDownSets[0].minusButton.gameObject));
-		TestGame.Frames(2);
-		PickInRow(rows.dropDownSets[1], "Mixing");
-
-		TestGame.Click(MENU + "CustomGameDialog(Clone)/StartGameButton");
-		GameState game = Incorporate("Custom Co");
 		Assert.Equal(new[] { "research_multimixer", "research_patents" }, game.disabledResearch.OrderBy(id => id));
 	}
 
