@@ -102,20 +102,13 @@ public class ProductListItem : BigPharmaBase {
 	private bool CanFilePatent() {
 		Patent patent = backbone.currentGame.GetPatentWithId(data.GetPatentId(), data.player);
 		Patent held = backbone.currentGame.GetCompletedPatentWithId(data.GetPatentId());
-		return !IsLive(patent) && (held == null || held.IsExpired())
+		return (patent == null || patent.IsExpired()) && (held == null || held.IsExpired())
 			&& PatentDialog.CanCompanyPatentProduct(backbone.currentGame.playerData, data.GetEffects(), data.concentration);
-	}
-
-	/// <summary>
-	/// A drafting patent is live too: its expiry is set only when it completes.
-	/// </summary>
-	private static bool IsLive(Patent patent) {
-		return patent != null && (!patent.IsComplete() || !patent.IsExpired());
 	}
 
 	private string GetPatentText() {
 		Patent patent = backbone.currentGame.GetPatentWithId(data.GetPatentId(), data.player);
-		if (IsLive(patent)) {
+		if (patent != null && !patent.IsExpired()) {
 			if (!patent.IsComplete()) {
 				return SS("&patentdrafting>", patent.GetPercentage());
 			}
