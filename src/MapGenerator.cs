@@ -129,11 +129,11 @@ public class MapGenerator {
 	/// 0..size-1.
 	/// </summary>
 	public bool CheckFit (NullDictionary<Coord, Building.Block> grid, Coord offset, int rotation, Building building) {
-		Coord rot;
+		Coord pos;
 		foreach (Building.Block block in building.blocks) {
-			rot = block.pos.Rotate(rotation);
-			rot += offset; 
-			if (grid.ContainsKey(rot) || rot.m < 0 || rot.n < 0 || rot.m >= sizeX || rot.n >= sizeZ) {
+			pos = block.pos.Rotate(rotation);
+			pos += offset; 
+			if (grid.ContainsKey(pos) || pos.m < 0 || pos.n < 0 || pos.m >= sizeX || pos.n >= sizeZ) {
 				return false;
 			}
 		}
@@ -419,12 +419,12 @@ public class MapGenerator {
 
 		k = 0;
 		int missing = 0;
-		IngredientSpec b;
+		IngredientSpec candidate;
 		while (ne > 0) {
-			b = o[k%o.Length];
-			if (b != null && (TWMath.GetSumOfIntArray(b.catalysts) + b.extraSideEffects) < b.n * 3) {
+			candidate = o[k%o.Length];
+			if (candidate != null && (TWMath.GetSumOfIntArray(candidate.catalysts) + candidate.extraSideEffects) < candidate.n * 3) {
 				
-				b.extraSideEffects ++;
+				candidate.extraSideEffects ++;
 				ne --;
 				missing = 0;
 			} else {
@@ -448,10 +448,10 @@ public class MapGenerator {
 		// Order is forest, forest2, then desert, arctic, ocean where present.
 		mg.ingredients = specs.ToArray();
 
-		List<string> toBeEnableable;
+		List<string> disablablePool;
 
 		List<string> randomPool = new List<string>();
-		toBeEnableable = new List<string>(randomPool);
+		disablablePool = new List<string>(randomPool);
 
 
 
@@ -461,7 +461,7 @@ public class MapGenerator {
 				randomPool.Add(spec.id);
 			}
 			if (!CustomGameDialog.NOT_DISABLABLE.Contains(spec.id)) {
-				toBeEnableable.Add(spec.id);
+				disablablePool.Add(spec.id);
 			}
 		}
 		if (mg.gameSettings.disabledResearch == null) {
@@ -504,7 +504,7 @@ public class MapGenerator {
 		foreach (string s in startList) {
 			if (s == "random") {
 				while ((item == null || mg.gameSettings.disabledResearch.Contains(item) || mg.gameSettings.startingResearch.Contains(item)) && tryCount < 10) {
-					item = toBeEnableable[UnityEngine.Random.Range(0, toBeEnableable.Count)];
+					item = disablablePool[UnityEngine.Random.Range(0, disablablePool.Count)];
 					tryCount ++;
 				}
 				tryCount = 0;
