@@ -208,7 +208,7 @@ public class MarketSimulator {
 	void CheckForEvents() {
 		// Zero means no event has been scheduled yet.
 		if (data.nextEvent == 0) {
-			GenerateNextMarketTick();
+			ScheduleNextEvent();
 		}
 
 		// If no spec is valid, nothing fires but a new time is still drawn.
@@ -229,7 +229,7 @@ public class MarketSimulator {
 				potentialEvents.Remove(eventToRemove);
 			}
 
-			GenerateNextMarketTick();
+			ScheduleNextEvent();
 		}
 
 		// These exact-equality tests only send messages when a market tick lands exactly on the
@@ -264,7 +264,7 @@ public class MarketSimulator {
 		}
 	}
 
-	void GenerateNextMarketTick() {
+	void ScheduleNextEvent() {
 		if (Backbone.instance.currentGame.gameSettings.GetEventFrequency() > 0) {
 			// Integer Random.Range excludes 400, so the gap is 200..399 ticks over the frequency.
 			// For example, frequency 2 gives about 100..199.
