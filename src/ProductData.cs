@@ -260,7 +260,7 @@ public class ProductData : IComparable<ProductData> {
     public void RegisterWithMarketSimulator() {
       // Only cure stories (level 0 or above) register with the market simulator.
       if (effect.level >= 0) {
-        Backbone.instance.marketSimulator.demandById[(Demandable)effect].RegisterBrandStory(this);
+        Backbone.instance.marketSimulator.demandById[effect].RegisterBrandStory(this);
       }
     }
 
@@ -440,7 +440,7 @@ public class ProductData : IComparable<ProductData> {
             return STRING_BY_RATING [Rating.B];
         } else if (regulatoryConnectionBonus == 114) {
             return STRING_BY_RATING [Rating.Bplus];
-        } else if (regulatoryConnectionBonus == 118f) {
+        } else if (regulatoryConnectionBonus == 118) {
             return STRING_BY_RATING [Rating.A];
         } else if (regulatoryConnectionBonus == 122) {
             return STRING_BY_RATING [Rating.Aplus];
@@ -558,7 +558,7 @@ public class ProductData : IComparable<ProductData> {
       }
     } else if (DidCureCure(random, strength, effect.cureRate)) {  // Cures the symptom
       // Check to see if the effect is permanently cured or just treated.
-      if (Backbone.instance.marketSimulator.demandById[(Demandable)effect].ChangeSufferers(null, -1)) {
+      if (Backbone.instance.marketSimulator.demandById[effect].ChangeSufferers(null, -1)) {
         brandStory.AddCure();
       }
       brandStory.effected++;
@@ -759,30 +759,30 @@ public class ProductData : IComparable<ProductData> {
   /// active cure. With no cures the sugar-pill string is used instead.
   /// </summary>
   public string GenerateDefaultName() {
-    string id;
+    string defaultName;
     try {
-      id = Backbone.instance.currentGame.playerData.GetDisplayName().Split(' ')[0];
+      defaultName = Backbone.instance.currentGame.playerData.GetDisplayName().Split(' ')[0];
     } catch (Exception) {
-      id = string.Empty;
+      defaultName = string.Empty;
     }
     bool nameFromEffects = false;
     foreach (Effect e in GetEffects()) {
       if (e != null && e.level >= 0 && e.IsInRegion(concentration)) {
-        if (id.Equals(string.Empty)) {
-          id += Backbone.instance.store.drugNames.GetNameFromEffect(e);
+        if (defaultName.Equals(string.Empty)) {
+          defaultName += Backbone.instance.store.drugNames.GetNameFromEffect(e);
         } else {
-          id += " " + Backbone.instance.store.drugNames.GetNameFromEffect(e);
+          defaultName += " " + Backbone.instance.store.drugNames.GetNameFromEffect(e);
         }
         nameFromEffects = true;
       }
     }
     if (!nameFromEffects) {
-      id = Backbone.instance.SS("&sugarpill>");
+      defaultName = Backbone.instance.SS("&sugarpill>");
     }
     // Adds at most three addons and returns the name even if it is still taken.
-    for (int i = 0; Backbone.instance.currentGame.IsProductNameExist(id) && i < 3; id += Backbone.instance.store.drugNames.GetAddon(), i++);
+    for (int i = 0; Backbone.instance.currentGame.IsProductNameExist(defaultName) && i < 3; defaultName += Backbone.instance.store.drugNames.GetAddon(), i++);
 
-    return id;
+    return defaultName;
   }
 
   public void StartTrial(string type, float accuracyFactor, int nPatients, bool gaggingClause) {
