@@ -99,7 +99,6 @@ public class ResearchData {
         }
         ingredientProgress = new List<IngredientProgress>();
         IngredientProgress progress;
-        int i = 0;
         foreach(DrugSpec spec in SingletonPrefab<Backbone>.instance.currentGame.ingredients) {
             progress = new IngredientProgress(spec);
             // Matched by spec.ingredientNumber rather than list position. Undiscovered ingredients
@@ -110,7 +109,6 @@ public class ResearchData {
                 progress.progress = -1;
             }
             ingredientProgress.Add(progress);
-            i++;
         }
     }
     
