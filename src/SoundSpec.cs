@@ -32,7 +32,7 @@ public class SoundSpec
 		public double delay;
 
 		private AudioSlider.Type _type;
-		private float v;
+		private float _volume;
 
 		/// <summary>
 		/// Hides object.GetType, so on an Item this returns an AudioSlider.Type, not a System.Type.
@@ -45,12 +45,12 @@ public class SoundSpec
 
 		public float GetVolume()
 		{
-			return v;
+			return _volume;
 		}
 
 		/// <summary>
 		/// Type strings match case-sensitively, and anything unrecognised falls back to GUI_VOLUME.
-		/// A null type throws. Also copies volume into v for GetVolume.
+		/// A null type throws. Also copies volume into _volume for GetVolume.
 		/// </summary>
 		public void SetType()
 		{
@@ -66,7 +66,7 @@ public class SoundSpec
 			{
 				this._type = AudioSlider.Type.GUI_VOLUME;
 			}
-			this.v = (float)volume;
+			this._volume = (float)volume;
 		}
 	}
 }
