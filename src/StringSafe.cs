@@ -80,8 +80,8 @@ public class StringSafe
         Array.Sort(info, (x, y) => StringComparer.OrdinalIgnoreCase.Compare(x.Name, y.Name));
 
         //Load all "strings" files sequentially.
-        string s;
-        string c;
+        string filePath;
+        string languageCode;
 
         foreach (FileInfo f in info)
         {
@@ -91,10 +91,10 @@ public class StringSafe
             {
                 // For example, "strings-en.data" has length 15, and 15 - 13 = 2 characters give
                 // "en". The prefix and suffix checks are case-sensitive.
-                c = f.Name.Substring(8, f.Name.Length - 13);
-                if (!languageList.Contains(c))
+                languageCode = f.Name.Substring(8, f.Name.Length - 13);
+                if (!languageList.Contains(languageCode))
                 {
-                    languageList.Add(c);
+                    languageList.Add(languageCode);
                 }
             }
         }
@@ -102,15 +102,15 @@ public class StringSafe
         //Now we should have load ALL languages
         foreach (string code in languageList)
         {
-            s = path + "strings-" + code + ".data";
+            filePath = path + "strings-" + code + ".data";
             if (!strings.ContainsKey(code))
             {
                 strings[code] = new Dictionary<string, string>();
             }
             
-            if (File.Exists(s))
+            if (File.Exists(filePath))
             {
-                string json = System.IO.File.ReadAllText(s);
+                string json = System.IO.File.ReadAllText(filePath);
                 TextCode[] textLines = JsonMapper.ToObject<TextCode[]>(json);
                 foreach (TextCode tc in textLines)
                 {
@@ -274,10 +274,10 @@ Examples:
     {
         if (strings.ContainsKey(languageCode))
         {
-            Dictionary<string, string> o = strings[languageCode];
-            if (o.ContainsKey(stringCode))
+            Dictionary<string, string> languageStrings = strings[languageCode];
+            if (languageStrings.ContainsKey(stringCode))
             {
-                return o[stringCode];
+                return languageStrings[stringCode];
             }
         }
         return null;
