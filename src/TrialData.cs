@@ -129,10 +129,10 @@ public class TrialData {
 	/// </summary>
 	public string GetCode(Rating r, Rating exp){
 		int rating = (int)r;
-		int ev = (int)exp;
-		if (rating < ev){
+		int expected = (int)exp;
+		if (rating < expected){
 			return "&trialbetter>";
-		} else if (rating > ev){
+		} else if (rating > expected){
 			return "&trialworse>";
 		} else {
 			return "&trialnormal>";
@@ -172,8 +172,7 @@ public class TrialData {
 				totalNeg += result.result;
 			}
 		}
-		int overallResult = (numberPos == 0 ? 0 : totalPos / numberPos) + totalNeg;
-		return overallResult;
+		return (numberPos == 0 ? 0 : totalPos / numberPos) + totalNeg;
 	}
 	
 	public int GetExpOverallResult(bool includeSpecial = true){
@@ -191,8 +190,7 @@ public class TrialData {
 				totalNeg += result.expResult;
 			}
 		}
-		int overallResult = (numberPos == 0 ? 0 : totalPos / numberPos) + totalNeg;
-		return overallResult;
+		return (numberPos == 0 ? 0 : totalPos / numberPos) + totalNeg;
 	}
 	
 	/// <summary>
