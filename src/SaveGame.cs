@@ -377,7 +377,7 @@ public class SaveGame {
 			Effect e = SingletonPrefab<Backbone>.instance.store.allEffects[key];
 			MarketSimulator.History h = idToHist[key];
 			// A current sensitivity of 3750 against an old 5000 gives a factor of 0.75.
-			float currFactor = (float)e.sensitivity / (float)oldSensitivities[key];
+			float currFactor = (float)e.sensitivity / oldSensitivities[key];
 			h.ChangeEntireHistoryByFactor(currFactor);
 		}
 	}

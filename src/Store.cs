@@ -343,7 +343,7 @@ public class Store
             int sum = 0;
             foreach (char c in totalString)
             {
-                sum = sum + (int)c;
+                sum = sum + c;
             }
             name = nameSpec.GetChemicalName(sum, type);
         }

@@ -59,12 +59,12 @@ public class TrialResult {
 		if (effect.level >= 0){
 			// Share affected divided by helpRate, times 10000. 30 of 50 patients with a helpRate
 			// of 0.75 gives 8000.
-			result = (Mathf.RoundToInt(((float)effected / (float)nPatients) / effect.helpRate * 10000f));
+			result = (Mathf.RoundToInt(((float)effected / nPatients) / effect.helpRate * 10000f));
 			expResult = Mathf.RoundToInt(productStrength * 100);
 		} else {
 			// effect.level is negative here, so the result is at or below zero. A higher best cure
 			// level shrinks it.
-			result = Mathf.RoundToInt((((float)effected * (float)effect.level) / (float)nPatients) * ProductData.GetSideEffectBrandConstant()
+			result = Mathf.RoundToInt((((float)effected * effect.level) / nPatients) * ProductData.GetSideEffectBrandConstant()
 			 																			 * (1f - product.GetBestLevelCure() / ProductData.GetCureSideEffectReducingFactor()) * 100);
 			expResult = Mathf.RoundToInt(productStrength * ProductData.GetSideEffectOccurenceFactor() / 100f * effect.level * ProductData.GetSideEffectBrandConstant()
 			 										   * (1f - product.GetBestLevelCure() / ProductData.GetCureSideEffectReducingFactor()) * 100);
@@ -84,7 +84,7 @@ public class TrialResult {
 		} else if (id == "large"){
 			desc = SingletonPrefab<Backbone>.instance.SS("&trialhighnumberofpatients>");
 		} else {
-			desc = SingletonPrefab<Backbone>.instance.SS("&brand_"+id+">", new string[]{effected.ToString()}) + " (" + ((float)effected / (float)nPatients).ToString("p0") + ")";
+			desc = SingletonPrefab<Backbone>.instance.SS("&brand_"+id+">", new string[]{effected.ToString()}) + " (" + ((float)effected / nPatients).ToString("p0") + ")";
 		}
 		if (resultDesc == string.Empty){
 			return desc;
