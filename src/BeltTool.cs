@@ -319,7 +319,7 @@ public class BeltTool : MouseTool {
 			counter += 90;
 		}
 		Vector2 delta = (pos - new Vector2(flooredX, flooredZ));
-		float ang = Mathf.Atan2(delta.y, delta.x) / 3.1415927f * 180f; 
+		float ang = Mathf.Atan2(delta.y, delta.x) / Mathf.PI * 180f; 
 
 		// An offset pointing mostly along z gives a 90 straight. Anything else, including exact
 		// diagonals, gives 0.
