@@ -38,7 +38,7 @@ public class BPPathFinderUtil
 	/// <summary>
 	/// Cells outside the map are ignored.
 	/// </summary>
-	public void SetWalkwable(int m, int n, bool isWalkable)
+	public void SetWalkable(int m, int n, bool isWalkable)
 	{
 		int i = m - originM;
 		int j = n - originN;
@@ -48,9 +48,9 @@ public class BPPathFinderUtil
 		}
 	}
 
-	public void SetWalkwable(Coord c, bool isWalkable)
+	public void SetWalkable(Coord c, bool isWalkable)
 	{
-		SetWalkwable(c.m, c.n, isWalkable);
+		SetWalkable(c.m, c.n, isWalkable);
 	}
 
 	public bool IsWalkable(int m, int n)

@@ -749,14 +749,14 @@ public class Grid : BigPharmaBase
         // walkable.
         if (tiles[c.m, c.n] != null)
         {
-            pathFinder.SetWalkwable(c, false);
+            pathFinder.SetWalkable(c, false);
         }
     }
 
     public void RemoveFromEquipment(Coord c)
     {
         equipment.Remove(c);
-        pathFinder.SetWalkwable(c, true);
+        pathFinder.SetWalkable(c, true);
     }
 
     public void DeleteEquipment(Equipment e)
@@ -793,7 +793,7 @@ public class Grid : BigPharmaBase
         {
             tile = tiles[tileInfo.m, tileInfo.n];
             tile.isPurchased = true;
-            pathFinder.SetWalkwable(tileInfo.m, tileInfo.n, true);
+            pathFinder.SetWalkable(tileInfo.m, tileInfo.n, true);
             Wall w = wallMatrix[tileInfo.m, tileInfo.n];
             if (w != null)
             {
