@@ -122,27 +122,27 @@ public class DeleteTool : MouseTool {
 	}
 
 	private bool Delete(int m, int n, bool playSound, bool drugsOnly) {
-		Equipment isDelEqn = backbone.grid.equipment[new Coord(m, n)];
-		if(IsValid(isDelEqn)) {
+		Equipment equipment = backbone.grid.equipment[new Coord(m, n)];
+		if(IsValid(equipment)) {
 			if(drugsOnly) {
 				//only clear the drugs, leave the machine in place
-				isDelEqn.DeleteDrugs();
+				equipment.DeleteDrugs();
 			} else {
-				backbone.DeleteEquipment(isDelEqn);
+				backbone.DeleteEquipment(equipment);
 				//edge case - clicking on the tool child object will mean it isn't passed a 'master tile' in delete equipment
 				//so the global position of it won't work, as it's in local coordinates. Getting the master tile and calculating
 				//the position normally helps get around that
-				int refund = isDelEqn.equipmentSpec.GetAdjustedBuildCost() / 2;
-				backbone.money.AddMoney(refund, new Vector3(isDelEqn.masterTile.m, 0, isDelEqn.masterTile.n) - 
-				                        isDelEqn.equipmentSpec.GetToolOffset(isDelEqn.angle));
+				int refund = equipment.equipmentSpec.GetAdjustedBuildCost() / 2;
+				backbone.money.AddMoney(refund, new Vector3(equipment.masterTile.m, 0, equipment.masterTile.n) - 
+				                        equipment.equipmentSpec.GetToolOffset(equipment.angle));
 				backbone.currentGame.AddCapitalRefund(refund);
 				if(playSound) {
 					//some more clicking sound effects
-					if(isDelEqn.IsOfTypeOrSubtype(typeof(Belt))) {
+					if(equipment.IsOfTypeOrSubtype(typeof(Belt))) {
 						backbone.soundBox.PlaySound("delete_belt", 1f);
 					} else {
 						// The volume is the tile count, so a machine covering 4 tiles passes 4.
-						backbone.soundBox.PlaySound("delete_machine", isDelEqn.GetTiles().Count);
+						backbone.soundBox.PlaySound("delete_machine", equipment.GetTiles().Count);
 					}
 				}
 			}
