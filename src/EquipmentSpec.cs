@@ -194,7 +194,7 @@ public class EquipmentSpec
     public void CalculateAllValues()
     {
         _tOffset = new Vector3((float) toolOffset.x, 0, (float) toolOffset.z);
-        _s = new Vector2(size.x, size.z);
+        _size = new Vector2(size.x, size.z);
         if (fixedIO != null)
         {
             fixedIO.CalculateAllValues();
@@ -215,7 +215,7 @@ public class EquipmentSpec
         return Quaternion.Euler(0, -angle, 0) * _tOffset;
     }
 
-    private Vector2 _s;
+    private Vector2 _size;
     public Vector2 GetSize(int angle)
     {
         return GetSize(angle, true);
@@ -235,7 +235,7 @@ public class EquipmentSpec
             {
                 return cached;
             }
-            cached = (Quaternion.Euler(0, 0, angle) * (_s - Vector2.one));
+            cached = (Quaternion.Euler(0, 0, angle) * (_size - Vector2.one));
             cachedSizesZeroBased[angle] = cached;
             return cached;
         }
@@ -245,7 +245,7 @@ public class EquipmentSpec
             return cached;
 		}
 
-        cached = (Quaternion.Euler(0, 0, angle) * _s);
+        cached = (Quaternion.Euler(0, 0, angle) * _size);
         cachedSizes[angle] = cached;
         return cached;
     }
