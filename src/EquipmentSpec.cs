@@ -458,7 +458,7 @@ public class EquipmentSpec
     /// </summary>
     public int GetNewConcentration(int oldConc, int sequencerConc)
     {
-        if (oldConc == -1) return oldConc;
+        if (oldConc == COLLIDED_CONC) return oldConc;
 
         if(processor != null)
         {
