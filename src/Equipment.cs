@@ -838,8 +838,8 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
                 return;
             }
 
-            Drug optr = b.GetInputDrug();
-            if (optr == null || optr.data == null)
+            Drug heldDrug = b.GetInputDrug();
+            if (heldDrug == null || heldDrug.data == null)
             {
                 // An empty belt can always take a drug, so its own inputs are reported open
                 // whatever its output gets.
@@ -857,7 +857,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
 
             // A held drug moves only when downstream is open and its type overlaps what the
             // receiving port takes.
-            if (downIsOpen && (optr.GetDisplayType() & type) != Drug.Type.NONE)
+            if (downIsOpen && (heldDrug.GetDisplayType() & type) != Drug.Type.NONE)
             {
                 canMove[io] = CanMove.TRUE;
                 CheckUpChainOpen(true);
@@ -869,7 +869,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
                 //show red x message
                 if (type != Drug.Type.BOX)
                 {
-                    CreateFinishedOnlyDrugBubble(optr);
+                    CreateFinishedOnlyDrugBubble(heldDrug);
                 }
             }
             canMove[io] = CanMove.FALSE;
