@@ -957,8 +957,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
         // Only belts report a drug for the movement check; everything else returns null.
         if (this.IsOfTypeOrSubtype(typeof(Belt)))
         {
-            Drug d = (this as Belt).GetInputDrug();
-            return d;
+            return (this as Belt).GetInputDrug();
         }
         return null;
     }
