@@ -1279,7 +1279,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
         public Vector3 GetPosition()
         {
             // Grid m maps to world x and n to world z, at ground height.
-            return new Vector3((float)this.m, 0f, (float)this.n);
+            return new Vector3(this.m, 0f, this.n);
         }
     }
 }
