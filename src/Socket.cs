@@ -240,13 +240,13 @@ public class Socket : Equipment, IDisconnectable, IStateIO
     {
         // Purchase price is market value times (1 - discount), rounded. A value of 40 with a 0.25
         // discount costs 30.
-        int num = Mathf.RoundToInt(BigPharmaBase.backbone.marketSimulator.GetCurrentValue(drugSpec) * (1f - BigPharmaBase.backbone.currentGame.playerResearch.GetIngredientDiscount(drugSpec.ingredientNumber)));
+        int price = Mathf.RoundToInt(BigPharmaBase.backbone.marketSimulator.GetCurrentValue(drugSpec) * (1f - BigPharmaBase.backbone.currentGame.playerResearch.GetIngredientDiscount(drugSpec.ingredientNumber)));
         inputDrug = BigPharmaBase.backbone.gameScene.drugManager.GetDrug();
         inputDrug.transform.position = new Vector3(x, 0f, y);
         // Effects are cloned so the new drug does not share its array with the spec.
-        inputDrug.data = new DrugData(drugSpec.effects.Clone() as Effect[], drugSpec.type, drugSpec.concentration, num, 0, 0);
-        BigPharmaBase.backbone.money.SubtractMoney(num, new Vector3(x, 0f, y));
-        BigPharmaBase.backbone.currentGame.AddIngredientCost(num);
+        inputDrug.data = new DrugData(drugSpec.effects.Clone() as Effect[], drugSpec.type, drugSpec.concentration, price, 0, 0);
+        BigPharmaBase.backbone.money.SubtractMoney(price, new Vector3(x, 0f, y));
+        BigPharmaBase.backbone.currentGame.AddIngredientCost(price);
         BigPharmaBase.backbone.marketSimulator.AddBoughtIngredient(drugSpec, "player");
     }
 
