@@ -561,7 +561,7 @@ public class TBelt : Belt
 						} 
 						else 
 						{
-							idisconnectable  = (IDisconnectable)(equipment as IDisconnectable);
+							idisconnectable  = equipment as IDisconnectable;
 							if (idisconnectable  != null)
 							{
 								idisconnectable.DisconnectedFrom(reversedADIndex);
