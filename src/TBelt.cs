@@ -396,15 +396,15 @@ public class TBelt : Belt
 			{
 				if (e.IsOfTypeOrSubtype(typeof(Belt)))
 				{
-					Belt e1 = (Belt)e;
-					e1.CalculateDirection(new HashSet<Belt>(){this});
+					Belt belt = (Belt)e;
+					belt.CalculateDirection(new HashSet<Belt>(){this});
 				}
 				else if (io == IOTile.IO.OUTPUT && e.IsOfTypeOrSubtype(typeof(Socket)))
 				{
-					Socket e1 = (Socket)e;
-					if (e1.GetState() == Socket.SpawnState.Neither)
+					Socket socket = (Socket)e;
+					if (socket.GetState() == Socket.SpawnState.Neither)
 					{
-						e1.SetExport();
+						socket.SetExport();
 					}
 				}
 			}
