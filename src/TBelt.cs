@@ -606,66 +606,66 @@ public class TBelt : Belt
     /// b, 1 to c, 0 to d. DONT_CARE sides are left alone unless setDontCare is set, in which case
     /// they are drawn as outputs.
     /// </summary>
-    private void PlayAnimations(IOTile.IO[] array, bool setDontCare, bool pause)
+    private void PlayAnimations(IOTile.IO[] ioBySide, bool setDontCare, bool pause)
     {
         if (equipmentSpec == BigPharmaBase.backbone.store.cBeltEquipmentSpec)
         {
-            if (array[1] == IOTile.IO.INPUT)
+            if (ioBySide[1] == IOTile.IO.INPUT)
             {
                 SetAnimation("i", "belt_crossroad_b_<a>_<anim>");
             }
-            else if (setDontCare || array[1] == IOTile.IO.OUTPUT)
+            else if (setDontCare || ioBySide[1] == IOTile.IO.OUTPUT)
             {
                 SetAnimation("o", "belt_crossroad_b_<a>_<anim>");
             }
-            if (array[2] == IOTile.IO.INPUT)
+            if (ioBySide[2] == IOTile.IO.INPUT)
             {
                 SetAnimation("i", "belt_crossroad_c_<a>_<anim>");
             }
-            else if (setDontCare || array[2] == IOTile.IO.OUTPUT)
+            else if (setDontCare || ioBySide[2] == IOTile.IO.OUTPUT)
             {
                 SetAnimation("o", "belt_crossroad_c_<a>_<anim>");
             }
-            if (array[3] == IOTile.IO.INPUT)
+            if (ioBySide[3] == IOTile.IO.INPUT)
             {
                 SetAnimation("i", "belt_crossroad_d_<a>_<anim>");
             }
-            else if (setDontCare || array[3] == IOTile.IO.OUTPUT)
+            else if (setDontCare || ioBySide[3] == IOTile.IO.OUTPUT)
             {
                 SetAnimation("o", "belt_crossroad_d_<a>_<anim>");
             }
-            if (array[0] == IOTile.IO.INPUT)
+            if (ioBySide[0] == IOTile.IO.INPUT)
             {
                 SetAnimation("i", "belt_crossroad_e_<a>_<anim>");
             }
-            else if (setDontCare || array[0] == IOTile.IO.OUTPUT)
+            else if (setDontCare || ioBySide[0] == IOTile.IO.OUTPUT)
             {
                 SetAnimation("o", "belt_crossroad_e_<a>_<anim>");
             }
         }
         else
         {
-            if (array[2] == IOTile.IO.INPUT)
+            if (ioBySide[2] == IOTile.IO.INPUT)
             {
                 SetAnimation("i", "belt_junction_b_<a>_<anim>");
             }
-            else if (setDontCare || array[2] == IOTile.IO.OUTPUT)
+            else if (setDontCare || ioBySide[2] == IOTile.IO.OUTPUT)
             {
                 SetAnimation("o", "belt_junction_b_<a>_<anim>");
             }
-            if (array[1] == IOTile.IO.INPUT)
+            if (ioBySide[1] == IOTile.IO.INPUT)
             {
                 SetAnimation("i", "belt_junction_c_<a>_<anim>");
             }
-            else if (setDontCare || array[1] == IOTile.IO.OUTPUT)
+            else if (setDontCare || ioBySide[1] == IOTile.IO.OUTPUT)
             {
                 SetAnimation("o", "belt_junction_c_<a>_<anim>");
             }
-            if (array[0] == IOTile.IO.INPUT)
+            if (ioBySide[0] == IOTile.IO.INPUT)
             {
                 SetAnimation("i", "belt_junction_d_<a>_<anim>");
             }
-            else if (setDontCare || array[0] == IOTile.IO.OUTPUT)
+            else if (setDontCare || ioBySide[0] == IOTile.IO.OUTPUT)
             {
                 SetAnimation("o", "belt_junction_d_<a>_<anim>");
             }
