@@ -149,9 +149,9 @@ public class Socket : Equipment, IDisconnectable, IStateIO
                 inputDrug = null;
             }
         }
-        catch (Exception arg)
+        catch (Exception e)
         {
-            Debug.LogWarning($"Caught exception: {arg}\n{arg.StackTrace}");
+            Debug.LogWarning($"Caught exception: {e}\n{e.StackTrace}");
         }
     }
 
@@ -164,9 +164,9 @@ public class Socket : Equipment, IDisconnectable, IStateIO
                 SetAnimation(null, "port_a_<a>");
             }
         }
-        catch (Exception arg)
+        catch (Exception e)
         {
-            Debug.LogWarning($"Caught exception: {arg}\n{arg.StackTrace}");
+            Debug.LogWarning($"Caught exception: {e}\n{e.StackTrace}");
         }
     }
 
@@ -197,9 +197,9 @@ public class Socket : Equipment, IDisconnectable, IStateIO
                 inputDrug = null;
             }
         }
-        catch (Exception arg)
+        catch (Exception e)
         {
-            Debug.LogWarning($"Caught exception: {arg}\n{arg.StackTrace}");
+            Debug.LogWarning($"Caught exception: {e}\n{e.StackTrace}");
         }
     }
 
