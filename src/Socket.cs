@@ -174,7 +174,7 @@ public class Socket : Equipment, IDisconnectable, IStateIO
     {
         try
         {
-            if (state != State.EXPORT || !(inputDrug != null))
+            if (state != State.EXPORT || inputDrug == null)
             {
                 return;
             }
