@@ -214,7 +214,7 @@ public class Socket : Equipment, IDisconnectable, IStateIO
             SetAnimation("close", "port_b_<a>_<anim>");
             SetAnimation("on", "port_c_<a>_<anim>");
             SetAnimation("off", "port_d_<a>_<anim>");
-            drugButton.gameObject.SetActive(value: false);
+            drugButton.gameObject.SetActive(false);
             drugButton.RemoveToolCallback();
             drugButton.flown = false;
             if (inputDrug != null)
@@ -376,7 +376,7 @@ public class Socket : Equipment, IDisconnectable, IStateIO
         {
             state = State.NONE;
             SetAnimation("close", "port_b_<a>_<anim>");
-            drugButton.gameObject.SetActive(value: false);
+            drugButton.gameObject.SetActive(false);
             drugButton.RemoveToolCallback();
             drugButton.flown = false;
         }
