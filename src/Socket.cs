@@ -348,22 +348,22 @@ public class Socket : Equipment, IDisconnectable, IStateIO
     private void Disconnected()
     {
         state = State.NONE;
-        GetConnectionCoordsOut(out List<Coord> outList, out List<int> outList2);
+        GetConnectionCoordsOut(out List<Coord> adjacentCoords, out List<int> adjacentDirections);
         // Only the first connection coordinate is used, so the list must not be empty.
-        Equipment equipment = BigPharmaBase.backbone.grid.equipment[outList[0]];
+        Equipment equipment = BigPharmaBase.backbone.grid.equipment[adjacentCoords[0]];
         if (equipment == null)
         {
             return;
         }
 
         // (d + 2) % 4 is the opposite side: 0↔2 and 1↔3, so 3 becomes 1.
-        IOTile inputOutputAtCoordBuild = equipment.GetInputOutputAtCoordBuild(outList[0], (outList2[0] + 2) % 4);
-        if (inputOutputAtCoordBuild != null)
+        IOTile adjacentIO = equipment.GetInputOutputAtCoordBuild(adjacentCoords[0], (adjacentDirections[0] + 2) % 4);
+        if (adjacentIO != null)
         {
             IDisconnectable disconnectable = equipment as IDisconnectable;
             if (disconnectable != null && disconnectable.IsDisconnectable())
             {
-                disconnectable.DisconnectedFrom((outList2[0] + 2) % 4);
+                disconnectable.DisconnectedFrom((adjacentDirections[0] + 2) % 4);
             }
         }
     }
