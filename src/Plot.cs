@@ -143,7 +143,7 @@ public class Plot {
 		int height = max.n - min.n;
 		int smaller = Mathf.Min(width, height);
 		float larger = Mathf.Max(width, height);
-		return ((float)smaller) / larger;
+		return smaller / larger;
 	}
 
 	public void Offset(int dX, int dZ) {
