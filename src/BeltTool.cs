@@ -269,15 +269,15 @@ public class BeltTool : MouseTool {
 			// An existing belt is being replaced by a junction. Its drugs are detached before
 			// deletion and then set on the replacement, so the contents carry over.
 			if(equip != null && equip.IsOfTypeOrSubtype(typeof(Belt))) {
-				Belt test = (Belt)equip;
-				Drug d = test.inputDrug;
-				Drug o = test.outputDrug;
-				test.inputDrug = null;
-				test.outputDrug = null;
-				backbone.DeleteEquipment(test);
-				Belt create = backbone.grid.AddBeltAt(spec);
-				create.inputDrug = d;
-				create.outputDrug = o;
+				Belt oldBelt = (Belt)equip;
+				Drug d = oldBelt.inputDrug;
+				Drug o = oldBelt.outputDrug;
+				oldBelt.inputDrug = null;
+				oldBelt.outputDrug = null;
+				backbone.DeleteEquipment(oldBelt);
+				Belt newBelt = backbone.grid.AddBeltAt(spec);
+				newBelt.inputDrug = d;
+				newBelt.outputDrug = o;
 			} else {
 				backbone.grid.AddBeltAt(spec);
 			}
