@@ -79,7 +79,7 @@ public class Socket : Equipment, IDisconnectable, IStateIO
             if (_drugButton == null)
             {
                 _drugButton = BigPharmaBase.backbone.CreateSocketButton();
-                _drugButton.transform.parent = base.transform;
+                _drugButton.transform.parent = transform;
                 _drugButton.transform.localPosition = new Vector3(0f, 0f, 0f);
                 // angle must be 0, 90, 180 or 270, since angle / 90 indexes the four-entry OFFSET;
                 // angle 180 picks (0.5, 1.5, 0). The offset is added after localPosition is
