@@ -175,37 +175,37 @@ public class CashflowInfo : BigPharmaBase {
     public void UpdateValues() {
         // The window runs from period - 11 to period. With period 30 that is 19 to 30.
         int period = backbone.tickManager.GetPeriodNumber();
-        CompanyData.MonthData stats = selectedCompany.GetDataBetween((period - 11), period);
+        CompanyData.MonthData stats = selectedCompany.GetDataBetween(period - 11, period);
         SetIfPositive(totalRevenue, stats.totalRevenue);
         // Parent rows are sums of the detail rows under them: production is processing plus
         // ingredients, and workforce is explorers plus researchers.
-        SetIfPositive(productionCosts, (stats.processCosts + stats.ingredientCosts));
+        SetIfPositive(productionCosts, stats.processCosts + stats.ingredientCosts);
         SetIfPositive(ingredientsCosts, stats.ingredientCosts);
         SetIfPositive(processingCosts, stats.processCosts);
-        SetIfPositive(workforceCosts, (stats.explorerCosts + stats.researcherCosts));
+        SetIfPositive(workforceCosts, stats.explorerCosts + stats.researcherCosts);
         SetIfPositive(explorerCosts, stats.explorerCosts);
         SetIfPositive(researcherCosts, stats.researcherCosts);
         SetIfPositive(interest, stats.interestCosts);
         SetIfPositive(patentCosts, stats.patentCosts);
         // This compares current money with cash at the start of the window, so it also moves with
         // anything outside the listed rows.
-        int cashFlow = (selectedCompany.money - stats.startingCash);
+        int cashFlow = selectedCompany.money - stats.startingCash;
         // Operating profit takes off only production costs. Workforce, interest and patent costs
         // come off only in profitInt below.
-        int operatingProfitInt = (stats.totalRevenue - (stats.processCosts + stats.ingredientCosts));
-        int profitInt = (stats.totalRevenue 
+        int operatingProfitInt = stats.totalRevenue - (stats.processCosts + stats.ingredientCosts);
+        int profitInt = stats.totalRevenue 
                     - stats.processCosts - stats.ingredientCosts 
-                    - stats.explorerCosts - stats.researcherCosts - stats.interestCosts - stats.patentCosts);
+                    - stats.explorerCosts - stats.researcherCosts - stats.interestCosts - stats.patentCosts;
         SetIfPositiveOrNegative(profitValue, profitInt, false);
         SetIfPositiveOrNegative(operatingProfit, operatingProfitInt, false);
         // Guards the division against zero revenue. Integer division truncates: revenue 800 and
         // operating profit 150 give 15000 / 800 = 18%. A zero or negative margin leaves the label
         // blank. 100 * operatingProfitInt is a long, as it leaves int range once operating profit
         // passes 21,474,836.
-        if ((stats.totalRevenue > 0)) {
-            int calc = (int)((100L * operatingProfitInt) 
+        if (stats.totalRevenue > 0) {
+            int calc = (int)(100L * operatingProfitInt 
                         / stats.totalRevenue);
-            if ((calc > 0)) {
+            if (calc > 0) {
                 operatingMargin.text = (calc + "%");
             }
             else {
@@ -225,7 +225,7 @@ public class CashflowInfo : BigPharmaBase {
     /// Zero and negative amounts leave the label empty instead of printing 0.
     /// </summary>
     private void SetIfPositive(tk2dTextMesh t, int value) {
-        if ((value > 0)) {
+        if (value > 0) {
             t.text = SS("&$>" + value);
         }
         else {
@@ -238,17 +238,11 @@ public class CashflowInfo : BigPharmaBase {
     /// sign counts as good. Zero blanks the text but keeps whatever colour the label had before.
     /// </summary>
     private void SetIfPositiveOrNegative(tk2dTextMesh t, int value, bool flip) {
-        if ((((value > 0) 
-                    && !(flip)) 
-                    || ((value < 0) 
-                    && (flip)))) {
+        if ((value > 0 && !flip) || (value < 0 && flip)) {
             t.text = SS("&$>" + UnityEngine.Mathf.Abs(value));
             t.color = GREEN_COLOR;
         }
-        else if ((((value < 0) 
-                    && !(flip)) 
-                    || ((value > 0) 
-                    && (flip)))) {
+        else if ((value < 0 && !flip) || (value > 0 && flip)) {
             t.text = SS("&$>" + UnityEngine.Mathf.Abs(value));
             t.color = RED_COLOR;
         }

@@ -109,7 +109,7 @@ public class CompanyGUI : BigPharmaBase, Slideable {
         }
         GoTweenConfig config = new GoTweenConfig().position(rightPanelMoveAmount, true).setEaseType(GoEaseType.CubicOut);
         config.onComplete((t) => {
-            if ((callback != null)) {
+            if (callback != null) {
                 callback();
             }
             });
@@ -131,7 +131,7 @@ public class CompanyGUI : BigPharmaBase, Slideable {
             // Hides the screen and undoes the tween's offset only once the motion ends. This
             // leaves the panel at its start point for the next SlideIn.
             rightPanel.transform.localPosition = rightPanelStartingPos;
-            if ((callback != null)) {
+            if (callback != null) {
                 callback();
             }
             });

@@ -33,8 +33,7 @@ public class CompanySelectorGroup : BigPharmaBase {
             cs.SetCompanyData(c);
             cs.transform.parent = this.transform;
             cs.transform.localPosition = new UnityEngine.Vector3(xPos, yPos, DEPTH);
-            xPos = (xPos 
-                        + ((cs.line.dimensions.x / 100F) + SPACER));
+            xPos += cs.line.dimensions.x / 100F + SPACER;
             buttons.Add(cs.toggleButton);
         }
         toggleGroup.AddNewToggleButtons(buttons.ToArray());
