@@ -75,9 +75,6 @@ public class CompanyInfo : BigPharmaBase {
         // companyData.face must name a sprite in the Face sprite's collection.
         sprite.SetSprite(companyData.face);
         UnityEngine.Color defaultColor = companyData.GetColor();
-        UnityEngine.Color selectedColor = new UnityEngine.Color(defaultColor.r, defaultColor.g, defaultColor.b, 0.25F);
-        UnityEngine.Color hoverColor = new UnityEngine.Color(defaultColor.r, defaultColor.g, defaultColor.b, 0.5F);
-        UnityEngine.Color downColor = new UnityEngine.Color(defaultColor.r, defaultColor.g, defaultColor.b, 0.75F);
         companyName.realColor = defaultColor;
         line.realColor = defaultColor;
         peopleCrowd.realColor = defaultColor.GetModifiedColor(-1F, 0.15F, 1F);
