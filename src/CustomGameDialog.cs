@@ -988,23 +988,23 @@ public class CustomGameDialog : BigPharmaBase
 		// "random"; a null list skips it.
 		if (gameSettings.disabledResearch != null && gameSettings.startingResearch != null)
 		{
-			var diceRolled = false;
+			var randomDisabledResearch = false;
 			foreach (var research in gameSettings.disabledResearch)
 			{
 				if (research == "random")
 				{
-					diceRolled = true;
+					randomDisabledResearch = true;
 				}
 			}
-			var diceRolled2 = false;
+			var randomStartingResearch = false;
 			foreach (var research in gameSettings.startingResearch)
 			{
 				if (research == "random")
 				{
-					diceRolled2 = true;
+					randomStartingResearch = true;
 				}
 			}
-			if (diceRolled && diceRolled2){
+			if (randomDisabledResearch && randomStartingResearch){
                 BPSteamWorks.RollingTheDice();
             }
 		}

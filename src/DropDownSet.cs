@@ -61,8 +61,8 @@ public class DropDownSet : BigPharmaBase, ICustomGameForm
         for (int i = 0; i < ids.Length; i++)
         {
             // Copies the index so each closure keeps its own value, not the loop's final one.
-            int local = i;
-            dropDownList.AddItem(texts[i], () => {valueChanged(ids[local]);});
+            int localIndex = i;
+            dropDownList.AddItem(texts[i], () => {valueChanged(ids[localIndex]);});
         }
         dropDownList.transform.parent = transform;
         dropDownList.transform.localPosition = new Vector3(x, 0, DEPTH);

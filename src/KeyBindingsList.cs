@@ -59,12 +59,12 @@ public class KeyBindingsList : BigPharmaBase
 
             RebindableButton b;
             float y = 0f;
-            foreach(Control.Key i in Enum.GetValues(typeof(Control.Key)))
+            foreach(Control.Key key in Enum.GetValues(typeof(Control.Key)))
             {
                 b = backbone.CreateRebindableButton();
                 b.transform.parent = transform;
                 b.transform.localPosition = new Vector3(0, y, 0);
-                b.Setup(i, this);
+                b.Setup(key, this);
                 buttons.Add(b);
 
                 // The row gap follows the height scale, e.g. 0.6*1.5 = 0.9.

@@ -71,9 +71,9 @@ public class LanguageDropdown : BigPharmaBase
         // entries, so RemoveAt hits the same slot in the shrinking copy. For example, with [a,b,c]
         // and b missing, b is removed at 1 and c is kept at 1. languageTexts and values stay
         // aligned.
-        foreach(var x in languageCodes)
+        foreach(var languageCode in languageCodes)
         {
-            thisTranslation = backbone.store.stringSafe.GetStringFromCode(x, "thislanguage");
+            thisTranslation = backbone.store.stringSafe.GetStringFromCode(languageCode, "thislanguage");
             if(thisTranslation!=null)
             {
                 languageTexts.Add(thisTranslation);

@@ -218,8 +218,8 @@ public class LoanDialog : BigPharmaBase {
 
     public void UpdateValues() {
         if(visible) {
-            foreach(LoanItem testItem in items) {
-                testItem.UpdateInfo();
+            foreach(LoanItem item in items) {
+                item.UpdateInfo();
             }
         }
     }
