@@ -74,10 +74,8 @@ public class DrawInOrderCamera : BigPharmaBase
 			Texture2D snap = new Texture2D(screenWidth,gameWidth,TextureFormat.ARGB32,false);
 			snap.ReadPixels(new Rect(0,-offsetY,screenWidth,gameWidth),0,0);
 			
-			int gWidth = THUMB_WIDTH;
-			int gHeight = THUMB_HEIGHT;
 			Texture2D full = snap;
-			snap = TWMath.Resize( snap, gWidth, gHeight );
+			snap = TWMath.Resize( snap, THUMB_WIDTH, THUMB_HEIGHT );
 			Destroy( full );
 			
 			byte[] bytes = snap.EncodeToPNG();

@@ -36,8 +36,7 @@ public class EdgeScrolling : BigPharmaBase
         // Order matters: index 0 is on and index 1 is off, matching SelectedIndex below.
         dropDownList.AddItem(SS("&on>"), ()=>{newValue = Value.ON;});
         dropDownList.AddItem(SS("&off>"), ()=>{newValue = Value.OFF;});
-        bool bb = backbone.control.edgeScrolling;
-        if(bb)
+        if(backbone.control.edgeScrolling)
         {
             dropDownList.selectedText.text = SS("&on>");
             dropDownList.toggleGroup.SelectedIndex = 0;

@@ -57,7 +57,7 @@ public class Inspector : MonoBehaviour
 				if(socket.drugSpec != null)
 				{
 					iSocket.gameObject.SetActive(true);
-					iSocket.SetSocket((Socket)selected);
+					iSocket.SetSocket(socket);
 					iDrug.gameObject.SetActive(false);
 				}
 				else
