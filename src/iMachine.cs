@@ -89,12 +89,11 @@ public class IMachine : CleverGUI
 		// restarts from zero each time instead of accumulating.
 		y = 0.0F;
 		// Each column is (NATIVE_COLUMN_n - NATIVE_WIDTH) * scale, e.g. 0.15 - 6.16 = -6.01.
-		// Change the constants and these values together.
-		columnX[0] = -6.0099998F * scale;
-		columnX[1] = -5.2999997F * scale;
-		columnX[2] = -3.4699998F * scale;
-		columnX[3] = -4.62F * scale;
-		columnX[4] = -3.62F * scale;
+		columnX[0] = (NATIVE_COLUMN_0 - NATIVE_WIDTH) * scale;
+		columnX[1] = (NATIVE_COLUMN_1 - NATIVE_WIDTH) * scale;
+		columnX[2] = (NATIVE_COLUMN_2 - NATIVE_WIDTH) * scale;
+		columnX[3] = (NATIVE_COLUMN_3 - NATIVE_WIDTH) * scale;
+		columnX[4] = (NATIVE_COLUMN_4 - NATIVE_WIDTH) * scale;
 		
 		Spacer(0.34F,true);
 		
