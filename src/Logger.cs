@@ -29,7 +29,7 @@ public class Logger : BigPharmaBase
     // Must have a \n in the text.
 
     private static string pattern = @"(.+?\n)";
-    private static Regex codeRegex = new Regex(pattern);
+    private static Regex lineRegex = new Regex(pattern);
 
     public void Log(string s)
     {
@@ -40,7 +40,7 @@ public class Logger : BigPharmaBase
     public void DecayLog()
     {
         MatchCollection matches;
-        matches = codeRegex.Matches(log.text);
+        matches = lineRegex.Matches(log.text);
 
         if (matches.Count > 0)
         {
