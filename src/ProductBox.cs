@@ -143,8 +143,8 @@ public class ProductBox : BigPharmaBase {
             // Zero means not yet measured, so the size is read only once. Bars of 20 and 180 plus
             // a gap of 1 give (20 + 180 + 1) / 100 = 2.01. Size changes after that are not picked
             // up.
-            if ((_height == 0)) {
-                _height = (((topLeftBar.dimensions.y + firstBack.dimensions.y) + 1) / 100F);
+            if (_height == 0) {
+                _height = (topLeftBar.dimensions.y + firstBack.dimensions.y + 1) / 100F;
             }
             return this._height;
         }
@@ -158,8 +158,8 @@ public class ProductBox : BigPharmaBase {
         // data.type must be a key of Drug.NAME_FROM_TYPE. The sprite collection must hold both the
         // base frame and the colour frame built from that name.
         string baseName = Drug.NAME_FROM_TYPE[data.type];
-        drugBase.SetSprite((baseName + "_base_highres_0000"));
-        drugColor.SetSprite((baseName + "_colour_highres_0000"));
+        drugBase.SetSprite(baseName + "_base_highres_0000");
+        drugColor.SetSprite(baseName + "_colour_highres_0000");
         // Only the colour layer takes the product tint. The base layer keeps its own colours.
         drugColor.color = data.GetColor();
         brandPanel.SetProductData(data);
@@ -177,7 +177,7 @@ public class ProductBox : BigPharmaBase {
         int lastValue = data.GetCurrentValue();
         // A lastCost of 0 is taken as no recent production, and all three current figures then
         // show dashes.
-        if ((lastCost != 0)) {
+        if (lastCost != 0) {
             currentCost.text = SS("&$>" + lastCost);
             currentValue.text = SS("&$>" + lastValue);
             // Unlike the cash-flow panel, the sign is printed here: a value of 80 against a cost
