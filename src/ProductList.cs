@@ -161,9 +161,9 @@ public class ProductList : BigPharmaBase {
 				current.forgotten = true;
 			}
 			if (!current.forgotten && current.player == selectedCompany.player && current.name != null){
-				ProductListItem tlist = GetProductListItem(count);
-				tlist.SetData(current);
-				tlist.transform.localPosition = new Vector3(0f, y, DEPTH);
+				ProductListItem item = GetProductListItem(count);
+				item.SetData(current);
+				item.transform.localPosition = new Vector3(0f, y, DEPTH);
 				y -= boxHeight + SPACER;
 				count++;
 			}
@@ -176,17 +176,17 @@ public class ProductList : BigPharmaBase {
 	/// appended rather than placed at the index.
 	/// </summary>
 	public ProductListItem GetProductListItem(int index) {
-		ProductListItem tlist;
+		ProductListItem item;
 		if (itemList.Count <= index) {
-			tlist = backbone.CreateProductListItem();
-			tlist.Setup(widths, parent);
-			itemList.Add(tlist);
-			tlist.transform.parent = container;
+			item = backbone.CreateProductListItem();
+			item.Setup(widths, parent);
+			itemList.Add(item);
+			item.transform.parent = container;
 		}else{
-			tlist = itemList[index];
+			item = itemList[index];
 		}
-		tlist.gameObject.SetActive (true);
-		return tlist;
+		item.gameObject.SetActive (true);
+		return item;
 	}
 
 	public void HideExtraProductListItems(int req) {
