@@ -35,11 +35,11 @@ public class PanMouseButton : BigPharmaBase {
 		});
         // Stored codes are 1 for right and 2 for middle. Any other value shows none, and
         // ApplyChanges stores -1 for none.
-        int pf = backbone.control.panButton;
-        if(pf == 1) {
+        int panButton = backbone.control.panButton;
+        if(panButton == 1) {
             dropDownList.selectedText.text = SS("&right>");
             dropDownList.toggleGroup.SelectedIndex = 0;
-        } else if(pf == 2) {
+        } else if(panButton == 2) {
             dropDownList.selectedText.text = SS("&middle>");
             dropDownList.toggleGroup.SelectedIndex = 1;
         } else {

@@ -28,8 +28,8 @@ public class RotateMouseWheel : BigPharmaBase {
         dropDownList.AddItem(SS("&off>"), delegate() {
             newValue = Value.OFF;
 		});
-        bool pf = backbone.control.rotateWithMouseWheel;
-        if(pf) {
+        bool rotate = backbone.control.rotateWithMouseWheel;
+        if(rotate) {
             dropDownList.selectedText.text = SS("&on>");
             dropDownList.toggleGroup.SelectedIndex = 0;
         } else {
