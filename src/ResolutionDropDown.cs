@@ -21,11 +21,11 @@ public class ResolutionDropDown : BigPharmaBase {
 	    for(int i = 0; i < backbone.store.availableResolutions.Count; i++) {
             // Declared inside the loop, so each delegate captures its own resolution rather than
             // the last one.
-            AvailableResolution a = backbone.store.availableResolutions[i];
-			dropDownList.AddItem(a.w + " x " + a.h, delegate() {
-				ChooseResolution(a);
+            AvailableResolution resolution = backbone.store.availableResolutions[i];
+			dropDownList.AddItem(resolution.w + " x " + resolution.h, delegate() {
+				ChooseResolution(resolution);
 			});
-            if(a.w == backbone.screenWidth && a.h == backbone.screenHeight) dropDownList.toggleGroup.SelectedIndex = i;
+            if(resolution.w == backbone.screenWidth && resolution.h == backbone.screenHeight) dropDownList.toggleGroup.SelectedIndex = i;
 		}
 		dropDownList.SetVisibleItems(10);
         dropDownList.selectedText.text = "" + backbone.screenWidth + " x " + backbone.screenHeight;
