@@ -220,17 +220,17 @@ public class OptionsDialog : BigPharmaBase {
         dismissButton.OnClick += () => Dismiss();
         // Tab index 0 to 3 maps to gameplay, controls, video and audio. Only the selected panel
         // fades in and the rest fade out, so the toggle order must match this mapping.
-        toggleGroup.OnChange += delegate(tk2dUIToggleButtonGroup obj) {
-            if(obj.SelectedIndex == 0) gameplay.FadeIn();
+        toggleGroup.OnChange += delegate(tk2dUIToggleButtonGroup group) {
+            if(group.SelectedIndex == 0) gameplay.FadeIn();
             else gameplay.FadeOut();
 
-            if(obj.SelectedIndex == 1) controls.FadeIn();
+            if(group.SelectedIndex == 1) controls.FadeIn();
             else controls.FadeOut();
 
-            if(obj.SelectedIndex == 2) video.FadeIn();
+            if(group.SelectedIndex == 2) video.FadeIn();
             else video.FadeOut();
 
-            if(obj.SelectedIndex == 3) audio.FadeIn();
+            if(group.SelectedIndex == 3) audio.FadeIn();
             else audio.FadeOut();
         };
         // Only the gameplay panel is shown before the first tab change.
@@ -318,16 +318,16 @@ public class OptionsDialog : BigPharmaBase {
             resolutionDropDown.Init();
         }
 
-        foreach(AudioSlider v in audioSliders) v.Init();
+        foreach(AudioSlider audioSlider in audioSliders) audioSlider.Init();
         firstTime = false;
     }
 
     void ApplyChanges() {
         // NOT_SET means the player made no choice, so nothing is written.
         if(runInBackground.newValue != RunInBackground.Value.NOT_SET) {
-            bool v = runInBackground.newValue == RunInBackground.Value.ON;
-            Application.runInBackground = v;
-            backbone.store.SetBoolSetting("OTHER", "RUN_IN_BACKGROUND", v);
+            bool on = runInBackground.newValue == RunInBackground.Value.ON;
+            Application.runInBackground = on;
+            backbone.store.SetBoolSetting("OTHER", "RUN_IN_BACKGROUND", on);
         }
 
         productNeedsName.ApplyChanges();
@@ -346,8 +346,8 @@ public class OptionsDialog : BigPharmaBase {
             backbone.transitionScreen.FadeIn(ChangeResolution);
 
         // Volumes are written from the slider positions on every apply, even if unchanged.
-        foreach(AudioSlider v in audioSliders) {
-            backbone.soundBox.ChangeVolumeSetting(v.type, v.slider.p);
+        foreach(AudioSlider audioSlider in audioSliders) {
+            backbone.soundBox.ChangeVolumeSetting(audioSlider.type, audioSlider.slider.p);
         }
 
         Dismiss();
