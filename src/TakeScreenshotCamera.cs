@@ -15,8 +15,8 @@ public class TakeScreenshotCamera : MonoBehaviour
 	{
 		Graphics.Blit( sourceTexture, destTexture );
 		if( captureSaveScreen != null ) {
-			int screenWidth = (int)camera.pixelWidth;
-			int screenHeight = (int)camera.pixelHeight;
+			int screenWidth = camera.pixelWidth;
+			int screenHeight = camera.pixelHeight;
 			// Centred 16:9 crop. At 1920x1200, gameWidth is 1080 and the read starts 60 px up.
 			int gameWidth = (int)(screenWidth * ASPECT_RATIO);
 			int offsetY = (gameWidth - screenHeight)/2;
@@ -24,16 +24,13 @@ public class TakeScreenshotCamera : MonoBehaviour
 			Texture2D snap = new Texture2D(screenWidth,gameWidth,TextureFormat.ARGB32,false);
 			snap.ReadPixels(new Rect(0,-offsetY,screenWidth,gameWidth),0,0);
 			
-			int gWidth = THUMB_WIDTH;
-			int gHeight = THUMB_HEIGHT;
 			Texture2D full = snap;
-			snap = TWMath.Resize( snap, gWidth, gHeight );
+			snap = TWMath.Resize( snap, THUMB_WIDTH, THUMB_HEIGHT );
 			Destroy( full );
 			
 			byte[] bytes = snap.EncodeToPNG();
 			Destroy( snap );
-			string filename = captureSaveScreen;
-			File.WriteAllBytes(filename, bytes);
+			File.WriteAllBytes(captureSaveScreen, bytes);
 			
 			// Reset so each request produces one file.
 			captureSaveScreen = null;
