@@ -18,7 +18,7 @@ public class TextToRes : BigPharmaBase
 	};
 
 
-	private Dictionary<tk2dTextMesh, tk2dFontData> fontSizes;
+	private Dictionary<tk2dTextMesh, tk2dFontData> startingFonts;
 
 	public float factor = 1.0f;
 	public float otherFactor;
@@ -31,11 +31,11 @@ public class TextToRes : BigPharmaBase
 
 	void GetStartingValues()
 	{
-		fontSizes = new Dictionary<tk2dTextMesh, tk2dFontData>();
+		startingFonts = new Dictionary<tk2dTextMesh, tk2dFontData>();
 		tk2dTextMesh[] ts = transform.GetComponentsInChildren<tk2dTextMesh>();
 		foreach (tk2dTextMesh t in ts)
 		{
-			fontSizes[t] = t.font;
+			startingFonts[t] = t.font;
 		}
 	}
 
@@ -59,14 +59,14 @@ public class TextToRes : BigPharmaBase
 			return;
 		}
 
-		foreach (tk2dTextMesh t in fontSizes.Keys)
+		foreach (tk2dTextMesh t in startingFonts.Keys)
 		{
-			string[] s;
+			string[] nameParts;
 			try
 			{
 				// Only the first four characters are read, so the size and the type code must both
 				// fit in them around a '-'.
-				s = fontSizes[t].name.Substring(0,4).Split('-');
+				nameParts = startingFonts[t].name.Substring(0,4).Split('-');
 			}
 			catch (System.Exception)
 			{
@@ -76,8 +76,8 @@ public class TextToRes : BigPharmaBase
 
 			try
 			{
-				int oldSize = int.Parse(s[0]);
-				FontType type = (FontType)System.Enum.Parse(typeof(FontType), s[1]);
+				int oldSize = int.Parse(nameParts[0]);
+				FontType type = (FontType)System.Enum.Parse(typeof(FontType), nameParts[1]);
 				// The cast truncates: 16 at scale 0.667 gives 10.
 				int newSize = (int)(oldSize * scale);
 				// Walks up to the next listed size, trying at most 20 times.
@@ -108,10 +108,10 @@ public class TextToRes : BigPharmaBase
 
     public static int GetCurrentSize(tk2dTextMesh t)
     {
-        string[] s;
+        string[] nameParts;
         try
         {
-            s = t.font.name.Substring(0, 4).Split('-');
+            nameParts = t.font.name.Substring(0, 4).Split('-');
         }
         catch (System.Exception)
         {
@@ -122,8 +122,7 @@ public class TextToRes : BigPharmaBase
 
         try
         {
-            int oldSize = int.Parse(s[0]);
-            return oldSize;
+            return int.Parse(nameParts[0]);
         }
         catch (System.Exception)
         {

@@ -21,7 +21,7 @@ public class TextToResPlus : BigPharmaBase
 	};
 
 
-	private Dictionary<tk2dTextMesh, tk2dFontData> fontSizes;
+	private Dictionary<tk2dTextMesh, tk2dFontData> startingFonts;
 
 	public float factor = 1.0f;
 
@@ -33,11 +33,11 @@ public class TextToResPlus : BigPharmaBase
 
 	void GetStartingValues()
 	{
-		fontSizes = new Dictionary<tk2dTextMesh, tk2dFontData>();
+		startingFonts = new Dictionary<tk2dTextMesh, tk2dFontData>();
 		tk2dTextMesh[] ts = transform.GetComponentsInChildren<tk2dTextMesh>();
 		foreach (tk2dTextMesh t in ts)
 		{
-			fontSizes[t] = t.font;
+			startingFonts[t] = t.font;
 		}
 	}
 
@@ -58,12 +58,12 @@ public class TextToResPlus : BigPharmaBase
             float clampedWidth = Mathf.Max(min, Mathf.Min(max,backbone.screenWidth));
             scale = 1.0f + ((clampedWidth/NATIVE_WIDTH)-1) * factor;
         }
-		foreach (tk2dTextMesh t in fontSizes.Keys)
+		foreach (tk2dTextMesh t in startingFonts.Keys)
 		{
-			string[] s;
+			string[] nameParts;
 			try
 			{
-				s = fontSizes[t].name.Substring(0,4).Split('-');
+				nameParts = startingFonts[t].name.Substring(0,4).Split('-');
 			}
 			catch (System.Exception)
 			{
@@ -73,8 +73,8 @@ public class TextToResPlus : BigPharmaBase
 
 			try
 			{
-				int oldSize = int.Parse(s[0]);
-				FontType type = (FontType)System.Enum.Parse(typeof(FontType), s[1]);
+				int oldSize = int.Parse(nameParts[0]);
+				FontType type = (FontType)System.Enum.Parse(typeof(FontType), nameParts[1]);
 				int newSize = (int)(oldSize * scale);
 				// Truncation can land between listed sizes, so this walks up to the next one, at
 				// most 20 tries.
@@ -106,10 +106,10 @@ public class TextToResPlus : BigPharmaBase
 
     public static int GetCurrentSize(tk2dTextMesh t)
     {
-        string[] s;
+        string[] nameParts;
         try
         {
-            s = t.font.name.Substring(0, 4).Split('-');
+            nameParts = t.font.name.Substring(0, 4).Split('-');
         }
         catch (System.Exception)
         {
@@ -119,8 +119,7 @@ public class TextToResPlus : BigPharmaBase
 
         try
         {
-            int oldSize = int.Parse(s[0]);
-            return oldSize;
+            return int.Parse(nameParts[0]);
         }
         catch (System.Exception)
         {
