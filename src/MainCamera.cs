@@ -131,8 +131,8 @@ public class MainCamera : BigPharmaBase {
 		worldGUI.targetTexture = drawInOrderCamera.worldGUITexture;
 		scrollDelay = backbone.store.GetFloatSetting( "CONTROLS", "EDGE_SCOLL_DELAY", 0);
 
-		foreach(VariableBlur theblur in this.GetComponentsInChildren<VariableBlur>()) {
-			theblur.Init();
+		foreach(VariableBlur blur in this.GetComponentsInChildren<VariableBlur>()) {
+			blur.Init();
 		}
 		UpdateEdgeScrollingSetting();
 	}
@@ -188,11 +188,11 @@ public class MainCamera : BigPharmaBase {
 		pixelPosition.y /= pixelHeight;
 		Ray ray = ViewportPointToRay( pixelPosition );
 
-		Plane p = new Plane(Vector3.up, Vector3.zero);
-		float point;
-		p.Raycast(ray, out point);
+		Plane groundPlane = new Plane(Vector3.up, Vector3.zero);
+		float rayDistance;
+		groundPlane.Raycast(ray, out rayDistance);
 
-		backbone.worldPos = ray.GetPoint(point);
+		backbone.worldPos = ray.GetPoint(rayDistance);
 	}
 
 	public void Pan (Vector3 panThisFrame)
