@@ -9,39 +9,39 @@ public class MaterialChanger : MonoBehaviour
 
     public void ChangeMaterial()
     {
-        List<Material> mList = new List<Material>(data.materials);
+        List<Material> materialList = new List<Material>(data.materials);
 
         // The material is appended only when it is missing, so the list never gains a duplicate
         // and the search below finds exactly one slot.
-        if (!mList.Contains(newMaterial))
+        if (!materialList.Contains(newMaterial))
         {
-            mList.Add(newMaterial);
-            data.materials = mList.ToArray();
+            materialList.Add(newMaterial);
+            data.materials = materialList.ToArray();
         }
         
         // materialId must equal the material's position in data.materials, so the first matching
         // slot is used. It falls back to 0 only if no slot matches.
-        int mIndex = 0;
-        for (int i = 0; i < mList.Count; i++)
+        int materialIndex = 0;
+        for (int i = 0; i < materialList.Count; i++)
         {
-            if (mList[i] == newMaterial)
+            if (materialList[i] == newMaterial)
             {
-                mIndex = i;
+                materialIndex = i;
                 break;
             }
         }
 
-        int dif = 0;
+        int updated = 0;
         for (int i = 0; i < data.spriteDefinitions.Length; i++)
         {
             if (data.spriteDefinitions[i].name.Contains(spriteContains))
             {
                 data.spriteDefinitions[i].material = newMaterial;
-                data.spriteDefinitions[i].materialId = mIndex;
-                dif++;
+                data.spriteDefinitions[i].materialId = materialIndex;
+                updated++;
             }
         }
 
-        Debug.Log(dif + " materials updated!");
+        Debug.Log(updated + " materials updated!");
     }
 }
