@@ -124,8 +124,8 @@ public class MessageDialog : BigPharmaBase
                 // buttons.
                 for (int i = 0; i < 5; i++)
                 {
-                    Transform transform = this.transform.Find("Dialog/Image" + i);
-                    if (transform != null) { _images.Add(transform.GetComponent<tk2dSprite>()); }
+                    Transform child = transform.Find("Dialog/Image" + i);
+                    if (child != null) { _images.Add(child.GetComponent<tk2dSprite>()); }
                 }
             }
             return _images;
@@ -142,8 +142,8 @@ public class MessageDialog : BigPharmaBase
                 _texts = new List<tk2dTextMesh>();
                 for (int i = 0; i < 10; i++)
                 {
-                    Transform transform = this.transform.Find("Dialog/Text" + i);
-                    if (transform != null) { _texts.Add(transform.GetComponent<tk2dTextMesh>()); }
+                    Transform child = transform.Find("Dialog/Text" + i);
+                    if (child != null) { _texts.Add(child.GetComponent<tk2dTextMesh>()); }
                 }
             }
             return _texts;
@@ -160,8 +160,8 @@ public class MessageDialog : BigPharmaBase
                 _buttons = new List<tk2dUIItem>();
                 for (int i = 0; i < 5; i++)
                 {
-                    Transform transform = this.transform.Find("Dialog/Button" + i);
-                    if (transform != null) { _buttons.Add(transform.GetComponent<tk2dUIItem>()); }
+                    Transform child = transform.Find("Dialog/Button" + i);
+                    if (child != null) { _buttons.Add(child.GetComponent<tk2dUIItem>()); }
                 }
             }
             return _buttons;
