@@ -90,7 +90,7 @@ public class MainCamera : BigPharmaBase {
 		get {
 			// Extra tiles allowed past the grid edge. At zoom 0.2 on a 1080-high screen: 0.8 * 15
 			// * 1 = 12. At zoom 1 it is 0.
-			return (1-zoomFactor) * 15 * backbone.screenHeight / 1080; //mutliply by screenHeight/1080 to keep it proportionate to the screen
+			return (1-zoomFactor) * 15 * backbone.screenHeight / Backbone.NATIVE_SCREEN_HEIGHT; //mutliply by screenHeight/1080 to keep it proportionate to the screen
 		}
 	}
 
