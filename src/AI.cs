@@ -290,7 +290,7 @@ public class AI
         companyData = SingletonPrefab<Backbone>.instance.currentGame.companyByPlayer[aiName];
         lastMoney = money;
         currentPlotPrice = startingPlotPrice;
-        leftoverSpace = 60;
+        leftoverSpace = SPACE_PER_PLOT;
         leftoverSockets = SOCKETS_PER_PLOT;
         nResearchers = 0;
         nExplorers = 0;
@@ -427,7 +427,7 @@ public class AI
         // defines decides what gets built.
         potentialLines.Sort();
         AIProductionLine slowestLine = null;
-        bool isSlowestLinePointerX = false;
+        bool forceSell = false;
         bool patentsResearched = companyData.research.IsStringValueUnlocked("patents");
         
         // The first line with negative profit per turn is always sold. The loop stops there, so
@@ -439,7 +439,7 @@ public class AI
             if (l.GetProfitPerTurn() < 0)
             {
                 slowestLine = l;
-                isSlowestLinePointerX = true;
+                forceSell = true;
                 break;
             }
             else if (currentlyBuilding == null && l.GetReturn() * aiSpec.sellFactor < potentialLines[0].GetReturn() && profit - l.GetProfitPerTurn() > PROFIT_PADDING)
@@ -490,7 +490,7 @@ public class AI
             // saves for the best candidate.
             if (profit < 100)
             {
-                while (potentialLines.Count > 0 && potentialLines[0].GetTotalCost(companyData) + AI.CASH_PADDING > money)
+                while (potentialLines.Count > 0 && potentialLines[0].GetTotalCost(companyData) + CASH_PADDING > money)
                 {
                     potentialLines.RemoveAt(0);
                 }
@@ -504,7 +504,7 @@ public class AI
                     // weak line can be sold to free room.
                     if (potentialLines[0].GetRealPlotInfo().numberOfPlots + currentPlots > maxPlots)
                     {
-                        isSlowestLinePointerX = true;
+                        forceSell = true;
                     }
                     else if (potentialLines[0].GetTotalCost(companyData) + CASH_PADDING <= money)
                     {
@@ -541,7 +541,7 @@ public class AI
         {
             // The chosen line is sold if it was forced, or if the best candidate does not fit into
             // the leftover sockets or space.
-            if (isSlowestLinePointerX ||
+            if (forceSell ||
                 (currentlyBuilding == null
                 && potentialLines.Count > 0
                 && (potentialLines[0].GetNumberOfSockets() > leftoverSockets || potentialLines[0].GetRealSpace(GetModifiedAICompetence()) > leftoverSpace)
@@ -643,7 +643,7 @@ public class AI
 
         var progress = companyData.research.GetIngredientProgressByNumber(bestIngredient.ingredientNumber);
 
-        if (progress.upgradeLevel >= 5)
+        if (progress.upgradeLevel >= DrugListItem.MAX_UPGRADE_LEVEL)
         {
             Debug.LogWarning("Shouldn't see this. Upgrade level is already at max.");
             return;
@@ -673,7 +673,7 @@ public class AI
         foreach (ResearchProgress rp in companyData.research.researchProgress)
         {
             if (rp.IsResearched() &&
-                rp.upgradeLevel < 5 &&
+                rp.upgradeLevel < ResearchBox.MAX_UPGRADE_LEVEL &&
                 rp.GetResearchSpec().upgrades != null &&
                 rp.upgradeLevel < rp.GetResearchSpec().upgrades.Length &&
                 rp.GetResearchSpec().GetUpgradeCost(rp.upgradeLevel) < cheapestCost
@@ -794,7 +794,7 @@ public class AI
             }
 
             while (progress.upgradeLevel < nextStage.upgradeResearch.value
-                && progress.upgradeLevel < 5
+                && progress.upgradeLevel < ResearchBox.MAX_UPGRADE_LEVEL
                 && progress.upgradeLevel < progress.GetResearchSpec().upgrades.Length)
             {
                 if (companyData.researchUpgrades.availableUpgradePoints >= progress.GetResearchSpec().GetUpgradeCost(progress.upgradeLevel))
@@ -841,7 +841,7 @@ public class AI
 
             var progress = companyData.research.GetIngredientProgressByNumber(bestIngredient.ingredientNumber);
 
-            if (progress.upgradeLevel >= 5)
+            if (progress.upgradeLevel >= DrugListItem.MAX_UPGRADE_LEVEL)
             {
                 Debug.LogWarning("Shouldn't see this. Upgrade level is already at max.");
                 return true;
@@ -923,7 +923,7 @@ public class AI
 
         foreach (IngredientProgress ipx in companyData.research.ingredientProgress)
         {
-            if (ipx.IsDiscovered() && ipx.upgradeLevel < 5)
+            if (ipx.IsDiscovered() && ipx.upgradeLevel < DrugListItem.MAX_UPGRADE_LEVEL)
             {
                 MarketSimulator.History ipxHistory;
                 if (!SingletonPrefab<Backbone>.instance.marketSimulator.demandById.TryGetValue(ipx.GetDrugSpec(), out ipxHistory))
