@@ -54,12 +54,12 @@ public class AIManager
     {
         // The counter is reset each time it reaches the target, and a count past the target (several
         // ticks in one frame) still runs the update.
-        if (decisionCounter >= 5)
+        if (decisionCounter >= TICKS_PER_DECISION_CALC)
         {
             Backbone.instance.StartCoroutine(DecisionUpdateAsync());
             decisionCounter = 0;
         }
-        if (supplyCounter >= 1)
+        if (supplyCounter >= TICKS_PER_SUPPLY_CALC)
         {
             Backbone.instance.StartCoroutine(SupplyUpdateAsync());
             supplyCounter = 0;
@@ -106,18 +106,18 @@ public class AIManager
     {
         if (showDebugPanel)
         {
-            int num = (int)Backbone.instance.screenWidth;
-            int num2 = (int)Backbone.instance.screenHeight;
-            int num3 = 0;
-            int num4 = 0;
-            GUI.Box(new Rect(num3, num4, num, num2), string.Empty);
-            GUI.Label(new Rect(num3 += 20, num4 += 30, num, 30f), "AI Panel - F3 to turn off");
-            GUI.Label(new Rect(num3 += 20, num4 += 30, num, 30f), "Current tickNumber " + Backbone.instance.tickManager.tickNumber);
+            int width = (int)Backbone.instance.screenWidth;
+            int height = (int)Backbone.instance.screenHeight;
+            int x = 0;
+            int y = 0;
+            GUI.Box(new Rect(x, y, width, height), string.Empty);
+            GUI.Label(new Rect(x += 20, y += 30, width, 30f), "AI Panel - F3 to turn off");
+            GUI.Label(new Rect(x += 20, y += 30, width, 30f), "Current tickNumber " + Backbone.instance.tickManager.tickNumber);
             if (ais != null)
             {
                 // Each AI has four debug pages. For example, page 6 shows AI 1, sub-page 2.
-                int num5 = page / 4;
-                ais[num5].DrawGUI(num3, num4, num, num2, page - num5 * 4);
+                int aiIndex = page / NUMBER_OF_PAGES;
+                ais[aiIndex].DrawGUI(x, y, width, height, page - aiIndex * NUMBER_OF_PAGES);
             }
         }
     }

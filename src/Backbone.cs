@@ -1219,7 +1219,7 @@ public class Backbone : SingletonPrefab<Backbone> {
 
 		if (aiManager.showDebugPanel) { 
 			// Four pages per AI, so with 3 AIs the page runs 0 to 11.
-			if (Input.GetKeyDown(KeyCode.RightArrow) && aiManager.page < 4 * aiManager.GetNumberOfAis() - 1) {
+			if (Input.GetKeyDown(KeyCode.RightArrow) && aiManager.page < AIManager.NUMBER_OF_PAGES * aiManager.GetNumberOfAis() - 1) {
 				aiManager.page += 1;
 			} else if (Input.GetKeyDown(KeyCode.LeftArrow) && aiManager.page > 0) {
 				aiManager.page -= 1;
