@@ -162,26 +162,26 @@ public class AIProductionLine : IComparable<AIProductionLine>
 
     private int GetProcessCost(CompanyData company)
     {
-        int num = 0;
+        int processCost = 0;
         EquipmentSpec equipmentSpec;
         foreach (string machine in machines)
         {
             equipmentSpec = Backbone.instance.store.equipmentSpecsById[machine];
-            num += company.research.GetMachineProcessCost(equipmentSpec);
+            processCost += company.research.GetMachineProcessCost(equipmentSpec);
         }
-        return num;
+        return processCost;
     }
 
     private int rawCost
     {
         get
         {
-            int num = 0;
+            int total = 0;
             foreach (int ingredient in ingredients)
             {
-                num += Backbone.instance.marketSimulator.GetCurrentValue(Backbone.instance.currentGame.ingredientsByNumber[ingredient]);
+                total += Backbone.instance.marketSimulator.GetCurrentValue(Backbone.instance.currentGame.ingredientsByNumber[ingredient]);
             }
-            return num;
+            return total;
         }
     }
 
@@ -204,25 +204,25 @@ public class AIProductionLine : IComparable<AIProductionLine>
     {
         get
         {
-            float a = (float)belts * BELT_BUILD_TIME + (float)ingredients.Count * 5f;
-            string b = null;
+            float time = belts * BELT_BUILD_TIME + ingredients.Count * INGREDIENT_BUILD_TIME;
+            string previousMachine = null;
             foreach (string machine in machines)
             {
-                if (b == null || !b.Equals(machine))
+                if (previousMachine == null || !previousMachine.Equals(machine))
                 {
-                    a += MACHINE_BUILD_TIME;
+                    time += MACHINE_BUILD_TIME;
                 }
                 else
                 {
-                    a += 0.83f;
+                    time += 0.83f;
                 }
-                b = machine;
+                previousMachine = machine;
             }
             foreach (string parallel in parallels)
             {
-                a += MACHINE_BUILD_TIME;
+                time += MACHINE_BUILD_TIME;
             }
-            return (int)(a * 0.8f * UnityEngine.Random.Range(0.8f, 1.2f));
+            return (int)(time * BUILD_MULTIPLE * UnityEngine.Random.Range(0.8f, 1.2f));
         }
     }
 
@@ -287,9 +287,9 @@ public class AIProductionLine : IComparable<AIProductionLine>
     {
         EquipmentSpec equipmentSpec = Backbone.instance.store.equipmentSpecsById["multimixer"];
         machines.Add(equipmentSpec.id);
-        int num = LENGTH_FROM_MACHINE[equipmentSpec.id];
-        belts += num;
-        space += num + equipmentSpec.size.x * equipmentSpec.size.z;
+        int machineLength = LENGTH_FROM_MACHINE[equipmentSpec.id];
+        belts += machineLength;
+        space += machineLength + equipmentSpec.size.x * equipmentSpec.size.z;
         equipmentSpec.Mix(drug, inputDrug, inputsSwapped, ai.aiName);
         speed = Mathf.Max(speed, ai.GetCompanyData().research.GetMachineProcessTicks(equipmentSpec));
         inputDrug = null;
@@ -314,9 +314,9 @@ public class AIProductionLine : IComparable<AIProductionLine>
     public void AddMachine(EquipmentSpec spec, AI ai, bool processInput = false)
     {
         machines.Add(spec.id);
-        int num = LENGTH_FROM_MACHINE[spec.id];
-        belts += num;
-        space += num + spec.size.x * spec.size.z;
+        int machineLength = LENGTH_FROM_MACHINE[spec.id];
+        belts += machineLength;
+        space += machineLength + spec.size.x * spec.size.z;
         if (processInput)
         {
             spec.Process(inputDrug, ai.aiName);
@@ -352,7 +352,7 @@ public class AIProductionLine : IComparable<AIProductionLine>
     {
         if (realSpace == 0)
         {
-            realSpace = (int)((float)space * SPACE_MULTIPLE * (2f - (float)aiCompetence / 10f));
+            realSpace = (int)(space * SPACE_MULTIPLE * (2f - aiCompetence / 10f));
         }
         return realSpace;
     }
@@ -363,17 +363,17 @@ public class AIProductionLine : IComparable<AIProductionLine>
     /// </summary>
     public void CalculateFixedCost(int aiCompetence, CompanyData companyData)
     {
-        int num = belts * companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById["belt_corner"]);
-        int num2 = 0;
+        int beltCost = belts * companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById["belt_corner"]);
+        int machineCost = 0;
         foreach (string machine in machines)
         {
-            num2 += companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById[machine]);
+            machineCost += companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById[machine]);
         }
         foreach (string parallel in parallels)
         {
-            num2 += companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById[parallel]);
+            machineCost += companyData.research.GetMachineCost(Backbone.instance.store.equipmentSpecsById[parallel]);
         }
-        cost = num + num2;
+        cost = beltCost + machineCost;
     }
 
     /// <summary>
@@ -395,34 +395,35 @@ public class AIProductionLine : IComparable<AIProductionLine>
     /// </summary>
     public void CalculateReturn(CompanyData companyData, int diversificationLeaning, int aiCompetence, AISpec spec, bool newLine)
     {
-        // num sums this company's monthly sales of matching products and num2 sums everyone's.
-        // flag marks a human player's product, and flag2 stays true only when nothing matches.
+        // ownSales sums this company's monthly sales of matching products and allSales sums
+        // everyone's. playerHasProduct marks a human player's product, and isUnique stays true only
+        // when nothing matches.
         List<ProductData> productsByPlayerWithEffect = Backbone.instance.currentGame.GetProductsByPlayerWithEffect(null, drug.effects, true);
-        int num = 0;
-        int num2 = 0;
-        bool flag = false;
-        bool flag2 = true;
+        int ownSales = 0;
+        int allSales = 0;
+        bool playerHasProduct = false;
+        bool isUnique = true;
         foreach (ProductData item in productsByPlayerWithEffect)
         {
             if (item.player == companyData.player)
             {
-                num += item.GetMonthSales();
+                ownSales += item.GetMonthSales();
             }
             if (item.player == "player")
             {
-                flag = true;
+                playerHasProduct = true;
             }
-            flag2 = false;
-            num2 += item.GetMonthSales();
+            isUnique = false;
+            allSales += item.GetMonthSales();
         }
-        int num3;
+        int value;
         if (!newLine)
         {
-            num3 = drug.GetCombinedValue(companyData.player);
+            value = drug.GetCombinedValue(companyData.player);
         }
         else
         {
-            num3 = drug.GetCombinedValue(companyData.player);
+            value = drug.GetCombinedValue(companyData.player);
             // A new line is worth nothing while another company holds an unexpired patent on this
             // drug.
             Patent completedPatentWithId = Backbone.instance.currentGame.GetCompletedPatentWithId(Patent.GetPatentId(drug.effects, drug.concentration, drug.type));
@@ -441,46 +442,46 @@ public class AIProductionLine : IComparable<AIProductionLine>
                 if (effect != null && effect.IsInRegion(drug.concentration) && effect.level >= 0)
                 {
                     MarketSimulator.History history = Backbone.instance.marketSimulator.demandById[effect];
-                    int num4 = Mathf.RoundToInt(history.GetBasicDemand() * (float)effect.baseValue);
-                    int num5 = Mathf.CeilToInt((float)history.GetMonthSupply() / 30f) * 30;
-                    float num6 = Mathf.Ceil((float)num / 30f);
+                    int demandValue = Mathf.RoundToInt(history.GetBasicDemand() * effect.baseValue);
+                    int monthSupply = Mathf.CeilToInt(history.GetMonthSupply() / 30f) * 30;
+                    float ownSalesFactor = Mathf.Ceil(ownSales / 30f);
                     // Current saturation counts as at least 1, so only the rise above 1 is
                     // charged.
-                    float num7 = Mathf.Max(1f, history.GetSaturationForSales(num5));
-                    float saturationForSales = history.GetSaturationForSales(num5 + 30 / speed);
-                    if (saturationForSales > num7)
+                    float currentSaturation = Mathf.Max(1f, history.GetSaturationForSales(monthSupply));
+                    float saturationForSales = history.GetSaturationForSales(monthSupply + 30 / speed);
+                    if (saturationForSales > currentSaturation)
                     {
-                        num3 -= Mathf.RoundToInt((float)num4 * (saturationForSales - num7) * 0.15f * (1f + num6));
+                        value -= Mathf.RoundToInt(demandValue * (saturationForSales - currentSaturation) * 0.15f * (1f + ownSalesFactor));
                     }
                 }
             }
         }
         // Each side-effect level takes sideEffectDevalue off the value. A devalue of 0.1 with 2
         // levels keeps 80%.
-        num3 = Mathf.RoundToInt((float)num3 * (float)(1.0 - spec.sideEffectDevalue * (double)CountNumberOfSideEffects()));
-        int num8 = num3 - GetProcessCost(companyData) - rawCost;
-        profitPerTurn = num8 / speed;
+        value = Mathf.RoundToInt(value * (float)(1.0 - spec.sideEffectDevalue * CountNumberOfSideEffects()));
+        int profit = value - GetProcessCost(companyData) - rawCost;
+        profitPerTurn = profit / speed;
         // Competent companies rank by profit per tick, others by profit per unit; both are scaled
         // by 2000 per unit of plot cost. For example, 50 * 2000 / 400 = 250.
         if (aiCompetence >= AI.GetParallelMachinesCompetence())
         {
-            roi = (float)(profitPerTurn * ROI_MULTIPLIER / theoreticalPlotInfo.GetNonZeroCost());
+            roi = profitPerTurn * ROI_MULTIPLIER / theoreticalPlotInfo.GetNonZeroCost();
         }
         else
         {
-            roi = (float)(num8 * ROI_MULTIPLIER / theoreticalPlotInfo.GetNonZeroCost());
+            roi = profit * ROI_MULTIPLIER / theoreticalPlotInfo.GetNonZeroCost();
         }
-        if (flag)
+        if (playerHasProduct)
         {
-            roi *= 1f + AI.GetChasePlayerFactor() * (float)spec.chasePlayer / AI.GetMiddleAiValueFactor();
+            roi *= 1f + AI.GetChasePlayerFactor() * spec.chasePlayer / AI.GetMiddleAiValueFactor();
         }
-        if (flag2)
+        if (isUnique)
         {
-            roi *= 1f + AI.GetChaseUniqueFactor() * (float)spec.chaseUnique / AI.GetMiddleAiValueFactor();
+            roi *= 1f + AI.GetChaseUniqueFactor() * spec.chaseUnique / AI.GetMiddleAiValueFactor();
         }
         // Random boost of up to 4% per competence point below 10: competence 5 gives up to 20%,
         // competence 10 gives none.
-        roi *= 1f + UnityEngine.Random.Range(0f, 0.04f) * (float)(10 - aiCompetence);
+        roi *= 1f + UnityEngine.Random.Range(0f, 0.04f) * (10 - aiCompetence);
         // Found once and then cached. While no product exists, it is looked up again on every
         // call.
         if (productDataCache == null)
@@ -495,9 +496,9 @@ public class AIProductionLine : IComparable<AIProductionLine>
         {
             // Lowers the return of drugs the company already sells, weighted by
             // diversificationLeaning.
-            roi *= 1f - (float)productDataCache.GetMonthSales() * AI.GetDiversificationRoiFactor() * (float)diversificationLeaning / AI.GetMiddleAiValueFactor();
+            roi *= 1f - productDataCache.GetMonthSales() * AI.GetDiversificationRoiFactor() * diversificationLeaning / AI.GetMiddleAiValueFactor();
         }
-        patentValue = (int)((float)(profitPerTurn * num2) * (float)(1.0 - spec.sideEffectDevalue * (double)CountNumberOfSideEffects())) / 30;
+        patentValue = (int)(profitPerTurn * allSales * (float)(1.0 - spec.sideEffectDevalue * CountNumberOfSideEffects())) / 30;
     }
 
     /// <summary>
@@ -520,7 +521,7 @@ public class AIProductionLine : IComparable<AIProductionLine>
     /// </summary>
     public void StartBuild(int aiCompetence)
     {
-        finishedOnTick = (int)((float)Backbone.instance.tickManager.tickNumber + (float)buildTime * (5f - (float)aiCompetence / 2.5f) + (float)length);
+        finishedOnTick = (int)(Backbone.instance.tickManager.tickNumber + buildTime * (5f - aiCompetence / 2.5f) + length);
     }
 
     /// <summary>
@@ -563,14 +564,14 @@ public class AIProductionLine : IComparable<AIProductionLine>
     /// </summary>
     private int BuyIngredients(string aiName)
     {
-        int num = 0;
+        int total = 0;
         foreach (int ingredient in ingredients)
         {
             DrugSpec drugSpec = Backbone.instance.currentGame.ingredientsByNumber[ingredient];
-            num += Backbone.instance.marketSimulator.GetCurrentValue(drugSpec);
+            total += Backbone.instance.marketSimulator.GetCurrentValue(drugSpec);
             Backbone.instance.marketSimulator.AddBoughtIngredient(drugSpec, aiName);
         }
-        return num;
+        return total;
     }
 
     public bool IncrementSupplyCounter()
@@ -597,12 +598,12 @@ public class AIProductionLine : IComparable<AIProductionLine>
     {
         ProductData product = Backbone.instance.currentGame.GetProduct(drug, aiName);
         int combinedValue = drug.GetCombinedValue(aiName);
-        int num = BuyIngredients(aiName);
-        product.Sale(combinedValue, num + GetProcessCost(companyData), Mathf.Max(1, drug.nPacked));
+        int ingredientCost = BuyIngredients(aiName);
+        product.Sale(combinedValue, ingredientCost + GetProcessCost(companyData), Mathf.Max(1, drug.nPacked));
         return new int[3]
         {
             combinedValue,
-            num,
+            ingredientCost,
             GetProcessCost(companyData)
         };
     }
@@ -625,34 +626,34 @@ public class AIProductionLine : IComparable<AIProductionLine>
     /// </summary>
     public float CountNumberOfSideEffects()
     {
-        float num = 0f;
+        float count = 0f;
         Effect[] effects = drug.effects;
         foreach (Effect effect in effects)
         {
             if (effect != null && effect.level < 0 && effect.IsInRegion(drug.concentration))
             {
-                num -= effect.level;
+                count -= effect.level;
             }
         }
         if (drug.type == Drug.Type.CREAM)
         {
-            return num * 0.5f;
+            return count * 0.5f;
         }
-        return num;
+        return count;
     }
 
     public bool ContainsMultipleCures()
     {
-        int num = 0;
+        int cures = 0;
         Effect[] effects = drug.effects;
         foreach (Effect effect in effects)
         {
-            if (effect != null && effect.level >= 0.0 && effect.IsInRegion(drug.concentration))
+            if (effect != null && effect.level >= 0 && effect.IsInRegion(drug.concentration))
             {
-                num++;
+                cures++;
             }
         }
-        return num > 1;
+        return cures > 1;
     }
 
     public bool HasCombinedValueOfAtLeast(int v, string aiName)
@@ -678,41 +679,41 @@ public class AIProductionLine : IComparable<AIProductionLine>
 
     public string Print(int aiCompetence, string aiName, bool built)
     {
-        string empty = string.Empty;
+        string result = string.Empty;
         if (productDataCache != null)
         {
-            empty = empty + productDataCache.name + ", ";
+            result = result + productDataCache.name + ", ";
         }
         Patent patentWithId = Backbone.instance.currentGame.GetPatentWithId(Patent.GetPatentId(drug), aiName);
-        empty = empty + BrimeTec.PrintEffects(drug.effects) + " conc: " + drug.concentration + ", Build Cost: " + cost + ", Plot Cost: " + theoreticalPlotInfo.cost + ", Speed: " + speed;
+        result = result + BrimeTec.PrintEffects(drug.effects) + " conc: " + drug.concentration + ", Build Cost: " + cost + ", Plot Cost: " + theoreticalPlotInfo.cost + ", Speed: " + speed;
         if (built)
         {
-            empty = empty + ", profit per turn: $" + profitPerTurn + "; ";
+            result = result + ", profit per turn: $" + profitPerTurn + "; ";
         }
-        empty = empty + ", ROI: " + roi + "; ";
+        result = result + ", ROI: " + roi + "; ";
         if (finishedOnTick > 0)
         {
-            empty = empty + "Finishes on tick: " + finishedOnTick + "; ";
+            result = result + "Finishes on tick: " + finishedOnTick + "; ";
         }
-        empty = empty + ", PV: " + patentValue + "; ";
+        result = result + ", PV: " + patentValue + "; ";
         if (patentWithId != null)
         {
-            empty = empty + "Patent: " + patentWithId.GetPercentage() + "; ";
+            result = result + "Patent: " + patentWithId.GetPercentage() + "; ";
         }
         foreach (int ingredient in ingredients)
         {
-            empty = empty + "Ingredient " + ingredient + ", ";
+            result = result + "Ingredient " + ingredient + ", ";
         }
         foreach (string machine in machines)
         {
-            empty = empty + machine + ", ";
+            result = result + machine + ", ";
         }
         foreach (string parallel in parallels)
         {
-            empty = empty + parallel + "(p), ";
+            result = result + parallel + "(p), ";
         }
-        empty = empty + "Belts " + belts + ", ";
-        return empty + "Space " + GetRealSpace(aiCompetence);
+        result = result + "Belts " + belts + ", ";
+        return result + "Space " + GetRealSpace(aiCompetence);
     }
 
     /// <summary>
@@ -721,24 +722,24 @@ public class AIProductionLine : IComparable<AIProductionLine>
     /// </summary>
     public AIProductionLine Clone()
     {
-        AIProductionLine aIProductionLine = new AIProductionLine();
-        aIProductionLine.speed = speed;
-        aIProductionLine.belts = belts;
-        aIProductionLine.space = space;
-        aIProductionLine.ingredients = new List<int>(ingredients);
-        aIProductionLine.machines = new List<string>(machines);
-        aIProductionLine.parallels = new List<string>(parallels);
+        AIProductionLine copy = new AIProductionLine();
+        copy.speed = speed;
+        copy.belts = belts;
+        copy.space = space;
+        copy.ingredients = new List<int>(ingredients);
+        copy.machines = new List<string>(machines);
+        copy.parallels = new List<string>(parallels);
         if (savedDrug != null)
         {
-            aIProductionLine.savedDrug = savedDrug.Clone();
+            copy.savedDrug = savedDrug.Clone();
         }
         if (drug != null)
         {
-            aIProductionLine.drug = drug;
+            copy.drug = drug;
         }
-        aIProductionLine.cost = cost;
-        aIProductionLine.roi = roi;
-        aIProductionLine.drug = (drug?.Clone() as DrugData);
-        return aIProductionLine;
+        copy.cost = cost;
+        copy.roi = roi;
+        copy.drug = (drug?.Clone() as DrugData);
+        return copy;
     }
 }
