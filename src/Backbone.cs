@@ -807,10 +807,7 @@ public class Backbone : SingletonPrefab<Backbone> {
 				}
 				fonts[int.Parse(tokens[0])][(FontType)Enum.Parse(typeof(FontType), tokens[1])] = font;
 			} catch (Exception e) {
-				Debug.LogWarning(string.Concat(new object[] {
-					"Cannot load font file: "
-					, e.Message
-				}));
+				Debug.LogWarning("Cannot load font file: " + e.Message);
 			}
 		}
 	}
