@@ -409,7 +409,7 @@ public class AIProductionLine : IComparable<AIProductionLine>
             {
                 ownSales += item.GetMonthSales();
             }
-            if (item.player == "player")
+            if (item.player == GameState.PLAYER)
             {
                 playerHasProduct = true;
             }
