@@ -64,7 +64,7 @@ public class Effect : Demandable
         // level 2 with cureMarginBonus 0.5 adds 100 to baseValue.
         if (level >= 0 && level < PROFIT_BY_LEVEL.Length && SingletonPrefab<Backbone>.instance.currentGame.gameSettings != null)
         {
-            return baseValue + (int)(((double) PROFIT_BY_LEVEL[level]) * SingletonPrefab<Backbone>.instance.currentGame.gameSettings.cureMarginBonus); // cure bonus
+            return baseValue + (int)(PROFIT_BY_LEVEL[level] * SingletonPrefab<Backbone>.instance.currentGame.gameSettings.cureMarginBonus); // cure bonus
         }
         return baseValue;
     }
