@@ -382,10 +382,8 @@ public class GameState
 
                 backbone.marketSimulator.Load(saveGame.marketData, backbone.store.allEffects, ingredients);
                 companyDatas = saveGame.companyDatas;
-                CompanyData data;
-                foreach (var companyData in companyDatas)
+                foreach (CompanyData data in companyDatas)
                 {
-                    data = companyData;
                     // Companies are keyed by their player id. The player's company is the one
                     // whose id is PLAYER.
                     companyByPlayer[data.player] = data;
@@ -620,11 +618,11 @@ public class GameState
                 }
             }
 
-            foreach (var spec2 in newIngredients)
+            foreach (var newIngredient in newIngredients)
             {
                 // The main effect is placed in slot 3 by AddIngredient. After shuffling, its slot
                 // is no longer fixed.
-                TWMath.KnuthShuffle(spec2.effects);
+                TWMath.KnuthShuffle(newIngredient.effects);
             }
         }
     }
@@ -1311,12 +1309,12 @@ public class GameState
         bool triggeredCancellation = false;
 
         // clean up others submitted patent
-        foreach (var player in companyDatas)
+        foreach (var company in companyDatas)
         {
             // The call is placed before the || so that CancelPatentsWithSameFormula runs for every
             // company. With the operands swapped, short-circuiting would skip the remaining
             // companies once one cancellation had been reported.
-            triggeredCancellation = player.CancelPatentsWithSameFormula(p) || triggeredCancellation;
+            triggeredCancellation = company.CancelPatentsWithSameFormula(p) || triggeredCancellation;
         }
         return triggeredCancellation;
     }
