@@ -445,20 +445,20 @@ public class GlobalSave {
     }
 
     /// <summary>
-    /// Reads a public field by exact name. An unknown name leaves y null and throws, and a T that
-    /// does not match the field's type fails the cast.
+    /// Reads a public field by exact name. An unknown name leaves field null and throws, and a T
+    /// that does not match the field's type fails the cast.
     /// </summary>
     public T GetGenericSetting<T>(string id) {
-        FieldInfo y = this.GetType().GetField(id);
-        return (T)y.GetValue(this);
+        FieldInfo field = this.GetType().GetField(id);
+        return (T)field.GetValue(this);
      }
 
     /// <summary>
     /// The named field must be a public string field, or SetValue throws before anything is saved.
     /// </summary>
     public void SetGenericSetting(string id, string value) {
-        FieldInfo y = this.GetType().GetField(id);
-        y.SetValue(this, value);
+        FieldInfo field = this.GetType().GetField(id);
+        field.SetValue(this, value);
         if (id == "currencySymbol" || id == "currencySeparator") {
             Backbone.instance.store.stringSafe.UpdateMoneySign();
             // edge case where mod is loaded followed by savegame. in that case the manager's instance variables will conflict, overwritting all.
@@ -477,8 +477,8 @@ public class GlobalSave {
     /// Only for public double fields such as the two scroll sensitivities.
     /// </summary>
     public void SetGenericSetting(string id, double value) {
-        FieldInfo y = this.GetType().GetField(id);
-        y.SetValue(this, value);
+        FieldInfo field = this.GetType().GetField(id);
+        field.SetValue(this, value);
         if (id == "edgeScrollSensitivity" || id == "keyScrollSensitivity") {
             // For now, the mouse scrolling gui elements are stored in MainCamera.
             // Need to update sensitivity when it changes.  
