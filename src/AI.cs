@@ -1240,10 +1240,7 @@ public class AI
                 l.AddMachines(equipToChangeConc, this);
 
 
-                List<AIProductionLine> lPossibles = ChooseMachineForFinish(l);
-
-
-                return lPossibles;
+                return ChooseMachineForFinish(l);
             }
 
             EquipmentSpec upgrade = SingletonPrefab<Backbone>.instance.store.equipmentSpecsById[current.GetReaction().upgrade.machine];
@@ -1333,9 +1330,9 @@ public class AI
             // is added.
             int concToChangeTo = ChooseUpgradeConcentration(wip.concentration, current);
             int concChange = concToChangeTo - wip.concentration;
-            List<EquipmentSpec> eq0 = ChooseMachinesForConcChange(wip.concentration, concChange, dontUseMachines);
+            List<EquipmentSpec> equipToUpgradeConc = ChooseMachinesForConcChange(wip.concentration, concChange, dontUseMachines);
 
-            l.AddMachines(eq0, this);
+            l.AddMachines(equipToUpgradeConc, this);
             l.AddMachine(upgrade, this, false);
         }
         // Reached only when the family entry at cure.level is not the cure itself.
