@@ -1,5 +1,5 @@
 // The host program standing in for the engine's player: the first scene, loaded as the engine
-// loads it. The scene itself isn't written, so its objects are blank placeholders (see DESIGN.md):
+// loads it. The scene itself isn't written, so its objects are blank placeholders:
 // the object holding Backbone, and the scene objects the code looks up by name or type. Game types
 // are found by name in the game's assembly at run time.
 using System;

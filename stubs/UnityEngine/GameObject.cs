@@ -1,5 +1,5 @@
 // Stand-in for the engine (UnityEngine): GameObject, with components, activation, Find, and the
-// blank placeholders that stand for the engine's prefabs (see DESIGN.md).
+// blank placeholders that stand for the engine's prefabs.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,7 +14,7 @@ namespace UnityEngine {
 		Transform _transform;
 
 		public int layer { get; set; }
-		// A blank placeholder for a prefab or scene object that isn't written (see DESIGN.md).
+		// A blank placeholder for a prefab or scene object that isn't written.
 		public bool isPlaceholder;
 		// A prefab (an asset, not in the scene): never active, not found; its clones are scene objects.
 		internal bool isAsset;

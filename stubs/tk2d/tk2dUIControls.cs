@@ -2,7 +2,7 @@
 // tk2dUIToggleButton, tk2dUIToggleButtonGroup (with tk2dUIToggleButtonList, its ToggleBtns) and
 // tk2dUIUpDownHoverButton.
 //
-// Placeholder rule (DESIGN.md: a placeholder answers what is asked of it with a blank): a toggle group
+// Placeholder rule (a placeholder answers what is asked of it with a blank): a toggle group
 // on a placeholder whose buttons the code has never given it (AddNewToggleButtons) stands for one whose
 // buttons were set in the editor. Asked for a button it lacks (ToggleBtns[i], or SelectedIndex = i with
 // i >= 0), it makes blank toggle-button children ("ToggleButton0", "ToggleButton1", ...) up to that
