@@ -322,7 +322,6 @@ public class MenuTests
 
 	// ---- player's steps ----
 
-	/// <summary>The first scene, run until the main menu's page has appeared.</summary>
 	/// <summary>The company incorporation dialog, filled in and started; runs until play.</summary>
 	static GameState Incorporate(string company)
 	{
