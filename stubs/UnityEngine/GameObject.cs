@@ -212,16 +212,16 @@ namespace UnityEngine {
 					continue;
 				}
 				bool isPrefab = f.FieldType == typeof(GameObject) && f.Name.EndsWith("Prefab") && f.Name.Length > 6;
-				string n = isPrefab ? f.Name.Substring(0, f.Name.Length - 6) : f.Name;
-				n = char.ToUpperInvariant(n[0]) + n.Substring(1);
+				string placeholderName = isPrefab ? f.Name.Substring(0, f.Name.Length - 6) : f.Name;
+				placeholderName = char.ToUpperInvariant(placeholderName[0]) + placeholderName.Substring(1);
 				if (isPrefab) {
-					GameObject prefab = Placeholder(n);
+					GameObject prefab = Placeholder(placeholderName);
 					prefab.isAsset = true;
 					f.SetValue(c, prefab);
 				} else if (f.FieldType == typeof(GameObject)) {
-					f.SetValue(c, c.transform.Find(n).gameObject);
+					f.SetValue(c, c.transform.Find(placeholderName).gameObject);
 				} else {
-					f.SetValue(c, c.transform.Find(n).GetComponent(f.FieldType));
+					f.SetValue(c, c.transform.Find(placeholderName).GetComponent(f.FieldType));
 				}
 			}
 		}

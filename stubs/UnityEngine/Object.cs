@@ -206,9 +206,9 @@ namespace UnityEngine {
 				if (v == null) {
 					continue;
 				}
-				object nv = RemapValue(v, map);
-				if (!ReferenceEquals(nv, v)) {
-					f.SetValue(c, nv);
+				object remapped = RemapValue(v, map);
+				if (!ReferenceEquals(remapped, v)) {
+					f.SetValue(c, remapped);
 				}
 			}
 		}

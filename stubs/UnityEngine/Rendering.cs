@@ -201,10 +201,10 @@ namespace UnityEngine {
 					raw.WriteByte(ToByte(c.a));
 				}
 			}
-			MemoryStream z = new MemoryStream();
-			using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) {
+			MemoryStream compressed = new MemoryStream();
+			using (ZLibStream zlib = new ZLibStream(compressed, CompressionLevel.Optimal, true)) {
 				raw.Position = 0;
-				raw.CopyTo(zs);
+				raw.CopyTo(zlib);
 			}
 			MemoryStream png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
@@ -214,7 +214,7 @@ namespace UnityEngine {
 			ihdr[8] = 8;
 			ihdr[9] = 6;
 			WriteChunk(png, "IHDR", ihdr);
-			WriteChunk(png, "IDAT", z.ToArray());
+			WriteChunk(png, "IDAT", compressed.ToArray());
 			WriteChunk(png, "IEND", new byte[0]);
 			return png.ToArray();
 		}

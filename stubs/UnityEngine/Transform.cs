@@ -36,8 +36,8 @@ namespace UnityEngine {
 			if (worldPositionStays) {
 				position = pos;
 				rotation = rot;
-				Vector3 ps = _parent == null ? Vector3.one : _parent.lossyScale;
-				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				Vector3 parentScale = _parent == null ? Vector3.one : _parent.lossyScale;
+				localScale = new Vector3(Div(scale.x, parentScale.x), Div(scale.y, parentScale.y), Div(scale.z, parentScale.z));
 			}
 			bool nowActive = gameObject.activeInHierarchy;
 			if (nowActive && !wasActive) {
