@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -177,7 +178,7 @@ public class ModelTests
 				top = e;
 			}
 		}
-		int concentration = Array.FindIndex(new int[21], c => top.IsInRegion(c));
+		int concentration = Enumerable.Range(0, 21).First(c => top.IsInRegion(c));
 		Effect[] effects = { top, null, null, null };
 		Assert.False(PatentDialog.CanCompanyPatentProduct(game.playerData, effects, concentration));
 
