@@ -93,7 +93,7 @@ public class MapEditor : BigPharmaBase {
 		int m = Mathf.RoundToInt(backbone.worldPos.x);
 		int n = Mathf.RoundToInt(backbone.worldPos.z);
 		// A press that an on-screen item (the save button, the name field) took is that item's alone.
-		if (tk2dUIItem.pressedItem != null) {
+		if (tk2dUIManager.Instance.PressedUIItem != null) {
 			return;
 		}
 		if (Input.GetMouseButtonDown(0)) {

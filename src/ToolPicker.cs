@@ -262,7 +262,7 @@ public class ToolPicker : BigPharmaBase {
 
 		// A press that an on-screen item took is that item's alone: the tool sees neither it nor
 		// its release.
-		bool onFloor = tk2dUIItem.pressedItem == null;
+		bool onFloor = tk2dUIManager.Instance.PressedUIItem == null;
 		if (Input.GetMouseButtonDown(0) && onFloor) {
 			leftDown = true;
 			dragging = false;

@@ -20,10 +20,6 @@ public class tk2dUIItem : MonoBehaviour {
 	// The item under the pointer, as tk2d's UI manager keeps it for the hover events.
 	public static tk2dUIItem hoverItem { get; private set; }
 
-	// The item that took the mouse press now held, as tk2d's UI manager keeps it; null while no item
-	// holds one, so a press that no item took goes on to the game.
-	public static tk2dUIItem pressedItem { get; private set; }
-
 	// Makes another item this one's parent (as if it were above it in the hierarchy). Events don't
 	// pass on to parents here, so nothing is kept.
 	public void ManuallySetParent(tk2dUIItem newParentUIItem) {
@@ -48,7 +44,7 @@ public class tk2dUIItem : MonoBehaviour {
 			return false;
 		}
 		isPressed = true;
-		pressedItem = this;
+		tk2dUIManager.Instance.PressedUIItem = this;
 		if (OnDown != null) {
 			OnDown();
 		}
@@ -65,8 +61,8 @@ public class tk2dUIItem : MonoBehaviour {
 			return false;
 		}
 		isPressed = false;
-		if (pressedItem == this) {
-			pressedItem = null;
+		if (tk2dUIManager.Instance.PressedUIItem == this) {
+			tk2dUIManager.Instance.PressedUIItem = null;
 		}
 		if (OnRelease != null) {
 			OnRelease();
