@@ -250,15 +250,15 @@ public class GameState
                 GenerateMaxStrengthConcentrations();
 
                 /// Values in gameSettings are based on an price of 200 each.
-                gameSettings.nextPlotCost = Mathf.RoundToInt(1.0f * (float)gameSettings.plotCost * 4000 / 200) * 200;
-                gameSettings.plotCostIncrease = Mathf.RoundToInt(1.0f * (float)gameSettings.plotCost * 2000 / 100) * 100;
+                gameSettings.nextPlotCost = Mathf.RoundToInt((float)gameSettings.plotCost * 4000 / 200) * 200;
+                gameSettings.plotCostIncrease = Mathf.RoundToInt((float)gameSettings.plotCost * 2000 / 100) * 100;
 
                 Coord startingPos;
                 saveGame.map = saveGame.generator.GenerateMap(out startingPos);
                 saveGame.map.SetNumberOfSockets(gameSettings.numberOfSockets);
                 saveGame.cameraPos = startingPos;
                 // 70 corresponds to a zoomFactor of 0.7.
-                saveGame.zoomLevel = Mathf.RoundToInt(70);
+                saveGame.zoomLevel = 70;
 
                 // A maxCureLevel of zero or less falls back to 5.
                 maxCureLevel = gameSettings.maxCureLevel > 0 ? gameSettings.maxCureLevel : 5;
