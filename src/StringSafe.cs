@@ -206,10 +206,9 @@ Examples:
     /// </summary>
     public string SS(string s, string[] inserts)
     {
-        MatchCollection ms = codeRegex.Matches(s);
+        MatchCollection ms;
         MatchCollection ins = null;
         int count = 0;
-        bool matched = false;
         for (; count < MAX_RECURSIONS; count++)
         {
             //Handle inserts
@@ -227,7 +226,6 @@ Examples:
                         // An out-of-range index is logged and its placeholder is left in the text.
                         Debug.LogError("Insert code could not be found in StringSafe:" + mm.Groups[1].Value);
                     }
-                    matched = true;
                 }
             }
 
@@ -260,7 +258,6 @@ Examples:
                     // A missing code is logged and left in the text as it was.
                     Debug.LogError("Replace code could not be found in StringSafe:" + m.Groups[1].Value);
                 }
-                matched = true;
             }
         }
         return s;
