@@ -186,7 +186,7 @@ public class Grid : BigPharmaBase
                         {
                             Coord c = TWMath.adjacents[i] + block.pos;
                             Building.Block otherBlock = blocks[c.m, c.n];
-                            if (otherBlock != null && block.GetParent() != otherBlock.GetParent() && otherBlock != null && block != null)
+                            if (otherBlock != null && block.GetParent() != otherBlock.GetParent())
                             {
                                 AddConnection(block, otherBlock, i);
                             }
