@@ -212,7 +212,7 @@ public class CustomGameDialog : BigPharmaBase
 		{
 			if (_container == null)
 			{
-				_container = scroller.transform.Find("Container").GetComponent<Transform>();
+				_container = scroller.transform.Find("Container");
 			}
 			return _container;
 		}

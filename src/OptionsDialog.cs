@@ -121,7 +121,7 @@ public class OptionsDialog : BigPharmaBase {
     }
     public Transform controlContainer {
         get {
-            if(_controlContainer == null) _controlContainer = controls.transform.Find("Container").GetComponent<Transform>();
+            if(_controlContainer == null) _controlContainer = controls.transform.Find("Container");
             return _controlContainer;
         }
     }
@@ -181,7 +181,7 @@ public class OptionsDialog : BigPharmaBase {
     }
     public Transform videoComponentHolder {
         get {
-            if(_videoComponentHolder == null) _videoComponentHolder = video.transform.Find("Holder").GetComponent<Transform>();
+            if(_videoComponentHolder == null) _videoComponentHolder = video.transform.Find("Holder");
             return _videoComponentHolder;
         }
     }

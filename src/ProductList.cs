@@ -58,7 +58,7 @@ public class ProductList : BigPharmaBase {
 	public Transform container {
 		get {
 			if (_container == null) {
-				_container = transform.Find("Products").GetComponent<Transform>();
+				_container = transform.Find("Products");
 			}
 
 			return _container;
