@@ -64,8 +64,8 @@ public class DrawInOrderCamera : BigPharmaBase
 		Graphics.Blit( worldGUITexture, destTexture, material );
 		
 		if( captureSaveScreen != null ) {
-			int screenWidth = (int)camera.pixelWidth;
-			int screenHeight = (int)camera.pixelHeight;
+			int screenWidth = camera.pixelWidth;
+			int screenHeight = camera.pixelHeight;
 			// Crops a centred 16:9 band. For example, 1920x1200 gives gameWidth 1080 and offsetY
 			// -60, so the read starts 60 px up.
 			int gameWidth = (int)(screenWidth * ASPECT_RATIO);
@@ -80,8 +80,7 @@ public class DrawInOrderCamera : BigPharmaBase
 			
 			byte[] bytes = snap.EncodeToPNG();
 			Destroy( snap );
-			string filename = captureSaveScreen;
-			File.WriteAllBytes(filename, bytes);
+			File.WriteAllBytes(captureSaveScreen, bytes);
 			
 			// Clearing the path makes each request produce one thumbnail only.
 			captureSaveScreen = null;
@@ -90,8 +89,8 @@ public class DrawInOrderCamera : BigPharmaBase
 		// Recomposites the camera's own image and every layer except worldGUITexture into a
 		// temporary texture. RenderTexture.active must point at it before ReadPixels.
 		if( captureScreenNoGUI ) {
-			int screenWidth = (int)camera.pixelWidth;
-			int screenHeight = (int)camera.pixelHeight;
+			int screenWidth = camera.pixelWidth;
+			int screenHeight = camera.pixelHeight;
 			
 			Texture2D snap = new Texture2D(screenWidth,screenHeight,TextureFormat.ARGB32,false);
 			RenderTexture tex = RenderTexture.GetTemporary(screenWidth, screenHeight);
