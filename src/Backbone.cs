@@ -1313,8 +1313,7 @@ public class Backbone : SingletonPrefab<Backbone> {
 	}
 
 	public Wall CreateWall() {
-		Wall wall = AddToGameplay(FaceCamera(Instantiate(wallPrefab) as GameObject)).GetComponent<Wall>();
-		return wall;
+		return AddToGameplay(FaceCamera(Instantiate(wallPrefab) as GameObject)).GetComponent<Wall>();
 	}
 
 	/// <summary>
