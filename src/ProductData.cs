@@ -218,19 +218,19 @@ public class ProductData : IComparable<ProductData> {
       if (effect.level >= 0) {
         // good story, metric is the percentage of cured people to the people who take the product
         // adjusted for the overall effectiveness of the cure
-        float temp = ((float)effected/data.nSales)/effect.helpRate*100f;
-        // Moves from 55 toward 55 + 100*(temp - 0.55) as sales grow. For example, effected 50 of
-        // 100 sales with helpRate 50 gives temp 1.0. The offset of -45 shrinks to -12 at 100
+        float metric = ((float)effected/data.nSales)/effect.helpRate*100f;
+        // Moves from 55 toward 55 + 100*(metric - 0.55) as sales grow. For example, effected 50 of
+        // 100 sales with helpRate 50 gives metric 1.0. The offset of -45 shrinks to -12 at 100
         // sales, giving a value of 67, which rates B.
-        return 55 - ApproachAsymptote(Mathf.RoundToInt(100f * (0.55f - temp)), data.nSales);
+        return 55 - ApproachAsymptote(Mathf.RoundToInt(100f * (0.55f - metric)), data.nSales);
       } else {
         // bad story, metric is the percentage of people effected with the side effect among the people taking the product
         // bad stories start off with a rating of "C", except if there is a cure.
         // the higher the cure, the milder the effect of each side effect. Cures currently cap out at level 5 (25 at 65 at 125)
         // and have a cap of 0.5 on the influence of a side effect
         // in other words a side effect is only diminished but is never canceled out completely.
-        float temp = 0.5f + ((float)effected)*effect.level/data.nSales*SIDE_EFFECT_BRAND_CONSTANT*(1f - data.GetBestLevelCure()/CURE_SIDE_EFFECT_REDUCING_FACTOR);
-        return 50 - ApproachAsymptote(Mathf.RoundToInt(100f * (0.5f - temp)), data.nSales);
+        float metric = 0.5f + ((float)effected)*effect.level/data.nSales*SIDE_EFFECT_BRAND_CONSTANT*(1f - data.GetBestLevelCure()/CURE_SIDE_EFFECT_REDUCING_FACTOR);
+        return 50 - ApproachAsymptote(Mathf.RoundToInt(100f * (0.5f - metric)), data.nSales);
       }
     }
 
