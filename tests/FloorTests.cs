@@ -31,11 +31,6 @@ public class FloorTests
 		TestGame.Frames(1);
 	}
 
-	static void ClickUI(Component c)
-	{
-		TestGame.Click(PlayerScene.PathOf(c.gameObject));
-	}
-
 	static Transform FindDeep(Transform t, string name)
 	{
 		if (t.gameObject.name == name && t.gameObject.activeInHierarchy) {
@@ -54,10 +49,10 @@ public class FloorTests
 	static void BuildMachine(string id, float x, float z)
 	{
 		ToolPicker picker = backbone.toolPicker;
-		ClickUI(picker.buildMenuButton);
+		TestGame.Click(picker.buildMenuButton);
 		Transform button = FindDeep(picker.popoutSidebar.transform, id);
 		Assert.True(button != null, "no " + id + " in the build menu");
-		ClickUI(button);
+		TestGame.Click(button);
 		TestGame.ClickFloor(x, z);
 	}
 
@@ -82,7 +77,7 @@ public class FloorTests
 			}
 		}
 		specs.Sort((a, b) => PillValue(b).CompareTo(PillValue(a)));
-		ClickUI(FindDeep(sidebar.transform, specs[rank].name));
+		TestGame.Click(FindDeep(sidebar.transform, specs[rank].name));
 		return specs[rank];
 	}
 
@@ -127,7 +122,7 @@ public class FloorTests
 	{
 		BuildMachine(machine, -2.5f, -2f);
 		backbone.toolPicker.DeselectTool();
-		ClickUI(backbone.toolPicker.beltToolButton);
+		TestGame.Click(backbone.toolPicker.beltToolButton);
 		TestGame.ClickFloor(-4, -2);
 		DragFloor(-1, -2, 4, -2);
 		TestGame.ClickFloor(0, -3, 1);
@@ -174,7 +169,7 @@ public class FloorTests
 		BuildMachine("pill_maker", 0.5f, 0f);
 		backbone.toolPicker.DeselectTool();
 
-		ClickUI(backbone.toolPicker.beltToolButton);
+		TestGame.Click(backbone.toolPicker.beltToolButton);
 		// The west socket's line to the first machine; the south-west socket's line joins it at
 		// (-2,-2); a line from (-1,-2) to the second machine leaves it.
 		DragFloor(-4, -2, -1, -2);
@@ -204,14 +199,14 @@ public class FloorTests
 		NewFloor();
 		BuildMachine("pill_maker", -2.5f, -2f);
 		backbone.toolPicker.DeselectTool();
-		ClickUI(backbone.toolPicker.beltToolButton);
+		TestGame.Click(backbone.toolPicker.beltToolButton);
 		TestGame.ClickFloor(-4, -2);
 		TestGame.ClickFloor(0, -3, 1);
 		int money = backbone.currentGame.money;
 		int capital = backbone.money.capitalExpenditure;
 
 		// From the belt over both tiles of the machine; the socket beyond the floor stays.
-		ClickUI(backbone.toolPicker.deleteToolButton);
+		TestGame.Click(backbone.toolPicker.deleteToolButton);
 		DragFloor(-4, -2, -2, -2);
 		TestGame.Frames(5);
 		Assert.Null(At(-4, -2));
@@ -229,7 +224,7 @@ public class FloorTests
 	public void ThePaintKeysToolPaintsTilesAndBeltsForTheirCostWhileTheMoneyLasts()
 	{
 		GameState game = NewFloor().currentGame;
-		ClickUI(backbone.toolPicker.beltToolButton);
+		TestGame.Click(backbone.toolPicker.beltToolButton);
 		TestGame.ClickFloor(-1, -3);
 		int money = game.money;
 
@@ -268,8 +263,8 @@ public class FloorTests
 		string paint = PaintAt(0, -3);
 
 		InGameMenu menu = backbone.gameGUI.inGameMenu;
-		ClickUI(menu.menuButton);
-		ClickUI(menu.panel.transform.Find("Resume"));
+		TestGame.Click(menu.menuButton);
+		TestGame.Click(menu.panel.transform.Find("Resume"));
 		TestGame.Frames(2);
 		Assert.Equal(InGameMenu.State.Hidden, menu.state);
 		Assert.Equal(paint, PaintAt(0, -3));
@@ -281,7 +276,7 @@ public class FloorTests
 	{
 		NewFloor();
 		ToolPicker picker = backbone.toolPicker;
-		ClickUI(picker.buildMenuButton);
+		TestGame.Click(picker.buildMenuButton);
 		Transform list = picker.popoutSidebar.scroller.contentContainer.transform;
 		string second = list.GetChild(1).gameObject.name;
 
@@ -300,7 +295,7 @@ public class FloorTests
 		int money = backbone.currentGame.money;
 		Assert.False(backbone.grid.tiles[0, 2].isPurchased);
 
-		ClickUI(tag);
+		TestGame.Click(tag);
 		TestGame.Frames(2);
 		Assert.Equal(money - price, backbone.currentGame.money);
 		Assert.True(backbone.grid.tiles[0, 2].isPurchased);
@@ -330,10 +325,10 @@ public class FloorTests
 		Assert.Equal(Drug.Type.NONE, seller.type);
 		Assert.Equal(0, backbone.currentGame.playerData.totalRevenue);
 
-		ClickUI(bubble);
+		TestGame.Click(bubble);
 		MessageDialog dialog = backbone.gameGUI.messageDialog;
 		Assert.Equal(DialogType.NEW_PRODUCT, dialog.dialogType);
-		ClickUI(dialog.buttons[0]);
+		TestGame.Click(dialog.buttons[0]);
 		Assert.NotNull(bubble.product.name);
 		TestGame.FramesUntil(() => seller.type == Drug.Type.PILL);
 		Assert.True(bubble.product.nSales > 0);
@@ -357,12 +352,12 @@ public class FloorTests
 		// (-2,-3): the south-east socket's line runs west to the first, the south-west socket's
 		// belt feeds the second. Its output, north, is left open, so it holds its product.
 		ToolPicker picker = backbone.toolPicker;
-		ClickUI(picker.buildMenuButton);
-		ClickUI(FindDeep(picker.popoutSidebar.transform, "multimixer"));
+		TestGame.Click(picker.buildMenuButton);
+		TestGame.Click(FindDeep(picker.popoutSidebar.transform, "multimixer"));
 		TestGame.Keys(KeyCode.F3);
 		TestGame.ClickFloor(-1.5f, -2.5f);
 		picker.DeselectTool();
-		ClickUI(picker.beltToolButton);
+		TestGame.Click(picker.beltToolButton);
 		DragFloor(2, -4, -1, -4);
 		TestGame.ClickFloor(-2, -4);
 		TestGame.ClickFloor(0, -1, 1);
@@ -371,7 +366,7 @@ public class FloorTests
 		TestGame.ClickFloor(-1, -3);
 		Inspector inspector = backbone.inspector;
 		Assert.True(inspector.iMachine.gameObject.activeSelf);
-		ClickUI(inspector.iMachine.transform.Find("SwapInputs"));
+		TestGame.Click(inspector.iMachine.transform.Find("SwapInputs"));
 		DrugSpec first = ImportAt(SocketAt(2, -5), 0);
 		DrugSpec second = ImportAt(SocketAt(-2, -5), 1);
 		TestGame.FramesUntil(() => mixer.state == Machine.State.FINISHED, 6000);
@@ -384,7 +379,7 @@ public class FloorTests
 		Socket socket = SocketAt(2, -5);
 		TestGame.ClickFloor(socket.m, socket.n);
 		Assert.True(inspector.transform.Find("IPort").gameObject.activeSelf);
-		ClickUI(inspector.transform.Find("IPort/StopButton"));
+		TestGame.Click(inspector.transform.Find("IPort/StopButton"));
 		Assert.Null(socket.drugSpec);
 		Assert.Equal(second, ImportAt(socket, 1));
 		Assert.Equal(second, socket.drugSpec);
@@ -418,7 +413,7 @@ public class FloorTests
 	public void BeltsRunFromWhatFeedsThemWhicheverIsBuiltFirst()
 	{
 		NewFloor();
-		ClickUI(backbone.toolPicker.beltToolButton);
+		TestGame.Click(backbone.toolPicker.beltToolButton);
 		DragFloor(-4, -2, -2, -2);
 		TestGame.ClickFloor(0, -3, 1);
 		Assert.Equal(0, ((Belt)At(-3, -2)).GetState());
@@ -426,8 +421,8 @@ public class FloorTests
 		// A machine turned half round (two clockwise turns) puts out at its west end, into the
 		// belts: they run west, and the socket at their end becomes a seller.
 		ToolPicker picker = backbone.toolPicker;
-		ClickUI(picker.buildMenuButton);
-		ClickUI(FindDeep(picker.popoutSidebar.transform, "pill_maker"));
+		TestGame.Click(picker.buildMenuButton);
+		TestGame.Click(FindDeep(picker.popoutSidebar.transform, "pill_maker"));
 		TestGame.Keys(KeyCode.F4);
 		TestGame.Keys(KeyCode.F4);
 		TestGame.ClickFloor(-0.5f, -2f);
@@ -448,7 +443,7 @@ public class FloorTests
 		ToolPicker picker = backbone.toolPicker;
 		int money = backbone.currentGame.money;
 		// Free build has not researched the sequencer: the menu leaves it out and it can't be picked.
-		ClickUI(picker.buildMenuButton);
+		TestGame.Click(picker.buildMenuButton);
 		Assert.Null(FindDeep(picker.popoutSidebar.transform, "sequencer"));
 		picker.PickMachine(backbone.store.equipmentSpecsById["sequencer"], picker.buildMenuButton);
 		TestGame.ClickFloor(0.5f, -3f);
@@ -456,12 +451,12 @@ public class FloorTests
 
 		// Turned a quarter anticlockwise it would take (0,0) and (0,1), half on the plot not
 		// bought yet; over a belt it is blocked: neither is built or paid for.
-		ClickUI(FindDeep(picker.popoutSidebar.transform, "pill_maker"));
+		TestGame.Click(FindDeep(picker.popoutSidebar.transform, "pill_maker"));
 		TestGame.Keys(KeyCode.F3);
 		TestGame.ClickFloor(0f, 0.5f);
 		Assert.Null(At(0, 0));
 		picker.DeselectTool();
-		ClickUI(picker.beltToolButton);
+		TestGame.Click(picker.beltToolButton);
 		TestGame.ClickFloor(1, -3);
 		TestGame.ClickFloor(-3, -3, 1);
 		int afterBelt = backbone.currentGame.money;

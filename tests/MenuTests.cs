@@ -128,11 +128,11 @@ public class MenuTests
 		foreach (string[] pair in pairs) {
 			TestGame.Click(MENU + "Menus/Main/" + pair[0]);
 			TestGame.Frames(30);
-			Assert.True(Showing(MENU + pair[1]), pair[1] + " opens");
+			Assert.True(TestGame.Shown(MENU + pair[1]), pair[1] + " opens");
 			Assert.False(backbone.mainMenu.mainPage.visible);
 			TestGame.Click(MENU + pair[1] + "/Exit");
 			TestGame.Frames(60);
-			Assert.False(Showing(MENU + pair[1]), pair[1] + " closes");
+			Assert.False(TestGame.Shown(MENU + pair[1]), pair[1] + " closes");
 			Assert.True(backbone.mainMenu.mainPage.visible);
 		}
 	}
@@ -148,12 +148,12 @@ public class MenuTests
 
 		TestGame.Click(custom + "ExportButton");
 		TestGame.Frames(30);
-		Assert.False(Showing(custom));
+		Assert.False(TestGame.Shown(custom));
 		PlayerScene.Find(MENU + "ExportMapDialog(Clone)/MapTitle").GetComponent<tk2dUITextInput>().Text = "Rich start";
 		TestGame.Click(MENU + "ExportMapDialog(Clone)/ExportButton");
 		TestGame.Frames(60);
 		Assert.True(MapGenerator.DoesMapExist("Rich start"));
-		Assert.True(Showing(custom), "export returns to the custom game");
+		Assert.True(TestGame.Shown(custom), "export returns to the custom game");
 
 		DragSlider("startingMoney", 0f);
 		Assert.Equal(25000f, SliderAt("startingMoney").GetValue());
@@ -165,7 +165,7 @@ public class MenuTests
 		TestGame.Click(item);
 		TestGame.Click(item);
 		TestGame.Frames(60);
-		Assert.True(Showing(custom), "import returns to the custom game");
+		Assert.True(TestGame.Shown(custom), "import returns to the custom game");
 		Assert.Equal(250000f, SliderAt("startingMoney").GetValue());
 	}
 
@@ -179,7 +179,7 @@ public class MenuTests
 
 		TestGame.Click(GUI + "InGameMenu/Menu/Options");
 		TestGame.Frames(30);
-		Assert.True(Showing(GUI + "OptionsDialog(Clone)"));
+		Assert.True(TestGame.Shown(GUI + "OptionsDialog(Clone)"));
 		TestGame.Click(GUI + "OptionsDialog(Clone)/Exit");
 		TestGame.Frames(60);
 		Assert.Equal(InGameMenu.State.FRONT, backbone.gameGUI.inGameMenu.state);
@@ -189,7 +189,7 @@ public class MenuTests
 		TestGame.Click(GUI + "InGameMenu/Menu/MainMenu");
 		TestGame.Frames(30);
 		Key(KeyCode.Escape);
-		Assert.False(Showing("YesNoDialog(Clone)"));
+		Assert.False(TestGame.Shown("YesNoDialog(Clone)"));
 		Assert.Equal(InGameMenu.State.FRONT, backbone.gameGUI.inGameMenu.state);
 		Key(KeyCode.Escape);
 		Assert.Equal(InGameMenu.State.Hidden, backbone.gameGUI.inGameMenu.state);
@@ -240,7 +240,7 @@ public class MenuTests
 		TestGame.Frames(60);
 
 		SaveAs("slot");
-		Assert.True(Showing("YesNoDialog(Clone)"), "asks before overwriting");
+		Assert.True(TestGame.Shown("YesNoDialog(Clone)"), "asks before overwriting");
 		TestGame.Click("YesNoDialog(Clone)/Dialog/No");
 		TestGame.Frames(30);
 		Assert.Equal(before, File.ReadAllText(path));
@@ -250,7 +250,7 @@ public class MenuTests
 		PlayerScene.Find(GUI + "SaveDialog(Clone)/NameInput").GetComponent<tk2dUITextInput>().Text = "?<>|";
 		TestGame.Click(GUI + "SaveDialog(Clone)/SaveButton");
 		TestGame.Frames(30);
-		Assert.True(Showing(GUI + "SaveDialog(Clone)"));
+		Assert.True(TestGame.Shown(GUI + "SaveDialog(Clone)"));
 		Assert.Equal(saves, Directory.GetFiles(SaveGame.GetSavePath(), "*.sav").Length);
 	}
 
@@ -268,7 +268,7 @@ public class MenuTests
 
 		TestGame.Click(list + "broken");
 		TestGame.FramesUntil(() => backbone.mode == Backbone.Mode.MAINMENU && backbone.mainMenu != null
-			&& Showing(MENU + "NewGameDialog(Clone)") && !backbone.transitionScreen.gameObject.activeSelf);
+			&& TestGame.Shown(MENU + "NewGameDialog(Clone)") && !backbone.transitionScreen.gameObject.activeSelf);
 		Assert.Null(backbone.gameGUI);
 		Assert.Contains(backbone.SS("&errorloadingsavegame>"), backbone.logger.log.text);
 		SaveGame.DeleteSave("unreadable");
@@ -368,12 +368,6 @@ public class MenuTests
 	static Slider SliderAt(string id)
 	{
 		return PlayerScene.Find(MENU + "CustomGameDialog(Clone)/List/Container/" + id).GetComponent<Slider>();
-	}
-
-	static bool Showing(string path)
-	{
-		GameObject go = PlayerScene.Find(path.TrimEnd('/'));
-		return go != null && go.activeInHierarchy;
 	}
 
 	/// <summary>A key down one frame and up the next, as the Player's key command.</summary>

@@ -9,11 +9,6 @@ using Xunit;
 /// </summary>
 public class ScreenTests
 {
-	private static void ClickObject(Component c)
-	{
-		TestGame.Click(PlayerScene.PathOf(c.gameObject));
-	}
-
 	private static ResearchBox Box(string id)
 	{
 		return Object.FindObjectsOfType<ResearchBox>().First(b => b.spec.id == id);
@@ -42,10 +37,10 @@ public class ScreenTests
 		ResearchProgress progress = game.playerData.research.GetProgressBySpec(box.spec);
 		EquipmentSpec cooler = TestGame.backbone.store.equipmentSpecsById["cooler"];
 		WorkforceHirer hirer = TestGame.backbone.gameGUI.researchGUI.workforceHirer;
-		ClickObject(hirer.hireButton);
-		ClickObject(hirer.hireButton);
+		TestGame.Click(hirer.hireButton);
+		TestGame.Click(hirer.hireButton);
 
-		ClickObject(box);
+		TestGame.Click(box);
 		Assert.Equal(0, progress.progress);
 		int days = box.spec.GetAdjustedDuration();
 		// The first day of work is the tick the project starts on, unless that tick's work is done.
@@ -79,19 +74,19 @@ public class ScreenTests
 		ResearchProgress progress = game.playerData.research.GetProgressBySpec(box.spec);
 		WorkforceHirer hirer = TestGame.backbone.gameGUI.researchGUI.workforceHirer;
 		int money = game.money;
-		ClickObject(hirer.hireButton);
+		TestGame.Click(hirer.hireButton);
 
-		ClickObject(box);
+		TestGame.Click(box);
 		TestGame.Frames(300);
 		Assert.Equal(-1, progress.progress);
 
-		ClickObject(hirer.hireButton);
-		ClickObject(box);
+		TestGame.Click(hirer.hireButton);
+		TestGame.Click(box);
 		TestGame.Frames(300);
 		Assert.True(progress.progress > 0);
 		Assert.Equal(0, TestGame.backbone.gameGUI.workforceManager.GetIdle(WorkforceType.RESEARCHER));
 		// Researchers on a project can't be let go.
-		ClickObject(hirer.fireButton);
+		TestGame.Click(hirer.fireButton);
 		Assert.Equal(2, TestGame.backbone.gameGUI.workforceManager.GetTotal(WorkforceType.RESEARCHER));
 		Assert.True(game.money <= money - 2 * WorkforceManager.GetBaseHireCostForType(WorkforceType.RESEARCHER));
 	}
@@ -112,7 +107,7 @@ public class ScreenTests
 		TrialItem university = Object.FindObjectsOfType<TrialItem>().First(t => t.type == "university");
 		int money = game.money;
 		int cost = university.GetCost();
-		ClickObject(university.startButton);
+		TestGame.Click(university.startButton);
 		int start = TestGame.backbone.tickManager.tickNumber;
 
 		Assert.Equal(money - cost, game.money);
@@ -128,7 +123,7 @@ public class ScreenTests
 		Assert.Contains(Object.FindObjectsOfType<MessageBubble>(), b => b.dialogType == DialogType.TRIAL_COMPLETE);
 		Assert.False(dialog.visible);
 		Assert.Equal("Testol", TrialMessage().texts[2].text);
-		ClickObject(TestGame.backbone.gameGUI.messageDialog.buttons[0]);
+		TestGame.Click(TestGame.backbone.gameGUI.messageDialog.buttons[0]);
 		TestGame.FramesUntil(() => TestGame.backbone.gameGUI.messageDialog == null, 120);
 
 		// A product whose only active effect is a side effect has no cure to average.
@@ -137,7 +132,7 @@ public class ScreenTests
 		harmful.name = "Harmol";
 		dialog.AnimateIn(harmful);
 		TestGame.Frames(30);
-		ClickObject(Object.FindObjectsOfType<TrialItem>().First(t => t.type == "university").startButton);
+		TestGame.Click(Object.FindObjectsOfType<TrialItem>().First(t => t.type == "university").startButton);
 		TestGame.FramesUntil(() => harmful.completedTrials.Count == 1, 3000);
 		MessageDialog message = TrialMessage();
 		Assert.Equal("Harmol", message.texts[2].text);
@@ -146,7 +141,7 @@ public class ScreenTests
 
 	static MessageDialog TrialMessage()
 	{
-		ClickObject(Object.FindObjectsOfType<MessageBubble>().First(b => b.dialogType == DialogType.TRIAL_COMPLETE));
+		TestGame.Click(Object.FindObjectsOfType<MessageBubble>().First(b => b.dialogType == DialogType.TRIAL_COMPLETE));
 		return TestGame.backbone.gameGUI.messageDialog;
 	}
 
@@ -159,14 +154,14 @@ public class ScreenTests
 	{
 		GameState game = TestGame.NewGame();
 		TickManager clock = TestGame.backbone.tickManager;
-		ClickObject(TestGame.backbone.gameGUI.moneyIndicator);
+		TestGame.Click(TestGame.backbone.gameGUI.moneyIndicator);
 		TestGame.Frames(30);
 		Assert.True(TestGame.backbone.gameGUI.loanDialog.visible);
 		LoanItem item = Object.FindObjectsOfType<LoanItem>().First(i => i.name == "Loan0");
 		AvailableLoan loan = game.availableLoans[0];
 		int money = game.money;
 
-		ClickObject(item.button);
+		TestGame.Click(item.button);
 		Assert.True(loan.taken);
 		Assert.Equal(money + loan.cash, game.money);
 		Assert.Equal(loan.cash, game.GetTotalPlayerDebt());
@@ -180,7 +175,7 @@ public class ScreenTests
 		Assert.Equal(money + loan.cash - interest, game.money);
 		Assert.Equal(interest, game.playerData.GetDataBetween(period + 1, period + 1).interestCosts);
 
-		ClickObject(item.button);
+		TestGame.Click(item.button);
 		Assert.Equal(money - interest, game.money);
 		Assert.Equal(0, game.GetTotalPlayerDebt());
 		Assert.NotSame(loan, game.availableLoans[0]);
@@ -239,11 +234,11 @@ public class ScreenTests
 		EventSpec spec = backbone.marketSimulator.data.events.Last().GetSpec();
 		MessageBubble bubble = null;
 		TestGame.FramesUntil(() => (bubble = Object.FindObjectsOfType<MessageBubble>().FirstOrDefault(b => b.dialogType == DialogType.EVENT)) != null, 6000);
-		ClickObject(bubble);
+		TestGame.Click(bubble);
 		MessageDialog dialog = backbone.gameGUI.messageDialog;
 		Assert.Equal(DialogType.EVENT, dialog.dialogType);
 		Assert.Equal(backbone.SS("&event." + spec.id + ".title>"), dialog.texts[0].text);
-		ClickObject(dialog.buttons[0]);
+		TestGame.Click(dialog.buttons[0]);
 		TestGame.FramesUntil(() => backbone.gameGUI.messageDialog == null, 120);
 	}
 
@@ -272,7 +267,7 @@ public class ScreenTests
 		GameState game = TestGame.NewGame();
 		game.AddRevenue(50000);
 		TestGame.FramesUntil(() => Object.FindObjectOfType<YesNoDialog>() != null, 300);
-		ClickObject(Object.FindObjectOfType<YesNoDialog>().noButton);
+		TestGame.Click(Object.FindObjectOfType<YesNoDialog>().noButton);
 		TestGame.Frames(60);
 		game.AddRevenue(150000);
 		TestGame.Frames(120);

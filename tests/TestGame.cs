@@ -117,10 +117,16 @@ public static class TestGame
 		Assert.True(error == null, error);
 	}
 
-	/// <summary>Whether the object at the path is there and active.</summary>
-	static bool Shown(string path)
+	/// <summary>Clicks the component's tk2dUIItem by its path.</summary>
+	public static void Click(Component c)
 	{
-		GameObject go = PlayerScene.Find(path);
+		Click(PlayerScene.PathOf(c.gameObject));
+	}
+
+	/// <summary>Whether the object at the path is there and active.</summary>
+	public static bool Shown(string path)
+	{
+		GameObject go = PlayerScene.Find(path.TrimEnd('/'));
 		return go != null && go.activeInHierarchy;
 	}
 }
