@@ -1254,7 +1254,7 @@ public class Backbone : SingletonPrefab<Backbone> {
 
 		if(Input.GetKeyDown("f8") && NoShift()) {  // Add product
 			if  (gameGUI != null) {
-				ProductData product = currentGame.AddProduct(new DrugData(new Effect[4], Drug.Type.PILL, 5, 5, 5, 0), "player");
+				ProductData product = currentGame.AddProduct(new DrugData(new Effect[4], Drug.Type.PILL, 5, 5, 5, 0), GameState.PLAYER);
 				product.name = "Test Product";
 				product.Sale(0, UnityEngine.Random.Range(5, 10), 1);
 				gameGUI.companyGUI.productMap.UpdateValues();

@@ -536,7 +536,7 @@ public abstract class Equipment : BigPharmaBase, Relayered, IComparable<Relayere
 
                 Patent p = backbone.currentGame.GetCompletedPatentWithId(product.GetPatentId());
                 // Expired patents, and patents held by "player", never block.
-                if (p != null && p.GetPlayer() != "player" && !p.IsExpired())
+                if (p != null && p.GetPlayer() != GameState.PLAYER && !p.IsExpired())
                 {
                     MessageBubble mb = backbone.gameGUI.messageQueue.GetProductBubble(product);
                     if (mb == null)

@@ -147,7 +147,7 @@ public class Patent {
   public void Cancel() {
     int amountToPay = initialCost/2;
     CompanyData myCompany = Backbone.instance.currentGame.companyByPlayer[player];
-    if (player == "player") {
+    if (player == GameState.PLAYER) {
       Backbone.instance.money.AddMoneyGUI(amountToPay);
       Backbone.instance.currentGame.AddPatentCost(-amountToPay);
     } else {

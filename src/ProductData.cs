@@ -516,7 +516,7 @@ public class ProductData : IComparable<ProductData> {
   /// once per unit, so the work grows with n.
   /// </summary>
   public void Sale(int v, int c, int n) {
-    if (nSales == 0 && player == "player") {
+    if (nSales == 0 && player == GameState.PLAYER) {
       // Incrementing a count for how many unique products have been registered
       BPSteamWorks.CheckProductBasedAchievements(activeEffects, type);
     }
@@ -715,7 +715,7 @@ public class ProductData : IComparable<ProductData> {
    * Sorts products from the highest value to the lowest value.
    */
   public int CompareTo(ProductData other) {
-    if (player == "player") {
+    if (player == GameState.PLAYER) {
       if (GetCurrentProfit() > other.GetCurrentProfit()) {
         return -1;
       } else if (GetCurrentProfit() < other.GetCurrentProfit()) {

@@ -142,8 +142,8 @@ public class ProductList : BigPharmaBase {
 
 			// Rival profit and patent sorting apply only once the matching spying research is
 			// unlocked. Otherwise the list keeps game order.
-			if(sortBy != "&averageprofit>" || selectedCompany.player == "player" || backbone.currentGame.playerResearch.IsStringValueUnlocked("spying_profit")){
-				if(sortBy != "&patent>" || selectedCompany.player == "player" || backbone.currentGame.playerResearch.IsStringValueUnlocked("spying_patents")){
+			if(sortBy != "&averageprofit>" || selectedCompany.player == GameState.PLAYER || backbone.currentGame.playerResearch.IsStringValueUnlocked("spying_profit")){
+				if(sortBy != "&patent>" || selectedCompany.player == GameState.PLAYER || backbone.currentGame.playerResearch.IsStringValueUnlocked("spying_patents")){
 					productDatas.Sort (comparers [sortBy]);
 					if (sortFlipped) {
 						productDatas.Reverse ();
@@ -157,7 +157,7 @@ public class ProductList : BigPharmaBase {
 		foreach (ProductData current in productDatas) {
 			// This class only ever sets forgotten to true. A rival product with no sales this
 			// month stays hidden even if it sells again.
-			if(current.player != "player" && current.GetMonthSales() == 0){
+			if(current.player != GameState.PLAYER && current.GetMonthSales() == 0){
 				current.forgotten = true;
 			}
 			if (!current.forgotten && current.player == selectedCompany.player && current.name != null){

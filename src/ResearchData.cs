@@ -118,7 +118,7 @@ public class ResearchData {
     /// later assignments would wipe their effect.
     /// </summary>
     public void Init(string player) {
-        if(player == "player") isPlayer = true;
+        if(player == GameState.PLAYER) isPlayer = true;
         
         ingredientProgressByNumber = new Dictionary<int, IngredientProgress>();
         foreach(IngredientProgress progress in ingredientProgress) {

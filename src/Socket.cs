@@ -247,7 +247,7 @@ public class Socket : Equipment, IDisconnectable, IStateIO
         inputDrug.data = new DrugData(drugSpec.effects.Clone() as Effect[], drugSpec.type, drugSpec.concentration, price, 0, 0);
         BigPharmaBase.backbone.money.SubtractMoney(price, new Vector3(x, 0f, y));
         BigPharmaBase.backbone.currentGame.AddIngredientCost(price);
-        BigPharmaBase.backbone.marketSimulator.AddBoughtIngredient(drugSpec, "player");
+        BigPharmaBase.backbone.marketSimulator.AddBoughtIngredient(drugSpec, GameState.PLAYER);
     }
 
     private void SaveSoldDrugInfo(Drug d)

@@ -328,7 +328,7 @@ public class Store
     /// </summary>
     public string CalculateNameFromString(Effect[] effects, int concentration, Drug.Type type, int nPacked)
     {
-        ProductData d = backbone.currentGame.GetProduct(effects, concentration, type, "player");
+        ProductData d = backbone.currentGame.GetProduct(effects, concentration, type, GameState.PLAYER);
         string name;
         if (d == null || d.name == null)
         {
