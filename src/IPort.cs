@@ -64,12 +64,12 @@ public class IPort : CleverGUI
 		y = 0.0F;
 		// Same rule as IMachine: (NATIVE_COLUMN_n - NATIVE_WIDTH) * scale, e.g. 0.79 - 3.08 =
 		// -2.29.
-		columnX[0] = -2.9299998F * scale;
-		columnX[1] = -2.990F * scale;
-		columnX[2] = -2.29F * scale;
-		columnX[3] = -0.28999996F * scale;
-		columnX[4] = -1.54F * scale;
-		columnX[5] = -1.54F * scale;
+		columnX[0] = (NATIVE_COLUMN_0 - NATIVE_WIDTH) * scale;
+		columnX[1] = (NATIVE_COLUMN_1 - NATIVE_WIDTH) * scale;
+		columnX[2] = (NATIVE_COLUMN_2 - NATIVE_WIDTH) * scale;
+		columnX[3] = (NATIVE_COLUMN_3 - NATIVE_WIDTH) * scale;
+		columnX[4] = (NATIVE_COLUMN_4 - NATIVE_WIDTH) * scale;
+		columnX[5] = (NATIVE_COLUMN_5 - NATIVE_WIDTH) * scale;
 		
 		// Re-enabled on every call because an earlier call may have hidden the stop button while
 		// the ingredients tab was disabled.
