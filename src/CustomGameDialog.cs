@@ -334,43 +334,43 @@ public class CustomGameDialog : BigPharmaBase
 
 		AddHeading(SS("&gamesettings>"));
 
-		AddSlider("mapSize", MAP_SIZES, MAP_BOUNDARIES, 0.6666667f, 6f, 0f, null, 1f);
+		AddSlider("mapSize", MAP_SIZES, MAP_BOUNDARIES, 2f / 3f, 6f, 0f, null, 1f);
 
 		AddSlider("eventFrequency", NONE_LOW_NORMAL_HIGH, THIRDS_BOUNDARIES_WITH_NONE, .5f, 2f, 0f, null, 0f);
 
 		AddSlider("loanInterestFactor", LOW_NORMAL_HIGH, THIRDS_BOUNDARIES, .5f, 1f, .5f, null, 0f);
 
-		AddSlider("plotCost", NONE_LOW_NORMAL_HIGH_VERYH, NONE_LOW_NORMAL_HIGH_VERYH_BOUNDARIES, 0.33333334f, 3f, 0f, null, 0f);
+		AddSlider("plotCost", NONE_LOW_NORMAL_HIGH_VERYH, NONE_LOW_NORMAL_HIGH_VERYH_BOUNDARIES, 1f / 3f, 3f, 0f, null, 0f);
 
-		AddSlider("researchSpeed", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
+		AddSlider("researchSpeed", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
 
 		AddSlider("researchSalaries", null, null, .25f, 120, 0, "&$>{0}", 10f);
 		AddSlider("researchHireCost", null, null, .25f, 12000, 0, "&$>{0}", 1000f);
 
-		AddSlider("exploreSpeed", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
+		AddSlider("exploreSpeed", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
 
 		AddSlider("explorerSalaries", null, null, .25f, 200, 0, "&$>{0}", 10f);
 		AddSlider("explorerHireCost", null, null, .25f, 20000, 0, "&$>{0}", 1000f);
 
-		AddSlider("testingSpeed", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
+		AddSlider("testingSpeed", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
 
-		AddSlider("patentSpeed", null, null, 0.33333334f, 1.5f, .5f, null, 0.01f);
-		AddSlider("patentCost", null, null, 0.33333334f, 1.5f, .5f, null, 0.01f);
+		AddSlider("patentSpeed", null, null, 1f / 3f, 1.5f, .5f, null, 0.01f);
+		AddSlider("patentCost", null, null, 1f / 3f, 1.5f, .5f, null, 0.01f);
 
-		AddSlider("cureMarketSize", null, null, 0.44444445f, 1.8f, .2f, null, 0f);
+		AddSlider("cureMarketSize", null, null, 4f / 9f, 1.8f, .2f, null, 0f);
 		AddSlider("cureMarginBonus", CURE_MARGIN, CURE_MARGIN_BOUNDARIES, .5f, .5f, -.15f, null, 0f);
 
 		AddSlider("startingMoney", null, null, 0.1111111f, 225000, 25000, "&$>{0}", 5000f);
 		AddSlider("startingLoan", null, null, 0.0f, 250000, 0f, "&$>{0}", 5000f);
 
-		AddSlider("ingredientPrices", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
-		AddSlider("processCosts", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
-		AddSlider("buildCosts", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
+		AddSlider("ingredientPrices", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
+		AddSlider("processCosts", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
+		AddSlider("buildCosts", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
 
-		AddSlider("researchAccrualSpeed", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
-		AddSlider("explorationAccrualSpeed", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
-		AddSlider("cureRate", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
-		AddSlider("infectionRate", null, null, 0.33333334f, 1.5f, .5f, null, 0f);
+		AddSlider("researchAccrualSpeed", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
+		AddSlider("explorationAccrualSpeed", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
+		AddSlider("cureRate", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
+		AddSlider("infectionRate", null, null, 1f / 3f, 1.5f, .5f, null, 0f);
 	}
 
 	void AddHeading(string heading)
