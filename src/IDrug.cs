@@ -84,10 +84,10 @@ public class IDrug : CleverGUI
 	{
 		y = 0.0F;
 		// (column - NATIVE_WIDTH) * scale, as in the other inspector panels.
-		columnX[0] = -2.9299998F * scale;
-		columnX[1] = -1.54F * scale;
-		columnX[2] = -0.28999996F * scale;
-		columnX[3] = -2.29F * scale;
+		columnX[0] = (0.15F - NATIVE_WIDTH) * scale;
+		columnX[1] = (1.54F - NATIVE_WIDTH) * scale;
+		columnX[2] = (2.79F - NATIVE_WIDTH) * scale;
+		columnX[3] = (0.79F - NATIVE_WIDTH) * scale;
 		Spacer();
 	}
 
