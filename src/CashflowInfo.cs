@@ -4,9 +4,9 @@
 /// </summary>
 public class CashflowInfo : BigPharmaBase {
     
-    private static UnityEngine.Color RED_COLOR = TWMath.ColorFromHex(2736455935L);
-    private static UnityEngine.Color GREEN_COLOR = TWMath.ColorFromHex(1031608319L);
-    private static UnityEngine.Color NEUTRAL_COLOR = TWMath.ColorFromHex(724644863L);
+    private static UnityEngine.Color RED_COLOR = TWMath.ColorFromHex(0xA31B00FF);
+    private static UnityEngine.Color GREEN_COLOR = TWMath.ColorFromHex(0x3D7D17FF);
+    private static UnityEngine.Color NEUTRAL_COLOR = TWMath.ColorFromHex(0x2B3133FF);
     
     private tk2dTextMesh _totalRevenue;
     public tk2dTextMesh totalRevenue {

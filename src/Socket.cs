@@ -64,7 +64,7 @@ public class Socket : Equipment, IDisconnectable, IStateIO
         new Vector3(0f, 1.5f, 0.5f)
     };
 
-    private static Color PURPLE_COLOR = TWMath.ColorFromHex(4054056942u);
+    private static Color PURPLE_COLOR = TWMath.ColorFromHex(0xF1A3FFEE);
 
     private static Color GREEN_COLOR = new Color(0.6f, 1f, 0.6f, 1f);
 
